@@ -1,0 +1,34 @@
+using System.ServiceModel;
+using System.ServiceModel.Web;
+
+namespace WcfJudgeService
+{
+    [ServiceContract]  
+    public interface IJudgeService
+    {        
+        /// <summary>
+        /// 判断老师端有没有安装
+        /// </summary>
+        /// <returns></returns>
+        [OperationContract]
+        string IsInstalled();
+        /// <summary>
+        /// 保存用户数据,用来跨域调用
+        /// </summary>
+        [OperationContract]
+        void SaveUserData(string param);
+
+        [OperationContract]
+        string QueryUserData();
+
+        /// <summary>
+        /// 传入xml数据检验参数正确性
+        /// 调用本地componet安装登陆教师端
+        /// </summary>
+        /// <param name="xml"></param>
+        /// <returns></returns>
+        [OperationContract]
+        string CheckAndStartProgram(string xml);
+        
+    }
+}

@@ -1,0 +1,22 @@
+using TeacherAssistant.Core;
+using TeacherAssistant.Core.Interfaces;
+using TeacherAssistant.Models.PreResource;
+using TeacherAssistant.Modules.ViewModel;
+using System.Windows.Input;
+
+namespace TeacherAssistant.Controls.ViewModel
+{
+    /// <summary>
+    /// Item model for a classic file, with a collect command the creator assigns.
+    /// </summary>
+    public class ClassicalResourceViewModel
+    {
+        public ClassicFile Res { get; set; }
+
+        public ICommand CollectCommand
+        {
+            get;
+            set;
+        }
+    }
+}

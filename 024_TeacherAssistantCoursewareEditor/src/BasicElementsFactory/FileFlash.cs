@@ -1,0 +1,40 @@
+using TeacherAssistant.CoursewareEditor.BasicElements.FileAttachment.View;
+using TeacherAssistant.CoursewareEditor.PageManager;
+using System.Windows.Controls;
+using TeacherAssistant.CoursewareEditor.Model.DrawingShapes;
+using System.Windows;
+using RES = TeacherAssistant.CoursewareEditor.Model.Resources;
+using TeacherAssistant.CoursewareEditor.PropertyGrid.View;
+using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel;
+using TeacherAssistant.CoursewareEditor.Cache;
+using TeacherAssistant.CoursewareEditor.PropertyGrid.View.FileControl;
+using Newtonsoft.Json;
+using TeacherAssistant.CoursewareEditor.Core.Model;
+using TeacherAssistant.CoursewareEditor.Comm.Interface;
+
+namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
+{
+	/// <summary>
+	/// Flash attachments use the shared file property panel.
+	/// </summary>
+	public class FileFlash : ElementBase
+	{
+		public override UserControl InitProperty(object item, Courseware Course)
+		{
+			return FileBase.InitFileProperty(item, Course);
+		}
+
+		public override UserControl InitPropertyCache(Courseware Course)
+		{
+            // ShowElementVisibility is collapsed here, as for media and audio. FileOther and
+            // FileImage keep the default.
+            var fc = FileBase.InitFilePropertyCache() as FilePropertyControl;
+            fc.ShowElementVisibility = System.Windows.Visibility.Collapsed;
+            return fc;
+		}
+
+		public override void InitControl(Courseware Course, object para = null)
+		{
+		}
+	}
+}

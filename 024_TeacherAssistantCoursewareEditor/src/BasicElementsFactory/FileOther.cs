@@ -1,0 +1,37 @@
+using System.Windows;
+using System.Windows.Controls;
+using TeacherAssistant.CoursewareEditor.BasicElements.FileAttachment.View;
+using TeacherAssistant.CoursewareEditor.Model.DrawingShapes;
+using TeacherAssistant.CoursewareEditor.PageManager;
+using TeacherAssistant.CoursewareEditor.PropertyGrid.View;
+using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel;
+using RES = TeacherAssistant.CoursewareEditor.Model.Resources;
+using TeacherAssistant.CoursewareEditor.Cache;
+using TeacherAssistant.CoursewareEditor.PropertyGrid.View.FileControl;
+using TeacherAssistant.CoursewareEditor.Core.Model;
+using TeacherAssistant.CoursewareEditor.Comm.Interface;
+
+namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
+{
+    /// <summary>
+    /// Attachments of any other type use the shared file property panel.
+    /// </summary>
+    public class FileOther : ElementBase
+    {
+        public override UserControl InitProperty(object item, Courseware Course)
+        {
+            return FileBase.InitFileProperty(item, Course);
+        }
+
+        public override UserControl InitPropertyCache(Courseware Course)
+        {
+            // ShowElementVisibility is left at the control's default, unlike media, audio and
+            // Flash.
+            return FileBase.InitFilePropertyCache();
+        }
+
+        public override void InitControl(Courseware Course, object para = null)
+        {
+        }
+    }
+}

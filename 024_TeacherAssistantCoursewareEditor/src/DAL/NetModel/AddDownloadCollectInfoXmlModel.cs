@@ -1,0 +1,25 @@
+using TeacherAssistant.CoursewareEditor.Model.NetAPIModel;
+using Quanevel.Common.NetTaskCore.NetTasks;
+using TeacherAssistant.CoursewareEditor.DAL.NetServices;
+using Quanevel.Common.NetTaskCore.NetServices;
+
+namespace TeacherAssistant.CoursewareEditor.DAL.NetModel
+{
+    public class AddDownloadCollectInfoXmlModel : ModelBase
+    {
+        public AddDownloadCollectInfoXmlModel()
+        {
+            this.NameSpace = "cms-ft/downloadRes";
+        }
+
+        public bool IsOk { get; set; }
+
+        /// <summary>
+        /// The response content is not read; any reply that reaches Init counts as success.
+        /// </summary>
+        public override void Init(string result)
+        {
+            IsOk = true;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace TeacherAssistant.CoursewareEditor.Core.Model
+{
+    /// <summary>
+    /// 编辑玩伴课件的两种状态
+    /// </summary>
+    public enum DisplayMode
+    {
+        /// <summary>
+        /// 设计状态
+        /// </summary>
+        Design,
+        /// <summary>
+        /// 播放状态
+        /// </summary>
+        Play
+    }
+}

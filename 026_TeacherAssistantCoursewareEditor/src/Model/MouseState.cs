@@ -1,0 +1,15 @@
+namespace TeacherAssistant.CoursewareEditor.Core.Model
+{
+    /// <summary>
+    /// 当前鼠标在玩伴区域状态
+    /// </summary>
+    public enum MouseState
+    {
+        /// <summary>
+        /// A mouse state is kept per mouse action.
+        /// </summary>
+        Normal,//Normal状态
+        Shape,//点击出图形
+        Press//鼠标按下
+    };
+}

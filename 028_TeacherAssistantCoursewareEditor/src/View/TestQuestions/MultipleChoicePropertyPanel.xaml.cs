@@ -1,0 +1,112 @@
+using System.Windows;
+using System.Windows.Controls;
+using TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewModel;
+using TeacherAssistant.CoursewareEditor.Core;
+using TeacherAssistant.CoursewareEditor.Core.ManageCenter;
+using TeacherAssistant.CoursewareEditor.CommonUtils.Controls;
+using System.Windows.Media.Animation;
+using System.Windows.Controls.Primitives;
+using TeacherAssistant.CoursewareEditor.Interface;
+using TeacherAssistant.CoursewareEditor.Model.TestQuestions;
+using TeacherAssistant.CoursewareEditor.CommonUtils.Controls.WrapControl;
+using Quanevel.Common.ManageUserBehavior;
+
+namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.TestQuestions
+{
+    public partial class MultipleChoicePropertyPanel : UserControl
+    {
+        #region 内部属性
+        public Visibility ShowElementVisibility
+        {
+            get { return showElementVisibility; }
+            set
+            {
+                showElementVisibility = value;
+                ArrangementControl.RoateVisiable = value;
+            }
+        }
+        Visibility showElementVisibility;
+        #endregion
+        public MultipleChoicePropertyPanel()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Layout handler for multiple choice questions; the Tag Grid's DataContext must be a
+        /// MultipleChoice. The option count decides between the base mode and its 26 variant.
+        /// </summary>
+        private void Button_Click(object sender, RoutedEventArgs e)
+        {
+            RadioButton rbtn = sender as RadioButton;
+            MultipleChoice model = (rbtn.Tag as Grid).DataContext as MultipleChoice;
+            switch (rbtn.Name)
+            {
+                case "onlyTextBtn":
+                    MessageQueueManage.MessageQueue("CJST-BC011");
+                    // Five or fewer options keep the base mode, and six or more switch to the 26
+                    // variant, for example DefaultNum 6 with text only gives ContentOnly26.
+                    if (model.DefaultNum <= 5)
+                    {
+                        model.DisplayMode = MultipleChoiceDisplayMode.ContentOnly;
+                    }
+                    else
+                    {
+                        model.DisplayMode = MultipleChoiceDisplayMode.ContentOnly26;
+                    }
+                    break;
+                case "titleMediaBtn":
+                    MessageQueueManage.MessageQueue("CJST-BC012");
+                    if (model.DefaultNum <= 5)
+                    {
+                        model.DisplayMode = MultipleChoiceDisplayMode.ContentImage;
+                    }
+                    else
+                    {
+                        model.DisplayMode = MultipleChoiceDisplayMode.ContentImage26;
+                    }
+                    break;
+                // optionMediaBtn logs BC013 and selects the ContentImageOption modes.
+                case "optionMediaBtn":
+                    MessageQueueManage.MessageQueue("CJST-BC013");
+                    if (model.DefaultNum <= 5)
+                    {
+                        model.DisplayMode = MultipleChoiceDisplayMode.ContentImageOption;
+                    }
+                    else
+                    {
+                        model.DisplayMode = MultipleChoiceDisplayMode.ContentImageOption26;
+                    }
+                    break;
+                case "bothMediaBtn":
+                    MessageQueueManage.MessageQueue("CJST-BC014");
+                    if (model.DefaultNum <= 5)
+                    {
+                        model.DisplayMode = MultipleChoiceDisplayMode.ContentOptionOnlyImage;
+                    }
+                    else
+                    {
+                        model.DisplayMode = MultipleChoiceDisplayMode.ContentOptionOnlyImage26;
+                    }
+                    break;
+            }
+        }
+        /// <summary>
+        /// Only logs the change here; the option count itself is presumably updated through
+        /// binding, and the layout mode is not recomputed until a layout button is clicked.
+        /// </summary>
+        private void optionNumBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            MessageQueueManage.MessageQueue("CJST-BC005");
+        }
+
+
+        /// <summary>
+        /// Only records usage; the checked state itself is handled elsewhere.
+        /// </summary>
+        private void CheckBox_Checked(object sender, RoutedEventArgs e)
+        {
+            MessageQueueManage.MessageQueue("CJST-BC010");
+        }
+    }
+}

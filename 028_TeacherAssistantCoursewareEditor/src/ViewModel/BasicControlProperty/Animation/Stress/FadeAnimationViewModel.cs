@@ -1,0 +1,57 @@
+using TeacherAssistant.CoursewareEditor.Core;
+using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty.AnimationButton;
+using TeacherAssistant.CoursewareEditor.UIBaseLib.Base;
+
+namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty.Animation.Stress
+{
+    /// <summary>
+    /// 强调-变淡 ViewModel 
+    /// </summary>
+    public class FadeAnimationViewModel : AnimationBaseViewModel 
+    {
+        #region 构造函数
+
+        public FadeAnimationViewModel(Core.AnimationLib.Animation.AnimationBase aniBase) : base(aniBase)
+        {
+            
+        }
+        #endregion
+
+        #region 基类成员
+
+        /// <summary>
+        /// 初始化强调效果按钮
+        /// </summary>
+        protected override void InitButtonList()
+        {
+            base.InitButtonList();
+
+            // Keeps only emphasis buttons; the index is decremented after RemoveAt so the element
+            // shifted into slot i is still checked.
+            for (int i = 0; i < AniButtonList.Count; i++)
+            {
+                if (AniButtonList[i].ButtonType != AnimationButton.AnimationButtonBaseViewModel.AnimationButtonType.Stress)
+                {
+                    AniButtonList.RemoveAt(i);
+                    i = i - 1;
+                }
+                else
+                {
+                    // Buttons are filtered against the selected object's type.
+                    AniButtonList[i].CheckDisableTypeList(_aniBase.UiControl as DesignerItem); //检查对象类型是否被禁用
+                    if (!AniButtonList[i].IsEnable) //被禁用则从列表中移除
+                    {
+                        AniButtonList.RemoveAt(i);
+                        i = i - 1;
+                    }
+                    else if (AniButtonList[i].Text == AnimationName)
+                    {
+                        // The button whose text matches becomes the current effect.
+                        SelectedAniButton = AniButtonList[i];
+                    }
+                }
+            }
+        }
+        #endregion
+    }
+}

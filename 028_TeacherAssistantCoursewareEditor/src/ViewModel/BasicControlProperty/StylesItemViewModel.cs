@@ -1,0 +1,6 @@
+using TeacherAssistant.CoursewareEditor.CommonUtils;
+using TeacherAssistant.CoursewareEditor.Model;
+
+namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty
+{
+}

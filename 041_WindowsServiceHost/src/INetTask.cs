@@ -1,0 +1,58 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+namespace WindowsServiceHost
+{
+    /// <summary>
+    /// A running network task. Implementations raise PropertyChanged for bindable members and the
+    /// typed events for progress, state, cancel, completion and errors.
+    /// </summary>
+    public interface INetTask : INotifyPropertyChanged
+    {
+        object Tag { get; }
+        string Title { get; }
+        string Ext { get; }
+        string SubFileExt { get; }
+        long FileSize { get; set; }
+        bool IsCollect { get; set; }
+        bool IsHideMyRecord { get; set; }
+        int ProgressInt { get; }
+        /// <summary>
+        /// ProgressInt is read-only and sits beside this writable double value.
+        /// </summary>
+        double Progress { get; set; }
+        DateTime CreatedDateTime { get; }
+        DateTime FinishDateTime { get; set; }
+        TaskState State { get; }
+
+        void Start();
+        void Pause();
+        void Cancel();
+
+        ITaskInfo TaskInfo { get; }
+
+        event Action<INetTask, double> ProgressChanged;
+        event Action<INetTask, TaskState> StateChanged;
+        event Action<INetTask> Canceled;
+        event Action<INetTask> Completed;
+        event Action<INetTask> NetError;
+        event Action<INetTask> CourseExchanged;
+        event Action<INetTask> ServerError;
+        event Action<INetTask> NetNewCourseEvent;
+        void RemoveEvent(Type type);
+    }
+
+    /// <summary>
+    /// The values are explicit and not contiguous, so a stored or serialized number maps to them
+    /// only as written here.
+    /// </summary>
+    public enum TaskState
+    {
+        Working = 4,
+        Paused = 6,
+        Ended = 7,
+        Error = 8,
+        NoNetwork = 9
+    }
+}

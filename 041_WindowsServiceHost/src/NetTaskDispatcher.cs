@@ -1,0 +1,75 @@
+using System.Windows;
+using System.Windows.Threading;
+
+
+namespace WindowsServiceHost
+{
+    /// <summary>
+    /// Holds the Dispatcher that task code posts UI work to, shared through Instance.
+    /// </summary>
+    public class NetTaskDispatcher
+    {
+
+        #region  创建单例
+
+        static NetTaskDispatcher instance = null;
+        static object objlock = new object();
+
+        /// <summary>
+        /// 创建单例
+        /// </summary>
+        public static NetTaskDispatcher Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    lock (objlock)
+                    {
+                        if (instance == null)
+                        {
+                            instance = new NetTaskDispatcher();
+                        }
+                    }
+                }
+                return instance;
+            }
+        }
+
+        #endregion
+
+        private Dispatcher _Dispatcher;
+
+        public Dispatcher Dispatcher
+        {
+            get
+            {
+                // With no WPF Application, as in a service process, only a Dispatcher given
+                // through SetDispatcher or the setter is returned, and it may be null.
+                if (Application.Current == null)
+                {
+                    return _Dispatcher;
+                }
+
+                // The application's Dispatcher is cached on first read, so a later read keeps it
+                // even if Application.Current changes; an explicit set still replaces it.
+                if (_Dispatcher == null)
+                {
+                    _Dispatcher = Application.Current.Dispatcher;
+                }
+
+                return _Dispatcher;
+            }
+            set
+            {
+                _Dispatcher = value;
+            }
+        }
+
+        public void SetDispatcher(Dispatcher d)
+        {
+            Instance.Dispatcher=d;
+        }
+
+    }
+}
