@@ -48,7 +48,7 @@ namespace Quanevel.Common.Events
             AddAction(name, d => action());
         }
 
-        public void AddAction(string name, Action<Object > action)
+        public void AddAction(string name, Action<dynamic> action)
         {
             if (action != null)
             {

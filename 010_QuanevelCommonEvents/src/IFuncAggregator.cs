@@ -13,7 +13,7 @@ namespace Quanevel.Common.Events
         void AddFunc<T>(string name, Func<Object, T> func);
         void AddFunc<T>(string name, Func<T> func);
         void AddAction(string name, Action action);
-        void AddAction(string name, Action<Object > action);
+        void AddAction(string name, Action<dynamic> action);
         T Func<T>(string name);
         T Func<T>(string name, object obj);
         void Action(string name);
