@@ -49,10 +49,10 @@ namespace Quanevel.Common.Office
         {
             string folder = PowerPointAnalyser.TempFolder;
             string layerName = Path.GetFileNameWithoutExtension(pptFilePath);
-            mediaPath = $@"{folder}\{layerName}\ppt\media";
-            slidesPath = $@"{folder}\{layerName}\ppt\slides";
-            slideRelsPath = $@"{folder}\{layerName}\ppt\slides\_rels";
-            documentAppXmlPath = $@"{folder}\{layerName}\docProps\app.xml";
+            mediaPath = Path.Combine(folder, layerName, "ppt", "media");
+            slidesPath = Path.Combine(folder, layerName, "ppt", "slides");
+            slideRelsPath = Path.Combine(folder, layerName, "ppt", "slides", "_rels");
+            documentAppXmlPath = Path.Combine(folder, layerName, "docProps", "app.xml");
         }
 
         public string GetMediaFullPath(int slideNumber)
@@ -60,8 +60,8 @@ namespace Quanevel.Common.Office
             string path = string.Empty;
             try
             {
-                string slidePath = $"{slidesPath}\\slide{slideNumber}.xml";
-                string slideRelsPath = $"{this.slideRelsPath}\\slide{slideNumber}.xml.rels";
+                string slidePath = Path.Combine(slidesPath, $"slide{slideNumber}.xml");
+                string slideRelsPath = Path.Combine(this.slideRelsPath, $"slide{slideNumber}.xml.rels");
                 // The index starts at 1, so the first call reads the key 1 entry of
                 // mediaRelationInfos.
                 mediaIndex++;
@@ -70,9 +70,9 @@ namespace Quanevel.Common.Office
                     mediaRelationInfos = AnalysisSlideXml.ReadSlideMedias(slidePath);
                     mediaUrlInfos = AnalysisSlideXml.ReadSlideRels(slideRelsPath, "/media/");
                 }
-                // Each entry splits on '*' into MediaIndex, SlideIndex, Id, OriginalName and
-                // OriginalID, so parts 2, 3 and 4 are the id, the original name and the fallback
-                // id.
+                // Each entry is "kind*p14MediaId*linkId*name*pictureId" (AnalysisSlideXml.ReadSlideMedias),
+                // so part 2 is the media link, part 3 the original name and part 1 the p14:media
+                // embed used when the link does not lead into the package.
                 string[] mediaRelationInfo = mediaRelationInfos[mediaIndex].Split('*');
                 string id = mediaRelationInfo[2];
                 string url = mediaUrlInfos[id];
@@ -80,7 +80,7 @@ namespace Quanevel.Common.Office
                 if (string.IsNullOrEmpty(GetMediaFullPathInternal(mediaPath, url)))
                 {
                     // Other Path : p14:media
-                    url = mediaUrlInfos[mediaRelationInfo[4]];
+                    url = mediaUrlInfos[mediaRelationInfo[1]];
                 }
 
                 string name = Path.GetFileName(url);

@@ -30,14 +30,14 @@ namespace Quanevel.Common.Office
             if (!Directory.Exists(directory))
                 Directory.CreateDirectory(directory);
             var layerName = Path.GetFileNameWithoutExtension(pptPath);
-            var text1 = string.Format("{0}\\{1}.zip", directory, layerName);
+            var text1 = Path.Combine(directory, layerName + ".zip");
             // The stream is opened before the try block, so a missing zip throws to the caller
             // instead of returning false.
             var z = new ZipInputStream(File.OpenRead(text1));
             var isSuccess = false;
             try
             {
-                directory = directory + "\\" + layerName;
+                directory = Path.Combine(directory, layerName);
                 if (!Directory.Exists(directory))
                     Directory.CreateDirectory(directory);
                 var baseFullPath = Path.GetFullPath(directory).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
@@ -53,7 +53,7 @@ namespace Quanevel.Common.Office
                     var directoryName = Path.GetDirectoryName(entry.Name);
                     var fileName = Path.GetFileName(entry.Name);
                     if (directoryName != string.Empty)
-                        Directory.CreateDirectory(directory + "\\" + directoryName);
+                        Directory.CreateDirectory(Path.Combine(directory, directoryName));
 
                     if (fileName != string.Empty)
                     {
@@ -100,7 +100,7 @@ namespace Quanevel.Common.Office
                 if (!Directory.Exists(directory))
                     Directory.CreateDirectory(directory);
                 var fileName = Path.GetFileNameWithoutExtension(pptPath);
-                var zipPath = string.Format("{0}\\{1}.zip", directory, fileName);
+                var zipPath = Path.Combine(directory, fileName + ".zip");
                 // Overwrites any zip left from an earlier run with the same deck name.
                 File.Copy(pptPath, zipPath, true);
             }
