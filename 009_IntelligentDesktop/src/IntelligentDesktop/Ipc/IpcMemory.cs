@@ -42,6 +42,7 @@ namespace IntelligentDesktop.Ipc
             if (bytes.Length > MaxMessageSize)
             {
                 Log<MireRa.Logger.IPC>.Error($"接收数据长度 {bytes.Length} 大于 {MaxMessageSize}，返回");
+                return;
             }
             using var ms = new MemoryStream(bytes);//转流
             var guidString = ms.ReadString1();

@@ -12,9 +12,9 @@ namespace IntelligentDesktop.Ipc.MemoryFileImpl
     {
         public const int DefaultMaxFileSize = 2 * 1024 * 1024;
         //等待信号
-        private readonly EventWaitHandle _readerWaitHandle;
-        private readonly EventWaitHandle _writerWaitHandle;
-        private readonly EventWaitHandle _releaseReaderWaitHandle;//用于通知进程正在释放的EventWaitHandle
+        private readonly NamedWaitHandle _readerWaitHandle;
+        private readonly NamedWaitHandle _writerWaitHandle;
+        private readonly NamedWaitHandle _releaseReaderWaitHandle;//用于通知进程正在释放的EventWaitHandle
 
         private readonly MemoryMappedFile _memoryMappedFile;
 
@@ -34,13 +34,13 @@ namespace IntelligentDesktop.Ipc.MemoryFileImpl
         /// <param name="maxFileSize"></param>
         public MemoryFileManager(string name, long maxFileSize)
         {
-            _memoryMappedFile = MemoryMappedFile.CreateOrOpen("MemoryMappedFile_" + name, maxFileSize + 4);
+            _memoryMappedFile = NamedWaitHandle.CreateOrOpen("MemoryMappedFile_" + name, maxFileSize + 4);
            
             _readerCounter = new ReaderCounter(name);
 
-            _readerWaitHandle = new EventWaitHandle(false, EventResetMode.ManualReset, "MemoryMappedFile_ReaderWaitHandle_" + name);
-            _writerWaitHandle = new EventWaitHandle(true, EventResetMode.AutoReset, "MemoryMappedFile_WriterWaitHandle_" + name);
-            _releaseReaderWaitHandle = new EventWaitHandle(false, EventResetMode.ManualReset, "MemoryMappedFile_ReleaseReaderWaitHandle_" + name);
+            _readerWaitHandle = NamedWaitHandle.Event("MemoryMappedFile_ReaderWaitHandle_" + name, false, EventResetMode.ManualReset);
+            _writerWaitHandle = NamedWaitHandle.Event("MemoryMappedFile_WriterWaitHandle_" + name, true, EventResetMode.AutoReset);
+            _releaseReaderWaitHandle = NamedWaitHandle.Event("MemoryMappedFile_ReleaseReaderWaitHandle_" + name, false, EventResetMode.ManualReset);
             Task.Factory.StartNew(_ReaderLoop, default, TaskCreationOptions.LongRunning, TaskScheduler.Default);
         }
         /// <summary>

@@ -12,15 +12,15 @@ namespace IntelligentDesktop.Ipc.MemoryFileImpl
         //计数器
         private readonly MemoryMappedFile _memoryMappedFile;
         //互斥量，用于计数器加减时的线程同步
-        private readonly Mutex _readerWriterMutex;
+        private readonly NamedWaitHandle _readerWriterMutex;
         /// <summary>
         /// 构造
         /// </summary>
         /// <param name="name"></param>
         public ReaderCounter(string name)
         {
-            _memoryMappedFile = MemoryMappedFile.CreateOrOpen("MemoryMappedFile_" + name + "_ReaderCounter", 4);
-            _readerWriterMutex = new Mutex(false, "ReadWriteLock_Mutex_" + name + "_ReaderCounter");
+            _memoryMappedFile = NamedWaitHandle.CreateOrOpen("MemoryMappedFile_" + name + "_ReaderCounter", 4);
+            _readerWriterMutex = NamedWaitHandle.Mutex("ReadWriteLock_Mutex_" + name + "_ReaderCounter");
         }
         /// <summary>
         /// 增加

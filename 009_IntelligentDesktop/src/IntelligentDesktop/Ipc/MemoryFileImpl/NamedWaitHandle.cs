@@ -1,0 +1,122 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.MemoryMappedFiles;
+using System.Threading;
+
+namespace IntelligentDesktop.Ipc.MemoryFileImpl
+{
+    /// <summary>
+    /// 跨进程的命名事件/互斥量与内存映射文件。Windows 上就是命名的 EventWaitHandle、Mutex 和 MemoryMappedFile；
+    /// Mono 只在本进程内共享命名的对象，所以在 Mono 上映射临时目录下的同名文件，信号状态（1 为有信号）也放在
+    /// 这样的文件里，由各进程轮询。
+    /// </summary>
+    public sealed unsafe class NamedWaitHandle : WaitHandle
+    {
+        static readonly bool IsMono = Type.GetType("Mono.Runtime") != null;
+
+        readonly WaitHandle _handle;
+        readonly bool _autoReset;
+        readonly MemoryMappedViewAccessor _view;
+        readonly int* _state;
+
+        NamedWaitHandle(string name, bool initialState, bool autoReset, WaitHandle handle)
+        {
+            _handle = handle;
+            _autoReset = autoReset;
+            if (handle != null)
+                return;
+            _view = _OpenFile(name, 4, out var created).CreateViewAccessor();
+            byte* pointer = null;
+            _view.SafeMemoryMappedViewHandle.AcquirePointer(ref pointer);
+            _state = (int*)pointer;
+            if (created && initialState)
+                Set();
+        }
+
+        /// <summary>
+        /// 命名事件
+        /// </summary>
+        public static NamedWaitHandle Event(string name, bool initialState, EventResetMode mode)
+        {
+            return new NamedWaitHandle(name, initialState, mode == EventResetMode.AutoReset, IsMono ? null : new EventWaitHandle(initialState, mode, name));
+        }
+
+        /// <summary>
+        /// 命名互斥量（Mono 上是初始有信号的自动重置事件）
+        /// </summary>
+        public static NamedWaitHandle Mutex(string name)
+        {
+            return new NamedWaitHandle(name, true, true, IsMono ? null : new Mutex(false, name));
+        }
+
+        /// <summary>
+        /// 创建或打开命名的内存映射文件
+        /// </summary>
+        public static MemoryMappedFile CreateOrOpen(string mapName, long capacity)
+        {
+            return IsMono ? _OpenFile(mapName, capacity, out _) : MemoryMappedFile.CreateOrOpen(mapName, capacity);
+        }
+
+        static MemoryMappedFile _OpenFile(string mapName, long capacity, out bool created)
+        {
+            var path = Path.Combine(Path.GetTempPath(), mapName);
+            FileStream stream;
+            try
+            {
+                stream = new FileStream(path, FileMode.CreateNew, FileAccess.ReadWrite, FileShare.ReadWrite | FileShare.Delete);
+                created = true;
+            }
+            catch (IOException)
+            {
+                stream = new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite | FileShare.Delete);
+                created = false;
+            }
+            if (stream.Length < capacity)
+                stream.SetLength(capacity);
+            return MemoryMappedFile.CreateFromFile(stream, null, capacity, MemoryMappedFileAccess.ReadWrite, null, HandleInheritability.None, false);
+        }
+
+        public bool Set()
+        {
+            if (_handle != null)
+                return ((EventWaitHandle)_handle).Set();
+            Interlocked.Exchange(ref *_state, 1);
+            return true;
+        }
+
+        public bool Reset()
+        {
+            if (_handle != null)
+                return ((EventWaitHandle)_handle).Reset();
+            Interlocked.Exchange(ref *_state, 0);
+            return true;
+        }
+
+        public void ReleaseMutex()
+        {
+            if (_handle != null)
+                ((Mutex)_handle).ReleaseMutex();
+            else
+                Interlocked.Exchange(ref *_state, 1);
+        }
+
+        public override bool WaitOne() => WaitOne(Timeout.Infinite, false);
+
+        public override bool WaitOne(int millisecondsTimeout) => WaitOne(millisecondsTimeout, false);
+
+        public override bool WaitOne(int millisecondsTimeout, bool exitContext)
+        {
+            if (_handle != null)
+                return _handle.WaitOne(millisecondsTimeout, exitContext);
+            var watch = Stopwatch.StartNew();
+            while (!(_autoReset ? Interlocked.CompareExchange(ref *_state, 0, 1) == 1 : Volatile.Read(ref *_state) == 1))
+            {
+                if (millisecondsTimeout != Timeout.Infinite && watch.ElapsedMilliseconds >= millisecondsTimeout)
+                    return false;
+                Thread.Sleep(1);
+            }
+            return true;
+        }
+    }
+}
