@@ -24,6 +24,16 @@ namespace Quanevel.Common.ManageMyResource
 
         private static string[] Exts_HDST = new string[] { "TIR" };
 
+        static MyResourceManager()
+        {
+            // The tables are created by the record types' static constructors; run them before the
+            // first query, which would otherwise meet a missing table in a new database.
+            foreach (var type in new[] { typeof(MyResourceEx), typeof(MyResourcePathEx), typeof(SetMyResourcePathEx), typeof(UserClassManagementMoveEx) })
+            {
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+            }
+        }
+
 
 
         /// <summary>
@@ -387,7 +397,7 @@ namespace Quanevel.Common.ManageMyResource
             {
                 // An insert failure, such as a row that already exists, is only logged, and the
                 // default path is still returned.
-                OrmSys.Add<MyResourcePathEx>(Convert(new MyResourcePathEx { UserId = UserId, UserName = UesrName, ResPath = path }));//存入数据库临时路径
+                OrmSys.Add<MyResourcePathEx>(new MyResourcePathEx { UserId = UserId, UserName = UesrName, ResPath = path });//存入数据库临时路径
             }
             catch (Exception ex)
             {
@@ -507,9 +517,7 @@ namespace Quanevel.Common.ManageMyResource
             // select IsAutoDownloaded = '0'.
             mr.IsAutoDownloaded = IsAutoDownloaded;
 
-            // Convert changes mr in place by doubling quotes, so after the call mr.Title and
-            // mr.ResFullPath hold the escaped text. The returned FullPath is the unescaped one.
-            OrmSys.Add<MyResourceEx>(Convert(mr));
+            OrmSys.Add<MyResourceEx>(mr);
             return FullPath;
         }
 
@@ -597,7 +605,7 @@ namespace Quanevel.Common.ManageMyResource
             var list = OrmSys.Serialize<MyResourceEx>(r);
             var mr = list.FirstOrDefault();
             mr.CurrentUsedTime = CurrentUsedTime;
-            OrmSys.Update<MyResourceEx>(Convert(mr));
+            OrmSys.Update<MyResourceEx>(mr);
             return true;
         }
 
@@ -618,7 +626,7 @@ namespace Quanevel.Common.ManageMyResource
             var list = OrmSys.Serialize<MyResourceEx>(r);
             var mr = list.FirstOrDefault();
             mr.ChapterId = ChapterId;
-            OrmSys.Update<MyResourceEx>(Convert(mr));
+            OrmSys.Update<MyResourceEx>(mr);
             return true;
         }
 
@@ -632,7 +640,7 @@ namespace Quanevel.Common.ManageMyResource
             var list = OrmSys.Serialize<MyResourceEx>(r);
             MyResourceEx mr = list.FirstOrDefault();
             mr.ResFullPath = newPath;
-            OrmSys.Update<MyResourceEx>(Convert(mr));
+            OrmSys.Update<MyResourceEx>(mr);
             return true;
         }
 
@@ -670,7 +678,7 @@ namespace Quanevel.Common.ManageMyResource
             MRE.FileType = Convert(MRE.FileExt);
             MRE.CurrentUsedTime = DateTime.Now;
 
-            OrmSys.Update<MyResourceEx>(Convert(MRE));
+            OrmSys.Update<MyResourceEx>(MRE);
 
             return true;
         }
@@ -688,7 +696,7 @@ namespace Quanevel.Common.ManageMyResource
             foreach (var res in list)
             {
                 res.FileType = "7";
-                OrmSys.Update(Convert(res));
+                OrmSys.Update(res);
 
             }
             return true;
@@ -745,41 +753,7 @@ namespace Quanevel.Common.ManageMyResource
         }
 
 
-        /// <summary>
-        /// Doubles single quotes in place for the fields written as SQL literals. The same object
-        /// is returned, and null passes through.
-        /// </summary>
-        private static MyResourceEx Convert(MyResourceEx m)
-        {
-            if (m == null)
-            {
-                return m;
-            }
-            m.Title = m.Title == null ? m.Title : m.Title.Replace("'", "''");
-            m.ResFullPath = m.ResFullPath == null ? m.ResFullPath : m.ResFullPath.Replace("'", "''");
-            m.Intro = m.Intro == null ? m.Intro : m.Intro.Replace("'", "''");
-            m.CreatorName = m.CreatorName == null ? m.CreatorName : m.CreatorName.Replace("'", "''");
-            m.ThumbnailUrl = m.ThumbnailUrl == null ? m.ThumbnailUrl : m.ThumbnailUrl.Replace("'", "''");
-            m.DownUrl = m.DownUrl == null ? m.DownUrl : m.DownUrl.Replace("'", "''");
-            m.PreviewUrl = m.PreviewUrl == null ? m.PreviewUrl : m.PreviewUrl.Replace("'", "''");
-            m.UserName = m.UserName == null ? m.UserName : m.UserName.Replace("'", "''");
-            return m;
-        }
 
-        /// <summary>
-        /// Here UserId is escaped as well, unlike the MyResourceEx overload.
-        /// </summary>
-        private static MyResourcePathEx Convert(MyResourcePathEx m)
-        {
-            if (m == null)
-            {
-                return m;
-            }
-            m.ResPath = m.ResPath == null ? m.ResPath : m.ResPath.Replace("'", "''");
-            m.UserId = m.UserId == null ? m.UserId : m.UserId.Replace("'", "''");
-            m.UserName = m.UserName == null ? m.UserName : m.UserName.Replace("'", "''");
-            return m;
-        }
 
         /// <summary>
         /// 转义SQL字符串中的单引号

@@ -14,7 +14,7 @@ namespace Quanevel.Common.ManageUserBehavior
     /// </summary>
     public class ManagexAPI
     {
-        public static string XAPIDomain = "http://203.0.113.23.8200";
+        public static string XAPIDomain = AppSettings.Current["XAPIDomain"];
 
         public static string UserName = "<lrs-username>";
         public static string Password = "<lrs-password>";

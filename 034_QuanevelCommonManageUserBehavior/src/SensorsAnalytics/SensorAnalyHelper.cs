@@ -5,7 +5,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Quanevel.Common.Utility.Logger;
-using Quanevel.Common.Network.Http;
 using System.Reflection;
 using Quanevel.Common.Utility;
 

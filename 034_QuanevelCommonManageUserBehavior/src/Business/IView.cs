@@ -1,0 +1,9 @@
+namespace Quanevel.Common.Business
+{
+    /// <summary>
+    /// 视图
+    /// </summary>
+    public interface IView
+    {
+    }
+}
