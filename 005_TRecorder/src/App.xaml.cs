@@ -138,86 +138,26 @@ System.Windows.Media.FontFamily("Microsoft YaHei")));
             }
             rcw.ShowInTaskbar = false;
 
-            bool isClosed = false;
-            bool isManualClosed = false;
-            // A single server instance in message mode. Asynchronous is required for
-            // BeginWaitForConnection to work as an overlapped wait.
-            NamedPipeServerStream pipeStream = new NamedPipeServerStream("Pipe_WeCourse_S", PipeDirection.InOut, 1, PipeTransmissionMode.Message, PipeOptions.Asynchronous);
-            StreamReader sr = null;
-            pipeStream.BeginWaitForConnection((o) =>
+            RecorderPipe pipe = new RecorderPipe();
+            pipe.Listen(() =>
             {
-                try
+                // The callback runs off the UI thread, so the window must be stopped
+                // and closed through the Dispatcher.
+                this.Dispatcher.Invoke(new Action(() =>
                 {
-                    // This throws when the pipe is closed before any client connects, for example
-                    // by the Closed handler. The callback then just ends.
-                    pipeStream.EndWaitForConnection(o);
-                }
-                catch { return; }
-                
-                sr = new StreamReader(pipeStream);
-                while( !isClosed)
-                {
-                    string cmd = null;
-                    try
-                    {
-                        // Each command is one line of text. A read error is treated the same as an
-                        // explicit "Close".
-                        cmd = sr.ReadLine();
-                    }
-                    catch (Exception  ){ cmd = "Close"; }
-                    if ("Close".Equals(cmd))
-                    {
-                        isClosed = true;
-                        pipeStream.Close();
+                    rcw.StopRecord();
 
-                        // isManualClosed is shared with the Closed handler. Whichever path runs
-                        // first does the shutdown work, and the other skips it.
-                        if (!isManualClosed)
-                        {
-                            isManualClosed = true;
-                            // The callback runs off the UI thread, so the window must be stopped
-                            // and closed through the Dispatcher.
-                            this.Dispatcher.Invoke(new Action(() =>
-                            {
-                                rcw.StopRecord();
-
-                                rcw.Close();
-                            }));
-                        }
-                    }
-                }
-
-            }, null);
+                    rcw.Close();
+                }));
+            });
 
             // Runs when the user closes the window. The companion app is told where the recording
             // went only on this path, not after a pipe "Close".
             rcw.Closed += (o, ev) =>
                 {
-                    if (!isManualClosed)
-                    {
-                        isManualClosed = true;
-                        // The companion is notified only if one of these process names is running.
-                        // Otherwise the client Connect below would have no server to reach.
-                        if (IsRunning("TeacherAssistant") || IsRunning("TeacherAssistant.vshost") || IsRunning("TRecorderClientTest.vshost") || IsRunning("TRecorderClientTest")) //老师端启动
-                        {
-                            //通知老师端关闭录制
-                            NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "Pipe_WeCourse_C", PipeDirection.InOut, PipeOptions.Asynchronous);
-                            pipeClient.Connect();
-                            StreamWriter sw = new StreamWriter(pipeClient);
-                            // "None" tells the companion that no destination file was produced.
-                            sw.WriteLine(string.IsNullOrEmpty(rcw.DstFilePath) ? "None" : rcw.DstFilePath);
-
-                            sw.Close();
-                            pipeClient.Close();
-                        }
-                        if (sr != null)
-                        {
-                            sr.Close();
-                        }
-                        // Closing the server also ends a pending connection wait, via the
-                        // exception caught in the callback.
-                        pipeStream.Close();
-                    }
+                    // The companion is notified only if one of these process names is running.
+                    // Otherwise the client Connect below would have no server to reach.
+                    pipe.Closed(rcw.DstFilePath, IsRunning("TeacherAssistant") || IsRunning("TeacherAssistant.vshost") || IsRunning("TRecorderClientTest.vshost") || IsRunning("TRecorderClientTest")); //老师端启动
                 };
 
             rcw.Show();

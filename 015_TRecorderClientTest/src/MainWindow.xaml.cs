@@ -61,8 +61,7 @@ namespace TRecorderClientTest
 
         private void Window_Loaded_1(object sender, RoutedEventArgs e)
         {
-            StreamReader sr = null;
-            NamedPipeServerStream pipeStream = null;
+            ResultPipe resultPipe = null;
 
             this.btnStart.Click += (o, ev) =>
             {
@@ -78,31 +77,13 @@ namespace TRecorderClientTest
 
                 // Created after the launch thread starts, so the recorder may try to connect
                 // before the server exists.
-                pipeStream = new NamedPipeServerStream("Pipe_WeCourse_C", PipeDirection.InOut, 1, PipeTransmissionMode.Message, PipeOptions.Asynchronous);
-                // Runs on a pool thread: the reader and pipe are closed here after a single line,
-                // so each click receives at most one message.
-                pipeStream.BeginWaitForConnection((o1) =>
+                resultPipe = new ResultPipe();
+                resultPipe.Listen((data) =>
                 {
-                    String data = "";
-                    try
-                    {
-                        pipeStream.EndWaitForConnection(o1);
-                        sr = new StreamReader(pipeStream);
-                        data = sr.ReadLine();
-                    }
-                    catch
-                    {
-                        data = "";
-                    }
-                    finally
-                    {
-                        if (sr != null) sr.Close();
-                        pipeStream.Close();
-                    }
                     // An empty line, a failed read and the reply "None" all show nothing.
                     if (!"None".Equals(data) && !string.IsNullOrEmpty(data))
                         MessageBox.Show("获取信息：" + data);
-                }, null);
+                });
             };
 
             this.btnClose.Click += (o, ev) =>
@@ -111,8 +92,7 @@ namespace TRecorderClientTest
                 // debugger.
                 if (!IsRunning("TRecorder") && !IsRunning("TRecorder.vshost")) return;
 
-                if (sr != null) sr.Close();
-                if (pipeStream != null) pipeStream.Close();
+                if (resultPipe != null) resultPipe.Close();
             };
         }
     }
