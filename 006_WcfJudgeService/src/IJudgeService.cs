@@ -11,14 +11,20 @@ namespace WcfJudgeService
         /// </summary>
         /// <returns></returns>
         [OperationContract]
+        [WebGet(UriTemplate = "TeacherAssistant",
+            ResponseFormat = WebMessageFormat.Json)]
         string IsInstalled();
         /// <summary>
         /// 保存用户数据,用来跨域调用
         /// </summary>
         [OperationContract]
+        [WebInvoke(UriTemplate = "SaveUserData",
+            ResponseFormat = WebMessageFormat.Json)]
         void SaveUserData(string param);
 
         [OperationContract]
+        [WebGet(UriTemplate = "QueryUserData",
+            ResponseFormat = WebMessageFormat.Json)]
         string QueryUserData();
 
         /// <summary>
@@ -28,6 +34,10 @@ namespace WcfJudgeService
         /// <param name="xml"></param>
         /// <returns></returns>
         [OperationContract]
+        [WebGet(UriTemplate = "StartProgram?xml={xml}",
+         RequestFormat = WebMessageFormat.Json,
+         ResponseFormat = WebMessageFormat.Json,
+            BodyStyle = WebMessageBodyStyle.WrappedRequest)]
         string CheckAndStartProgram(string xml);
         
     }

@@ -25,8 +25,6 @@ namespace WcfJudgeService
         /// 判断老师端有没有安装
         /// </summary>
         /// <returns>0是安装，1是没安装</returns>
-        [WebGet(UriTemplate = "TeacherAssistant",
-            ResponseFormat = WebMessageFormat.Json)]
         public string IsInstalled()
         {
             try
@@ -59,15 +57,11 @@ namespace WcfJudgeService
         /// 保存数据临时接口
         /// </summary>
         /// <param name="param"></param>
-        [WebInvoke(UriTemplate = "SaveUserData",
-            ResponseFormat = WebMessageFormat.Json)]
         public void SaveUserData(string param)
         {
             JudgeService.Param = param;           
         }
 
-        [WebGet(UriTemplate = "QueryUserData",
-            ResponseFormat = WebMessageFormat.Json)]
         public string QueryUserData()
         {            
             if(Process.GetProcessesByName("TeacherAssistant").Any())
@@ -80,10 +74,6 @@ namespace WcfJudgeService
         /// </summary>
         /// <returns></returns>
         /// <remarks>第一位为连接状态码:0为直接连接，1为安装locale重新连接，第二位为启动的是哪个进程</remarks>
-        [WebGet(UriTemplate = "StartProgram?xml={xml}",
-         RequestFormat = WebMessageFormat.Json,
-         ResponseFormat = WebMessageFormat.Json,
-            BodyStyle = WebMessageBodyStyle.WrappedRequest)]
         public string CheckAndStartProgram(string xml)
         {
             try

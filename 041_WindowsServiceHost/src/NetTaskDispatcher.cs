@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Threading;
 
@@ -46,7 +49,7 @@ namespace WindowsServiceHost
             {
                 // With no WPF Application, as in a service process, only a Dispatcher given
                 // through SetDispatcher or the setter is returned, and it may be null.
-                if (Application.Current == null)
+                if (!HasApplication())
                 {
                     return _Dispatcher;
                 }
@@ -55,7 +58,7 @@ namespace WindowsServiceHost
                 // even if Application.Current changes; an explicit set still replaces it.
                 if (_Dispatcher == null)
                 {
-                    _Dispatcher = Application.Current.Dispatcher;
+                    _Dispatcher = ApplicationDispatcher();
                 }
 
                 return _Dispatcher;
@@ -64,6 +67,21 @@ namespace WindowsServiceHost
             {
                 _Dispatcher = value;
             }
+        }
+
+        /// <summary>
+        /// Application is read only once PresentationFramework is loaded: a process without it (a service,
+        /// or Mono, which has no WPF) has no Application and must not load that assembly.
+        /// </summary>
+        static bool HasApplication()
+        {
+            return AppDomain.CurrentDomain.GetAssemblies().Any(a => a.GetName().Name == "PresentationFramework") && ApplicationDispatcher() != null;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static Dispatcher ApplicationDispatcher()
+        {
+            return Application.Current == null ? null : Application.Current.Dispatcher;
         }
 
         public void SetDispatcher(Dispatcher d)

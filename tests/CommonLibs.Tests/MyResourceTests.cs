@@ -23,6 +23,7 @@ namespace CommonLibs.Tests
             MyResourceManager.BuildMyResourcePath(user, root, root);
             var mr = new MyResourceEx { UserId = user, CourseId = courseId, Title = title, FileExt = "pptx", ChapterId = "ch1", PlatformCode = "pc", ClassfiitonId = "jl02" };
             string path = MyResourceManager.SaveRes(mr);
+            Directory.CreateDirectory(Path.GetDirectoryName(path.Replace('\\', Path.DirectorySeparatorChar)));
             File.WriteAllText(path, "slides");
             return mr;
         }

@@ -196,7 +196,7 @@ namespace   WindowsServiceHost.DownLoad
         {
             if (NetTaskDispatcher.Instance.Dispatcher != null)
             {
-                NetTaskDispatcher.Instance.Dispatcher.Invoke(new Action(() =>
+                NetTaskDispatcher.Instance.Dispatcher.Invoke((Delegate)new Action(() =>
                 {
                     if (this.CourseExchanged != null)
                     {
@@ -217,7 +217,7 @@ namespace   WindowsServiceHost.DownLoad
         {
             if (NetTaskDispatcher.Instance.Dispatcher != null)
             {
-                NetTaskDispatcher.Instance.Dispatcher.Invoke(new Action(() =>
+                NetTaskDispatcher.Instance.Dispatcher.Invoke((Delegate)new Action(() =>
                 {
                     if (this.NetNewCourseEvent != null)
                     {
@@ -238,7 +238,7 @@ namespace   WindowsServiceHost.DownLoad
         {
             if (NetTaskDispatcher.Instance.Dispatcher != null)
             {
-                NetTaskDispatcher.Instance.Dispatcher.Invoke(new Action(() =>
+                NetTaskDispatcher.Instance.Dispatcher.Invoke((Delegate)new Action(() =>
                 {
                     if (this.ServerError != null)
                     {
@@ -622,7 +622,7 @@ namespace   WindowsServiceHost.DownLoad
             {
                 if (NetTaskDispatcher.Instance.Dispatcher != null)
                 {
-                    NetTaskDispatcher.Instance.Dispatcher.Invoke(new Action(() =>
+                    NetTaskDispatcher.Instance.Dispatcher.Invoke((Delegate)new Action(() =>
                     {
                         Completed(this);
                     }));
@@ -640,7 +640,7 @@ namespace   WindowsServiceHost.DownLoad
             {
                 if (NetTaskDispatcher.Instance.Dispatcher != null)
                 {
-                    NetTaskDispatcher.Instance.Dispatcher.Invoke(new Action(() =>
+                    NetTaskDispatcher.Instance.Dispatcher.Invoke((Delegate)new Action(() =>
                     {
                         NetError(this);
                     }));

@@ -91,9 +91,9 @@ namespace WindowsServiceHost.SilentUpdate
             try
             {
                 //源文件
-                string sourcePath = Path.Combine(this.mainPath, @"silentUpdate\Zip");
-                string mainPath = Path.Combine(this.mainPath, @"silentUpdate\update", this.versionNew);
-                string backPath = Path.Combine(this.mainPath, @"silentUpdate\backup", this.versionNew);
+                string sourcePath = Path.Combine(this.mainPath, "silentUpdate", "Zip");
+                string mainPath = Path.Combine(this.mainPath, "silentUpdate", "update", this.versionNew);
+                string backPath = Path.Combine(this.mainPath, "silentUpdate", "backup", this.versionNew);
                 //路径有问题
                 if (!Directory.Exists(mainPath))
                 {

@@ -10,7 +10,6 @@ using System.ServiceModel;
 using System.Timers;
 using ICSharpCode.SharpZipLib.Zip;
 using Quanevel.Common.VersionInfo;
-using Quanevel.DownLoader;
 using WindowsServiceHost.DownLoad;
 using Timer = System.Timers.Timer;
 
@@ -99,7 +98,7 @@ namespace WindowsServiceHost.SilentUpdate
                         return;
                     }
                 }
-                if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + Path.Combine("silentUpdate\\Zip", "UnZipOK" + Config.id + ".txt")))
+                if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + Path.Combine("silentUpdate", "Zip", "UnZipOK" + Config.id + ".txt")))
                 {
                     Log1.Info("没有解压成功信息，继续等待");
                     isCopying = false;
@@ -168,7 +167,7 @@ namespace WindowsServiceHost.SilentUpdate
                     DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                 try
                 {
-                    List<string> fileList = GetFileInfoList(AppDomain.CurrentDomain.BaseDirectory + @"silentUpdate\update\" + Config.versionCode);
+                    List<string> fileList = GetFileInfoList(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "silentUpdate", "update", Config.versionCode));
                     fileUpdate.Update(AppDomain.CurrentDomain.BaseDirectory, Config.versionCode, fileList, new List<string>());
                 }
                 catch (Exception ex)
@@ -245,7 +244,7 @@ namespace WindowsServiceHost.SilentUpdate
                 string fileName = Config.id + ".zip";
                 zipSavePath = AppDomain.CurrentDomain.BaseDirectory +
                            Path.Combine(
-                               "silentUpdate\\Zip", fileName);
+                               "silentUpdate", "Zip", fileName);
                 try
                 {
                     TransportManager<Downloader, DownloadManager>.Instance.ClearEnded();
@@ -255,7 +254,7 @@ namespace WindowsServiceHost.SilentUpdate
                      .Instance.TaskList.OrderByDescending(r => r.CreatedDateTime).FirstOrDefault(r => r.Id == Config.id);
                 bool aa = new FileInfo(AppDomain.CurrentDomain.BaseDirectory +
                        Path.Combine(
-                           "silentUpdate\\Zip", "UnZipOK" + Config.id + ".txt")).Exists;
+                           "silentUpdate", "Zip", "UnZipOK" + Config.id + ".txt")).Exists;
                 if (task == null)
                 {
                     if (File.Exists(zipSavePath) && !aa)
@@ -371,7 +370,7 @@ namespace WindowsServiceHost.SilentUpdate
             if (Config == null)
                 return;
             Log1.Info("静默升级下载完成");
-            if (UnZip(zipSavePath, AppDomain.CurrentDomain.BaseDirectory + @"silentUpdate\update\" + Config.versionCode))
+            if (UnZip(zipSavePath, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "silentUpdate", "update", Config.versionCode)))
             {
                 isDownloading = false;
                 Log1.Info("静默更新下载完成，等待更新覆盖程序启动。");
@@ -449,7 +448,7 @@ namespace WindowsServiceHost.SilentUpdate
                 }
                 zipEnt = null;
                 using (new StreamWriter(AppDomain.CurrentDomain.BaseDirectory + Path.Combine(
-                               "silentUpdate\\Zip", "UnZipOK" + Config.id + ".txt"), false))
+                               "silentUpdate", "Zip", "UnZipOK" + Config.id + ".txt"), false))
                 {
                 }
                 GC.Collect();
@@ -538,7 +537,7 @@ namespace WindowsServiceHost.SilentUpdate
 
                 //保存新增
                 var tempFile = Path.Combine(Path.GetTempPath(), "TeacherAssistantSlientAddFile.text");
-                var allFile = GetFileInfoList(AppDomain.CurrentDomain.BaseDirectory + @"silentUpdate\update\" + Config.versionCode);
+                var allFile = GetFileInfoList(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "silentUpdate", "update", Config.versionCode));
                 using (StreamWriter w = new StreamWriter(tempFile, false))
                 {
                     foreach (var file in allFile)

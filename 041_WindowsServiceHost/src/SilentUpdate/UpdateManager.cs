@@ -214,7 +214,7 @@ namespace WindowsServiceHost.SilentUpdate
         {
             try
             {
-                string execDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "silentUpdate\\VersionJson");
+                string execDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "silentUpdate", "VersionJson");
                 string jsonFile = Path.Combine(execDir, string.Format("{0}.text", versionCode));
                 if (!Directory.Exists(Path.GetDirectoryName(jsonFile)))
                 {
@@ -235,7 +235,7 @@ namespace WindowsServiceHost.SilentUpdate
         {
             try
             {
-                string execDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "silentUpdate\\VersionJson");
+                string execDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "silentUpdate", "VersionJson");
                 string jsonFile = Path.Combine(execDir, string.Format("{0}.text", versionCode));
                 if (!Directory.Exists(execDir))
                 {
@@ -262,7 +262,7 @@ namespace WindowsServiceHost.SilentUpdate
         {
             try
             {
-                string execDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "silentUpdate\\VersionJson");
+                string execDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "silentUpdate", "VersionJson");
                 if (Directory.Exists(execDir))
                 {
                     Directory.Delete(execDir, true);
