@@ -2,6 +2,8 @@ using MireRa.CommonUtils;
 using MireRa.DrawingBoard.Core;
 using MireRa.DrawingBoard.Core.PageManager;
 using MireRa.Ink;
+using MireRa.Ink.Helpers;
+using MireRa.Logger;
 using MireRa.Windows.Controls;
 using System;
 using System.Collections.Generic;
@@ -237,6 +239,10 @@ namespace MireRa.InkBoard
         /// </summary>
         public void OpenBoard()
         {
+            if (!IsVisible)
+            {
+                Show();
+            }
             Storyboard storyboard = TryFindResource("OpenStory") as Storyboard;
             if (storyboard != null)
             {

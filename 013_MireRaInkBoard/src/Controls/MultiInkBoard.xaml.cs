@@ -1,6 +1,6 @@
 using MireRa.Ink.Helpers;
 using MireRa.Ink.Pen;
-using MireRa.Ink.Stroke;
+using MireRa.Logger;
 using PropertyChanged;
 using System;
 using System.Collections.Generic;
@@ -116,8 +116,8 @@ namespace MireRa.InkBoard.Controls
             rulercanvas.PreviewMouseWheel -= Rulercanvas_PreviewMouseWheel;
 
             //阴影界面
-            ssr.MouseDown -= ssr_MouseDown;
-            ssr.MouseUp -= ssr_MouseUp;
+            ssr.MouseLeftButtonDown -= ssr_MouseDown;
+            ssr.MouseLeftButtonUp -= ssr_MouseUp;
             ssr.MouseMove -= ssr_MouseMove;
 
         }
@@ -227,7 +227,7 @@ namespace MireRa.InkBoard.Controls
 
         private void ssr_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            if (isMove == false && dc.EditingModeType == EditingModes.None && dc.EditingModeType == EditingModes.Erase)
+            if (isMove == false && (dc.EditingModeType == EditingModes.None || dc.EditingModeType == EditingModes.View))
             {
                 FrameworkElement fui = sender as FrameworkElement;
                 isMove = true;
@@ -239,7 +239,7 @@ namespace MireRa.InkBoard.Controls
 
         private void ssr_MouseMove(object sender, MouseEventArgs e)
         {
-            if (isMove == true && dc.EditingModeType == EditingModes.None && dc.EditingModeType == EditingModes.Erase)
+            if (isMove == true && (dc.EditingModeType == EditingModes.None || dc.EditingModeType == EditingModes.View))
             {
                 // The offset is taken from the last move, and pos is updated each time so the
                 // offsets do not add up.
@@ -254,7 +254,7 @@ namespace MireRa.InkBoard.Controls
 
         private void ssr_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            if (isMove == true && dc.EditingModeType == EditingModes.None && dc.EditingModeType == EditingModes.Erase)
+            if (isMove == true && (dc.EditingModeType == EditingModes.None || dc.EditingModeType == EditingModes.View))
             {
                 FrameworkElement fui = sender as FrameworkElement;
                 isMove = false;

@@ -5,6 +5,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using MireRa.DrawingBoard;
+using MireRa.Ink.Helpers;
+using MireRa.Logger;
 using System.ComponentModel;
 using System.Windows.Media;
 
@@ -204,8 +206,8 @@ namespace MireRa.InkBoard.Controls
             rulercanvas.ManipulationCompleted -= Rulercanvas_ManipulationCompleted;
             rulercanvas.PreviewMouseWheel -= Rulercanvas_PreviewMouseWheel;
 
-            ssr.MouseDown -= ssr_MouseDown;
-            ssr.MouseUp -= ssr_MouseUp;
+            ssr.MouseLeftButtonDown -= ssr_MouseDown;
+            ssr.MouseLeftButtonUp -= ssr_MouseUp;
             ssr.MouseMove -= ssr_MouseMove;
         }
 
