@@ -1,4 +1,3 @@
-using Macroresolute.Windows.Messaging;
 using Newtonsoft.Json;
 using System;
 using System.IO;
@@ -13,10 +12,10 @@ namespace TeacherAssistant.Marking
 {
     internal sealed partial class App : Application
     {
-        [Obsolete( nameof( IsSpying ), true )]
+        [Obsolete( "IsSpying", true )]
         public new bool IsSpying => throw new InvalidOperationException();
 
-        public static Argument Argument { get; set; }
+        public static Argument Argument { get => Argument.Current; set => Argument.Current = value; }
 
         public static string ArgType { get; set; }
 

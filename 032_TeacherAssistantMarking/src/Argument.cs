@@ -14,6 +14,11 @@ namespace TeacherAssistant.Marking
         /// JsonProperty makes the get-only properties and the private entropy field take part in
         /// JSON round-trips. They are populated through the constructor's matching parameter names.
         /// </summary>
+        /// <summary>
+        /// The argument this process was started with (set by App); the services read it.
+        /// </summary>
+        internal static Argument Current { get; set; }
+
         [JsonProperty( "HWnd" )]
         public IntPtr HWnd { get; }
 
@@ -84,7 +89,16 @@ namespace TeacherAssistant.Marking
 
         internal static Argument FromCommandLine( string s )
         {
-            return JsonConvert.DeserializeObject<Argument>( Decompress( s ) );
+            // Text that decodes but is no argument gives null too, so App shows its error message
+            // instead of failing in its static constructor.
+            try
+            {
+                return JsonConvert.DeserializeObject<Argument>( Decompress( s ) );
+            }
+            catch (JsonException)
+            {
+                return null;
+            }
         }
 
         private static string Compress( string s )

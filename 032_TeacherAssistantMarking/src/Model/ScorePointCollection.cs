@@ -2,6 +2,7 @@ namespace TeacherAssistant.Marking.Model
 {
     #region Using Directivies
 
+    using System.Collections.ObjectModel;
     using System.ComponentModel;
 
     #endregion
@@ -31,12 +32,12 @@ namespace TeacherAssistant.Marking.Model
         /// <summary>
         /// 获取一个值，该值指示是否未评分。
         /// </summary>
-        public bool IsUnrated { get { return isUnRated; } private set { if (isUnRated == value) return; isUnRated = value; OnPropertyChanged(nameof(IsUnrated)); } }
+        public bool IsUnrated { get { return isUnRated; } private set { if (isUnRated == value) return; isUnRated = value; OnPropertyChanged(new PropertyChangedEventArgs(nameof(IsUnrated))); } }
 
         /// <summary>
         /// 获取总分。
         /// </summary>
-        public double? TotalScore { get { return totalScore; } private set { if (TotalScore == value) return; totalScore = value; OnPropertyChanged(nameof(TotalScore)); } }
+        public double? TotalScore { get { return totalScore; } private set { if (TotalScore == value) return; totalScore = value; OnPropertyChanged(new PropertyChangedEventArgs(nameof(TotalScore))); } }
 
         #endregion
 

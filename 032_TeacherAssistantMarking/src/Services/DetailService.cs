@@ -28,23 +28,23 @@ namespace TeacherAssistant.Marking.Services
 
 		internal static async Task<RequestResult<ExamBaseInfoModel>> SelectExamByExamIdHideAsync()
 		{
-			// App.Argument is formatted into the query, so its ToString must produce a query
+			// Argument.Current is formatted into the query, so its ToString must produce a query
 			// string without a leading "?".
-			return await DetailService.GetAsync<ExamBaseInfoModel>(string.Format("/normal-exam-service/exam/selectExamByExamIdHide?{0}", App.Argument));
+			return await DetailService.GetAsync<ExamBaseInfoModel>(string.Format("/normal-exam-service/exam/selectExamByExamIdHide?{0}", Argument.Current));
 		}
 
 		internal static async Task<RequestResult<List<QuestionsModel>>> GetQuestionsDetailAsync()
 		{
-			return await DetailService.GetAsync<List<QuestionsModel>>(string.Format("/normal-marking-service/native/markTasks?{0}", App.Argument));
+			return await DetailService.GetAsync<List<QuestionsModel>>(string.Format("/normal-marking-service/native/markTasks?{0}", Argument.Current));
 		}
 
 		internal static async Task<RequestResult<List<ExamClassInfoModel>>> GetClassesDetailAsync()
 		{
 			// ExamID and PlatformCode go both in the query and in the JSON body.
-			return await DetailService.PostAsync<List<ExamClassInfoModel>>(string.Format("/normal-exam-service/examinee/queryClazzByExaminee?{0}", App.Argument), new StringContent(JsonConvert.SerializeObject(new
+			return await DetailService.PostAsync<List<ExamClassInfoModel>>(string.Format("/normal-exam-service/examinee/queryClazzByExaminee?{0}", Argument.Current), new StringContent(JsonConvert.SerializeObject(new
 			{
-				ExamID = App.Argument.ExamID,
-				PlatformCode = App.Argument.PlatformCode
+				ExamID = Argument.Current.ExamID,
+				PlatformCode = Argument.Current.PlatformCode
 			}), Encoding.UTF8, "application/json"));
 		}
 
@@ -52,17 +52,17 @@ namespace TeacherAssistant.Marking.Services
 		{
 			// ToQueryString appends the extra text, which therefore starts with "&", after the
 			// standard parameters.
-			return await DetailService.GetAsync<List<ExamClassInfoModel>>("/normal-marking-service/scoringMark/queryCtProgressByPeople?" + App.Argument.ToQueryString(string.Format("&classId={0}&type={1}", classid, type)));
+			return await DetailService.GetAsync<List<ExamClassInfoModel>>("/normal-marking-service/scoringMark/queryCtProgressByPeople?" + Argument.Current.ToQueryString(string.Format("&classId={0}&type={1}", classid, type)));
 		}
 
 		internal static async Task<RequestResult<List<ExamClassInfoModel>>> GetKGStusDetailAsync(string classid)
 		{
-			return await DetailService.GetAsync<List<ExamClassInfoModel>>("/normal-marking-service/scoringMark/queryStudentSubmitProgressByClassId?" + App.Argument.ToQueryString("&classId=" + classid));
+			return await DetailService.GetAsync<List<ExamClassInfoModel>>("/normal-marking-service/scoringMark/queryStudentSubmitProgressByClassId?" + Argument.Current.ToQueryString("&classId=" + classid));
 		}
 
 		internal static async Task<RequestResult<AutoMarkModel>> AutoMarkAsync(string answerSheetItemId)
 		{
-			return await DetailService.GetAsync<AutoMarkModel>("/normal-marking-service/scoringMark/autoMark?" + App.Argument.ToQueryString("&answerSheetItemId=" + answerSheetItemId));
+			return await DetailService.GetAsync<AutoMarkModel>("/normal-marking-service/scoringMark/autoMark?" + Argument.Current.ToQueryString("&answerSheetItemId=" + answerSheetItemId));
 		}
 
 		/// <summary>
@@ -74,11 +74,11 @@ namespace TeacherAssistant.Marking.Services
 		{
 			return await DetailService.PostAsync("/normal-marking-service/scoringMark/generateReportPost", new
 			{
-				ExamId = App.Argument.ExamID,
-				PlatformCode = App.Argument.PlatformCode,
-				PersonId = App.Argument.PersonID,
+				ExamId = Argument.Current.ExamID,
+				PlatformCode = Argument.Current.PlatformCode,
+				PersonId = Argument.Current.PersonID,
 				SubjectId = subjectid,
-				SchoolId = App.Argument.OrgaID,
+				SchoolId = Argument.Current.OrgaID,
 				SyncType = (isSync ? 1 : 2),
 				PlanLevelContent = (reportLevel != null) ? JsonConvert.SerializeObject(reportLevel) : string.Empty
 			});
@@ -86,43 +86,43 @@ namespace TeacherAssistant.Marking.Services
 
 		internal static async Task<RequestResult<int>> CheckAnswerAsync()
 		{
-			return await DetailService.GetAsync<int>(string.Format("/normal-marking-service/scoringMark/checkAnswer?{0}", App.Argument));
+			return await DetailService.GetAsync<int>(string.Format("/normal-marking-service/scoringMark/checkAnswer?{0}", Argument.Current));
 		}
 
 		internal static async Task<RequestResult> ReceivingPapersAsync()
 		{
-			return await DetailService.GetAsync(string.Format("/normal-exam-service/exam/receivingPapers?{0}", App.Argument));
+			return await DetailService.GetAsync(string.Format("/normal-exam-service/exam/receivingPapers?{0}", Argument.Current));
 		}
 
 		internal static async Task<RequestResult> OpenAllReviewsAsync()
 		{
 			// Sends a ready-made StringContent as the parameters, so ToStringContent gets a
 			// content object rather than a plain model.
-			return await DetailService.PostAsync(string.Format("/normal-marking-service/openAllReviews?{0}", App.Argument), new StringContent(JsonConvert.SerializeObject(new
+			return await DetailService.PostAsync(string.Format("/normal-marking-service/openAllReviews?{0}", Argument.Current), new StringContent(JsonConvert.SerializeObject(new
 			{
-				ExamID = App.Argument.ExamID,
-				PlatformCode = App.Argument.PlatformCode
+				ExamID = Argument.Current.ExamID,
+				PlatformCode = Argument.Current.PlatformCode
 			}), Encoding.UTF8, "application/json"));
 		}
 
 		internal static async Task<RequestResult> AllAutoMarkAsync(int flag)
 		{
-			return await DetailService.GetAsync("/normal-marking-service/scoringMark/allAutoMark?" + App.Argument.ToQueryString(string.Format("&flag={0}", flag)));
+			return await DetailService.GetAsync("/normal-marking-service/scoringMark/allAutoMark?" + Argument.Current.ToQueryString(string.Format("&flag={0}", flag)));
 		}
 
 		internal static async Task<RequestResult> EnglishCompositionMarkAsync(string answerSheetItemId)
 		{
-			return await DetailService.GetAsync("/normal-marking-service/scoringMark/englishCompositionMark?" + App.Argument.ToQueryString("&orgId=" + App.Argument.OrgaID + "&answerSheetItemId=" + answerSheetItemId));
+			return await DetailService.GetAsync("/normal-marking-service/scoringMark/englishCompositionMark?" + Argument.Current.ToQueryString("&orgId=" + Argument.Current.OrgaID + "&answerSheetItemId=" + answerSheetItemId));
 		}
 
 		internal static async Task<RequestResult<CompositionMarkModel>> CheckRemainingAmountAsync(string answerSheetItemId)
 		{
-			return await DetailService.GetAsync<CompositionMarkModel>("/normal-marking-service/scoringMark/checkRemainingAmount?" + App.Argument.ToQueryString("&orgId=" + App.Argument.OrgaID + "&answerSheetItemId=" + answerSheetItemId));
+			return await DetailService.GetAsync<CompositionMarkModel>("/normal-marking-service/scoringMark/checkRemainingAmount?" + Argument.Current.ToQueryString("&orgId=" + Argument.Current.OrgaID + "&answerSheetItemId=" + answerSheetItemId));
 		}
 
 		internal static async Task<RequestResult<CompositionMarkModel>> CompositionMarkResultAsync(string answerSheetItemId)
 		{
-			return await DetailService.GetAsync<CompositionMarkModel>("/normal-marking-service/scoringMark/compositionMarkResult?" + App.Argument.ToQueryString("&orgId=" + App.Argument.OrgaID + "&answerSheetItemId=" + answerSheetItemId));
+			return await DetailService.GetAsync<CompositionMarkModel>("/normal-marking-service/scoringMark/compositionMarkResult?" + Argument.Current.ToQueryString("&orgId=" + Argument.Current.OrgaID + "&answerSheetItemId=" + answerSheetItemId));
 		}
 
 		private static async Task<RequestResult> GetAsync(string requestUri)
@@ -220,17 +220,17 @@ namespace TeacherAssistant.Marking.Services
 		{
 			// Unlike the other requests, these student mark calls build their query by hand and
 			// send only examId, personId and clazzId.
-			return await DetailService.GetAsync<List<EachMarkModel>>("/normal-marking-service/scoringMark/student/studentMarkList?examId=" + App.Argument.ExamID + "&personId=" + App.Argument.PersonID + "&clazzId=" + classId);
+			return await DetailService.GetAsync<List<EachMarkModel>>("/normal-marking-service/scoringMark/student/studentMarkList?examId=" + Argument.Current.ExamID + "&personId=" + Argument.Current.PersonID + "&clazzId=" + classId);
 		}
 
 		internal static async Task<RequestResult> BreakStudentMutualMark(string classId)
 		{
-			return await DetailService.GetAsync("/normal-marking-service/scoringMark/student/breakStudentMutualMark?examId=" + App.Argument.ExamID + "&personId=" + App.Argument.PersonID + "&clazzId=" + classId);
+			return await DetailService.GetAsync("/normal-marking-service/scoringMark/student/breakStudentMutualMark?examId=" + Argument.Current.ExamID + "&personId=" + Argument.Current.PersonID + "&clazzId=" + classId);
 		}
 
 		internal static async Task<RequestResult> BreakStudentSelfMark(string classId)
 		{
-			return await DetailService.GetAsync("/normal-marking-service/scoringMark/student/breakStudentSelfMark?examId=" + App.Argument.ExamID + "&personId=" + App.Argument.PersonID + "&clazzId=" + classId);
+			return await DetailService.GetAsync("/normal-marking-service/scoringMark/student/breakStudentSelfMark?examId=" + Argument.Current.ExamID + "&personId=" + Argument.Current.PersonID + "&clazzId=" + classId);
 		}
 	}
 }

@@ -48,7 +48,7 @@ namespace TeacherAssistant.Marking.Services
 		internal static async Task<IRequestResult<ReadOnlyCollection<Raw>>> GetRawAsync(string sheetID)
 		{
 			// The tick count makes each URL different, for the same cache reason as above.
-			return await MarkingService.GetAsync<ReadOnlyCollection<Raw>>(string.Format("getExamPaper?examId={0}&sheetId={1}&t={2}", App.Argument.ExamID, sheetID, Environment.TickCount));
+			return await MarkingService.GetAsync<ReadOnlyCollection<Raw>>(string.Format("getExamPaper?examId={0}&sheetId={1}&t={2}", Argument.Current.ExamID, sheetID, Environment.TickCount));
 		}
 
 		internal static async Task<IRequestResult<Paper>> GetPaperAsync(ExamType examType, string sheetID, bool byPerson)
@@ -63,7 +63,7 @@ namespace TeacherAssistant.Marking.Services
 
 		internal static async Task<IRequestResult<ReadOnlyCollection<Examination>>> GetExaminationsAsync()
 		{
-			return await MarkingService.GetAsync<ReadOnlyCollection<Examination>>("queryCtProgressByMarkItem?" + App.Argument.ToQueryString());
+			return await MarkingService.GetAsync<ReadOnlyCollection<Examination>>("queryCtProgressByMarkItem?" + Argument.Current.ToQueryString());
 		}
 
 		internal static async Task<IRequestResult<ReadOnlyCollection<ClassInfo>>> GetClassesAsync(string platformCode, string examID, int type)
@@ -75,6 +75,22 @@ namespace TeacherAssistant.Marking.Services
 		{
 			// Both branches post to the same endpoint.
 			return await MarkingService.PostAsync(review ? "reSubmit" : "reSubmit", submit);
+		}
+
+		/// <summary>
+		/// Saves the marks (right, wrong, circle ...) placed on a paper.
+		/// </summary>
+		internal static async Task<IRequestResult> SaveGraffitisAsync(System.Collections.Generic.IList<Graffiti> graffitis)
+		{
+			return await MarkingService.PostAsync("addGraffiti", graffitis);
+		}
+
+		/// <summary>
+		/// Saves the text notes placed on a paper.
+		/// </summary>
+		internal static async Task<IRequestResult> SaveAnnotationsAsync(GraffitiAdds annotations)
+		{
+			return await MarkingService.PostAsync("addAnnotation", annotations);
 		}
 
 		/// <summary>
@@ -92,16 +108,16 @@ namespace TeacherAssistant.Marking.Services
 				}
 				else if (byPerson)
 				{
-					result = "getByPerson?" + App.Argument.ToQueryString("&sheetId=" + sheetID);
+					result = "getByPerson?" + Argument.Current.ToQueryString("&sheetId=" + sheetID);
 				}
 				else
 				{
-					result = "getByAnswerSheetItemId?" + App.Argument.ToQueryString("&answerSheetItemId=" + sheetID);
+					result = "getByAnswerSheetItemId?" + Argument.Current.ToQueryString("&answerSheetItemId=" + sheetID);
 				}
 			}
 			else
 			{
-				result = "getByAnswerSheetItemIdWeb?" + App.Argument.ToQueryString("&answerSheetItemId=" + sheetID);
+				result = "getByAnswerSheetItemIdWeb?" + Argument.Current.ToQueryString("&answerSheetItemId=" + sheetID);
 			}
 			return result;
 		}
@@ -118,16 +134,16 @@ namespace TeacherAssistant.Marking.Services
 				else if (byPerson)
 				{
 					// isAdditionalGraffiti=0 is sent on every history request.
-					result = "getHistoryByPeople?" + App.Argument.ToQueryString("&sheetId=" + sheetID + "&isAdditionalGraffiti=0");
+					result = "getHistoryByPeople?" + Argument.Current.ToQueryString("&sheetId=" + sheetID + "&isAdditionalGraffiti=0");
 				}
 				else
 				{
-					result = "getHistoryByAnswerSheetItemId?" + App.Argument.ToQueryString("&answerSheetItemId=" + sheetID + "&isAdditionalGraffiti=0");
+					result = "getHistoryByAnswerSheetItemId?" + Argument.Current.ToQueryString("&answerSheetItemId=" + sheetID + "&isAdditionalGraffiti=0");
 				}
 			}
 			else
 			{
-				result = "getHistoryByAnswerSheetItemIdWeb?" + App.Argument.ToQueryString("&answerSheetItemId=" + sheetID + "&isAdditionalGraffiti=0");
+				result = "getHistoryByAnswerSheetItemIdWeb?" + Argument.Current.ToQueryString("&answerSheetItemId=" + sheetID + "&isAdditionalGraffiti=0");
 			}
 			return result;
 		}

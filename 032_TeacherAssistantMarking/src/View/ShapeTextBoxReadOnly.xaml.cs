@@ -63,6 +63,7 @@ namespace TeacherAssistant.Marking.View
 
             DataContext = this;
             this.TextChanged += TTextBox_TextChanged;
+            this.MouseDoubleClick += ShapeTextBoxReadOnly_MouseDoubleClick;
         }
 
         private void TTextBox_TextChanged(object sender, TextChangedEventArgs e)

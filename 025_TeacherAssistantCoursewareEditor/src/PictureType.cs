@@ -1,0 +1,12 @@
+namespace TeacherAssistant.CoursewareEditor.CommonUtils
+{
+    /// <summary>
+    /// Image formats Utils.ByteToBitmap decodes.
+    /// </summary>
+    public enum PictureType
+    {
+        Png,
+        Jpg,
+        Gif
+    }
+}
