@@ -89,7 +89,8 @@ namespace MireRa.Diagnostor
                         selected.Add(item.GetType().FullName);
                     }
 
-                if (category == (Models.Category.基础环境与组件 | Models.Category.优化配置 | Models.Category.使用建议))
+                // Every category that has checks needs one selected (the present checks all fall under 基础环境与组件).
+                if (category == App.Diagnostics.Aggregate(Models.Category.未分类, (all, item) => all | item.Category))
                 {
                     // null is saved when the selection equals the product defaults; both lists
                     // follow App.Diagnostics order.

@@ -86,9 +86,9 @@ namespace MireRa.Diagnostor.Diagnostics
 
                 var installer = Environment.OSVersion.Version.Major < 6 ?
                     // v4.0
-                    ("dotNetFx40_Full_x86_x64.exe", "https://downloads.example/installers/dotNetFx40_Full_x86_x64.exe") :
+                    ("dotNetFx40_Full_x86_x64.exe", Properties.Settings.Default.DownloadAddress + "dotNetFx40_Full_x86_x64.exe") :
                     // v4.5.2
-                    ("NDP452-KB2901907-x86-x64-AllOS-ENU.exe", "https://downloads.example/installers/NDP452-KB2901907-x86-x64-AllOS-ENU.exe");
+                    ("NDP452-KB2901907-x86-x64-AllOS-ENU.exe", Properties.Settings.Default.DownloadAddress + "NDP452-KB2901907-x86-x64-AllOS-ENU.exe");
 
                 // On success, detection runs again so Status shows the newly installed version
                 // instead of staying at 正在修复.

@@ -75,8 +75,8 @@ namespace MireRa.Diagnostor.Diagnostics
                 // The conditional chooses which call runs, so only one installer is started and
                 // awaited.
                 if (await (is64BitProduct ?
-                    Fixit.StartAsync("VC_Redist.x64 - v14.0.24123.exe", url: "https://downloads.example/installers/VC_Redist.x64.exe") :
-                    Fixit.StartAsync("VC_Redist.x86 - v14.0.24123.exe", url: "https://downloads.example/installers/VC_Redist.x86.exe")))
+                    Fixit.StartAsync("VC_Redist.x64 - v14.0.24123.exe", url: Properties.Settings.Default.DownloadAddress + "VC_Redist.x64.exe") :
+                    Fixit.StartAsync("VC_Redist.x86 - v14.0.24123.exe", url: Properties.Settings.Default.DownloadAddress + "VC_Redist.x86.exe")))
                 {
                     // 成功
                     DetectionAsync();

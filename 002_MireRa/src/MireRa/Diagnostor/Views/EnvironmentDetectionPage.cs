@@ -123,8 +123,8 @@ namespace MireRa.Diagnostor.Views
                 threads[i].Join();
             }
 
-            // 强制重新查询命令状态
-            CommandManager.InvalidateRequerySuggested();
+            // 强制重新查询命令状态（CommandManager 按线程分开，须在界面线程上重新查询）
+            this.Dispatcher.BeginInvoke(new Action(CommandManager.InvalidateRequerySuggested));
         }
 
         /// <summary>
