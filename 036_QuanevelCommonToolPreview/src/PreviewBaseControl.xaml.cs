@@ -15,6 +15,7 @@ using Quanevel.Common.Controls.VideoPlayer;
 using Quanevel.Common.Tool.WPFInterop;
 using Quanevel.Common.Tool.WPFInterop.Interop;
 using Quanevel.Common.Utility;
+using Logger = Quanevel.Common.Utility.Logger;
 using Xilium.CefGlue;
 using Xilium.CefGlue.WPF;
 using LoadEndEventArgs = Xilium.CefGlue.WPF.LoadEndEventArgs;

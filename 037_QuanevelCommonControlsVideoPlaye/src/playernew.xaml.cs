@@ -526,16 +526,16 @@ namespace Quanevel.Common.Controls.VideoPlayer
                 // The first value, 5, is only used if unmute comes before any mute.
                 tempVolume = mediaPlayer.Volume;
                 mediaPlayer.Volume = 0;
-                // The cut tool uses a pack path into this assembly, while the play tool uses a
-                // path relative to the page. Both refer to the same images.
-                cutTool.imgSound.Source = new BitmapImage(new Uri("/Quanevel.Common.Tool.VideoEditer;component/Image/NewImage/PlayTool/NoSound.png", UriKind.Relative));
-                playTool.imgSound.Source = new BitmapImage(new Uri("../Image/NewImage/PlayTool/NoSound.png", UriKind.Relative));
+                // Both tools use a pack path into this assembly, so they show the same images
+                // whichever assembly started the program.
+                cutTool.imgSound.Source = new BitmapImage(new Uri("/Quanevel.Common.Controls.VideoPlayer;component/Image/NewImage/PlayTool/NoSound.png", UriKind.Relative));
+                playTool.imgSound.Source = new BitmapImage(new Uri("/Quanevel.Common.Controls.VideoPlayer;component/Image/NewImage/PlayTool/NoSound.png", UriKind.Relative));
             }
             else
             {
                 mediaPlayer.Volume = tempVolume;
-                cutTool.imgSound.Source = new BitmapImage(new Uri("/Quanevel.Common.Tool.VideoEditer;component/Image/NewImage/PlayTool/Sound.png", UriKind.Relative));
-                playTool.imgSound.Source = new BitmapImage(new Uri("../Image/NewImage/PlayTool/Sound.png", UriKind.Relative));
+                cutTool.imgSound.Source = new BitmapImage(new Uri("/Quanevel.Common.Controls.VideoPlayer;component/Image/NewImage/PlayTool/Sound.png", UriKind.Relative));
+                playTool.imgSound.Source = new BitmapImage(new Uri("/Quanevel.Common.Controls.VideoPlayer;component/Image/NewImage/PlayTool/Sound.png", UriKind.Relative));
             }
         }
 
@@ -557,14 +557,14 @@ namespace Quanevel.Common.Controls.VideoPlayer
             if (e.NewValue == 0)
             {
                 IsSilence = true;
-                cutTool.imgSound.Source = new BitmapImage(new Uri("/Quanevel.Common.Tool.VideoEditer;component/Image/NewImage/PlayTool/NoSound.png", UriKind.Relative));
-                playTool.imgSound.Source = new BitmapImage(new Uri("../Image/NewImage/PlayTool/NoSound.png", UriKind.Relative));
+                cutTool.imgSound.Source = new BitmapImage(new Uri("/Quanevel.Common.Controls.VideoPlayer;component/Image/NewImage/PlayTool/NoSound.png", UriKind.Relative));
+                playTool.imgSound.Source = new BitmapImage(new Uri("/Quanevel.Common.Controls.VideoPlayer;component/Image/NewImage/PlayTool/NoSound.png", UriKind.Relative));
             }
             else
             {
                 IsSilence = false;
-                cutTool.imgSound.Source = new BitmapImage(new Uri("/Quanevel.Common.Tool.VideoEditer;component/Image/NewImage/PlayTool/Sound.png", UriKind.Relative));
-                playTool.imgSound.Source = new BitmapImage(new Uri("../Image/NewImage/PlayTool/Sound.png", UriKind.Relative));
+                cutTool.imgSound.Source = new BitmapImage(new Uri("/Quanevel.Common.Controls.VideoPlayer;component/Image/NewImage/PlayTool/Sound.png", UriKind.Relative));
+                playTool.imgSound.Source = new BitmapImage(new Uri("/Quanevel.Common.Controls.VideoPlayer;component/Image/NewImage/PlayTool/Sound.png", UriKind.Relative));
             }
         }
 

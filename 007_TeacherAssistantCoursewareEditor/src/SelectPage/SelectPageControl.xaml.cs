@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Quanevel.Common.Controls;
 using System.Text.RegularExpressions;
-using TeacherAssistant.CoursewareEditor.UIBaseLib.Util;
 
 namespace TeacherAssistant.CoursewareEditor.UIBaseLib.SelectPage
 {

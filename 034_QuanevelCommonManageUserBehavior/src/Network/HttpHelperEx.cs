@@ -41,5 +41,32 @@ namespace Quanevel.Common.Network
                 return new JsonResultAgent { IsSucceed = false };
             }
         }
+
+        /// <summary>
+        /// GET请求,返回JSON结果;请求失败时记日志并返回IsSucceed为false的结果
+        /// </summary>
+        public static JsonResultAgent HttpGet(string url, int timeout, string contentType)
+        {
+            try
+            {
+                var request = (HttpWebRequest)WebRequest.Create(url);
+                request.Method = "GET";
+                request.Timeout = timeout;
+                if (!string.IsNullOrEmpty(contentType))
+                {
+                    request.ContentType = contentType;
+                }
+                using (var response = (HttpWebResponse)request.GetResponse())
+                using (var reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+                {
+                    return new JsonResultAgent { IsSucceed = true, JObject = JObject.Parse(reader.ReadToEnd()) };
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Error("HttpGet " + url, ex);
+                return new JsonResultAgent { IsSucceed = false };
+            }
+        }
     }
 }

@@ -13,5 +13,18 @@ namespace Quanevel.Common.Network
         public bool IsSucceed { get; set; }
 
         public JObject JObject { get; set; }
+
+        /// <summary>
+        /// The answer's "data" as T; default when the request failed or carries no data.
+        /// </summary>
+        public T GetData<T>()
+        {
+            JToken data = JObject == null ? null : JObject["data"];
+            if (data == null || data.Type == JTokenType.Null)
+            {
+                return default(T);
+            }
+            return data.ToObject<T>();
+        }
     }
 }

@@ -90,6 +90,7 @@ namespace Quanevel.Common.ToolCenter.Services
                 bool hasPost = false;
                 client.ServerMessage += (s, e) =>
                 {
+                    hasPost = true;
                     if (callback != null)
                     {
                         callback(e);
@@ -99,7 +100,6 @@ namespace Quanevel.Common.ToolCenter.Services
                 client.PushMessage(msg);
                 Log.Info(string.Format("通道:{0},消息发送收", pipeName));
                 client.WaitForDisconnection(1 * 1000 * 60);
-                // hasPost is never set in this overload, so it always returns false.
                 return hasPost;
             }
             else

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using System.Diagnostics;
 using Quanevel.Common.Utility;
+using Logger = Quanevel.Common.Utility.Logger;
 using Quanevel.Common.ToolCenter.Models;
 using Quanevel.Common.Controls;
 using Microsoft.Win32;

@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Quanevel.Common.Utility;
+using Logger = Quanevel.Common.Utility.Logger;
 
 namespace Quanevel.Common.ToolCenter.Tools
 {

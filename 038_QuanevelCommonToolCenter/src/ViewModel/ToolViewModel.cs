@@ -1,6 +1,5 @@
 using Quanevel.Common.Business.ViewModel;
 using Quanevel.Common.NetTask;
-using Quanevel.Common.Controls.Extensions;
 using Quanevel.Common.ToolCenter.Models;
 
 namespace Quanevel.Common.ToolCenter.ViewModel

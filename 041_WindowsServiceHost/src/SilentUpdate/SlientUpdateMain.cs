@@ -10,7 +10,7 @@ using System.ServiceModel;
 using System.Timers;
 using ICSharpCode.SharpZipLib.Zip;
 using Quanevel.Common.VersionInfo;
-using WindowsServiceHost.DownLoad;
+using Quanevel.Common.NetTask;
 using Timer = System.Timers.Timer;
 
 namespace WindowsServiceHost.SilentUpdate

@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Threading;
 
 
-namespace WindowsServiceHost
+namespace Quanevel.Common.NetTask
 {
     /// <summary>
     /// Holds the Dispatcher that task code posts UI work to, shared through Instance.

@@ -15,9 +15,9 @@ using System.Security.Principal;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
-using WindowsServiceHost.SilentUpdate;
+using Quanevel.Common.Utility.Logger;
 
-namespace   WindowsServiceHost.DownLoad
+namespace   Quanevel.Common.NetTask
 {
     /// <summary>
     /// 下载任务
@@ -129,6 +129,8 @@ namespace   WindowsServiceHost.DownLoad
         }
 
         public bool IsHideMyRecord { get; set; }
+
+        public bool IsShowMyRecord { get; set; }
 
         public long FileSize
         {
@@ -378,7 +380,7 @@ namespace   WindowsServiceHost.DownLoad
                         }
                         catch (Exception ex)
                         {
-                            Log1.Error("取消下载删除文件异常：", ex);
+                            Log.Error("取消下载删除文件异常：", ex);
                         }
                     }
                     var root = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
@@ -393,7 +395,7 @@ namespace   WindowsServiceHost.DownLoad
                         }
                         catch (Exception ex)
                         {
-                            Log1.Error("取消下载删除序列化文件异常：", ex);
+                            Log.Error("取消下载删除序列化文件异常：", ex);
                         }
                     }
                 });
@@ -401,7 +403,7 @@ namespace   WindowsServiceHost.DownLoad
             }
             catch (Exception ex)
             {
-                Log1.Error("取消下载删除文件异常：" + ex.Message);
+                Log.Error("取消下载删除文件异常：" + ex.Message);
             }
 
         }
@@ -424,7 +426,7 @@ namespace   WindowsServiceHost.DownLoad
                     if (response.ContentLength <= 0)
                     {
                         resultInfo.FileSize = InnerInfo.FileSize;
-                        Log1.Info(string.Format("CMS接口返回的文件大小为{0}", response.ContentLength));
+                        Log.Info(string.Format("CMS接口返回的文件大小为{0}", response.ContentLength));
                     }
                     else
                     {
@@ -528,7 +530,7 @@ namespace   WindowsServiceHost.DownLoad
                     }
                     catch (Exception ex)
                     {
-                        Log1.Error("删除下载文件出错", ex);
+                        Log.Error("删除下载文件出错", ex);
                     }
                 }
                 #endregion
@@ -550,7 +552,7 @@ namespace   WindowsServiceHost.DownLoad
                         {
                             if (errCount++ < 5)
                             {
-                                Log1.Error("创建下载文件失败，重试！\r\n" + InnerInfo.Url, ex);
+                                Log.Error("创建下载文件失败，重试！\r\n" + InnerInfo.Url, ex);
                                 Thread.Sleep(2000);
                             }
                             else
@@ -603,7 +605,7 @@ namespace   WindowsServiceHost.DownLoad
             }
             catch (Exception ex)
             {
-                Log1.Error("下载失败!" + InnerInfo.Url, ex);
+                Log.Error("下载失败!" + InnerInfo.Url, ex);
                 LastError = ex;
                 State = TaskState.Error;
                 OnNetError();
@@ -796,7 +798,7 @@ namespace   WindowsServiceHost.DownLoad
                                         {
                                             if (InnerInfo.DownloadFileInfo.LastFileLength > InnerInfo.DownloadFileInfo.FileSize - 100)
                                             {
-                                                Log1.Info("断点下载异常:" + ex.Message);
+                                                Log.Info("断点下载异常:" + ex.Message);
                                                 stream.Close();
                                                 response.Close();
                                                 return true;
@@ -861,12 +863,12 @@ namespace   WindowsServiceHost.DownLoad
                     if (_IsBaiDuYunDownload && InnerInfo.IsOnLine &&
                         InnerInfo.DownloadFileInfo.LastFileLength > InnerInfo.DownloadFileInfo.FileSize - 100)
                     {
-                        Log1.Info("断点下载报错:" + ex.Message);
+                        Log.Info("断点下载报错:" + ex.Message);
                         return true;
                     }
                     if (errCount++ < 5)
                     {
-                        Log1.Error("下载文件失败，重试！\r\n" + InnerInfo.Url, ex);
+                        Log.Error("下载文件失败，重试！\r\n" + InnerInfo.Url, ex);
                         Thread.Sleep(5000);
                     }
                     else

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
-namespace WindowsServiceHost
+namespace Quanevel.Common.NetTask
 {
     /// <summary>
     /// A running network task. Implementations raise PropertyChanged for bindable members and the
@@ -50,9 +50,16 @@ namespace WindowsServiceHost
     public enum TaskState
     {
         Working = 4,
+        Ending = 5,
         Paused = 6,
         Ended = 7,
         Error = 8,
-        NoNetwork = 9
+        NoNetwork = 9,
+        // Names the tool center and the main program read for the same states.
+        Running = Working,
+        Loading = Working,
+        Completed = Ended,
+        Finished = Ended,
+        NetError = NoNetwork
     }
 }

@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace WindowsServiceHost
+namespace Quanevel.Common.NetTask
 {
-    public class DownloadManager : TransportManager<DownLoad.Downloader, DownloadManager>
+    public class DownloadManager : TransportManager<Downloader, DownloadManager>
     {
 
         public void RemoveTask(string ID)
         {
             // Takes the first task with a matching Id; if none matches, nothing happens.
-            DownLoad.Downloader info = TaskList.Where(f => f.Id == ID).FirstOrDefault();
+            Downloader info = TaskList.Where(f => f.Id == ID).FirstOrDefault();
             if (info != null)
             {
                 Remove(info);
@@ -31,7 +31,7 @@ namespace WindowsServiceHost
         /// <summary>
         /// Saves the current state of every task, ended ones included, for a later RestoreInfoList.
         /// </summary>
-        public List<DownLoad.DownloadInfo> GetInfoList()
+        public List<DownloadInfo> GetInfoList()
         {
             lock (lockObj)
             {
@@ -39,7 +39,7 @@ namespace WindowsServiceHost
             }
         }
 
-        public void RestoreInfoList(List<DownLoad.DownloadInfo> list)
+        public void RestoreInfoList(List<DownloadInfo> list)
         {
             // Restoring replaces every current task; a null list leaves the manager empty.
             Clear();
@@ -47,7 +47,7 @@ namespace WindowsServiceHost
             {
                 foreach (var item in list)
                 {
-                    var task = item.CreateTask() as DownLoad.Downloader;
+                    var task = item.CreateTask() as Downloader;
                     task.IsHideMyRecord = item.IsHideMyRecord;
                     // Restored tasks are added paused; they begin only on StartAll or an explicit
                     // Start.

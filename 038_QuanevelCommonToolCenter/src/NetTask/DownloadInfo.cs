@@ -3,7 +3,7 @@ using System;
 using System.IO;
 
 
-namespace WindowsServiceHost.DownLoad
+namespace Quanevel.Common.NetTask
 {
     public class DownloadInfo : ITaskInfo
     {
@@ -60,6 +60,7 @@ namespace WindowsServiceHost.DownLoad
         public string MainTempDir { get; set; }
         public string CoursewareTempDir { get; set; }
         public bool IsHideMyRecord { get; set; }
+        public bool IsShowMyRecord { get; set; }
 
 
         /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-namespace WindowsServiceHost
+namespace Quanevel.Common.NetTask
 {
     /// <summary>
     /// T2 is the derived manager type itself, so Instance returns the concrete subclass, for

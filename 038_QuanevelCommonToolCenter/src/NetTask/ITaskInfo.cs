@@ -1,4 +1,4 @@
-namespace WindowsServiceHost
+namespace Quanevel.Common.NetTask
 {
     /// <summary>
     /// CreateTask builds the runnable task, and Completed runs once that task finishes.

@@ -1,0 +1,12 @@
+using Newtonsoft.Json;
+
+namespace Quanevel.Common.Utility
+{
+    public static class JsonHelper
+    {
+        public static string Serialize(object obj)
+        {
+            return JsonConvert.SerializeObject(obj);
+        }
+    }
+}
