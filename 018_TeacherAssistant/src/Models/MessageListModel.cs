@@ -1,4 +1,3 @@
-using TeacherAssistant.Service;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 

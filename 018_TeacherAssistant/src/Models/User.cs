@@ -4,9 +4,7 @@ using System.Collections.ObjectModel;
 using Newtonsoft.Json;
 using Quanevel.Common.Business.ViewModel;
 using Quanevel.Common.Data.Interface;
-using TeacherAssistant.Helpers;
 using TeacherAssistant.Services;
-using TeacherAssistant.ViewModel;
 
 namespace TeacherAssistant.Models
 {

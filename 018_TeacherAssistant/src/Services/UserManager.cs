@@ -31,7 +31,6 @@ using System.Web.Security;
 using System.Windows.Threading;
 using TeacherAssistant.OpenAuth;
 using TeacherAssistant.Modules;
-using TeacherAssistant.Modules.PreLearning;
 
 namespace TeacherAssistant.Services
 {

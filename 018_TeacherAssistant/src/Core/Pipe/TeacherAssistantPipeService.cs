@@ -29,6 +29,14 @@ namespace TeacherAssistant.Core.Pipe
         /// </summary>
         Dictionary<int, NamedPipeConnection<PipeMessage, PipeMessage>> NamedPipeConnectionDict = null;
 
+        public TeacherAssistantPipeService()
+            : base(TeacherAssistantPipeName)
+        {
+            NamedPipeConnectionDict = new Dictionary<int, NamedPipeConnection<PipeMessage, PipeMessage>>();
+            ClientConnected += TeacherAssistantPipeServer_ClientConnected;
+            ClientDisconnected += TeacherAssistantPipeServer_ClientDisconnected;
+        }
+
 
 
         /// <summary>

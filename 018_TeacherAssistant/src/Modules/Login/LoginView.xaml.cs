@@ -14,7 +14,6 @@ using TeacherAssistant.Services;
 using Quanevel.Common.Authorization;
 using Quanevel.Common.Controls;
 using Quanevel.Common.ManageUserBehavior;
-using Quanevel.Common.ToolCenter.Common;
 using Quanevel.Common.Utility;
 using Button = System.Windows.Controls.Button;
 using ListViewItem = System.Windows.Controls.ListViewItem;

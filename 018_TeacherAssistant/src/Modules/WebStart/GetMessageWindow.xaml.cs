@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
-using TeacherAssistant.Utils;
 using Quanevel.Common.Utility.Logger;
 using System.Windows.Controls;
 

@@ -19,7 +19,7 @@ using TeacherAssistant.Models;
 using TeacherAssistant.Modules.Beike;
 using TeacherAssistant.Modules.Classroom;
 using TeacherAssistant.Modules.Login;
-using TeacherAssistant.Modules.PreLearning;
+//using TeacherAssistant.Modules.PreLearning;
 using TeacherAssistant.OpenAuth;
 using TeacherAssistant.Services;
 using Quanevel.Common.Business;

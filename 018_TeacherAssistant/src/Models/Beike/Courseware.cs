@@ -1,0 +1,20 @@
+using System;
+
+namespace TeacherAssistant.Models.Beike
+{
+    /// <summary>
+    /// A courseware of the platform (its members come with the Beike module).
+    /// </summary>
+    [Serializable]
+    public class Courseware
+    {
+    }
+
+    /// <summary>
+    /// The local copy of a courseware.
+    /// </summary>
+    [Serializable]
+    public class LocalCourseware
+    {
+    }
+}

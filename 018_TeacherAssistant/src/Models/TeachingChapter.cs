@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace TeacherAssistant.Models
+{
+    /// <summary>
+    /// A node of a textbook's tree: the textbook itself (root, ParentId empty) or a chapter.
+    /// </summary>
+    [Serializable]
+    public class TeachingChapter
+    {
+        public string Id { get; set; }
+        public string ParentId { get; set; }
+        public string ChapterId { get; set; }
+        public string ObjectName { get; set; }
+        public string TextbookId { get; set; }
+        public string TextbookName { get; set; }
+        public string BookId { get; set; }
+        public string GradeId { get; set; }
+        public string SubjectId { get; set; }
+        public string SubjectName { get; set; }
+        public string EditionId { get; set; }
+        public string EditionName { get; set; }
+        public string VolumeId { get; set; }
+        public string VolumeName { get; set; }
+        public string PeriodId { get; set; }
+        public bool IsExpanded { get; set; }
+        public List<TeachingChapter> Children { get; set; }
+    }
+
+    /// <summary>
+    /// A class the teacher teaches, with its students.
+    /// </summary>
+    [Serializable]
+    public class Class
+    {
+        public string ClassId { get; set; }
+        public string ClassName { get; set; }
+        public List<Student> StudentList { get; set; }
+    }
+
+    [Serializable]
+    public class Student
+    {
+        public string StudentId { get; set; }
+        public string StudentName { get; set; }
+    }
+
+    [Serializable]
+    public class Group
+    {
+        public string GroupId { get; set; }
+        public string GroupName { get; set; }
+    }
+}
