@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows;
+using Quanevel.Common.ManageMyResource;
 using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Data;
 using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Model;
 using TeacherAssistant.Plugins;
@@ -25,9 +26,29 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
 
         #region 构造函数
 
+        private static DownloaderManager _instance;
+        private static readonly object InstanceLock = new object();
+
+        /// <summary>
+        /// The one download queue of the process; the first use restores the saved downloads of the
+        /// current user.
+        /// </summary>
+        public static DownloaderManager Instance
+        {
+            get
+            {
+                lock (InstanceLock)
+                {
+                    return _instance ?? (_instance = new DownloaderManager());
+                }
+            }
+        }
+
         private DownloaderManager()
         {
             MaxLoadingNumber = 5;
+            OrmSys.OrmSynchronize<LoaderInfo>();
+            InitLoaders();
             // Fires Frequency on a thread-pool thread once a second, starting one second after
             // construction.
             _timer = new System.Threading.Timer(Frequency, null, 1000, 1000); 
@@ -532,6 +553,7 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
                 // Runs outside the write lock so that a freed slot can be filled by the oldest
                 // waiting item.
                 StartLoading();
+                OnDeleteDownLoader(simple);
             }
             return result;
         }
@@ -554,8 +576,12 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
         /// <param name="simple"></param>
         public void RomoveSimpleDownloaderAndFile(SimpleDownloader simple)
         {
-            
-
+            if (simple != null)
+            {
+                RomoveSimpleDownloader(simple);
+                DeleteFile(simple);
+                simple.Cancel();
+            }
         }
 
 

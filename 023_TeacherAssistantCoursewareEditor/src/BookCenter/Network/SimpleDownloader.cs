@@ -142,7 +142,7 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
                     case Status.Prepare:
                     case Status.Loading:
                     case Status.WaitForLoading:
-                        _state = TaskState.Started;
+                        _state = TaskState.Working;
                         break;
                     case Status.Init:
                     case Status.Pause:
@@ -160,12 +160,12 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
             }
         }
         /// <summary>
-        /// Started is a no-op. Paused queues the download as WaitForLoading. Completed or Error
+        /// Working is a no-op. Paused queues the download as WaitForLoading. Completed or Error
         /// restart it through base.Start.
         /// </summary>
         public void Start()
         {
-            if (State == TaskState.Started)
+            if (State == TaskState.Working)
             {
                 return;
             }
@@ -432,7 +432,7 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
                 }
                 catch (Exception ex)
                 {
-                    Logger.Log.Error(ex);
+                    CommonUtils.Logger.Log.Error(ex);
                 }
                 if (document == null)
                 {
@@ -601,6 +601,21 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
             };
             _info.Add();
             LoaderExtent.SetUserId(this, user);
+        }
+
+        /// <summary>
+        /// 从下载记录恢复一个下载对象（进度从 .dlg 文件恢复）
+        /// </summary>
+        /// <param name="info">DOWNLOAD 表中的记录</param>
+        public SimpleDownloader(LoaderInfo info)
+            : base(info.Url, info.Path, info.Segment, new List<Segment>(),
+                info.Fs.HasValue ? new RemoteFileInfo { Url = info.Url, MimeType = info.Mt, AcceptRanges = info.Ar.GetValueOrDefault(), FileSize = info.Fs.Value, LastModified = info.Lm.GetValueOrDefault() } : null, null)
+        {
+            _pkid = info.Glid;
+            _createTime = info.MapTime;
+            _info = info;
+            LoaderExtent.SetUserId(this, info.UserId);
+            InitSegments();
         }
 
         public virtual void RaisePropertyChanged(string propertyName)

@@ -12,6 +12,7 @@ using TeacherAssistant.CoursewareEditor.BookReader.ImgReader;
 using TeacherAssistant.CoursewareEditor.BookReader.PdfReader.Model;
 using TeacherAssistant.CoursewareEditor.BookReader.ScreenShot;
 using Quanevel.Common.ManageUserBehavior;
+using Quanevel.Common.ManageMyResource;
 using System.Threading;
 using TeacherAssistant.CoursewareEditor.BookReader.Reader;
 using System.Windows;
@@ -1316,9 +1317,10 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.VideModel
                 }
 
                 var domain = ConfigurationManager.AppSettings["BZHTDomain"];
-                if (domain != "http://pages.example:21215")
+                var pagesDomain = ConfigurationManager.AppSettings["BookPagesDomain"];
+                if (domain != pagesDomain)
                 {
-                    domain = "http://pages.example:21215";
+                    domain = pagesDomain;
                 }
                 var url = domain + "/" + UrlHead + "/" + pageNo + "/" + pageNo + ".jpg";
                 using (var client = new WebClient())
