@@ -892,7 +892,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
             // Group bounds and rate lists are rebuilt only once no mouse action is in progress.
             // During a drag the rates stay as they were, so repeated resizes scale from the same
             // ratios.
-            if (change && designerCanvas.mouseState == mouseAction.Normal)
+            if (change && designerCanvas.mouseState == MouseState.Normal)
             {
                 GroupService.RefreashGroupItem(thisDesignerItem, designerCanvas);
                 GroupService.RefreashGroupScaleList(thisDesignerItem, designerCanvas);

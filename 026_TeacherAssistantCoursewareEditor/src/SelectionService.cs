@@ -41,7 +41,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
             // ClearSelection goes through the CurrentSelection getter, so the backing list exists
             // before the field is used directly below.
             ClearSelection();
-            if (designerCanvas.DisplayMode == DisplayModeType.PPTMode)
+            if (designerCanvas.DisplayMode == DisplayMode.Design)
             {
                 currentSelection.AddRange(designerCanvas.Children.OfType<ISelectable>());
                 // Every selectable child is listed, but only top-level items get IsSelected set.

@@ -6,19 +6,16 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Xml.Linq;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation;
-using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Managers;
 using TeacherAssistant.CoursewareEditor.Interface;
 using TeacherAssistant.CoursewareEditor.Model;
-using TeacherAssistant.CoursewareEditor.Model.EditorCanvas;
 using TeacherAssistant.CoursewareEditor.Model.Shape;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using Quanevel.Common.ManageUserBehavior;
-using Quanevel.Common.ManageUserBehavior.BLL;
 using System.Collections;
-using TeacherAssistant.CoursewareEditor.RichEditorBox;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.Core.Model;
 using TeacherAssistant.CoursewareEditor.Model.RichEditorBox;
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 
 
 

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Windows.Media.Imaging;
 using TeacherAssistant.CoursewareEditor.PlateControls.Model;
 
-namespace TeacherAssistant.CoursewareEditor.Model
+namespace TeacherAssistant.CoursewareEditor.Model.PlateTemplate
 {
     /// <summary>
     /// 版式模板

@@ -24,6 +24,17 @@ namespace TeacherAssistant.CoursewareEditor.Model
         /// <summary>
         /// 编辑操作
         /// </summary>
-        ActionControl
+        ActionControl,
+        // The names the pushing layers and the editor's undo manager use for the same reasons:
+        // model values (ModelStack), canvas edits (UndoRedo), element actions (UndoRedoControl)
+        // and page-level actions (UndoRedoControl page list).
+        ModelCommandUndoRedo = ValueChanged,
+        CanvasCommandUndoRedo = DoAction,
+        Undo = DoAction,
+        TEXTBOXCHANGE = TextBoxControl,
+        ProjectDataUndoRedo = PageManage,
+        UndoRedoPageMethod = PageManage,
+        DeleteItemCommandUndoRedo = ActionControl,
+        UndoRedoEventMethod = ActionControl
     }
 }

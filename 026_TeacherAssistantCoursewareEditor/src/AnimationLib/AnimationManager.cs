@@ -309,7 +309,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib
                             #region 准备串行动画
 
                             //查找动画开始方式为“与上动画同时进行”的动画
-                            if (_animationList[i].AnimationStartType == AnimatioanEnum.StartType.OnClick && !isContinuousPlay)//操作方式为按鼠标点击时才启动串行列
+                            if (_animationList[i].AnimationStartType == AnimatioanEnum.StartType.Click && !isContinuousPlay)//操作方式为按鼠标点击时才启动串行列
                             {
                                 //串行列1
                                 var serAni = new SeriesAnimations();
@@ -366,7 +366,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib
                                     }
 
                                 }
-                                else if (_animationList[i].AnimationStartType == AnimatioanEnum.StartType.AfterLast || (_animationList[i].AnimationStartType == AnimatioanEnum.StartType.OnClick && isContinuousPlay))
+                                else if (_animationList[i].AnimationStartType == AnimatioanEnum.StartType.AfterLast || (_animationList[i].AnimationStartType == AnimatioanEnum.StartType.Click && isContinuousPlay))
                                 {
                                     _animationList[i].StartTime = _totalTime;
                                     _totalTime += _animationList[i].Duration.TotalMilliseconds + _animationList[i].Delay.TotalMilliseconds;
@@ -402,7 +402,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib
                 {
                     // Playback starts at once unless the first series waits for a click.
                     // Continuous play always starts at once.
-                    if (_serAnimationsList[0].AnimationList[0].AnimationStartType != AnimatioanEnum.StartType.OnClick || isContinuousPlay)
+                    if (_serAnimationsList[0].AnimationList[0].AnimationStartType != AnimatioanEnum.StartType.Click || isContinuousPlay)
                     {
                         BeginAnimation();
                     }

@@ -7,7 +7,6 @@ using System;
 using System.Windows.Markup;
 using System.Windows.Input;
 using TeacherAssistant.CoursewareEditor.PageManager;
-using TeacherAssistant.CoursewareEditor.Core.AnimationLib.View;
 using System.Windows.Media;
 using TeacherAssistant.CoursewareEditor.Core.Model;
 using TeacherAssistant.CoursewareEditor.CommonUtils;

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Resources;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
-using TeacherAssistant.CoursewareEditor.Core.Util;
 
 namespace TeacherAssistant.CoursewareEditor.Core.Controls
 {

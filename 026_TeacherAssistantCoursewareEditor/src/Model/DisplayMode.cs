@@ -12,6 +12,12 @@ namespace TeacherAssistant.CoursewareEditor.Core.Model
         /// <summary>
         /// 播放状态
         /// </summary>
-        Play
+        Play,
+        // Other names the editor parts use: editing is the design state, presenting and preview
+        // are the play state.
+        Edit = Design,
+        Editing = Design,
+        Presenting = Play,
+        Preview = Play
     }
 }

@@ -10,6 +10,8 @@ namespace TeacherAssistant.CoursewareEditor.Core.Model
         /// </summary>
         Normal,//Normal状态
         Shape,//点击出图形
-        Press//鼠标按下
+        Press,//鼠标按下
+        // The press of a resize thumb: the element's size is being changed.
+        SizeChanged = Press
     };
 }

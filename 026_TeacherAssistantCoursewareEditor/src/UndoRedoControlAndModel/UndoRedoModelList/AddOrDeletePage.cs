@@ -41,6 +41,14 @@ namespace TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel.UndoRed
         /// Undo passes OldPageIndex as the position and NewPageIndex as the extra index, and the
         /// delegate overwrites NewPageIndex through the out parameter.
         /// </summary>
+        /// <summary>
+        /// Sets the model to the newest data of this record, as Redo does.
+        /// </summary>
+        public override void SetChange()
+        {
+            Redo();
+        }
+
         public override void Undo()
         {
             if (UndoOperatePage != null)

@@ -19,6 +19,14 @@ namespace TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel.UndoRed
 		/// All four animation settings are restored together so animation, delay, delay flag and
 		/// click flag stay in step on every page.
 		/// </summary>
+		/// <summary>
+		/// Sets the model to the newest data of this record, as Redo does.
+		/// </summary>
+		public override void SetChange()
+		{
+		    Redo();
+		}
+
 		public override void Undo()
 		{
 			foreach (ChangPageAnimationModel item in PageList)

@@ -71,6 +71,14 @@ namespace TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel.UndoRed
 		/// Thumbnails are rebuilt once for the whole course after all pages have changed, not once
 		/// per page.
 		/// </summary>
+		/// <summary>
+		/// Sets the model to the newest data of this record, as Redo does.
+		/// </summary>
+		public override void SetChange()
+		{
+		    Redo();
+		}
+
 		public override void Undo()
 		{
 			foreach (var item in ChangePageList)

@@ -146,6 +146,14 @@ namespace TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel.UndoRed
 			set { _newBackgroundType = value; }
 		}
 
+		/// <summary>
+		/// Sets the model to the newest data of this record, as Redo does.
+		/// </summary>
+		public override void SetChange()
+		{
+		    Redo();
+		}
+
 		public override void Undo()
 		{
 			ChangeCurrentPageBackground(this.OldBackgroundType, this.OldBrush, this.OldImagePath);

@@ -60,6 +60,14 @@ namespace TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel.UndoRed
 		/// Old items are removed before new ones are added. The Contains checks stop an item from
 		/// being added twice or removed when absent.
 		/// </summary>
+		/// <summary>
+		/// Sets the model to the newest data of this record, as Redo does.
+		/// </summary>
+		public override void SetChange()
+		{
+		    Redo();
+		}
+
 		public override void Undo()
 		{
 			if (CurrentPage != null)

@@ -49,6 +49,14 @@ namespace TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel.UndoRed
 		/// <summary>
 		/// A null old style means there is nothing to restore, so Undo does nothing.
 		/// </summary>
+		/// <summary>
+		/// Sets the model to the newest data of this record, as Redo does.
+		/// </summary>
+		public override void SetChange()
+		{
+		    Redo();
+		}
+
 		public override void Undo()
 		{
 			if (SetDataProperty != null && Data!=null && OldItemModel!=null)

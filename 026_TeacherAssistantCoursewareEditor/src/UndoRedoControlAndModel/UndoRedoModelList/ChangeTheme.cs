@@ -34,6 +34,14 @@ namespace TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel.UndoRed
 		/// <summary>
 		/// The arguments are swapped for undo: leave NewTheme and go to OldTheme.
 		/// </summary>
+		/// <summary>
+		/// Sets the model to the newest data of this record, as Redo does.
+		/// </summary>
+		public override void SetChange()
+		{
+		    Redo();
+		}
+
 		public override void Undo()
 		{
 			if (ChangeThemeMethod != null)

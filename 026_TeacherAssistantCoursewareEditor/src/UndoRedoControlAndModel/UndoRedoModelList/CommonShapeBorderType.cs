@@ -83,6 +83,14 @@ namespace TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel.UndoRed
 			}
 		}
 
+		/// <summary>
+		/// Sets the model to the newest data of this record, as Redo does.
+		/// </summary>
+		public override void SetChange()
+		{
+		    Redo();
+		}
+
 		public override void Undo()
 		{
 			SetShapeBorderType(CommonShapeModel, OldBorderType);

@@ -89,6 +89,14 @@ namespace TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel.UndoRed
         /// Undo and Redo only reapply a stored code, so both directions can be run any number of
         /// times with the same result.
         /// </summary>
+        /// <summary>
+        /// Sets the model to the newest data of this record, as Redo does.
+        /// </summary>
+        public override void SetChange()
+        {
+            Redo();
+        }
+
         public override void Undo()
         {
             SetLineBorderType(this.LineModel, this.OldBorderType);

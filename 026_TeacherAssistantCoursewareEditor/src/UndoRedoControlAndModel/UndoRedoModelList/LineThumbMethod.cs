@@ -39,6 +39,14 @@ namespace TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel.UndoRed
         /// <summary>
         /// 撤销
         /// </summary>
+        /// <summary>
+        /// Sets the model to the newest data of this record, as Redo does.
+        /// </summary>
+        public override void SetChange()
+        {
+            Redo();
+        }
+
         public override void Undo()
         {
             if (ChangeLineStatus != null)

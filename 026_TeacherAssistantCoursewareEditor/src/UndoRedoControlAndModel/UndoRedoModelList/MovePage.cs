@@ -24,6 +24,14 @@ namespace TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel.UndoRed
         /// </summary>
         public MovePageMethod CoursewareMovePage;
 
+        /// <summary>
+        /// Sets the model to the newest data of this record, as Redo does.
+        /// </summary>
+        public override void SetChange()
+        {
+            Redo();
+        }
+
         public override void Undo()
         {
             if (CoursewareMovePage != null)

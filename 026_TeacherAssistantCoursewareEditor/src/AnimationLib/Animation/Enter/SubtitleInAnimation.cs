@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Xml;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Enum;
 using System.Xml.Serialization;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.EffectOptions;

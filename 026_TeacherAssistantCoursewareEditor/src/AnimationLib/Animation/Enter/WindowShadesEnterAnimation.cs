@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Xml;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Enum;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.EffectOptions;
 using System.Xml.Serialization;

@@ -11,7 +11,6 @@ using System.Windows.Media.Animation;
 
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Enum;
-using TeacherAssistant.CoursewareEditor.Core.AnimationLib.CustomControl;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.EffectOptions;
 
 namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Quit

@@ -142,9 +142,9 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Stress
                 // Path inside the Grid's first Border. Line reads the Stroke of the Canvas's first
                 // Path. TextEditor reads the Grid background. Any other type keeps whatever
                 // _oldBrush held before.
-                if (_uiControl is Controls.DesignerItem)
+                if (_uiControl is DesignerItem)
                 {
-                    Controls.DesignerItem uiElement = _uiControl as Controls.DesignerItem;
+                    DesignerItem uiElement = _uiControl as DesignerItem;
                     switch (uiElement.ChildTypeExtend)
                     {
                         case Model.DesignerItemType.Shape:

@@ -101,9 +101,9 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Stress
         /// </summary>
         private void SetParameters()
         {
-            if (_uiControl != null && _uiControl is Controls.DesignerItem)
+            if (_uiControl != null && _uiControl is DesignerItem)
             {
-                Controls.DesignerItem uiElement = _uiControl as Controls.DesignerItem;
+                DesignerItem uiElement = _uiControl as DesignerItem;
                 switch (uiElement.ChildTypeExtend)
                 {
                     case Model.DesignerItemType.Shape:

@@ -7,12 +7,10 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Xml.Serialization;
-using TeacherAssistant.Common.Utils;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Enum;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Interface;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Themes;
 using TeacherAssistant.CoursewareEditor.Core.Model;
-using TeacherAssistant.CoursewareEditor.Services;
 
 namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Stress
 {

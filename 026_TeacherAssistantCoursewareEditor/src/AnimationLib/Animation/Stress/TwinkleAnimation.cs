@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media.Animation;
 using System.Xml.Serialization;
-using TeacherAssistant.Common.Utils;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Enum;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Themes;
 

@@ -14,6 +14,7 @@ using TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel;
 using System.Xml.Linq;
 using TeacherAssistant.CoursewareEditor.Interface;
 using TeacherAssistant.CoursewareEditor.Core;
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 
 namespace TeacherAssistant.CoursewareEditor.PageManager
 {

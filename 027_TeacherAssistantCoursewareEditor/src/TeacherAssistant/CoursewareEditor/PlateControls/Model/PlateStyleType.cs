@@ -17,6 +17,28 @@ namespace TeacherAssistant.CoursewareEditor.PlateControls.Model
         PageStyle4 = 6,
         PageStyle5 = 4,
         PageStyle6 = 5,
-        PageStyle7 = 7
+        PageStyle7 = 7,
+        // The same styles under the names the page-style menu uses (in the order of its images,
+        // NoBackGround being the plain page) and the layout names of the plate factory (value - 1 is
+        // the index in ThemePlateDefaultValue.TemplateTypeList).
+        NoBackGround = PageStyle0,
+        First = 1,
+        Second = 2,
+        Third = 3,
+        Fourth = 4,
+        Fifth = 5,
+        Sixth = 6,
+        Seventh = 7,
+        SubTitle = 1,
+        TitleContent = 2,
+        TitleWithImage = 3,
+        ContentWithMedia = 4,
+        ThreeImage = 5,
+        TitleWithVideo = 6,
+        TitleWithVideoAndContent = 7,
+        // Page masters the editor sets on new pages and compares against; they name no template style.
+        ContentLayout = 10,
+        InstructionLayout = 11,
+        主屏 = 12
     }
 }

@@ -1,0 +1,10 @@
+namespace TeacherAssistant.CoursewareEditor.Interface
+{
+    /// <summary>
+    /// 元素大小改变时重新排版
+    /// </summary>
+    public interface ISizeChangedControl
+    {
+        void ControlSizeChanged();
+    }
+}

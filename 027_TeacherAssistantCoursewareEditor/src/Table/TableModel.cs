@@ -1,0 +1,9 @@
+namespace TeacherAssistant.CoursewareEditor.Model.Table
+{
+    /// <summary>
+    /// 表格数据
+    /// </summary>
+    public class TableModel
+    {
+    }
+}
