@@ -9,10 +9,17 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
     public class DelegateCommand<T> : ICommand
     {
         private readonly Action<T> execute;
+        private readonly Func<T, bool> canExecute;
 
         public DelegateCommand(Action<T> execute)
         {
             this.execute = execute;
+        }
+
+        public DelegateCommand(Action<T> execute, Func<T, bool> canExecute)
+        {
+            this.execute = execute;
+            this.canExecute = canExecute;
         }
 
         public event EventHandler CanExecuteChanged
@@ -23,7 +30,7 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
 
         public bool CanExecute(object parameter)
         {
-            return execute != null;
+            return execute != null && (canExecute == null || canExecute(parameter == null ? default(T) : (T)parameter));
         }
 
         public void Execute(object parameter)

@@ -19,7 +19,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
     /// 一页课件的设计画布：放置设计元素（<see cref="DesignerItem"/>），管理选择、动画、撤销记录，
     /// 处理拖放、移动和缩放的结束，以及页面保存时比较的上次记录
     /// </summary>
-    public class DesignerCanvas : Canvas
+    public partial class DesignerCanvas : Canvas
     {
         public delegate void DropItemDelegate(EventArgs e);
 

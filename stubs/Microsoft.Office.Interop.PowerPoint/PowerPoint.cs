@@ -26,8 +26,19 @@ namespace Microsoft.Office.Interop.PowerPoint
         Slides Slides { get; }
         PageSetup PageSetup { get; }
         MsoTriState Saved { get; set; }
+        SlideShowSettings SlideShowSettings { get; }
         void Close();
         void SaveAs(string FileName, PpSaveAsFileType FileFormat = PpSaveAsFileType.ppSaveAsDefault, MsoTriState EmbedTrueTypeFonts = MsoTriState.msoTriStateMixed);
+    }
+
+    public interface SlideShowSettings
+    {
+        SlideShowWindow Run();
+    }
+
+    public interface SlideShowWindow
+    {
+        void Activate();
     }
 
     public interface PageSetup

@@ -32,6 +32,7 @@ namespace Xilium.CefGlue.WPF
     public class WpfCefBrowser : ContentControl, IDisposable
     {
         private readonly CefBrowser browser = new CefBrowser();
+        private string lastUrl;
 
         public event LoadStartEventHandler LoadStart;
         public event LoadEndEventHandler LoadEnd;
@@ -47,6 +48,7 @@ namespace Xilium.CefGlue.WPF
         /// </summary>
         public void NavigateTo(string url)
         {
+            lastUrl = url;
             Content = "CefGlue stand-in: " + url;
             Dispatcher.BeginInvoke(new Action(() =>
             {
@@ -54,6 +56,14 @@ namespace Xilium.CefGlue.WPF
                 if (LoadStart != null) LoadStart(this, new LoadStartEventArgs(browser.GetMainFrame()));
                 if (LoadEnd != null) LoadEnd(this, new LoadEndEventArgs(browser.GetMainFrame()));
             }));
+        }
+
+        /// <summary>
+        /// Loads the current address again.
+        /// </summary>
+        public void Refresh()
+        {
+            if (lastUrl != null) NavigateTo(lastUrl);
         }
 
         public void ExecuteJavaScript(string code) { }

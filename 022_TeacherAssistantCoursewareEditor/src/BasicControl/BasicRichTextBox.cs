@@ -2,6 +2,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.BasicControl
 {
     using TeacherAssistant.CoursewareEditor.BasicElements;
     using TeacherAssistant.CoursewareEditor.BasicElements.Common;
+    using Utils = TeacherAssistant.CoursewareEditor.BasicElements.Common.Utils;
     using TeacherAssistant.CoursewareEditor.BasicElements.Link;
     using TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.ViewModel;
     using TeacherAssistant.CoursewareEditor.BasicElements.Shapes.ViewModel;
@@ -478,7 +479,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.BasicControl
                     // Runs in preview, before the deletion happens, so the list marker style and
                     // index of the current block are captured while they still exist.
                     // RefreashMarkerStyle uses them afterwards.
-                    RichTextBoxUtils.GetCurrentBlock(this, out lastStyle, out lastIndex);
+                    RichTextBoxUtils.GetCurrentBlock(this, ref lastStyle, ref lastIndex);
                     IsBackKey = true;
                 }
                 else

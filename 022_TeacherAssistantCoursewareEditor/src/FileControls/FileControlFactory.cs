@@ -13,20 +13,18 @@ using TeacherAssistant.CoursewareEditor.UIBaseLib.BusyLoadControl;
 using Microsoft.Win32;
 using System.IO;
 using System.Xml.Linq;
-using TeacherAssistant.CoursewareEditor.Core.InterFaceProvider;
 using TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.View;
 using TeacherAssistant.CoursewareEditor.Interface;
 using TeacherAssistant.CoursewareEditor.Model.FileControls;
 using TeacherAssistant.CoursewareEditor.UIBaseLib;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using System.Xml;
-using TeacherAssistant.CoursewareEditor.BasicElements.NBExperiment.Model;
 using TeacherAssistant.CoursewareEditor.BasicElements.NBExperiment.View;
 using TeacherAssistant.CoursewareEditor.BasicElements.PPT.View;
 using System.Windows.Threading;
 using System.Drawing;
-using TeacherAssistant.CoursewareEditor.BasicElements.BlackBoard.View;
 using TeacherAssistant.CoursewareEditor.BasicElements.FileControls.ViewModel;
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
 {
@@ -525,7 +523,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
             // DesignerCanvas. In that case the reading-mode Flash switch is skipped and
             // ParentDesignerCanvas is set to null.
             DesignerCanvas dc = VisualTreeHelper.GetParent(di) as DesignerCanvas;
-            if (DesignerItemType.Flash == dit && dc != null && dc.DisplayMode == DisplayMode.ReadingMode)
+            if (DesignerItemType.Flash == dit && dc != null && dc.DisplayMode == DisplayMode.Play)
             {
                 (ui as FlashDisplayer).SwitchStatus(false);
                 (ui as FlashDisplayer).Host1.Visibility = System.Windows.Visibility.Visible;
@@ -760,8 +758,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
         /// <returns></returns>
         public static IElementControl GetNetworkIElementControl(Courseware Course, Uri uri)
         {
-            // Network placeholders are created as CanNotDelete.
-            return new NetworkTempCtrl(Course, ViewModeType.CanNotDelete, null) { uri = uri };
+            // Network placeholders of saved pages are media downloads (source type 0).
+            return new NetworkTempCtrl(Course, 0, null) { uri = uri };
         }
     }
 }

@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
-using TeacherAssistant.CoursewareEditor.BasicElements.FileControls.PPT;
-using TeacherAssistant.CoursewareEditor.CommonUtils.PPT;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
 {

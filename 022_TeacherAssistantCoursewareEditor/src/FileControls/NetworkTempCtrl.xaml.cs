@@ -7,7 +7,6 @@ using TeacherAssistant.CoursewareEditor.UIBaseLib.BusyLoadControl;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using Quanevel.Common.NetTaskCore;
 using System.IO;
-using TeacherAssistant.CoursewareEditor.PageManager.UserAction;
 using TeacherAssistant.CoursewareEditor.Interface;
 using TeacherAssistant.CoursewareEditor.Core;
 using TeacherAssistant.CoursewareEditor.Core.Model;
@@ -16,13 +15,13 @@ using TeacherAssistant.CoursewareEditor.BasicElements.FileControls.ViewModel;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.Model.FileControls;
 using System.Xml.Linq;
-using TeacherAssistant.CoursewareEditor.BasicElements.Att.ResourceReference;
 using TeacherAssistant.CoursewareEditor.Model.ShowUserInfo;
 using Newtonsoft.Json.Linq;
 using System.IO.Compression;
 using System.Configuration;
 using Quanevel.Common.Network;
 using System.Threading;
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
 {
@@ -180,7 +179,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
                 }
 
                 if (downloader == null) { return; }
-                if (downloader.State == DownloaderState.Failed)
+                if (downloader.State == DownloaderState.Error)
                 {
                     progress.Visibility = Visibility.Collapsed;
                     tbkDownloadState.Visibility = Visibility.Visible;
@@ -319,7 +318,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
                             item.AllowedRotate = false;
                             item.Height = 120;
                             item.Width = 228;
-                            var sou = control as SoundDisplayer;
+                            var sou = control as VideoDisplayer;
                             if (sou != null)
                             {
                                 sou.ToolGrid.Visibility = Visibility.Visible;

@@ -15,7 +15,6 @@ using TeacherAssistant.CoursewareEditor.PageManager;
 using TeacherAssistant.CoursewareEditor.Interface;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.Core;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Resource;
 using System.Drawing;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls

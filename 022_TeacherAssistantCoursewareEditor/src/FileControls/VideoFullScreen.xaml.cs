@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Input;
-using TeacherAssistant.CoursewareEditor.FormulaEditor.TimeHelper;
 using TeacherAssistant.CoursewareEditor.BasicElements.FileControls.ViewModel;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using System.Windows.Threading;

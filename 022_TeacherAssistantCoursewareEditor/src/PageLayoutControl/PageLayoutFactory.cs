@@ -122,7 +122,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PageLayoutControl
             item.Content = plateControl;
 
             item.CanCopy = true;
-            if (plateControlType == PlateControlType.Image || plateControlType == PlateControlType.Video)
+            if (plateControlType == PlateControlType.Image || plateControlType == PlateControlType.Media)
             {
                 item.CreatePlateFile -= designerItem_CreatePlateFile;
                 item.CreatePlateFile += designerItem_CreatePlateFile;
@@ -132,7 +132,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PageLayoutControl
                     case PlateControlType.Image:
                         item.ChildTypeExtend = DesignerItemType.ImagePlateControl;
                         break;
-                    case PlateControlType.Video:
+                    case PlateControlType.Media:
 
                         item.AllowedRotate = false;
                         item.ChildTypeExtend = DesignerItemType.MoviePlateControl;
@@ -254,7 +254,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PageLayoutControl
                         designerCanvas.PlateControlInfo.FirstMovie = "";
                         if (item.Content is VideoDisplayer)
                         {
-                            SetUndoRedoInfo(designerCanvas, item, PlateControlType.Video);
+                            SetUndoRedoInfo(designerCanvas, item, PlateControlType.Media);
                         }
 
                         break;
@@ -617,7 +617,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PageLayoutControl
             {
                 item.ChildTypeExtend = DesignerItemType.ImagePlateControl;
             }
-            if (themePlateInfo.PlateType == PlateControlType.Video)
+            if (themePlateInfo.PlateType == PlateControlType.Media)
             {
                 item.ChildTypeExtend = DesignerItemType.MoviePlateControl;
             }
@@ -963,7 +963,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PageLayoutControl
             }
             else if (item.ChildTypeExtend == DesignerItemType.MoviePlateControl)
             {
-                itemInfo.PlateType = PlateControlType.Video;
+                itemInfo.PlateType = PlateControlType.Media;
             }
             return itemInfo;
         }
@@ -1045,7 +1045,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PageLayoutControl
                         }
                     }
                 }
-                else if (themePlateInfo.PlateType == PlateControlType.Video)
+                else if (themePlateInfo.PlateType == PlateControlType.Media)
                 {
                     if (_currentDesignerCavs.PlateControlInfo.FirstMovie != null && _currentDesignerCavs.PlateControlInfo.FirstMovie != "")
                     {

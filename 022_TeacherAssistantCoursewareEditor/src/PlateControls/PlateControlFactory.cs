@@ -8,9 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using TeacherAssistant.CoursewareEditor.Model.PlateControls;
 using System.Windows.Media.Imaging;
-using TeacherAssistant.CoursewareEditor.BasicElements.ItemTextBox;
 using TeacherAssistant.CoursewareEditor.Core;
-using TeacherAssistant.CoursewareEditor.BasicElements.TextBox;
 using System.Windows.Documents;
 using System.Windows.Media;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
@@ -86,9 +84,9 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls
             
             switch (themePlateInfo.PlateType)
             {
-                case PlateControlType.UI_PlateStartTitle:
-                case PlateControlType.UI_PlateEndTitle:
-                case PlateControlType.UI_PlateContent:
+                case PlateControlType.Title:
+                case PlateControlType.SubTitle:
+                case PlateControlType.Content:
                     plateTextControl = new PlateTextControl();
                     // Relies on the PlateTextControl grid order: child 0 is the hint box and child
                     // 1 is the editable box. HideWaterMark assumes the same order.
@@ -118,7 +116,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls
                     tr.ApplyPropertyValue(TextBlock.FontSizeProperty, themePlateInfo.TextFont.FontSize.ToString());
                     tr.ApplyPropertyValue(TextBlock.FontFamilyProperty, themePlateInfo.TextFont.FontFamily);
                     // 要点模板需要增加重点前缀
-                    if (themePlateInfo.PlateType == PlateControlType.UI_PlateContent)
+                    if (themePlateInfo.PlateType == PlateControlType.Content)
                     {
                         // Bullets are toggled while both boxes are still editable. Only after that
                         // is the hint box made read-only.
@@ -135,8 +133,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls
                     control.Content = plateTextControl;
                     textRTB.VerticalContentAlignment = richTextBox.VerticalContentAlignment = (VerticalAlignment)themePlateInfo.VerAlign;
                     break;
-                case PlateControlType.UI_PlateMultiPic:
-                case PlateControlType.UI_PlateMultiVideo:
+                case PlateControlType.Image:
+                case PlateControlType.Media:
                     // Picture and video plates show a tip and an icon chosen by the plate type's
                     // name. Other plate types leave Content unset.
                     plateFileControl = CreatePlateFileControl(themePlateInfo.PlateType.ToString(), plateControlText.controlTextList[themePlateInfo.PlateType]);

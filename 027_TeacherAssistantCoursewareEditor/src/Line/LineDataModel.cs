@@ -6,7 +6,7 @@ namespace TeacherAssistant.CoursewareEditor.Model.Line
     /// <summary>
     /// 线条数据：两个端点和线型
     /// </summary>
-    public class LineDataModel : ModelObject
+    public partial class LineDataModel : ModelObject
     {
         private double _point1X;
         private double _point1Y;

@@ -5,7 +5,7 @@ namespace TeacherAssistant.CoursewareEditor.Model.RichEditorBox
     /// <summary>
     /// 文本框元素的数据：样式
     /// </summary>
-    public class RTBTextDataModel : ObservableObject
+    public partial class RTBTextDataModel : ObservableObject
     {
         private StylesItemModel _stylesItemModel = new StylesItemModel();
 

@@ -6,7 +6,7 @@ namespace TeacherAssistant.CoursewareEditor.Model.Shape
     /// <summary>
     /// 形状数据：边框、填充和边框线型
     /// </summary>
-    public class CommonShapeDataModel : ModelObject
+    public partial class CommonShapeDataModel : ModelObject
     {
         private Brush _shapeStroke;
         private Brush _shapeFill;

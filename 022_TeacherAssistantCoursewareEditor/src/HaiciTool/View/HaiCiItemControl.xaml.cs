@@ -14,6 +14,7 @@ using Xilium.CefGlue.WPF;
 using Xilium.CefGlue;
 using Microsoft.Win32;
 using System.Web;
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElements.HaiCiTool.View
 {

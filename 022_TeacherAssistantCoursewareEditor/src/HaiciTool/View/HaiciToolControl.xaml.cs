@@ -5,6 +5,7 @@ using Microsoft.Win32;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.BasicElements.HaiciTool.ViewModel;
 using TeacherAssistant.CoursewareEditor.PageManager;
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElements.HaiCiTool.View
 {

@@ -10,7 +10,6 @@ using System.Xml;
 using TeacherAssistant.CoursewareEditor.BasicElements.FileControls;
 using TeacherAssistant.CoursewareEditor.BasicElements.HaiCiTool.View;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Encrypt;
 using TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 using TeacherAssistant.CoursewareEditor.Core;
 using TeacherAssistant.CoursewareEditor.Core.Model;

@@ -19,6 +19,7 @@ using TeacherAssistant.CoursewareEditor.UIBaseLib;
 using Window = System.Windows.Window;
 using TeacherAssistant.CoursewareEditor.BasicElements;
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
+using Quanevel.Common.Controls;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElements.PPT.View
 {
@@ -307,8 +308,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PPT.View
                 dialog.WindowStartupLocation = WindowStartupLocation.CenterScreen;
                 poweredByPPTPlugin = false;
 
-                DialogHelper.ShowDialog(this.FindVisualParent<Window>(),
-                    dialog, true);
+                DialogHelper.ShowDialog(Utils.FindVisualParent<Window>(this),
+                    dialog);
             }
             catch (Exception ex)
             {

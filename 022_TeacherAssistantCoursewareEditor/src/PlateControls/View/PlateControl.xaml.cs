@@ -15,6 +15,7 @@ using TeacherAssistant.CoursewareEditor.Core.Model;
 using TeacherAssistant.CoursewareEditor.Interface;
 using TeacherAssistant.CoursewareEditor.Model;
 using TeacherAssistant.CoursewareEditor.Model.PlateControls;
+using Utils = TeacherAssistant.CoursewareEditor.BasicElements.Common.Utils;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
 {
@@ -45,8 +46,6 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
                 switch (plateControlViewModel.ControlExtendType)
                 {
                     case PlateControlType.Content:
-                    case PlateControlType.NoSeqContent:
-                    case PlateControlType.SeqContent:
                         Grid textContent = (this.Content as PlateTextControl).Content as Grid;
                         TextBlock textBlock = textContent.Children[0] as TextBlock;
                         RichTextBox richTextBox = textContent.Children[1] as RichTextBox;
@@ -62,8 +61,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
                         xeProperty.SetAttributeValue("VerticalAlignment", richTextBox.VerticalContentAlignment);
                         xeProperty.SetAttributeValue("TextHorizontalAlignment", plateControlViewModel.PlateControlModel.TextFontModel.FontAlign);
                         break;
-                    case PlateControlType.IamgeContent:
-                    case PlateControlType.PlayBackContent:
+                    case PlateControlType.Image:
+                    case PlateControlType.Media:
                         xeProperty.SetAttributeValue("Width", this.Width);
                         xeProperty.SetAttributeValue("Height", this.Height);
                         xeProperty.SetAttributeValue("HorizontalAlignment", (this.Content as UserControl).HorizontalAlignment);
@@ -113,8 +112,6 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
                 switch (plateControlType)
                 {
                     case PlateControlType.Content:
-                    case PlateControlType.NoSeqContent:
-                    case PlateControlType.SeqContent:
                         double minHeight = double.Parse(xeProperty.Attribute("MinHeight").Value, System.Globalization.CultureInfo.InvariantCulture);
                         plateControlViewModel.ControlExtendType = plateControlType;
                         if (xeProperty.Attribute("RecVisibility").Value == "Hidden")
@@ -157,7 +154,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
                             TextRange textRange = new TextRange(richTextBox1.Document.ContentStart, richTextBox1.Document.ContentEnd);
                             textRange.ApplyPropertyValue(TextElement.ForegroundProperty, plateControlViewModel.PlateControlModel.TextFontModel.FontForeground);
                             richTextBox1.SetValue(Block.TextAlignmentProperty, textHorizontalAlignment);
-                            if (plateControlType == PlateControlType.SeqContent)
+                            if (plateControlType == PlateControlType.Content)
                             {
                                 EditingCommands.ToggleBullets.Execute(null, richTextBox1);
                             }
@@ -171,7 +168,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
                         }
                         // 加载有序列表时列表项符号错误bug(输入 【1. 】 等类似的)
                         // 加载列表项被删除，不显示bug
-                        if (plateControlType == PlateControlType.SeqContent)
+                        if (plateControlType == PlateControlType.Content)
                         {
                             Paragraph currentParagraph = richTextBox.Selection.Start.Paragraph;
                             string curText = RichTextBoxUtils.ReplaceFirstStr(
@@ -193,8 +190,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
                         }
                         testItem.Content = plateTextControl;
                         break;
-                    case PlateControlType.IamgeContent:
-                    case PlateControlType.PlayBackContent:
+                    case PlateControlType.Image:
+                    case PlateControlType.Media:
                         if (item.Attribute("Content") == null)
                         {
                             plateControlViewModel.ControlExtendType = plateControlType;
@@ -230,13 +227,6 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
             switch (plateControlType)
             {
                 case PlateControlType.Content:
-                case PlateControlType.NoSeqContent:
-                    if (textRange != null && RichTextBoxUtils.ReplaceFirstStr(textRange.Text, "\r\n") != "")
-                    {
-                        flag = true;
-                    }
-                    break;
-                case PlateControlType.SeqContent:
                     if (textRange != null && RichTextBoxUtils.ReplaceFirstStr(textRange.Text, "\t\r\n") != "•"
                         && RichTextBoxUtils.ReplaceFirstStr(textRange.Text, "\r\n") != "")
                     {

@@ -19,7 +19,6 @@ using TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 using TeacherAssistant.CoursewareEditor.Core;
 using TeacherAssistant.CoursewareEditor.BookReader.ImgReader;
 using TeacherAssistant.CoursewareEditor.BookReader.Reader;
-using Quanevel.Common.Tool.WPFInterop;
 using System.Configuration;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.ViewModel

@@ -16,6 +16,7 @@ using TeacherAssistant.CoursewareEditor.Core;
 using TeacherAssistant.CoursewareEditor.Interface;
 using TeacherAssistant.CoursewareEditor.Model;
 using TeacherAssistant.CoursewareEditor.Model.RichEditorBox;
+using Utils = TeacherAssistant.CoursewareEditor.BasicElements.Common.Utils;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElements.RichEditorBox.View
 {

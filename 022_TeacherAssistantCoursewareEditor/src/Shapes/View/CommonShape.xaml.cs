@@ -15,6 +15,8 @@ using TeacherAssistant.CoursewareEditor.BasicElements.BasicControl;
 using TeacherAssistant.CoursewareEditor.Model;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.BasicElements.Common;
+using Utils = TeacherAssistant.CoursewareEditor.BasicElements.Common.Utils;
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElements.Shapes.View
 {

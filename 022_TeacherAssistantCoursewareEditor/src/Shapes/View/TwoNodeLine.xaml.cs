@@ -3,6 +3,7 @@ using System.Globalization;
 using TeacherAssistant.CoursewareEditor.Core;
 using TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel.UndoRedoModelList;
 using TeacherAssistant.CoursewareEditor.Interface;
+using TeacherAssistant.CoursewareEditor.Model.Line;
 using TeacherAssistant.CoursewareEditor.BasicElements.Shapes.ViewModel;
 using System.IO;
 using System.Windows;

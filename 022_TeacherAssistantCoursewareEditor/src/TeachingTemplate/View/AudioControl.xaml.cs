@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using TeacherAssistant.CoursewareEditor.BasicElements.FileControls;
-using TeacherAssistant.CoursewareEditor.BasicElements.InsertElementControl;
 using TeacherAssistant.CoursewareEditor.UIBaseLib;
 using TeacherAssistant.CoursewareEditor.PageManager;
 

@@ -16,6 +16,7 @@ using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.Interface;
 using TeacherAssistant.CoursewareEditor.PageManager;
+using Quanevel.Common.Controls;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
 {

@@ -19,7 +19,6 @@ using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel
 using System.Xml;
 using TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewModel;
 using TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.View.Controls;
-using TeacherAssistant.CoursewareEditor.Core.Classes;
 using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Enum;
 using TeacherAssistant.CoursewareEditor.Core.Model;
 using TeacherAssistant.CoursewareEditor.Interface;
@@ -254,10 +253,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
                 vm.ClozeState = TeachingTemplateEnum.GalleryState.Preview;
                 vm.ClozeTestResource.ToList().ForEach(items => items.ClozeIndexState = TeachingTemplateEnum.GalleryState.Preview);
 
-                vm.ClozeTestMode = DisplayMode.EditMode;
-                foreach (var item in vm.ClozeTestResource)
+                vm.ClozeTestMode = DisplayMode.Edit;
+                foreach (var resource in vm.ClozeTestResource)
                 {
-                    foreach (var che in item.ClozeControlResource)
+                    foreach (var che in resource.ClozeControlResource)
                     {
                         che.Course = course;
                         che.IsSelectAnswer = false;
@@ -266,10 +265,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             }
             else
             {
-                vm.ClozeTestMode = DisplayMode.PlayMode;
-                foreach (var item in vm.ClozeTestResource)
+                vm.ClozeTestMode = DisplayMode.Play;
+                foreach (var resource in vm.ClozeTestResource)
                 {
-                    foreach (var che in item.ClozeControlResource)
+                    foreach (var che in resource.ClozeControlResource)
                     {
                         che.Course = course;
                     }
@@ -530,13 +529,13 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
         {
             foreach (var item in MediaList)
             {
-                if (item is AudioControl)
+                if (item is TestQuestions.View.Controls.AudioControl)
                 {
-                    ((item as AudioControl)).ReleaseObject();
+                    ((item as TestQuestions.View.Controls.AudioControl)).ReleaseObject();
                 }
-                if (item is VideoControl)
+                if (item is TestQuestions.View.Controls.VideoControl)
                 {
-                    ((item as VideoControl)).ReleaseObject();
+                    ((item as TestQuestions.View.Controls.VideoControl)).ReleaseObject();
                 }
             }
             MediaList.Clear();
@@ -594,7 +593,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
 
                 if (viewModel != null && !viewModel.IsEditedMode)
                 {
-                    viewModel.NextChoiceCommand(InsetChoicBox);
+                    viewModel.NextChoiceCommand(new object[] { InsetChoicBox });
                     e.Handled = true;
                 }
             }

@@ -12,6 +12,7 @@ using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.Interface;
 using TeacherAssistant.CoursewareEditor.PageManager;
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
 {
@@ -328,7 +329,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             int index = 0;
             // GetAllImage can set index through ref. That value goes to ZoomOutNew with the image
             // list.
-            List<TextFromPPT2.ImageFromPPT.ImageText> listAllImage = VM.GetAllImage(ref index, fp);
+            List<ImageText> listAllImage = VM.GetAllImage(ref index, fp);
             ZoomOutNew info = new ZoomOutNew(listAllImage, index, "翻牌", fp.IsFront);
             info.ShowDialog();
         }

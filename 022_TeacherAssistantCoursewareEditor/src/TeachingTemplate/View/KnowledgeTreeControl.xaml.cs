@@ -6,8 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Xml.Linq;
-using TeacherAssistant.CoursewareEditor.BasicElements.ShapeEx;
-using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.PubLib;
 using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel;
 using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Entity;
 using TeacherAssistant.CoursewareEditor.Core;
@@ -606,7 +604,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
         {
             int index = 0;
             // GetAllImage reports through index which image the zoom window opens on.
-            List<ImageText> list = this.VM.GetAllImage(out index);
+            List<ImageText> list = this.VM.GetAllImage(ref index);
             ZoomOutNew r = new ZoomOutNew(list, index, "知识树", true);
             // Modal. Returns only after the zoom window closes.
             r.ShowDialog();

@@ -512,13 +512,13 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
         {
             foreach (UserControl media in MediaList)
             {
-                if (media is AudioControl)
+                if (media is TestQuestions.View.Controls.AudioControl)
                 {
-                    (media as AudioControl).ReleaseObject();
+                    (media as TestQuestions.View.Controls.AudioControl).ReleaseObject();
                 }
-                if (media is VideoControl)
+                if (media is TestQuestions.View.Controls.VideoControl)
                 {
-                    (media as VideoControl).ReleaseObject();
+                    (media as TestQuestions.View.Controls.VideoControl).ReleaseObject();
                 }
             }
             MediaList.Clear();

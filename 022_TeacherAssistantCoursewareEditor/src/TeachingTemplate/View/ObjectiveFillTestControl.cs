@@ -61,9 +61,9 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
                 var vm = DataContext as ObjectiveFillTestControlViewModel;
                 if (vm != null)
                 {
-                    // A blank in the Right state never shows the selection highlight, even while
+                    // A blank in the Answer state never shows the selection highlight, even while
                     // selected.
-                    if (IsSelected && vm.FillControlState != FillControlState.Right)
+                    if (IsSelected && vm.FillControlState != TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Enum.TeachingTemplateEnum.GalleryState.Answer)
                     {
                         vm.SelectBorderColor = Colors.DarkGray;
                         vm.SelectBackColor = new SolidColorBrush(Color.FromRgb(173, 214, 255));

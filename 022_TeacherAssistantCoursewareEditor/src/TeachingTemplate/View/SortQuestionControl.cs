@@ -20,7 +20,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
     /// <summary>
     /// SortQuestionControl.xaml 的交互逻辑
     /// </summary>
-    public partial class SortQuestionControl :IElementControl    
+    public partial class SortQuestionControl :IElementControl, IDeleteRelease, IGetResourceXml, IPlayStop, IQuestionsMedia, ITeachingTemplate
     {
         #region Field
 
@@ -237,13 +237,13 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
         {
             foreach (var item in MediaList)
             {
-                if (item is AudioControl)
+                if (item is TestQuestions.View.Controls.AudioControl)
                 {
-                    (item as AudioControl).ReleaseObject();
+                    (item as TestQuestions.View.Controls.AudioControl).ReleaseObject();
                 }
-                if (item is VideoControl)
+                if (item is TestQuestions.View.Controls.VideoControl)
                 {
-                    (item as VideoControl).ReleaseObject();
+                    (item as TestQuestions.View.Controls.VideoControl).ReleaseObject();
                 }
             }
             // Audio and video controls are released before the list is emptied; other media types

@@ -11,7 +11,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Data;
 using Newtonsoft.Json;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Serialization;
 using TeacherAssistant.CoursewareEditor.Interface;
 using System.Windows.Threading;
 using TeacherAssistant.CoursewareEditor.BasicElements.BasicControl;
@@ -21,9 +20,9 @@ using TeacherAssistant.CoursewareEditor.Core;
 using System.Xml.Serialization;
 using TeacherAssistant.CoursewareEditor.Model;
 using TeacherAssistant.CoursewareEditor.PageManager;
-using TeacherAssistant.CoursewareEditor.Media;
 using TeacherAssistant.CoursewareEditor.UIBaseLib;
 using TeacherAssistant.CoursewareEditor.BasicElements.ShowExamplesControl;
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
 {

@@ -534,14 +534,14 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
         }
 
         /// <summary>
-        /// XmlSerializer skips this get-only property. Horizontal templates are 800 wide and all
+        /// XmlSerializer skips this get-only property. Text templates are 800 wide and all
         /// others are 600.
         /// </summary>
         public int ControlWidth
         {
             get
             {
-                if (TemplateModel == TeachingTemplateEnum.TemplateType.Horizontal)
+                if (TemplateModel == TeachingTemplateEnum.TemplateType.Text)
                 {
                     return 800;
                 }

@@ -11,7 +11,6 @@ using System.Windows.Media;
 using TeacherAssistant.CoursewareEditor.BasicElements.BasicControl;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.Core;
-using TeacherAssistant.CoursewareEditor.Core.Behavior;
 using TeacherAssistant.CoursewareEditor.Core.Model;
 using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View;
 using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Enum;
@@ -21,10 +20,10 @@ using System.Windows.Data;
 using TeacherAssistant.CoursewareEditor.UIBaseLib;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using System.Windows.Media.Effects;
-using TeacherAssistant.CoursewareEditor.BasicElements.PartControl.PropertyEditor.PropertyEditControl;
 using TeacherAssistant.CoursewareEditor.Model;
 using GalleryState = TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Enum.TeachingTemplateEnum.GalleryState;
 using TemplateType = TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Enum.TeachingTemplateEnum.TemplateType;
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel
 {

@@ -15,17 +15,14 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
     using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Entity;
     using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Enum;
     using TeacherAssistant.CoursewareEditor.CommonUtils;
-    using TeacherAssistant.CoursewareEditor.UIBaseLib.Helper;
     using TeacherAssistant.CoursewareEditor.PageManager;
     using System.Xml.Serialization;
     using System.Windows.Media.Imaging;
     using System.Drawing;
-    using TeacherAssistant.CoursewareEditor.CommonDialog.Viewer;
     using System.Windows.Interactivity;
     using System.Linq.Expressions;
     using BasicElements.BasicControl;
     using Newtonsoft.Json;
-    using TeacherAssistant.CoursewareEditor.CommonModel.CustomParam;
 
     [Serializable]
     public class FlopCtrlViewModel : GalleryCtrlViewModel

@@ -285,7 +285,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
             if (!string.IsNullOrEmpty(imageName))
             {
                 ImgCanvas = new System.Windows.Controls.Canvas();
-                Img = imageName.PathToBitmapImage();
+                Img = Utils.PathToBitmapImage(imageName);
                 ImgCanvas.Background = new ImageBrush(Img) { Stretch = System.Windows.Media.Stretch.Uniform };
                 //加载图片
                 grid.Children.Clear();

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Windows.Controls;
 using System.Xml.Serialization;
-using TeacherAssistant.CoursewareEditor.BasicElements.DrawToolElememts;
 using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Entity;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.Interface;

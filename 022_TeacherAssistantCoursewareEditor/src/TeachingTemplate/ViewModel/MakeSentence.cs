@@ -12,6 +12,7 @@ using TeacherAssistant.CoursewareEditor.BasicElements.BasicControl;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using System.Windows.Documents;
 using System.Windows.Markup;
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel
 {

@@ -4,7 +4,6 @@ using TeacherAssistant.CoursewareEditor.Core;
 using System.Xml.Serialization;
 using System.Windows.Media;
 using System.Windows;
-using TeacherAssistant.CoursewareEditor.FormulaEditorControl.ViewModel;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.Model;
 using GalleryState = TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Enum.TeachingTemplateEnum.GalleryState;

@@ -6,7 +6,6 @@ using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel
 using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Entity;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Wpf;
 using TeacherAssistant.CoursewareEditor.Core;
 using TeacherAssistant.CoursewareEditor.Core.Model;
 using TeacherAssistant.CoursewareEditor.Model;
@@ -694,7 +693,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
                 // behind it.
                 richBox.CaretPosition = inlineUiContainer.ElementEnd;
                 richBox.Focus();
-                richBox.SetControlScale(richBox.RTBScale);
+                RichTextBoxUtils.SetControlScale(richBox, richBox.RTBScale);
             }
             catch (Exception e)
             {
@@ -860,7 +859,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
                 // Clears the XML saved on entering preview. obj must be non-null for any of this
                 // to run.
                 XML = "";
-                FillTestMode = DisplayMode.SingleColumn;
+                FillTestMode = DisplayMode.Edit;
                 // Edit is set before SetLineHeight so that line heights go back to 1.0 in edit
                 // mode.
                 FillState = TeachingTemplateEnum.GalleryState.Edit;
@@ -907,7 +906,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
                 ObjectiveFillTest item = ParentItem.Content as ObjectiveFillTest;
                 XML = item.Save(null).ToString();
                 IsShowAnalyse = Visibility.Visible;
-                FillTestMode = DisplayMode.SingleColumn;
+                FillTestMode = DisplayMode.Edit;
                 // Preview is set before SetLineHeight runs, because SetLineHeight picks preview or
                 // edit line heights from FillState.
                 FillState = TeachingTemplateEnum.GalleryState.Preview;

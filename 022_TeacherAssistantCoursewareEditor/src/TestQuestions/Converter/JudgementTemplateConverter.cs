@@ -35,12 +35,12 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.Converte
 
                 switch (mode)
                 {
-                    case JudgementDisplayMode.OnlyTitle:
+                    case JudgementDisplayMode.TitleWithOnlyText:
                         template = Application.Current.Resources["TitleWithOnlyTextJudgementTemplate"] as ControlTemplate;
                         minWidth = 400;
                         minHeight = 560;
                         break;
-                    case JudgementDisplayMode.TitleWithMedia:
+                    case JudgementDisplayMode.TitleWithMultiMedia:
                         template = Application.Current.Resources["TitleWithMultiMediaJudgementTemplate"] as ControlTemplate;
                         minWidth = 550;
                         minHeight = 560;

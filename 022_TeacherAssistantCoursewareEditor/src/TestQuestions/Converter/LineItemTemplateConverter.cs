@@ -37,82 +37,82 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.Converte
                 // rows or 680 for three.
                 switch (mode)
                 {
-                    case LineItemDisplayMode.TextToTextHorizontal:
+                    case LineItemDisplayMode.HTextToText:
                         template = Application.Current.Resources["TextToTextHorizontalTemplate"] as ControlTemplate;
                         minHeight = 720;
                         minWidth = 590;
                         break;
-                    case LineItemDisplayMode.TextToMediaHorizontal:
+                    case LineItemDisplayMode.HTextToMedia:
                         template = Application.Current.Resources["TextToMediaHorizontalTemplate"] as ControlTemplate;
                         minHeight = 720;
                         minWidth = 590;
                         break;
-                    case LineItemDisplayMode.MediaToTextHorizontal:
+                    case LineItemDisplayMode.HMediaToText:
                         template = Application.Current.Resources["MediaToTextHorizontalTemplate"] as ControlTemplate;
                         minHeight = 720;
                         minWidth = 590;
                         break;
-                    case LineItemDisplayMode.MediaToMediaHorizontal:
+                    case LineItemDisplayMode.HMediaToMedia:
                         template = Application.Current.Resources["MediaToMediaHorizontalTemplate"] as ControlTemplate;
                         minHeight = 720;
                         minWidth = 470;
                         break;
-                    case LineItemDisplayMode.TextToTextToTextHorizontal:
+                    case LineItemDisplayMode.HTextToTextToText:
                         template = Application.Current.Resources["TextToTextToTextHorizontalTemplate"] as ControlTemplate;
                         minHeight = 720;
                         minWidth = 860;
                         break;
-                    case LineItemDisplayMode.TextToMediaToTextHorizontal:
+                    case LineItemDisplayMode.HTextToMediaToText:
                         template = Application.Current.Resources["TextToMediaToTextHorizontalTemplate"] as ControlTemplate;
                         minHeight = 720;
                         minWidth = 860;
                         break;
-                    case LineItemDisplayMode.MediaToTextToMediaHorizontal:
+                    case LineItemDisplayMode.HMediaToTextToMedia:
                         template = Application.Current.Resources["MediaToTextToMediaHorizontalTemplate"] as ControlTemplate;
                         minHeight = 720;
                         minWidth = 700;
                         break;
-                    case LineItemDisplayMode.MediaToMediaToMediaHorizontal:
+                    case LineItemDisplayMode.HMediaToMediaToMedia:
                         template = Application.Current.Resources["MediaToMediaToMediaHorizontalTemplate"] as ControlTemplate;
                         minHeight = 720;
                         minWidth = 700;
                         break;
-                    case LineItemDisplayMode.TextToTextVertical:
+                    case LineItemDisplayMode.VTextToText:
                         template = Application.Current.Resources["TextToTextVerticalTemplate"] as ControlTemplate;
                         minHeight = 530;
                         minWidth = 980;
                         break;
-                    case LineItemDisplayMode.TextToMediaVertical:
+                    case LineItemDisplayMode.VTextToMedia:
                         template = Application.Current.Resources["TextToMediaVerticalTemplate"] as ControlTemplate;
                         minHeight = 530;
                         minWidth = 980;
                         break;
-                    case LineItemDisplayMode.MediaToTextVertical:
+                    case LineItemDisplayMode.VMediaToText:
                         template = Application.Current.Resources["MediaToTextVerticalTemplate"] as ControlTemplate;
                         minHeight = 530;
                         minWidth = 980;
                         break;
-                    case LineItemDisplayMode.MediaToMediaVertical:
+                    case LineItemDisplayMode.VMediaToMedia:
                         template = Application.Current.Resources["MediaToMediaVerticalTemplate"] as ControlTemplate;
                         minHeight = 530;
                         minWidth = 980;
                         break;
-                    case LineItemDisplayMode.TextToTextToTextVertical:
+                    case LineItemDisplayMode.VTextToTextToText:
                         template = Application.Current.Resources["TextToTextToTextVerticalTemplate"] as ControlTemplate;
                         minHeight = 680;
                         minWidth = 980;
                         break;
-                    case LineItemDisplayMode.TextToMediaToTextVertical:
+                    case LineItemDisplayMode.VTextToMediaToText:
                         template = Application.Current.Resources["TextToMediaToTextVerticalTemplate"] as ControlTemplate;
                         minHeight = 680;
                         minWidth = 980;
                         break;
-                    case LineItemDisplayMode.MediaToTextToMediaVertical:
+                    case LineItemDisplayMode.VMediaToTextToMedia:
                         template = Application.Current.Resources["MediaToTextToMediaVerticalTemplate"] as ControlTemplate;
                         minHeight = 680;
                         minWidth = 980;
                         break;
-                    case LineItemDisplayMode.MediaToMediaToMediaVertical:
+                    case LineItemDisplayMode.VMediaToMediaToMedia:
                         template = Application.Current.Resources["MediaToMediaToMediaVerticalTemplate"] as ControlTemplate;
                         minHeight = 680;
                         minWidth = 980;

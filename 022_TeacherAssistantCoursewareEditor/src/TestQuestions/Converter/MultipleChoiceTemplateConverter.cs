@@ -36,36 +36,36 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.Converte
                 {
                     // Only the FewOption layouts get smaller, mode-specific minimums, ranging from
                     // 420 x 690 to 665 x 725.
-                    case MultipleChoiceDisplayMode.OnlyText_FewOption:
+                    case MultipleChoiceDisplayMode.OnlyTextWithFew:
                         template = Application.Current.Resources["OnlyTextWithFewMultipleTemplate"] as ControlTemplate;
                         minWidth = 420;
                         minHeight = 690;
                         break;
-                    case MultipleChoiceDisplayMode.OnlyText_MoreOption:
+                    case MultipleChoiceDisplayMode.OnlyTextWithMore:
                         template = Application.Current.Resources["OnlyTextWithMoreMultipleTemplate"] as ControlTemplate;
                         break;
-                    case MultipleChoiceDisplayMode.TitleMedia_FewOption:
+                    case MultipleChoiceDisplayMode.TitleMediaWithFew:
                         template = Application.Current.Resources["TitleMediaWithFewMultipleTemplate"] as ControlTemplate;
                         minWidth = 600;
                         minHeight = 630;
                         break;
-                    case MultipleChoiceDisplayMode.TitleMedia_MoreOption:
+                    case MultipleChoiceDisplayMode.TitleMediaWithMore:
                         template = Application.Current.Resources["TitleMediaWithMoreMultipleTemplate"] as ControlTemplate;
                         break;
-                    case MultipleChoiceDisplayMode.OptionMedia_FewOption:
+                    case MultipleChoiceDisplayMode.OptionMediaWithFew:
                         template = Application.Current.Resources["OptionMediaWithFewMultipleTemplate"] as ControlTemplate;
                         minWidth = 665;
                         minHeight = 725;
                         break;
-                    case MultipleChoiceDisplayMode.OptionMedia_MoreOption:
+                    case MultipleChoiceDisplayMode.OptionMediaWithMore:
                         template = Application.Current.Resources["OptionMediaWithMoreMultipleTemplate"] as ControlTemplate;
                         break;
-                    case MultipleChoiceDisplayMode.BothMedia_FewOption:
+                    case MultipleChoiceDisplayMode.BothMediaWithFew:
                         template = Application.Current.Resources["BothMediaWithFewMultipleTemplate"] as ControlTemplate;
                         minWidth = 665;
                         minHeight = 725;
                         break;
-                    case MultipleChoiceDisplayMode.BothMedia_MoreOption:
+                    case MultipleChoiceDisplayMode.BothMediaWithMore:
                         template = Application.Current.Resources["BothMediaWithMoreMultipleTemplate"] as ControlTemplate;
                         break;
 

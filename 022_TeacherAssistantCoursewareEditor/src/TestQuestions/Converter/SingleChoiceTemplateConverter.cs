@@ -35,36 +35,36 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.Converte
                 {
                     // Only the FewOption layouts override the minimum; the sizes match the
                     // multiple-choice converter mode for mode.
-                    case SingleChoiceDisplayMode.OnlyText_FewOption:
+                    case SingleChoiceDisplayMode.OnlyTextWithFew:
                         template = Application.Current.Resources["OnlyTextWithFewSingleTemplate"] as ControlTemplate;
                         minWidth = 420;
                         minHeight = 690;
                         break;
-                    case SingleChoiceDisplayMode.OnlyText_MoreOption:
+                    case SingleChoiceDisplayMode.OnlyTextWithMore:
                         template = Application.Current.Resources["OnlyTextWithMoreSingleTemplate"] as ControlTemplate;
                         break;
-                    case SingleChoiceDisplayMode.TitleMedia_FewOption:
+                    case SingleChoiceDisplayMode.TitleMediaWithFew:
                         template = Application.Current.Resources["TitleMediaWithFewSingleTemplate"] as ControlTemplate;
                         minWidth = 600;
                         minHeight = 630;
                         break;
-                    case SingleChoiceDisplayMode.TitleMedia_MoreOption:
+                    case SingleChoiceDisplayMode.TitleMediaWithMore:
                         template = Application.Current.Resources["TitleMediaWithMoreSingleTemplate"] as ControlTemplate;
                         break;
-                    case SingleChoiceDisplayMode.OptionMedia_FewOption:
+                    case SingleChoiceDisplayMode.OptionMediaWithFew:
                         template = Application.Current.Resources["OptionMediaWithFewSingleTemplate"] as ControlTemplate;
                         minWidth = 665;
                         minHeight = 725;
                         break;
-                    case SingleChoiceDisplayMode.OptionMedia_MoreOption:
+                    case SingleChoiceDisplayMode.OptionMediaWithMore:
                         template = Application.Current.Resources["OptionMediaWithMoreSingleTemplate"] as ControlTemplate;
                         break;
-                    case SingleChoiceDisplayMode.BothMedia_FewOption:
+                    case SingleChoiceDisplayMode.BothMediaWithFew:
                         template = Application.Current.Resources["BothMediaWithFewSingleTemplate"] as ControlTemplate;
                         minWidth = 665;
                         minHeight = 725;
                         break;
-                    case SingleChoiceDisplayMode.BothMedia_MoreOption:
+                    case SingleChoiceDisplayMode.BothMediaWithMore:
                         template = Application.Current.Resources["BothMediaWithMoreSingleTemplate"] as ControlTemplate;
                         break;
 

@@ -234,7 +234,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.View
             }
             else
             {
-                strData = QuestionCreator.GetQuestionData(this, QuestionsType.LineItems);
+                strData = QuestionCreator.GetQuestionData(this, QuestionsType.LineItem);
             }
             StringReader str = new StringReader(strData);
             // The string must hold one well-formed XML element, or XElement.Load throws

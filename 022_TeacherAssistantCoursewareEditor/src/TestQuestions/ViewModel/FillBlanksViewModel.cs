@@ -7,9 +7,6 @@ using TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.View;
 using TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.View.Controls;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.Core;
-using TeacherAssistant.CoursewareEditor.Core.Event;
-using TeacherAssistant.CoursewareEditor.Core.Events;
-using TeacherAssistant.CoursewareEditor.Core.Sound;
 using TeacherAssistant.CoursewareEditor.Model;
 using System.Windows.Ink;
 using TeacherAssistant.CoursewareEditor.Model.TestQuestions;
@@ -121,7 +118,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
         /// </summary>
         public void InitDefaultMode(FillBlanks question)
         {
-            question.DisplayMode = FillBlanksDisplayMode.Transverse;
+            question.DisplayMode = FillBlanksDisplayMode.TitleWithOnlyText;
             question.Title = "";
             question.Blanks = new ObservableCollection<Blank>();
             question.HasInterpretation = false;

@@ -8,13 +8,9 @@ using TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.View;
 using TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.View.Controls;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.Core;
-using TeacherAssistant.CoursewareEditor.Core.Event;
-using TeacherAssistant.CoursewareEditor.Core.Events;
-using TeacherAssistant.CoursewareEditor.Core.Sound;
 using TeacherAssistant.CoursewareEditor.Model;
 using System.Windows.Ink;
 using TeacherAssistant.CoursewareEditor.Model.TestQuestions;
-using TeacherAssistant.CoursewareEditor.FormulaEditor;
 using Quanevel.Common.ManageUserBehavior;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewModel
@@ -208,7 +204,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
         #region 初始化默认设置
         public void InitDefaultMode(Judgement question)
         {
-            question.DisplayMode = JudgementDisplayMode.Longitudinal;
+            question.DisplayMode = JudgementDisplayMode.TitleWithOnlyText;
             question.DefaultNum = 2;
             // A new question starts with two options stacked vertically and "对" as the key.
             question.RightAnswer = Code[0];

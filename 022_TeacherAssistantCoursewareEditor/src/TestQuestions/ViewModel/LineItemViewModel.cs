@@ -234,7 +234,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                     if (this.Model.IsEditedMode == true)
                     {
                             //从编辑模式切换到预览模式，记录项
-                            XML = QuestionCreator.GetQuestionData(grid, QuestionsType.QuestionLineUpDown);
+                            XML = QuestionCreator.GetQuestionData(grid, QuestionsType.LineItem);
                             this.Model.IsEditedMode = false;
                             connectorManager.Reset();
                             Button answer_button = grid.FindName("answerButton") as Button;
@@ -353,7 +353,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                         Point p1 = btn.TranslatePoint(new Point(), answerGrid);
                         AnswerPosition ap = new AnswerPosition();
                         // Any other orientation leaves both points at (0, 0).
-                        if (this.Model.DisplayOrientation == LineItemOrientation.LeftRight)
+                        if (this.Model.DisplayOrientation == LineItemOrientation.Horizontal)
                         {
                             // Points sit 1 px outside the button's edges, in answerGrid
                             // coordinates. Example: a button at (100, 40), sized 200 × 60, gives
@@ -362,7 +362,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                             ap.P1 = new Point(p1.X - 1.0, p1.Y + height / 2);
                             ap.P2 = new Point(p1.X + width + 1.0, p1.Y + height / 2);
                         }
-                        else if (this.Model.DisplayOrientation == LineItemOrientation.UpBottom)
+                        else if (this.Model.DisplayOrientation == LineItemOrientation.Vertical)
                         {
                             ap.P1 = new Point(p1.X + width / 2, p1.Y - 1.0);
                             ap.P2 = new Point(p1.X + width / 2, p1.Y + height + 1.0);
@@ -411,12 +411,12 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                         double height = btn.ActualHeight;
                         Point p1 = btn.TranslatePoint(new Point(), answerGrid);
                         AnswerPosition ap = new AnswerPosition();
-                        if (this.Model.DisplayOrientation == LineItemOrientation.LeftRight)
+                        if (this.Model.DisplayOrientation == LineItemOrientation.Horizontal)
                         {
                             ap.P1 = new Point(p1.X - 1.0, p1.Y + height / 2);
                             ap.P2 = new Point(p1.X + width + 1.0, p1.Y + height / 2);
                         }
-                        else if (this.Model.DisplayOrientation == LineItemOrientation.UpBottom)
+                        else if (this.Model.DisplayOrientation == LineItemOrientation.Vertical)
                         {
                             ap.P1 = new Point(p1.X + width / 2, p1.Y - 1.0);
                             ap.P2 = new Point(p1.X + width / 2, p1.Y + height + 1.0);
@@ -448,12 +448,12 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                     double height = btn.ActualHeight;
                     Point p1 = btn.TranslatePoint(new Point(), answerGrid);
                     AnswerPosition ap = new AnswerPosition();
-                    if (this.Model.DisplayOrientation == LineItemOrientation.LeftRight)
+                    if (this.Model.DisplayOrientation == LineItemOrientation.Horizontal)
                     {
                         ap.P1 = new Point(p1.X - 1.0, p1.Y + height / 2);
                         ap.P2 = new Point(p1.X + width + 1.0, p1.Y + height / 2);
                     }
-                    else if (this.Model.DisplayOrientation == LineItemOrientation.UpBottom)
+                    else if (this.Model.DisplayOrientation == LineItemOrientation.Vertical)
                     {
                         ap.P1 = new Point(p1.X + width / 2, p1.Y - 1.0);
                         ap.P2 = new Point(p1.X + width / 2, p1.Y + height + 1.0);
@@ -489,7 +489,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
             // DefaultRows.
             connectorManager.MaxIndex = data.DefaultRows * (data.DefaultColumns - 1) * 2;
 
-            if (data.DisplayOrientation == LineItemOrientation.LeftRight)
+            if (data.DisplayOrientation == LineItemOrientation.Horizontal)
             {
                 if (data.DefaultColumns == 2)
                 {
@@ -513,12 +513,12 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                             Tag = "L" + (i + 1),
                             manager = connectorManager
                         };
-                        // LRText 或者 LRBoth 时
-                        if (data.DisplayMode == LineItemDisplayMode.LRText || data.DisplayMode == LineItemDisplayMode.LRBoth)
+                        // HTextToText 或者 HTextToMedia 时
+                        if (data.DisplayMode == LineItemDisplayMode.HTextToText || data.DisplayMode == LineItemDisplayMode.HTextToMedia)
                         {
                             l1.Margin = new Thickness(LabTextMargin, 0, 0, 0);
                         }
-                        // LRString 或者 LRPicture 时
+                        // HMediaToText 或者 LRPicture 时
                         else
                         {
                             l1.Margin = new Thickness(LabPictureMargin, 0, 0, 0);
@@ -536,12 +536,12 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                             Tag = "R" + (i + 1),
                             manager = connectorManager
                         };
-                        // LRText 或者 LRString 时
-                        if (data.DisplayMode == LineItemDisplayMode.LRText || data.DisplayMode == LineItemDisplayMode.LRString)
+                        // HTextToText 或者 HMediaToText 时
+                        if (data.DisplayMode == LineItemDisplayMode.HTextToText || data.DisplayMode == LineItemDisplayMode.HMediaToText)
                         {
                             l2.Margin = new Thickness(0, 0, LabTextMargin, 0);
                         }
-                        // LRBoth 或者 LRPicture 时
+                        // HTextToMedia 或者 LRPicture 时
                         else
                         {
                             l2.Margin = new Thickness(0, 0, LabPictureMargin, 0);
@@ -579,12 +579,12 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                             Tag = "L" + (i + 1),
                             manager = connectorManager
                         };
-                        // HRText 或者 HRBoth 时
-                        if (data.DisplayMode == LineItemDisplayMode.HRText || data.DisplayMode == LineItemDisplayMode.HRBoth)
+                        // HTextToTextToText 或者 HTextToMediaToText 时
+                        if (data.DisplayMode == LineItemDisplayMode.HTextToTextToText || data.DisplayMode == LineItemDisplayMode.HTextToMediaToText)
                         {
                             l1.Margin = new Thickness(0, 0, Mid1LabTextMargin, 0);
                         }
-                        // HRString 或者 HRPicture 时
+                        // HMediaToTextToMedia 或者 HRPicture 时
                         else
                         {
                             l1.Margin = new Thickness(0, 0, Mid1LabPictureMargin, 0);
@@ -602,12 +602,12 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                             Tag = "LM" + (i + 1),
                             manager = connectorManager
                         };
-                        // HRText 或者 HRString 时
-                        if (data.DisplayMode == LineItemDisplayMode.HRText || data.DisplayMode == LineItemDisplayMode.HRString)
+                        // HTextToTextToText 或者 HMediaToTextToMedia 时
+                        if (data.DisplayMode == LineItemDisplayMode.HTextToTextToText || data.DisplayMode == LineItemDisplayMode.HMediaToTextToMedia)
                         {
                             l2.Margin = new Thickness(Mid2LabTextMargin, 0, 0, 0);
                         }
-                        // HRBoth 或者 HRPicture 时
+                        // HTextToMediaToText 或者 HRPicture 时
                         else
                         {
                             l2.Margin = new Thickness(Mid2LabPictureMargin, 0, 0, 0);
@@ -625,12 +625,12 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                             Tag = "RM" + (i + 1),
                             manager = connectorManager
                         };
-                        // HRText 或者 HRString 时
-                        if (data.DisplayMode == LineItemDisplayMode.HRText || data.DisplayMode == LineItemDisplayMode.HRString)
+                        // HTextToTextToText 或者 HMediaToTextToMedia 时
+                        if (data.DisplayMode == LineItemDisplayMode.HTextToTextToText || data.DisplayMode == LineItemDisplayMode.HMediaToTextToMedia)
                         {
                             l3.Margin = new Thickness(0,0,Mid2LabTextMargin, 0);
                         }
-                        // HRBoth 或者 HRPicture 时
+                        // HTextToMediaToText 或者 HRPicture 时
                         else
                         {
                             l3.Margin = new Thickness(0, 0, Mid2LabPictureMargin, 0);
@@ -648,12 +648,12 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                             Tag = "R" + (i + 1),
                             manager = connectorManager
                         };
-                        // HRText 或者 HRBoth 时
-                        if (data.DisplayMode == LineItemDisplayMode.HRText || data.DisplayMode == LineItemDisplayMode.HRBoth)
+                        // HTextToTextToText 或者 HTextToMediaToText 时
+                        if (data.DisplayMode == LineItemDisplayMode.HTextToTextToText || data.DisplayMode == LineItemDisplayMode.HTextToMediaToText)
                         {
                             l4.Margin = new Thickness(Mid1LabTextMargin, 0, 0, 0);
                         }
-                        // HRString 或者 HRPicture 时
+                        // HMediaToTextToMedia 或者 HRPicture 时
                         else
                         {
                             l4.Margin = new Thickness(Mid1LabPictureMargin, 0, 0, 0);
@@ -684,8 +684,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                             Tag = "T" + (i + 1),
                             manager = connectorManager
                         };
-                        // VUPictureString 或者 VUTextString 时
-                        if (data.DisplayMode == LineItemDisplayMode.VUPictureString || data.DisplayMode == LineItemDisplayMode.VUTextString)
+                        // VTextToText 或者 VTextToMedia 时
+                        if (data.DisplayMode == LineItemDisplayMode.VTextToText || data.DisplayMode == LineItemDisplayMode.VTextToMedia)
                         {
                             l1.Margin = new Thickness(0, LabTextMargin, 0, 0);
                         }
@@ -708,8 +708,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                             Tag = "B" + (i + 1),
                             manager = connectorManager
                         };
-                        // VUPictureString 或者 VDTextString 时
-                        if (data.DisplayMode == LineItemDisplayMode.VUPictureString || data.DisplayMode == LineItemDisplayMode.VDTextString)
+                        // VTextToText 或者 VMediaToText 时
+                        if (data.DisplayMode == LineItemDisplayMode.VTextToText || data.DisplayMode == LineItemDisplayMode.VMediaToText)
                         {
                             l2.Margin = new Thickness(0, 0, 0, LabTextMargin);
                         }
@@ -746,8 +746,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                                 Tag = "T" + (i + 1),
                                 manager = connectorManager
                             };
-                            // VMTextString 或者 VMPictureString 时
-                            if (data.DisplayMode == LineItemDisplayMode.VMTextString || data.DisplayMode == LineItemDisplayMode.VMPictureString)
+                            // VTextToTextToText 或者 VTextToMediaToText 时
+                            if (data.DisplayMode == LineItemDisplayMode.VTextToTextToText || data.DisplayMode == LineItemDisplayMode.VTextToMediaToText)
                             {
                                 l1.Margin = new Thickness(0, 0, 0, Mid1LabTextMargin);
                             }
@@ -774,8 +774,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                                 Tag = "TM" + (i + 1),
                                 manager = connectorManager
                             };
-                            // VMTextString 或者 VMBothString 时
-                            if (data.DisplayMode == LineItemDisplayMode.VMTextString || data.DisplayMode == LineItemDisplayMode.VMBothString)
+                            // VTextToTextToText 或者 VMediaToTextToMedia 时
+                            if (data.DisplayMode == LineItemDisplayMode.VTextToTextToText || data.DisplayMode == LineItemDisplayMode.VMediaToTextToMedia)
                             {
                                 l1.Margin = new Thickness(0, Mid2LabTextMargin, 0, 0);
                             }
@@ -798,8 +798,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                                 Tag = "BM" + (i + 1),
                                 manager = connectorManager
                             };
-                            // VMTextString 或者 VMBothString 时
-                            if (data.DisplayMode == LineItemDisplayMode.VMTextString || data.DisplayMode == LineItemDisplayMode.VMBothString)
+                            // VTextToTextToText 或者 VMediaToTextToMedia 时
+                            if (data.DisplayMode == LineItemDisplayMode.VTextToTextToText || data.DisplayMode == LineItemDisplayMode.VMediaToTextToMedia)
                             {
                                 l1.Margin = new Thickness(0, 0, 0, Mid2LabTextMargin);
                             }
@@ -822,8 +822,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                                 Tag = "B" + (i + 1),
                                 manager = connectorManager
                             };
-                            // VMTextString 或者 VMPictureString 时
-                            if (data.DisplayMode == LineItemDisplayMode.VMTextString || data.DisplayMode == LineItemDisplayMode.VMPictureString)
+                            // VTextToTextToText 或者 VTextToMediaToText 时
+                            if (data.DisplayMode == LineItemDisplayMode.VTextToTextToText || data.DisplayMode == LineItemDisplayMode.VTextToMediaToText)
                             {
                                 l1.Margin = new Thickness(0, Mid1LabTextMargin, 0, 0);
                             }
@@ -843,7 +843,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
         {
             LineItem data = (grid.DataContext as LineItemViewModel).Model;
             UniformGrid connectorGrid = grid.FindName("connectorGrid") as UniformGrid;
-            if (data.DisplayOrientation == LineItemOrientation.LeftRight)
+            if (data.DisplayOrientation == LineItemOrientation.Horizontal)
             {
                 if (data.DefaultColumns == 2)
                 {
@@ -862,7 +862,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                     for (int i = 0, j = 0; i < data.Items.Count; i++, j += 4)
                     {
                         LineConnector l1 = connectorGrid.Children[j] as LineConnector;
-                        if (data.DisplayMode == LineItemDisplayMode.HRText || data.DisplayMode == LineItemDisplayMode.HRBoth)
+                        if (data.DisplayMode == LineItemDisplayMode.HTextToTextToText || data.DisplayMode == LineItemDisplayMode.HTextToMediaToText)
                         {
                             l1.Margin = new Thickness(0, 0, Mid1LabTextMargin, 0);
                         }
@@ -871,7 +871,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                             l1.Margin = new Thickness(0, 0, Mid1LabPictureMargin, 0);
                         }
                         LineConnector l2 = connectorGrid.Children[j + 1] as LineConnector;
-                        if (data.DisplayMode == LineItemDisplayMode.HRText || data.DisplayMode == LineItemDisplayMode.HRString)
+                        if (data.DisplayMode == LineItemDisplayMode.HTextToTextToText || data.DisplayMode == LineItemDisplayMode.HMediaToTextToMedia)
                         {
                             l2.Margin = new Thickness(Mid2LabTextMargin, 0, 0, 0);
                         }
@@ -880,7 +880,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                             l2.Margin = new Thickness(Mid2LabPictureMargin, 0, 0, 0);
                         }
                         LineConnector l3 = connectorGrid.Children[j + 2] as LineConnector;
-                        if (data.DisplayMode == LineItemDisplayMode.HRText || data.DisplayMode == LineItemDisplayMode.HRString)
+                        if (data.DisplayMode == LineItemDisplayMode.HTextToTextToText || data.DisplayMode == LineItemDisplayMode.HMediaToTextToMedia)
                         {
                             l3.Margin = new Thickness(0, 0, Mid2LabTextMargin, 0);
                         }
@@ -891,7 +891,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                         if ( i+12 < connectorGrid.Children.Count)
                         {
                             LineConnector l4 = connectorGrid.Children[j + 3] as LineConnector;
-                            if (data.DisplayMode == LineItemDisplayMode.HRText || data.DisplayMode == LineItemDisplayMode.HRBoth)
+                            if (data.DisplayMode == LineItemDisplayMode.HTextToTextToText || data.DisplayMode == LineItemDisplayMode.HTextToMediaToText)
                             {
                                 l4.Margin = new Thickness(Mid1LabTextMargin, 0, 0, 0);
                             }
@@ -923,7 +923,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                     for (int i = 0; i < data.Items.Count; i++)
                     {
                         LineConnector l1 = connectorGrid.Children[i] as LineConnector;
-                        if (data.DisplayMode == LineItemDisplayMode.VMTextString || data.DisplayMode == LineItemDisplayMode.VMPictureString)
+                        if (data.DisplayMode == LineItemDisplayMode.VTextToTextToText || data.DisplayMode == LineItemDisplayMode.VTextToMediaToText)
                         {
                             l1.Margin = new Thickness(0,0,0,Mid1LabTextMargin);
                         }
@@ -932,7 +932,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                             l1.Margin = new Thickness(0, 0, 0,Mid1LabPictureMargin);
                         }
                         LineConnector l2 = connectorGrid.Children[i + len] as LineConnector;
-                        if (data.DisplayMode == LineItemDisplayMode.VMTextString || data.DisplayMode == LineItemDisplayMode.VMBothString)
+                        if (data.DisplayMode == LineItemDisplayMode.VTextToTextToText || data.DisplayMode == LineItemDisplayMode.VMediaToTextToMedia)
                         {
                             l2.Margin = new Thickness(0,Mid2LabTextMargin, 0, 0);
                         }
@@ -941,7 +941,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                             l2.Margin = new Thickness(0, Mid2LabPictureMargin, 0, 0);
                         }
                         LineConnector l3 = connectorGrid.Children[i + len*2] as LineConnector;
-                        if (data.DisplayMode == LineItemDisplayMode.VMTextString || data.DisplayMode == LineItemDisplayMode.VMBothString)
+                        if (data.DisplayMode == LineItemDisplayMode.VTextToTextToText || data.DisplayMode == LineItemDisplayMode.VMediaToTextToMedia)
                         {
                             l3.Margin = new Thickness(0,0,0, Mid2LabTextMargin);
                         }
@@ -950,7 +950,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                             l3.Margin = new Thickness(0, 0, 0, Mid2LabPictureMargin);
                         }
                         LineConnector l4 = connectorGrid.Children[i + len*3] as LineConnector;
-                        if (data.DisplayMode == LineItemDisplayMode.VMTextString || data.DisplayMode == LineItemDisplayMode.VMPictureString)
+                        if (data.DisplayMode == LineItemDisplayMode.VTextToTextToText || data.DisplayMode == LineItemDisplayMode.VTextToMediaToText)
                         {
                             l4.Margin = new Thickness(0, Mid1LabTextMargin, 0, 0);
                         }
@@ -1012,7 +1012,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
 
         public void InitDefaultMode(LineItem question)
         {
-            question.DisplayMode = LineItemDisplayMode.LRText;
+            question.DisplayMode = LineItemDisplayMode.HTextToText;
             question.DefaultNum = 4;
             question.DefaultColumns = 2;
             question.Title = "";

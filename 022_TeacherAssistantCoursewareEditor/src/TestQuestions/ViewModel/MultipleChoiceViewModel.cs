@@ -10,9 +10,6 @@ using TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.View;
 using TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.View.Controls;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.Core;
-using TeacherAssistant.CoursewareEditor.Core.Event;
-using TeacherAssistant.CoursewareEditor.Core.Events;
-using TeacherAssistant.CoursewareEditor.Core.Sound;
 using TeacherAssistant.CoursewareEditor.Model;
 using System.Windows.Ink;
 using TeacherAssistant.CoursewareEditor.Model.TestQuestions;
@@ -247,7 +244,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
 
         public void InitDefaultMode(MultipleChoice question)
         {
-            question.DisplayMode = MultipleChoiceDisplayMode.Transverse;
+            question.DisplayMode = MultipleChoiceDisplayMode.OnlyTextWithFew;
             // A new question has four options in a row and A as the key, so it can be graded
             // before the teacher picks one.
             question.DefaultNum = 4;

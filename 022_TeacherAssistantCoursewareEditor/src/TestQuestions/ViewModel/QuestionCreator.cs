@@ -14,8 +14,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
         /// <summary>
         /// Builds the editing control for a question type. IsPresent goes to every control's
         /// constructor. When isInited is false, the control comes back with no size and no
-        /// DataContext, so the caller must supply both. WidthImage, WidthPanel and any type not
-        /// listed here return null.
+        /// DataContext, so the caller must supply both. Any type not
+        /// listed here returns null.
         /// </summary>
         public static UserControl CreateQuestion(TeacherAssistant.CoursewareEditor.PageManager.Courseware Course, QuestionsType qt, bool IsPresent = false , bool isInited = true/*是否进行初始化操作*/)
         {
@@ -82,10 +82,6 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                         return lineItemControl;
                     }
                     return lineItemControl;
-                case QuestionsType.WidthImage:
-                    break;
-                case QuestionsType.WidthPanel:
-                    break;
             }
             return null;
         }
@@ -160,7 +156,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
         /// </summary>
         public static string GetQuestionData(FrameworkElement e, QuestionsType qt)
         {
-            // Stays empty for WidthImage, WidthPanel, ConnectLine and any other unhandled type.
+            // Stays empty for any unhandled type.
             string xml = "";
             switch (qt)
             {
@@ -234,12 +230,6 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                         xml = TeacherAssistant.CoursewareEditor.CommonUtils.XmlHelper.Serialize(lineItem);
                     }
                         break;
-                case QuestionsType.WidthImage:
-                    break;
-                case QuestionsType.WidthPanel:
-                    break;
-                case QuestionsType.ConnectLine:
-                    break;
                 default:
                     break;
             }

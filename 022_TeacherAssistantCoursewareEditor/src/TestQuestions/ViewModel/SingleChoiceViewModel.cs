@@ -199,7 +199,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
 
         public void InitDefaultMode(SingleChoice question)
         {
-            question.DisplayMode = SingleChoiceDisplayMode.EditMode;
+            question.DisplayMode = SingleChoiceDisplayMode.OnlyTextWithFew;
             // New questions start with four options and "A" as the answer.
             question.DefaultNum = 4;
             question.RightAnswer = "A";
