@@ -1,11 +1,13 @@
 using System;
 using System.Windows;
 using Quanevel.Common.Data.Interface;
+using Quanevel.Common.Controls;
 using Quanevel.Common.Events;
 using Quanevel.Common.Network;
 using Quanevel.Common.Utility;
 using TeacherAssistant.Models;
 using TeacherAssistant.Core.Pipe;
+using TeacherAssistant.Modules.Login;
 using TeacherAssistant.Plugins;
 using TeacherAssistant.Plugins.Interface;
 
@@ -59,6 +61,11 @@ namespace TeacherAssistant
         /// </summary>
         public static event Action<bool> NetworkStatusChanged;
 
+        /// <summary>
+        /// Set by the main window: switches its screens to online (true) or offline (false).
+        /// </summary>
+        public static Action<bool> ChangeUIState;
+
         public static new App Current { get { return (App)Application.Current; } }
 
         public IEventFacade EventFacade { get { return _eventFacade; } }
@@ -81,6 +88,14 @@ namespace TeacherAssistant
             if (handler != null) handler(isOnline);
         }
 
+        /// <summary>
+        /// Tells the user the network can't be reached.
+        /// </summary>
+        public static void ShowUnOnlineSb()
+        {
+            Current.Dispatcher.BeginInvoke(new Action(() => Msg.ShowInfo("网络连接不可用，请检查网络")));
+        }
+
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
@@ -88,6 +103,10 @@ namespace TeacherAssistant
             PluginsManager.Instance.LoadPlugins();
             pipeService = new TeacherAssistantPipeService();
             pipeService.Start();
+
+            var loginView = new LoginView(true);
+            MainWindow = loginView;
+            loginView.Show();
 
             var loaded = LoginViewLoaded;
             if (loaded != null) loaded();

@@ -40,6 +40,14 @@ namespace Quanevel.Common.Utility
                 Dic[key] = value;
         }
 
+        /// <summary>
+        /// Whether the entry loaded by LoadDataInfo (or set since) is there.
+        /// </summary>
+        public bool IsExist(string key)
+        {
+            return key != null && Dic.ContainsKey(key);
+        }
+
         public object GetData(string key)
         {
             object value;

@@ -4,7 +4,7 @@
 // /ServicesAuthorization), and under /aam/ the platform's own addresses it hands out in its
 // parameters (login, user info, session check, experience), under /score/ the credit calls,
 // under /oauth/ the partner (third-party) login. Platform answers are JSON with "result"
-// ("000000" = success) and "resultMsg".
+// ("000000" = success) and "resultStr".
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -204,14 +204,14 @@ namespace TeacherAssistantServer
 
         private static JObject Ok(params object[] content)
         {
-            var answer = new JObject(new JProperty("result", "000000"), new JProperty("resultMsg", "成功"));
+            var answer = new JObject(new JProperty("result", "000000"), new JProperty("resultStr", "成功"));
             foreach (var item in content) answer.Add(item);
             return answer;
         }
 
         private static JObject Refuse(string code, string message)
         {
-            return new JObject(new JProperty("result", code), new JProperty("resultMsg", message));
+            return new JObject(new JProperty("result", code), new JProperty("resultStr", message));
         }
 
         private static string Field(JObject body, string name)
@@ -487,7 +487,7 @@ namespace TeacherAssistantServer
                 new JProperty("jftaskTag", "0"));
             if (code != "000000")
             {
-                return new JObject(new JProperty("result", code), new JProperty("resultMsg", LicenceMessage(code)), new JProperty("data", data));
+                return new JObject(new JProperty("result", code), new JProperty("resultStr", LicenceMessage(code)), new JProperty("data", data));
             }
             data.Add(new JProperty("modelList", new JArray(modules.Select(m => new JObject(new JProperty("modelCode", m))))));
             return Ok(new JProperty("data", data));

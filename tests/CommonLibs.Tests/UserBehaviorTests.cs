@@ -62,7 +62,7 @@ namespace CommonLibs.Tests
                 if (path == "/behavior/effective")
                 {
                     ctx.Response.StatusCode = EffectiveStatus;
-                    answer = "{\"data\":{\"list\":[\"DL-PC001\"]}}";
+                    answer = "{\"result\":\"000000\",\"data\":{\"list\":[\"DL-PC001\"]}}";
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(answer);
                 ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);

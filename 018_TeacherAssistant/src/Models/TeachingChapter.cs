@@ -18,6 +18,10 @@ namespace TeacherAssistant.Models
         public string TextbookName { get; set; }
         public string BookId { get; set; }
         public string GradeId { get; set; }
+        public string GradeName { get; set; }
+        public string SectionName { get; set; }
+        public string ChapterName { get; set; }
+        public bool IsHasUpdated { get; set; }
         public string SubjectId { get; set; }
         public string SubjectName { get; set; }
         public string EditionId { get; set; }
@@ -27,6 +31,11 @@ namespace TeacherAssistant.Models
         public string PeriodId { get; set; }
         public bool IsExpanded { get; set; }
         public List<TeachingChapter> Children { get; set; }
+
+        public TeachingChapter Clone()
+        {
+            return (TeachingChapter)MemberwiseClone();
+        }
     }
 
     /// <summary>
@@ -44,7 +53,10 @@ namespace TeacherAssistant.Models
     public class Student
     {
         public string StudentId { get; set; }
-        public string StudentName { get; set; }
+        public string UserId { get; set; }
+        public string RealName { get; set; }
+        public string ClassId { get; set; }
+        public string ClassName { get; set; }
     }
 
     [Serializable]

@@ -1,10 +1,8 @@
 using System;
-using TeacherAssistant.Core.DbContext;
 using TeacherAssistant.Core;
 using Newtonsoft.Json;
 using System.Windows;
 using System.Windows.Threading;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Network;
 using Newtonsoft.Json.Linq;
 using Quanevel.Common.Network;
 using ThoughtWorks.QRCode.Codec;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using TeacherAssistant.Core;
 using TeacherAssistant.Modules.Login;
+using Quanevel.Common.Authorization;
 using Quanevel.Common.Events;
 using Quanevel.Common.Network;
 using Quanevel.Common.Utility.Logger;

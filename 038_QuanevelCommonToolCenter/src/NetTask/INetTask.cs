@@ -60,6 +60,13 @@ namespace Quanevel.Common.NetTask
         Loading = Working,
         Completed = Ended,
         Finished = Ended,
-        NetError = NoNetwork
+        NetError = NoNetwork,
+        // Names the upload and download tasks of the main program read for the same states.
+        Downloading = Working,
+        Transforming = Working,
+        Transformed = Ended,
+        Done = Ended,
+        Pause = Paused,
+        TransformFailed = Error
     }
 }

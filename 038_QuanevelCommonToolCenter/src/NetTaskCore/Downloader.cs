@@ -37,6 +37,7 @@ namespace Quanevel.Common.NetTaskCore
         public Downloader(ResourceLocation rl, ResourceLocation[] mirrors, string localFile, int segmentCount, string userId, string taskId, long fileSize)
         {
             ResourceLocation = rl;
+            Guid = taskId;
             LocalFile = localFile;
             RequestedSegments = segmentCount;
             CreatedDateTime = DateTime.Now;
@@ -56,6 +57,11 @@ namespace Quanevel.Common.NetTaskCore
         }
 
         public ResourceLocation ResourceLocation { get; private set; }
+
+        /// <summary>
+        /// The caller's task id, by which it finds its item again when the state changes.
+        /// </summary>
+        public string Guid { get; private set; }
 
         public string LocalFile { get; private set; }
 

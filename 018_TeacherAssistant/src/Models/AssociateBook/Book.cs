@@ -18,33 +18,47 @@ namespace TeacherAssistant.Models.AssociateBook
         public string VolumeId { get; set; }
         public string VolumeName { get; set; }
         public string PeriodId { get; set; }
+        public string PeriodName { get; set; }
+        public string GradeId { get; set; }
+        public string GradeName { get; set; }
     }
 
     [Serializable]
     public class Period
     {
-        public string Id { get; set; }
-        public string Name { get; set; }
+        public string PeriodId { get; set; }
+        public string PeriodName { get; set; }
     }
 
     [Serializable]
     public class Subject
     {
-        public string Id { get; set; }
-        public string Name { get; set; }
+        public string SubjectId { get; set; }
+        public string SubjectName { get; set; }
     }
 
     [Serializable]
     public class Edition
     {
-        public string Id { get; set; }
-        public string Name { get; set; }
+        public string EditionId { get; set; }
+        public string EditionName { get; set; }
     }
 
     [Serializable]
     public class Volume
     {
-        public string Id { get; set; }
-        public string Name { get; set; }
+        public string VolumeId { get; set; }
+        public string VolumeName { get; set; }
+    }
+
+    /// <summary>
+    /// One chapter of a textbook's catalogue as the catalogue query returns it.
+    /// </summary>
+    [Serializable]
+    public class Chapter
+    {
+        public string ChapterId { get; set; }
+        public string ChapterTitle { get; set; }
+        public string ChapterPId { get; set; }
     }
 }

@@ -16,5 +16,8 @@ namespace TeacherAssistant.Models.Beike
     [Serializable]
     public class LocalCourseware
     {
+        public string LoginPlantFormCode { get; set; }
+        public string FilePath { get; set; }
+        public string ThumbnailPath { get; set; }
     }
 }

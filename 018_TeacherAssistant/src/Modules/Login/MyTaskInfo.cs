@@ -55,7 +55,7 @@ namespace TeacherAssistant.Modules.Login
                 if (value != isGetScoreFail)
                 {
                     isGetScoreFail = value;
-                    RaisePropertyChanged(r => r.IsGetScoreFail);
+                    this.RaisePropertyChanged(r => r.IsGetScoreFail);
                 }
             }
         }
@@ -71,7 +71,7 @@ namespace TeacherAssistant.Modules.Login
                 if (value != isGetScoreIng)
                 {
                     isGetScoreIng = value;
-                    RaisePropertyChanged(r => r.IsGetScoreIng);
+                    this.RaisePropertyChanged(r => r.IsGetScoreIng);
                 }
             }
         }
@@ -103,7 +103,7 @@ namespace TeacherAssistant.Modules.Login
                 if (_isToGetScore != value)
                 {
                     _isToGetScore = value;
-                    RaisePropertyChanged(r => r.IsToGetScore);
+                    this.RaisePropertyChanged(r => r.IsToGetScore);
                 }
             }
         }
@@ -123,7 +123,7 @@ namespace TeacherAssistant.Modules.Login
                 if (_isToDoTask != value)
                 {
                     _isToDoTask = value;
-                    RaisePropertyChanged(r => r.IsToDoTask);
+                    this.RaisePropertyChanged(r => r.IsToDoTask);
                 }
             }
         }
@@ -139,7 +139,7 @@ namespace TeacherAssistant.Modules.Login
                 if (_isTaskCompleted != value)
                 {
                     _isTaskCompleted = value;
-                    RaisePropertyChanged(r => r.IsTaskCompleted);
+                    this.RaisePropertyChanged(r => r.IsTaskCompleted);
                 }
             }
         }
@@ -236,7 +236,7 @@ namespace TeacherAssistant.Modules.Login
                 if (value != completenum)
                 {
                     completenum = value;
-                    RaisePropertyChanged(r => r.CompleteNum);
+                    this.RaisePropertyChanged(r => r.CompleteNum);
                 }
             }
         }

@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Quanevel.Common.Network;
+using TeacherAssistant.Models.AssociateBook;
+using Xunit;
+
+namespace TeacherAssistant.Tests
+{
+    /// <summary>
+    /// How the program reads the platform's answers: success is the result code 000000, not a
+    /// working request (the login refusals hang on this).
+    /// </summary>
+    public class ServerAnswerTests
+    {
+        private static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        [Fact]
+        public void ResultCodeDecidesSuccessAndPagesAreRead()
+        {
+            string url = "http://127.0.0.1:" + FreePort() + "/";
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext ctx;
+                    try { ctx = listener.GetContext(); } catch { return; }
+                    string answer = ctx.Request.Url.AbsolutePath == "/login"
+                        ? "{\"result\":\"301003\",\"resultStr\":\"密码错误\"}"
+                        : "{\"result\":\"000000\",\"data\":{\"list\":[{\"chapterId\":\"c1\",\"chapterTitle\":\"第一章\",\"chapterPId\":\"0\"}],\"pageInfo\":{\"recordCount\":1,\"totalPage\":1}}}";
+                    byte[] bytes = Encoding.UTF8.GetBytes(answer);
+                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    ctx.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+            try
+            {
+                var refused = HttpHelperEx.HttpPost(url + "login", "{\"userName\":\"t\"}");
+                Assert.False(refused.IsSucceed);
+                Assert.Equal("301003", refused.Result);
+                Assert.Equal("密码错误", refused.ResultMsg);
+
+                var page = HttpHelperEx.HttpPost(url + "catalog", "{}", 5000).GetPageData<Chapter>();
+                Assert.Equal("第一章", page.DataList[0].ChapterTitle);
+                Assert.Equal(1, page.PageInfo.RecordCount);
+            }
+            finally
+            {
+                listener.Close();
+            }
+
+            // Nothing listens any more: no answer, no success, and an empty page rather than a throw.
+            var unreachable = HttpHelperEx.HttpGet(url + "catalog", 2000);
+            Assert.Null(unreachable.JsonString);
+            Assert.False(unreachable.IsSucceed);
+            Assert.Empty(unreachable.GetPageData<Chapter>().DataList);
+        }
+    }
+}
