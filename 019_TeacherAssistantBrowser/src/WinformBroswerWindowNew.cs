@@ -1,6 +1,7 @@
 using CefSharp;
 using CefSharp.WinForms;
 using IntelligentDesktop.Ipc;
+using MireRa.Logger;
 using Newtonsoft.Json;
 using NetDimension.Winform.FormShadow;
 using System;
@@ -334,17 +335,19 @@ namespace TeacherAssistant.Browser
 
                     // The main application is told which list to refresh based on the window
                     // title. Other titles send nothing.
-                    IpcMemory.FireEventAsync("Browser/refreshPcRecord");
+                    // Sent before returning: the process ends once this window closes, which cuts
+                    // off a send still running in the background.
+                    IpcMemory.FireEvent("Browser/refreshPcRecord");
                 }
                 else if (Urltype == "选题组卷")
                 {
 
-                    IpcMemory.FireEventAsync("Browser/refreshPaperList");
+                    IpcMemory.FireEvent("Browser/refreshPaperList");
                 }
                 else if (Urltype == "去制卡")
                 {
 
-                    IpcMemory.FireEventAsync("Browser/refreshCardRecord");
+                    IpcMemory.FireEvent("Browser/refreshCardRecord");
                 }
                 // Passing false lets the page's unload handlers run.
                 WebBroswer?.GetBrowser().CloseBrowser(false);
