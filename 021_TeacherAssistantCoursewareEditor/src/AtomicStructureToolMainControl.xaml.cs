@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace TeacherAssistant.CoursewareEditor.AtomStruct
 {
@@ -13,6 +14,22 @@ namespace TeacherAssistant.CoursewareEditor.AtomStruct
             InitializeComponent();
             // Each tool panel gets its own view model instance. None is shared between panels.
             this.DataContext = new AtomicStructureToolMainViewModel();
+        }
+
+        // The palette's mouse events are handed, with their event data, to the view model's commands.
+        private void OnPaletteMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            (this.DataContext as AtomicStructureToolMainViewModel).PreviewMouseLeftButtonDownCommand.Execute(e);
+        }
+
+        private void OnPaletteMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            (this.DataContext as AtomicStructureToolMainViewModel).PreviewMouseLeftButtonUpCommand.Execute(e);
+        }
+
+        private void OnPaletteMouseMove(object sender, MouseEventArgs e)
+        {
+            (this.DataContext as AtomicStructureToolMainViewModel).PreviewMouseMoveCommand.Execute(e);
         }
     }
 }

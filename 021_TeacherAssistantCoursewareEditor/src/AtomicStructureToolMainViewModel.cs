@@ -130,7 +130,7 @@ namespace TeacherAssistant.CoursewareEditor.AtomStruct
 
             if (btn == null)
             {
-                Logger.Log.Error("拖放操作Data异常");
+                CommonUtils.Logger.Log.Error("拖放操作Data异常");
                 Course.CurrentPage.DesingerCanvas.Drop -= DropItem;
                 return;
             }
@@ -249,7 +249,7 @@ namespace TeacherAssistant.CoursewareEditor.AtomStruct
             }
             catch (Exception ex)
             {
-                Logger.Log.Error("插入原子结构示意图失败", ex);
+                CommonUtils.Logger.Log.Error("插入原子结构示意图失败", ex);
                 Course.CurrentPage.DesingerCanvas.Drop -= DropItem;
             }
         }
@@ -336,7 +336,7 @@ namespace TeacherAssistant.CoursewareEditor.AtomStruct
             }
             catch (Exception ex)
             {
-                Logger.Log.Error("插入原子结构示意图失败", ex);
+                CommonUtils.Logger.Log.Error("插入原子结构示意图失败", ex);
                 Course.CurrentPage.DesingerCanvas.Drop -= DropItem;
             }
         }

@@ -530,7 +530,7 @@ namespace TeacherAssistant.CoursewareEditor.AtomStruct
             }
             catch (Exception ex)
             {
-                Logger.Log.Error(ex);
+                CommonUtils.Logger.Log.Error(ex);
                 return;
             }
             // Each step raises CurrentShellCount by one in order, so the count ends at min(shells,
@@ -613,7 +613,7 @@ namespace TeacherAssistant.CoursewareEditor.AtomStruct
             }
             catch (Exception ex)
             {
-                Logger.Log.Error(ex);
+                CommonUtils.Logger.Log.Error(ex);
                 throw new Exception("从文件中解析控件时出现数值转换错误");
             }
         }

@@ -2,10 +2,8 @@ using System.Windows;
 using System.Windows.Controls;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.Core;
-using TeacherAssistant.CoursewareEditor.FormulaEditor.RTBControls;
 using TeacherAssistant.CoursewareEditor.FormulaEditor.Utils;
 using TeacherAssistant.CoursewareEditor.PageManager;
-using TeacherAssistant.CoursewareEditor.UISetting;
 
 namespace TeacherAssistant.CoursewareEditor.PropertyGridMath
 {

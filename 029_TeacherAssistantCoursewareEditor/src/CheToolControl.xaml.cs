@@ -1,10 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using TeacherAssistant.CoursewareEditor.PropertyGrid.ValueEditor;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Win32Helper;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Helper;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Utility;
 
 namespace TeacherAssistant.CoursewareEditor.PropertyGridMath
 {

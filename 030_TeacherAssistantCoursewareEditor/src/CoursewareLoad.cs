@@ -78,7 +78,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                 {
                     //如果是处理双师版的教育包，需要重新设置TmpRootGuid路径
                     string tmpRootGId = Guid.NewGuid().ToString();
-                    RootPathConfig.PathType = RootPathType.PathType.EditorEdu;
+                    RootPathConfig.PathType = RootPathType.PathType.TeachingPath;
                     RootPathConfig.EduRootGuid = tmpRootGId;
                     RootPathConfig.SetRootPath(RootPathConfig.PathType, Course.CoursewareID.ToString());
                     targetdir = this.UnzipEduPackage(dirpath, RootPathConfig.EduRootPath + "\\" + tmpRootGId + targetdir);
@@ -122,14 +122,14 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                     //课件文件是从服务器下载的，所以切换到服务器缓存目录
                     if (Application.Current.ToString() == "TeacherAssistant.CoursewareEditor.Play.App")
                     {
-                        RootPathConfig.PathType = RootPathType.PathType.Server;
+                        RootPathConfig.PathType = RootPathType.PathType.CoursewarePath;
                         string pth = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + "\\WorkingCopy";
                         RootPathConfig.ExeRootPath = pth;
                     }
                     //编辑器
                     else
                     {
-                        RootPathConfig.PathType = RootPathType.PathType.ClassRoomEditor;
+                        RootPathConfig.PathType = RootPathType.PathType.PreparationPath;
                         string[] CoursewareIdArray = dirpath.Split('\\');
                         Course.CoursewareID = new Guid(CoursewareIdArray[CoursewareIdArray.Length - 2]);
                     }
@@ -248,13 +248,13 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                 {
                     if (Application.Current.ToString() == "TeacherAssistant.CoursewareEditor.Play.App")
                     {
-                        RootPathConfig.PathType = RootPathType.PathType.Server;
+                        RootPathConfig.PathType = RootPathType.PathType.CoursewarePath;
                         string pth = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + "\\WorkingCopy";
                         RootPathConfig.ExeRootPath = pth;
                     }
                     else
                     {
-                        RootPathConfig.PathType = RootPathType.PathType.ClassRoomEditor;
+                        RootPathConfig.PathType = RootPathType.PathType.PreparationPath;
                         string[] CoursewareIdArray = dirpath.Split('\\');
                         Course.CoursewareID = new Guid(CoursewareIdArray[CoursewareIdArray.Length - 2]);
                     }
@@ -377,7 +377,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
         {
             if (string.IsNullOrEmpty(targetdir))
             {
-                var path = RootPathConfig.SetRootPath(RootPathType.PathType.Server, Course.CoursewareID.ToString());
+                var path = RootPathConfig.SetRootPath(RootPathType.PathType.CoursewarePath, Course.CoursewareID.ToString());
                 targetdir = path;
             }
             Course.RootPath = targetdir;
@@ -955,7 +955,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                     item.ChildTypeExtend = CoursewareEditor.Core.Model.DesignerItemType.PPT;
                     PPTControl pPTControl = new PPTControl();
                     item.Content = pPTControl.LoadNew((XElement)temp.FirstNode, IsPresent, Course, new string[] { EditorCoursewareID, ShowCoursewareID });
-                    item.AutoWidthAndHeight = false;
+                    item.IsAutoSizeChange = false;
                     item.ItemArrangementModel.ItemMaxWidth = 1024;
                     item.ItemArrangementModel.ItemMaxHeight = 768;
                     break;
@@ -1194,7 +1194,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                     if (item.ItemAnimationNameModel.ShowUpName != "无")
                     {
                         animodel = new AnimationModel();
-                        animodel.AnimationType = AnimationType.Enter;
+                        animodel.AnimationType = AnimationType.ShowUp;
                         animodel.AnimationName = item.ItemAnimationNameModel.ShowUpName;
                         animodel.AnimationItem = item;
                         animodel.ItemName = item.ItemName;
@@ -1213,7 +1213,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                     if (item.ItemAnimationNameModel.StressName != "无")
                     {
                         animodel = new AnimationModel();
-                        animodel.AnimationType = AnimationType.Emphasize;
+                        animodel.AnimationType = AnimationType.Stress;
                         animodel.AnimationName = item.ItemAnimationNameModel.StressName;
                         animodel.AnimationItem = item;
                         animodel.ItemName = item.ItemName;
@@ -1226,7 +1226,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                     if (item.ItemAnimationNameModel.DisapperName != "无")
                     {
                         animodel = new AnimationModel();
-                        animodel.AnimationType = AnimationType.Exit;
+                        animodel.AnimationType = AnimationType.Disappear;
                         animodel.AnimationName = item.ItemAnimationNameModel.DisapperName;
                         animodel.AnimationItem = item;
                         animodel.ItemName = item.ItemName;
@@ -1268,14 +1268,14 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                             //修改进入、退出、强调动画的相关值
                             switch (animationType)
                             {
-                                case AnimationType.Enter:
+                                case AnimationType.ShowUp:
                                     item.Visibility = IsPresent ? System.Windows.Visibility.Hidden : item.Visibility;
                                     item.ItemAnimationNameModel.ShowUpName = name;
                                     break;
-                                case AnimationType.Exit:
+                                case AnimationType.Disappear:
                                     item.ItemAnimationNameModel.DisapperName = name;
                                     break;
-                                case AnimationType.Emphasize:
+                                case AnimationType.Stress:
                                     item.ItemAnimationNameModel.StressName = name;
                                     break;
                             }
@@ -1310,7 +1310,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                                     var itemAnimation = designer.AniManager.OldAnimationList.Where(t => t.Index == aniBase.Index).LastOrDefault();
                                     if (itemAnimation != null)
                                     {
-                                        aniBase.AnimationStartType = TeacherAssistant.CoursewareEditor.Core.AnimationLib.Enum.AnimatioanEnum.StartType.AfterPrevoius;
+                                        aniBase.AnimationStartType = TeacherAssistant.CoursewareEditor.Core.AnimationLib.Enum.AnimatioanEnum.StartType.AfterLast;
                                         designer.AniManager.OldAnimationList.Insert(designer.AniManager.OldAnimationList.IndexOf(itemAnimation) + 1, aniBase);
                                     }
                                     else

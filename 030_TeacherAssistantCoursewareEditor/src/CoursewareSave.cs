@@ -10,20 +10,14 @@ using TeacherAssistant.CoursewareEditor.BasicElements.FileControls;
 using TeacherAssistant.CoursewareEditor.Core;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using TeacherAssistant.CoursewareEditor.Core.Controls;
-using TeacherAssistant.CoursewareEditor.UIBaseLib.TopMenu;
 using TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Controls;
 using TeacherAssistant.CoursewareEditor.Model;
 using TeacherAssistant.CoursewareEditor.BasicElements;
 using TeacherAssistant.CoursewareEditor.Interface;
-using TeacherAssistant.CoursewareEditor.BasicElements.ImageControls.ViewModel;
-using TeacherAssistant.CoursewareEditor.BasicElements.ImageControls.View;
-using TeacherAssistant.CoursewareEditor.BasicElements.ImageControls;
 using System.Text;
 using System.Reflection;
 using TeacherAssistant.CoursewareEditor.BasicElements.PageLayoutControl;
-using PreparationX.Interface;
 using TeacherAssistant.CoursewareEditor.BasicElements.PlateControls;
 using TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.ViewModel;
 using TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View;
@@ -447,7 +441,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
         {
             // Must run before any path lookup, because every RootPathConfig path below depends on
             // this courseware root.
-            RootPathConfig.SetRootPath(RootPathType.PathType.USER, Course.CoursewareID.ToString());
+            RootPathConfig.SetRootPath(RootPathType.PathType.PreparationPath, Course.CoursewareID.ToString());
             if(File.Exists(RootPathConfig.GetMainXmlPath(Course.CoursewareID.ToString())))
             {
                 try
@@ -1321,7 +1315,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                     }
                 }
                 // Runs in every case. Any exception in this method is swallowed without logging.
-                Utils.RemovePath(RootPathConfig.GetAutoPagePath());
+                CommonUtils.Utils.RemovePath(RootPathConfig.GetAutoPagePath());
             }
             catch (Exception ex)
             {

@@ -311,5 +311,13 @@ namespace TeacherAssistant.CoursewareEditor.Core.Model
         textBox,
         textHelpBox,
         zwpAccHelpBox,
+        /// <summary>
+        /// 地图（生成缩略图时暂时移开）
+        /// </summary>
+        地图,
+        /// <summary>
+        /// 侧栏（带录音的专栏，生成缩略图时暂时移开）
+        /// </summary>
+        侧栏,
     }
 }

@@ -220,5 +220,15 @@ namespace TeacherAssistant.CoursewareEditor.Model
             get { return _autoChangeLineHeight; }
             set { _autoChangeLineHeight = value; Notify("AutoChangeLineHeight"); }
         }
+
+        /// <summary>
+        /// 同时选中的文本框（各自的父Grid），格式命令逐个应用
+        /// </summary>
+        public System.Collections.Generic.List<System.Windows.Controls.Grid> rtbSelectedLst { get; set; }
+
+        /// <summary>
+        /// 当前正在设置格式的文本框
+        /// </summary>
+        public System.Windows.Controls.RichTextBox currentRichTextBox { get; set; }
     }
 }

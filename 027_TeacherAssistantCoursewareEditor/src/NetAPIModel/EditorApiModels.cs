@@ -23,7 +23,7 @@ namespace TeacherAssistant.CoursewareEditor.Model.NetAPIModel
         public int PageSize { get; set; }
         public string SrcFilePath { get; set; }
         public string SrcSource { get; set; }
-        public string UpdateDate { get; set; }
+        public DateTime UpdateDate { get; set; }
         public string ViewNumber { get; set; }
     }
 
@@ -109,6 +109,7 @@ namespace TeacherAssistant.CoursewareEditor.Model.NetAPIModel
         public string Update_time { get; set; }
         public int? ViewCount { get; set; }
         public string showSpaceUrl { get; set; }
+        public string SourcesType { get; set; }
     }
 
     /// <summary>
@@ -119,9 +120,18 @@ namespace TeacherAssistant.CoursewareEditor.Model.NetAPIModel
         public string Author { get; set; }
         public string BusinessID { get; set; }
         public string Content { get; set; }
-        public string CreateTime { get; set; }
+        public DateTime CreateTime
+        {
+            get
+            {
+                DateTime time;
+                DateTime.TryParse(CreateTimeStr, out time);
+                return time;
+            }
+        }
         public string CreateTimeStr { get; set; }
         public bool IsRead { get; set; }
+        public string KeyHL { get; set; }
         public bool IsSelected { get; set; }
         public string MessageID { get; set; }
         public string Theme { get; set; }
@@ -144,7 +154,7 @@ namespace TeacherAssistant.CoursewareEditor.Model.NetAPIModel
     /// </summary>
     public class UserQuestionModel
     {
-        public string IsExists { get; set; }
+        public bool IsExists { get; set; }
         public string ProtectEmail { get; set; }
         public string QuestionAnswer { get; set; }
         public string QuestionCount { get; set; }
@@ -178,7 +188,7 @@ namespace TeacherAssistant.CoursewareEditor.Model.NetAPIModel
     public class MessageListModel
     {
         public int Count { get; set; }
-        public int? PageCount { get; set; }
+        public int PageCount { get; set; }
         public int PageSize { get; set; }
         public List<MessageInfoModel> list { get; set; } = new List<MessageInfoModel>();
     }

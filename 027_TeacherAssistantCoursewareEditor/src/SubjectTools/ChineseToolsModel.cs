@@ -5,5 +5,16 @@ namespace TeacherAssistant.CoursewareEditor.Model.SubjectTools
     /// </summary>
     public class ChineseToolsModel
     {
+        public string Author { get; set; }
+
+        public string ImgSource { get; set; }
+
+        public string ParagraphName { get; set; }
+
+        public string BirthDate { get; set; }
+
+        public string FilePath { get; set; }
+
+        public string Coursewareid { get; set; }
     }
 }

@@ -6,12 +6,11 @@ using System.Security.AccessControl;
 using System.Security.Policy;
 using System.Threading;
 using System.Xml.Linq;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 using TeacherAssistant.CoursewareEditor;
 using TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 using TeacherAssistant.CoursewareEditor.Core;
-using TeacherAssistant.CoursewareEditor.Model.Utility;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using Quanevel.Common.Utility;
 

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using System.Windows.Media.TextFormatting;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Helpers;
 
 
 

@@ -12,20 +12,11 @@ using System.Security;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProperty;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.TestQuestions;
 using TeacherAssistant.CoursewareEditor.BasicElements;
-using TeacherAssistant.CoursewareEditor.BasicElements.BasicShapes;
-using TeacherAssistant.CoursewareEditor.BasicElements.UserControls;
-using TeacherAssistant.CoursewareEditor.Model.Test;
-using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.TestQuestions;
-using TeacherAssistant.CoursewareEditor.Model.Test.Book;
-using TeacherAssistant.CoursewareEditor.BasicElements.Test.Entity.Books.Questions;
-using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel;
 using TeacherAssistant.CoursewareEditor.Interface;
 /********************************************************************************************************/
-using TeacherAssistant.CoursewareEditor.Core.Command;
 using TeacherAssistant.CoursewareEditor.Model;
 using System.Resources;
 using TeacherAssistant.CoursewareEditor.Core;
-using TeacherAssistant.CoursewareEditor.Model.Combination;
 using TeacherAssistant.CoursewareEditor.PageManager;
 
 

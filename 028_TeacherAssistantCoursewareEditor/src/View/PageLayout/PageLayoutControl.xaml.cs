@@ -61,12 +61,12 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.PageLayout
                     viewModel.IsBackgroundChanged = true;
                 }
 
-                ccpb.NewBackgroundType = ChangePageType.ColorBrush;
+                ccpb.NewBackgroundType = ChangePageType.Color;
                 ccpb.NewBrush = (System.Windows.Media.Brush)color;
                 ccpb.ResetBackgroundMethod = ResetBackgroundMethod;
                 // Picking the same colour again changes nothing visible, so no undo step is
                 // pushed. Brushes are compared by their string form, not by reference.
-                if (ccpb.NewBackgroundType == ChangePageType.ColorBrush && ccpb.OldBackgroundType == ChangePageType.ColorBrush
+                if (ccpb.NewBackgroundType == ChangePageType.Color && ccpb.OldBackgroundType == ChangePageType.Color
                 && ccpb.NewBrush != null && ccpb.OldBrush != null && ccpb.NewBrush.ToString() == ccpb.OldBrush.ToString())
                 {
                     return;
@@ -100,7 +100,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.PageLayout
                     this.ResetBackgroundMethod(Course.CurrentPage);
                 }
 
-                cpb.NewBackgroundType = ChangePageType.Reset;
+                cpb.NewBackgroundType = ChangePageType.Theme;
                 cpb.ResetBackgroundMethod = ResetBackgroundMethod;
 
                 Course.UndoRedo.PushActionUndoActionList(cpb);

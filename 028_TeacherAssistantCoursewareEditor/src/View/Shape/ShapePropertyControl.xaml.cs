@@ -169,7 +169,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.Shape
                     }
                     // Pushed before the new dash array is assigned, so the old type is still read
                     // from the model.
-                    UndoRedoModelList.CommonShapeBorderType temp = new UndoRedoModelList.CommonShapeBorderType { CommonShapeModel = CommonShapeVM, OldBorderType = oldType, NewBorderType = panel.ToolTip.ToString() };
+                    Core.UndoRedoControlAndModel.UndoRedoModelList.CommonShapeBorderType temp = new Core.UndoRedoControlAndModel.UndoRedoModelList.CommonShapeBorderType { CommonShapeModel = CommonShapeVM, OldBorderType = oldType, NewBorderType = panel.ToolTip.ToString() };
                     Course.UndoRedo.PushActionUndoActionList(temp);
                 }
 

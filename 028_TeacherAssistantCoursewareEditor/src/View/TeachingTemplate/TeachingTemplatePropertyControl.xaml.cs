@@ -1,15 +1,12 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using TeacherAssistant.CoursewareEditor.BasicElements.BasicShapes;
 using TeacherAssistant.CoursewareEditor.Core;
-using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel;
 using TeacherAssistant.CoursewareEditor.BasicElements;
 using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProperty;
 
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.TeachingTemplate;
-using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Interface;
 using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Entity;
 using TeacherAssistant.CoursewareEditor.PageManager;
 

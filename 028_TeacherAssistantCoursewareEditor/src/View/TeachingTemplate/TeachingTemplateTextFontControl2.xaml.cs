@@ -8,7 +8,6 @@ using TeacherAssistant.CoursewareEditor.Core;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProperty;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.TeachingTemplate;
 using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Entity;
-using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Interface;
 
 namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.TeachingTemplate
 {

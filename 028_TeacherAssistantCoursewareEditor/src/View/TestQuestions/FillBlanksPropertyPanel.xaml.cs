@@ -40,10 +40,10 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.TestQuestions
             switch (btn.Name)
             {
                 case "onlyTextBtn":
-                    data.DisplayMode = FillBlanksDisplayMode.OnlyText;
+                    data.DisplayMode = FillBlanksDisplayMode.TitleWithOnlyText;
                     break;
                 case "titleMediaBtn":
-                    data.DisplayMode = FillBlanksDisplayMode.Media;
+                    data.DisplayMode = FillBlanksDisplayMode.TitleWithMultiMedia;
                     break;
                 default:
                     break;

@@ -5,11 +5,8 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewModel;
 using TeacherAssistant.CoursewareEditor.Core;
-using TeacherAssistant.CoursewareEditor.Core.ManageCenter;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Controls;
 using TeacherAssistant.CoursewareEditor.Interface;
 using TeacherAssistant.CoursewareEditor.Model.TestQuestions;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Controls.WrapControl;
 using Quanevel.Common.ManageUserBehavior;
 
 namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.TestQuestions
@@ -49,11 +46,11 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.TestQuestions
             {
                 case "onlyTextBtn":
                     MessageQueueManage.MessageQueue("CJST-BC011");
-                    model.DisplayMode = JudgementDisplayMode.ContentOnly;
+                    model.DisplayMode = JudgementDisplayMode.TitleWithOnlyText;
                     break;
                 case "titleMediaBtn":
                     MessageQueueManage.MessageQueue("CJST-BC012");
-                    model.DisplayMode = JudgementDisplayMode.ContentImage;
+                    model.DisplayMode = JudgementDisplayMode.TitleWithMultiMedia;
                     break;
             }
 

@@ -2,12 +2,9 @@ using System.Windows;
 using System.Windows.Controls;
 using TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewModel;
 using TeacherAssistant.CoursewareEditor.Core;
-using TeacherAssistant.CoursewareEditor.Core.ManageCenter;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Controls;
 using System.Windows.Controls.Primitives;
 using TeacherAssistant.CoursewareEditor.Interface;
 using TeacherAssistant.CoursewareEditor.Model.TestQuestions;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Controls.WrapControl;
 using Quanevel.Common.ManageUserBehavior;
 
 namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.TestQuestions
@@ -55,16 +52,16 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.TestQuestions
                         // Only 2 or 3 columns are mapped; any other count logs the click but
                         // leaves DisplayMode unchanged.
                         if (viewModel.DefaultColumns == 2)
-                            viewModel.DisplayMode = LineItemDisplayMode.ContentOnlyHorizonal2;
+                            viewModel.DisplayMode = LineItemDisplayMode.HTextToText;
                         else if (viewModel.DefaultColumns == 3)
-                            viewModel.DisplayMode = LineItemDisplayMode.ContentOnlyHorizonal3;
+                            viewModel.DisplayMode = LineItemDisplayMode.HTextToTextToText;
                     }
                     else
                     {
                         if (viewModel.DefaultColumns == 2)
-                            viewModel.DisplayMode = LineItemDisplayMode.ContentOnlyVertical2;
+                            viewModel.DisplayMode = LineItemDisplayMode.VTextToText;
                         else if (viewModel.DefaultColumns == 3)
-                            viewModel.DisplayMode = LineItemDisplayMode.ContentOnlyVertical3;
+                            viewModel.DisplayMode = LineItemDisplayMode.VTextToTextToText;
                     }
                     break;
                 case "textMediaBtn":
@@ -72,16 +69,16 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.TestQuestions
                     if (viewModel.DisplayOrientation == LineItemOrientation.Horizontal)
                     {
                         if (viewModel.DefaultColumns == 2)
-                            viewModel.DisplayMode = LineItemDisplayMode.ContentTextImageHorizonal2;
+                            viewModel.DisplayMode = LineItemDisplayMode.HTextToMedia;
                         else if (viewModel.DefaultColumns == 3)
-                            viewModel.DisplayMode = LineItemDisplayMode.ContentTextImageHorizonal3;
+                            viewModel.DisplayMode = LineItemDisplayMode.HTextToMediaToText;
                     }
                     else
                     {
                         if (viewModel.DefaultColumns == 2)
-                            viewModel.DisplayMode = LineItemDisplayMode.ContentTextImageVertical2;
+                            viewModel.DisplayMode = LineItemDisplayMode.VTextToMedia;
                         else if (viewModel.DefaultColumns == 3)
-                            viewModel.DisplayMode = LineItemDisplayMode.ContentTextImageVertical3;
+                            viewModel.DisplayMode = LineItemDisplayMode.VTextToMediaToText;
                     }
                     break;
                 case "mediaTextBtn":
@@ -89,35 +86,35 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.TestQuestions
                     if (viewModel.DisplayOrientation == LineItemOrientation.Horizontal)
                     {
                         if (viewModel.DefaultColumns == 2)
-                            viewModel.DisplayMode = LineItemDisplayMode.ContentImageTextHorizonal2;
+                            viewModel.DisplayMode = LineItemDisplayMode.HMediaToText;
                         else if (viewModel.DefaultColumns == 3)
-                            viewModel.DisplayMode = LineItemDisplayMode.ContentImageTextHorizonal3;
+                            viewModel.DisplayMode = LineItemDisplayMode.HMediaToTextToMedia;
                     }
                     else
                     {
                         if (viewModel.DefaultColumns == 2)
-                            viewModel.DisplayMode = LineItemDisplayMode.ContentImageTextVertical2;
+                            viewModel.DisplayMode = LineItemDisplayMode.VMediaToText;
                         else if (viewModel.DefaultColumns == 3)
-                            viewModel.DisplayMode = LineItemDisplayMode.ContentImageTextVertical3;
+                            viewModel.DisplayMode = LineItemDisplayMode.VMediaToTextToMedia;
                     }
                     break;
-                // Both sides as media uses the ContentOnlyImage modes, for example Vertical with 3
-                // columns gives ContentOnlyImageVertical3.
+                // Both sides as media uses the MediaToMedia modes, for example Vertical with 3
+                // columns gives VMediaToMediaToMedia.
                 case "mediaMediaBtn":
                     MessageQueueManage.MessageQueue("CJST-BC014");
                     if (viewModel.DisplayOrientation == LineItemOrientation.Horizontal)
                     {
                         if (viewModel.DefaultColumns == 2)
-                            viewModel.DisplayMode = LineItemDisplayMode.ContentOnlyImageHorizonal2;
+                            viewModel.DisplayMode = LineItemDisplayMode.HMediaToMedia;
                         else if (viewModel.DefaultColumns == 3)
-                            viewModel.DisplayMode = LineItemDisplayMode.ContentOnlyImageHorizonal3;
+                            viewModel.DisplayMode = LineItemDisplayMode.HMediaToMediaToMedia;
                     }
                     else
                     {
                         if (viewModel.DefaultColumns == 2)
-                            viewModel.DisplayMode = LineItemDisplayMode.ContentOnlyImageVertical2;
+                            viewModel.DisplayMode = LineItemDisplayMode.VMediaToMedia;
                         else if (viewModel.DefaultColumns == 3)
-                            viewModel.DisplayMode = LineItemDisplayMode.ContentOnlyImageVertical3;
+                            viewModel.DisplayMode = LineItemDisplayMode.VMediaToMediaToMedia;
                     }
 
                     break;

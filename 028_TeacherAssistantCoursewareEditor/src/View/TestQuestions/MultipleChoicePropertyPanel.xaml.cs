@@ -2,13 +2,10 @@ using System.Windows;
 using System.Windows.Controls;
 using TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewModel;
 using TeacherAssistant.CoursewareEditor.Core;
-using TeacherAssistant.CoursewareEditor.Core.ManageCenter;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Controls.Primitives;
 using TeacherAssistant.CoursewareEditor.Interface;
 using TeacherAssistant.CoursewareEditor.Model.TestQuestions;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Controls.WrapControl;
 using Quanevel.Common.ManageUserBehavior;
 
 namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.TestQuestions
@@ -45,25 +42,25 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.TestQuestions
                 case "onlyTextBtn":
                     MessageQueueManage.MessageQueue("CJST-BC011");
                     // Five or fewer options keep the base mode, and six or more switch to the 26
-                    // variant, for example DefaultNum 6 with text only gives ContentOnly26.
+                    // variant, for example DefaultNum 6 with text only gives OnlyTextWithMore.
                     if (model.DefaultNum <= 5)
                     {
-                        model.DisplayMode = MultipleChoiceDisplayMode.ContentOnly;
+                        model.DisplayMode = MultipleChoiceDisplayMode.OnlyTextWithFew;
                     }
                     else
                     {
-                        model.DisplayMode = MultipleChoiceDisplayMode.ContentOnly26;
+                        model.DisplayMode = MultipleChoiceDisplayMode.OnlyTextWithMore;
                     }
                     break;
                 case "titleMediaBtn":
                     MessageQueueManage.MessageQueue("CJST-BC012");
                     if (model.DefaultNum <= 5)
                     {
-                        model.DisplayMode = MultipleChoiceDisplayMode.ContentImage;
+                        model.DisplayMode = MultipleChoiceDisplayMode.TitleMediaWithFew;
                     }
                     else
                     {
-                        model.DisplayMode = MultipleChoiceDisplayMode.ContentImage26;
+                        model.DisplayMode = MultipleChoiceDisplayMode.TitleMediaWithMore;
                     }
                     break;
                 // optionMediaBtn logs BC013 and selects the ContentImageOption modes.
@@ -71,22 +68,22 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.TestQuestions
                     MessageQueueManage.MessageQueue("CJST-BC013");
                     if (model.DefaultNum <= 5)
                     {
-                        model.DisplayMode = MultipleChoiceDisplayMode.ContentImageOption;
+                        model.DisplayMode = MultipleChoiceDisplayMode.OptionMediaWithFew;
                     }
                     else
                     {
-                        model.DisplayMode = MultipleChoiceDisplayMode.ContentImageOption26;
+                        model.DisplayMode = MultipleChoiceDisplayMode.OptionMediaWithMore;
                     }
                     break;
                 case "bothMediaBtn":
                     MessageQueueManage.MessageQueue("CJST-BC014");
                     if (model.DefaultNum <= 5)
                     {
-                        model.DisplayMode = MultipleChoiceDisplayMode.ContentOptionOnlyImage;
+                        model.DisplayMode = MultipleChoiceDisplayMode.BothMediaWithFew;
                     }
                     else
                     {
-                        model.DisplayMode = MultipleChoiceDisplayMode.ContentOptionOnlyImage26;
+                        model.DisplayMode = MultipleChoiceDisplayMode.BothMediaWithMore;
                     }
                     break;
             }

@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using Quanevel.Common.ManageUserBehavior;
-using ViewModel = TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewModel;
-using Model = TeacherAssistant.CoursewareEditor.Model.TestQuestions;
+using QuestionViewModel = TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewModel;
+using QuestionModel = TeacherAssistant.CoursewareEditor.Model.TestQuestions;
 
 namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.TestQuestions
 {
@@ -42,55 +42,55 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.TestQuestions
 	    {
 	        var radioButton = sender as RadioButton;
             var viewGrid = radioButton.Tag as Grid;
-	        var view = viewGrid.DataContext as Model.SingleChoice;
+	        var view = viewGrid.DataContext as QuestionModel.SingleChoice;
 	        // A button whose Name matches no case logs nothing and leaves DisplayMode unchanged.
 	        switch (radioButton.Name)
 	        {
                 case "onlyTextBtn":
 	                MessageQueueManage.MessageQueue("CJST-BC011");
 	                // Five or fewer options use the small layout and six or more the big one, so 5
-	                // options gives OptionSmall and 6 gives OptionBig; the same threshold applies
+	                // options gives OnlyTextWithFew and 6 gives OnlyTextWithMore; the same threshold applies
 	                // in every case below.
 	                if (view.DefaultNum <= 5)
 	                {
-	                    view.DisplayMode = Model.SingleChoiceDisplayMode.OptionSmall;
+	                    view.DisplayMode = QuestionModel.SingleChoiceDisplayMode.OnlyTextWithFew;
 	                }
 	                else
 	                {
-	                    view.DisplayMode = Model.SingleChoiceDisplayMode.OptionBig;
+	                    view.DisplayMode = QuestionModel.SingleChoiceDisplayMode.OnlyTextWithMore;
 	                }
 	                break;
                 case "titleMediaBtn":
 	                MessageQueueManage.MessageQueue("CJST-BC012");
 	                if (view.DefaultNum <= 5)
 	                {
-	                    view.DisplayMode = Model.SingleChoiceDisplayMode.TitleOptionSmall;
+	                    view.DisplayMode = QuestionModel.SingleChoiceDisplayMode.TitleMediaWithFew;
 	                }
 	                else
 	                {
-	                    view.DisplayMode = Model.SingleChoiceDisplayMode.TitleOptionBig;
+	                    view.DisplayMode = QuestionModel.SingleChoiceDisplayMode.TitleMediaWithMore;
 	                }
 	                break;
                 case "optionMediaBtn":
 	                MessageQueueManage.MessageQueue("CJST-BC013");
 	                if (view.DefaultNum <= 5)
 	                {
-	                    view.DisplayMode = Model.SingleChoiceDisplayMode.OptionSmallMedia;
+	                    view.DisplayMode = QuestionModel.SingleChoiceDisplayMode.OptionMediaWithFew;
 	                }
 	                else
 	                {
-	                    view.DisplayMode = Model.SingleChoiceDisplayMode.OptionBigMedia;
+	                    view.DisplayMode = QuestionModel.SingleChoiceDisplayMode.OptionMediaWithMore;
 	                }
 	                break;
                 case "bothMediaBtn":
 	                MessageQueueManage.MessageQueue("CJST-BC014");
 	                if (view.DefaultNum <= 5)
 	                {
-	                    view.DisplayMode = Model.SingleChoiceDisplayMode.TitleOptionSmallMeida;
+	                    view.DisplayMode = QuestionModel.SingleChoiceDisplayMode.BothMediaWithFew;
 	                }
 	                else
 	                {
-	                    view.DisplayMode = Model.SingleChoiceDisplayMode.TitleOptionBigMedia;;
+	                    view.DisplayMode = QuestionModel.SingleChoiceDisplayMode.BothMediaWithMore;;
 	                }
 	                break;
 	        }
@@ -102,7 +102,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.TestQuestions
         /// </summary>
         private void correctAnswerBox_Loaded(object sender, RoutedEventArgs e)
         {
-            var view = DataContext as ViewModel.SingleChoiceViewModel;
+            var view = DataContext as QuestionViewModel.SingleChoiceViewModel;
             var comboBox = sender as ComboBox;
             comboBox.SelectedValue = view.Model.RightAnswer;
         }

@@ -4,8 +4,6 @@ using System.Linq;
 using TeacherAssistant.CoursewareEditor.Core;
 using System.Collections.ObjectModel;
 using System.Windows;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Helpers;
-using TeacherAssistant.CoursewareEditor.Extensions;
 using TeacherAssistant.CoursewareEditor.Model;
 using TeacherAssistant.CoursewareEditor.Core.Model;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
@@ -360,7 +358,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                 case AnimationType.Stress:
                     am.AnimationItem.ItemAnimationNameModel.StressName = "无";
                     break;
-                case AnimationType.Disapper:
+                case AnimationType.Disappear:
                     am.AnimationItem.ItemAnimationNameModel.DisapperName = "无";
                     break;
                 default:
@@ -695,7 +693,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
         private bool CreateDisapper(bool isExist, DesignerItem item, int i, int Index)
         {
             AnimationModel am = new AnimationModel();
-            am.AnimationType = AnimationType.Disapper;
+            am.AnimationType = AnimationType.Disappear;
             am.AnimationItem = item;
             am.AnimationName = DisapperName;
             am.AnimationIndex = Index;//索引从1开始

@@ -6,26 +6,14 @@ using System.Windows;
 using TeacherAssistant.CoursewareEditor.Core;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using System.Windows.Input;
-using TeacherAssistant.CoursewareEditor.Io.SaveAndLoad;
 using TeacherAssistant.CoursewareEditor.Core.Model;
 using TeacherAssistant.CoursewareEditor.PageManager;
-using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Controller;
-using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Trigger;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProperty;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using TeacherAssistant.CoursewareEditor.Interface.RecodeAndSave.DataRecode;
-using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Motion;
-using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Blink;
-using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.ZoomAndTurn;
-using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Light;
-using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Penetrate;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty.AnimationButton;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Enum;
-using TeacherAssistant.CoursewareEditor.Core.AnimationLib.TimeLine;
-using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty.AnimationButton.StyleTemplate;
-using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Wheel;
 
 namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty
 {
@@ -377,14 +365,14 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
             {
                 ControlName = _controlList[0].ItemName;
             }
-            // Each gallery is synced against its own animation type: entrance is OnEnter, emphasis
-            // is WithMain, exit is OnQuit.
+            // Each gallery is synced against its own animation type: entrance is Enter, emphasis
+            // is Stress, exit is Quit.
             SelectAnimationButton("AnimationAppearStyleTemplate",
-                            AnimatioanEnum.AnimationType.OnEnter, canExecuteCommand);
+                            AnimatioanEnum.AnimationType.Enter, canExecuteCommand);
             SelectAnimationButton("AnimationStressStyleTemplate",
-                        AnimatioanEnum.AnimationType.WithMain, canExecuteCommand);
+                        AnimatioanEnum.AnimationType.Stress, canExecuteCommand);
             SelectAnimationButton("AnimationQuitStyleTemplate",
-                        AnimatioanEnum.AnimationType.OnQuit, canExecuteCommand);
+                        AnimatioanEnum.AnimationType.Quit, canExecuteCommand);
             // IsPreviewButtonEnable is computed and has no setter, so it must be notified by hand
             // after the selection changes.
             UpdateIsPreviewButtonEnable();

@@ -7,14 +7,13 @@ using System.Windows.Input;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProperty;
-using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty.Animation;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.Converter;
+using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty.Animation;
 using TeacherAssistant.CoursewareEditor.Core;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Enum;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Interface;
-using TeacherAssistant.CoursewareEditor.Core.ExtensionMethod;
 
 namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty
 {
@@ -735,17 +734,17 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
             _triggerTypeList.Add(new TriggerType
             {
                 Name = "单击鼠标",
-                StartType = AnimatioanEnum.StartType.ClickActive
+                StartType = AnimatioanEnum.StartType.Click
             });
             _triggerTypeList.Add(new TriggerType
             {
                 Name = "与上一动画同时",
-                StartType = AnimatioanEnum.StartType.AloneActive
+                StartType = AnimatioanEnum.StartType.AtSameTimeLast
             });
             _triggerTypeList.Add(new TriggerType
             {
                 Name = "上一动画之后",
-                StartType = AnimatioanEnum.StartType.LaterActive
+                StartType = AnimatioanEnum.StartType.AfterLast
             });
             _isLoadTriggerType = false;
         }
@@ -915,7 +914,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
             int currIndex = 0;
             foreach (AnimationBaseViewModel aniVm in _aniVMList)
             {
-                if (currIndex > 0 && aniVm.AniBase.AnimationStartType == AnimatioanEnum.StartType.AloneActive)
+                if (currIndex > 0 && aniVm.AniBase.AnimationStartType == AnimatioanEnum.StartType.AtSameTimeLast)
                 {
                     aniVm.SerialNumber = null;
                 }
@@ -973,7 +972,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                     SelectedBrush = (selectedAnimationVm[0].AniBase as IColorAnimation).FillColor;
                     return;
                 }
-                else if (selectedAnimationVm[0].AniBase.EffectOptionType == AnimatioanEnum.EffectOptionType.EffectType)
+                else if (selectedAnimationVm[0].AniBase.EffectOptionType == AnimatioanEnum.EffectOptionType.Common)
                 {
                     IsShowEffectOptionCombox = true;
                     IsShowColorBtn = false;
@@ -1039,7 +1038,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                     IsShowColorBtn = true;
                     SelectedBrush = (selectedAnimationVm[0].AniBase as IColorAnimation).FillColor;
                 }
-                else if (selectedAnimationVm[0].AniBase.EffectOptionType == AnimatioanEnum.EffectOptionType.EffectType)
+                else if (selectedAnimationVm[0].AniBase.EffectOptionType == AnimatioanEnum.EffectOptionType.Common)
                 {
                     IsShowEffectOptionCombox = true;
                     IsShowColorBtn = false;

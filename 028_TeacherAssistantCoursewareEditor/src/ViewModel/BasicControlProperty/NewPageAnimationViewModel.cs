@@ -11,7 +11,6 @@ using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlPrope
 using TeacherAssistant.CoursewareEditor.UIBaseLib;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation;
 using TeacherAssistant.CoursewareEditor.PageManager;
-using TeacherAssistant.CoursewareEditor.Core.EffectFactoryLib;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.EffectOptions;
 using System.Xml.Linq;
 
@@ -493,10 +492,10 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
             // do not duplicate the four directions.
             _isLoadEffectOption = true;
             _effectOptionVmList.Clear();
-            _effectOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自底部", Value = FourDirectionEnum.Bottom });
-            _effectOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自左侧", Value = FourDirectionEnum.Left });
-            _effectOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自右侧", Value = FourDirectionEnum.Right });
-            _effectOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自顶部", Value = FourDirectionEnum.Top });
+            _effectOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自底部", Value = FourDirectionEnum.FromBottom });
+            _effectOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自左侧", Value = FourDirectionEnum.FromLeft });
+            _effectOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自右侧", Value = FourDirectionEnum.FromRight });
+            _effectOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自顶部", Value = FourDirectionEnum.FromTop });
             _selectedEffectOptionIndex = -1;
             Notify("SelectedEffectOptionIndex");
             _isLoadEffectOption = false;

@@ -14,10 +14,7 @@ using System.Windows.Media;
 using System.Windows.Media.Effects;
 
 using System.Windows.Threading;
-using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.ModeWindows;
-using TeacherAssistant.CoursewareEditor.PropertyGrid.View.ModeWindows;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProperty;
-using TeacherAssistant.CoursewareEditor.PropertyGrid.View;
 
 using System.Windows.Data;
 using System.Windows.Controls.Primitives;
@@ -38,8 +35,6 @@ using TeacherAssistant.CoursewareEditor.Model.Line;
 using TeacherAssistant.CoursewareEditor.Model.RichEditorBox;
 using TeacherAssistant.CoursewareEditor.Model.PlateControls;
 using TeacherAssistant.CoursewareEditor.PlateControls.Model;
-using TeacherAssistant.CoursewareEditor.PlateControls;
-using TeacherAssistant.CoursewareEditor.PlateControls.View;
 using TeacherAssistant.CoursewareEditor.Model.Shape;
 using TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.ViewModel;
 using TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel.UndoRedoModelList;
@@ -321,8 +316,9 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
         {
             switch (TemplateType)
             {
-                case PropertyGridTemplateType.BackgroundColor:
+                case PropertyGridTemplateType.Shape:
                     //背景类型
+                    {
                     CommonShapeDataModel csd = Data as CommonShapeDataModel;
                     if (csd != null)
                     {
@@ -345,8 +341,9 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                         }
                         CreateUndoRedoModel(model, modelDataContext);
                     }
+                    }
                     break;
-                case PropertyGridTemplateType.LineColor:
+                case PropertyGridTemplateType.Line:
                     //线条类型
                     {
                         LineDataModel csd = Data as LineDataModel;
@@ -362,7 +359,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                         }
                     }
                     break;
-                case PropertyGridTemplateType.Font:
+                case PropertyGridTemplateType.TextEditor:
                     //文字类型
                     {
                         RTBTextDataModel csd = Data as RTBTextDataModel;
@@ -396,7 +393,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                         }
                     }
                     break;
-                case PropertyGridTemplateType.Plate:
+                case PropertyGridTemplateType.PlatContext:
                     //板块
                     {
                         PlateControlViewModel csd = Data as PlateControlViewModel;
@@ -466,7 +463,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
             ModelStack.IsPushStack = false;
             switch (dataType)
             {
-                case PropertyGridTemplateType.BackgroundColor:
+                case PropertyGridTemplateType.Shape:
                     //背景类型
                     CommonShapeDataModel csd = data as CommonShapeDataModel;
                     if (csd != null)
@@ -478,7 +475,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                         csd.ShapeFont.FontForeground = stylesModel.ItemStylesFontModel.FontForeground;
                     }
                     break;
-                case PropertyGridTemplateType.LineColor:
+                case PropertyGridTemplateType.Line:
                     //线条类型
                     {
                         LineDataModel csdM = data as LineDataModel;
@@ -488,7 +485,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                         }
                     }
                     break;
-                case PropertyGridTemplateType.Font:
+                case PropertyGridTemplateType.TextEditor:
                     //文字类型
                     {
                         RTBTextDataModel csdM = data as RTBTextDataModel;
@@ -504,16 +501,16 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                             // IsChangedFontFamily records which kind of template was applied last.
                             if (stylesModel.ItemStylesFontModel.TextBackgroundBrush != null)
                             {
-                                csdM.StylesItemModel.BackgroundBrush = (Brush)stylesModel.ItemStylesFontModel.TextBackgroundBrush;
+                                csdM.StylesItemModel.BackgroundBrush = stylesModel.ItemStylesFontModel.TextBackgroundBrush;
                                 // Both brushes are assigned together, so a template with a
                                 // background but no border clears the existing border.
-                                csdM.StylesItemModel.BorderBrush = (Brush)stylesModel.ItemStylesFontModel.TextBorderBrush;
+                                csdM.StylesItemModel.BorderBrush = stylesModel.ItemStylesFontModel.TextBorderBrush;
                                 csdM.StylesItemModel.IsChangedFontFamily = false;
                             }
                             else if (stylesModel.ItemStylesFontModel.TextBorderBrush != null)
                             {
-                                csdM.StylesItemModel.BorderBrush = (Brush)stylesModel.ItemStylesFontModel.TextBorderBrush;
-                                csdM.StylesItemModel.BackgroundBrush = (Brush)stylesModel.ItemStylesFontModel.TextBackgroundBrush;
+                                csdM.StylesItemModel.BorderBrush = stylesModel.ItemStylesFontModel.TextBorderBrush;
+                                csdM.StylesItemModel.BackgroundBrush = stylesModel.ItemStylesFontModel.TextBackgroundBrush;
                                 csdM.StylesItemModel.IsChangedFontFamily = false;
                             }
                             else if (stylesModel.ItemStylesFontModel.FontFamily != null)
@@ -525,7 +522,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                         }
                     }
                     break;
-                case PropertyGridTemplateType.Plate:
+                case PropertyGridTemplateType.PlatContext:
                     //板块
                     {
                         PlateControlViewModel csdM = data as PlateControlViewModel;
@@ -537,13 +534,13 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                             csdM.PlateControlModel.TextFontModel.AutoChangeFontSize = true;
                             if (stylesModel.ItemStylesFontModel.TextBackgroundBrush != null)
                             {
-                                csdM.PlateControlModel.StylesItemModel.BackgroundBrush = (Brush)stylesModel.ItemStylesFontModel.TextBackgroundBrush;
-                                csdM.PlateControlModel.StylesItemModel.BorderBrush = (Brush)stylesModel.ItemStylesFontModel.TextBorderBrush;
+                                csdM.PlateControlModel.StylesItemModel.BackgroundBrush = stylesModel.ItemStylesFontModel.TextBackgroundBrush;
+                                csdM.PlateControlModel.StylesItemModel.BorderBrush = stylesModel.ItemStylesFontModel.TextBorderBrush;
                             }
                             else if (stylesModel.ItemStylesFontModel.TextBorderBrush != null)
                             {
-                                csdM.PlateControlModel.StylesItemModel.BorderBrush = (Brush)stylesModel.ItemStylesFontModel.TextBorderBrush;
-                                csdM.PlateControlModel.StylesItemModel.BackgroundBrush = (Brush)stylesModel.ItemStylesFontModel.TextBackgroundBrush;
+                                csdM.PlateControlModel.StylesItemModel.BorderBrush = stylesModel.ItemStylesFontModel.TextBorderBrush;
+                                csdM.PlateControlModel.StylesItemModel.BackgroundBrush = stylesModel.ItemStylesFontModel.TextBackgroundBrush;
                             }
                             else if (stylesModel.ItemStylesFontModel.FontFamily != null)
                             {

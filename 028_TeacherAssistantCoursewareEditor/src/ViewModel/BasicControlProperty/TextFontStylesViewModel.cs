@@ -1,9 +1,7 @@
 using TeacherAssistant.CoursewareEditor.Model;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.Core;
-using TeacherAssistant.CoursewareEditor.Model.DBOperateDataModel;
 using System.Windows;
-using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.Pixelperfect;
 
 namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty
 {

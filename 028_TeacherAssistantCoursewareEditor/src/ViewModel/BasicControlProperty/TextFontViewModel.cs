@@ -947,7 +947,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                     List<Block> selectBlock = new List<Block>();
                     List<Block> unSelectBlocks = new List<Block>();
                     bool bIsSelectListBlock = false;
-                    selectBlock = RichTextBoxUtils.GetSelectBlock(this.richTextBox, allBlocks, blockPosition, endPosition, ref unSelectBlocks);
+                    selectBlock = RichTextBoxUtils.GetSelectBlock(this.richTextBox, allBlocks, blockPosition, endPosition, out unSelectBlocks);
                     if (selectBlock != null)
                     {
                         bIsSelectListBlock = RichTextBoxUtils.CheckListBlock(selectBlock);
@@ -970,7 +970,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                         blockPosition = blockPosition - 2;
                         endPosition = endPosition - selectBlock.Count * 4;
                     }
-                    selectBlock = RichTextBoxUtils.GetSelectBlock(this.richTextBox, allBlocks, blockPosition, endPosition, ref unSelectBlocks);
+                    selectBlock = RichTextBoxUtils.GetSelectBlock(this.richTextBox, allBlocks, blockPosition, endPosition, out unSelectBlocks);
                     RichTextBoxUtils.SetTextSymbleBase(this.richTextBox, selectBlock, getMarkertStyle(para.ToString()), 0);
                     this.CalRichTextBox();
                     cboControl.SelectedIndex = 0;
@@ -1219,7 +1219,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
             {
                 // Plain text items always align as a whole. Other rich text boxes align only the
                 // selected paragraphs while focused.
-                if (designerItem.ChildTypeExtend == DesignerItemType.RTB_Text)
+                if (designerItem.ChildTypeExtend == DesignerItemType.TextEditor)
                 {
                     TextRange range = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd);
                     range.ApplyPropertyValue(Block.TextAlignmentProperty, System.Windows.TextAlignment.Left);
@@ -1253,7 +1253,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
 
             if (richTextBox.IsKeyboardFocused)
             {
-                if (designerItem.ChildTypeExtend == DesignerItemType.RTB_Text)
+                if (designerItem.ChildTypeExtend == DesignerItemType.TextEditor)
                 {
                     TextRange range = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd);
                     range.ApplyPropertyValue(Block.TextAlignmentProperty, System.Windows.TextAlignment.Center);
@@ -1283,7 +1283,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
             FontModelValueModel.FontAligns = System.Windows.TextAlignment.Right.ToString();
             if (richTextBox.IsKeyboardFocused)
             {
-                if (designerItem.ChildTypeExtend == DesignerItemType.RTB_Text)
+                if (designerItem.ChildTypeExtend == DesignerItemType.TextEditor)
                 {
                     TextRange range = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd);
                     range.ApplyPropertyValue(Block.TextAlignmentProperty, System.Windows.TextAlignment.Right);
@@ -1313,7 +1313,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
             FontModelValueModel.FontAligns = System.Windows.TextAlignment.Justify.ToString();
             if (richTextBox.IsKeyboardFocused)
             {
-                if (designerItem.ChildTypeExtend == DesignerItemType.RTB_Text)
+                if (designerItem.ChildTypeExtend == DesignerItemType.TextEditor)
                 {
                     TextRange range = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd);
                     range.ApplyPropertyValue(Block.TextAlignmentProperty, System.Windows.TextAlignment.Justify);
@@ -1339,7 +1339,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
         /// </summary>
         private void SetRichTextBoxWidth()
         {
-            if (designerItem.ChildTypeExtend == DesignerItemType.RTB_Text || designerItem.ChildTypeExtend == DesignerItemType.CalendarControl)
+            if (designerItem.ChildTypeExtend == DesignerItemType.TextEditor || designerItem.ChildTypeExtend == DesignerItemType.CalendarControl)
             {
                 richTextBox.Width = designerItem.Width;
             }
@@ -1355,7 +1355,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
             }
             switch (designerItem.ChildTypeExtend)
             {
-                case DesignerItemType.RTB_Text:
+                case DesignerItemType.TextEditor:
                     // For text items, the rich text box is re-fetched as the second child of the
                     // content grid. The item's height is then made to match the box's computed
                     // content height.

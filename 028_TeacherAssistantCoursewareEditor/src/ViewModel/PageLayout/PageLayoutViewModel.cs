@@ -6,29 +6,21 @@ using TeacherAssistant.CoursewareEditor.PageManager;
 using TeacherAssistant.CoursewareEditor.Model;
 using TeacherAssistant.CoursewareEditor.Model.PageLayout;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
-using TeacherAssistant.CoursewareEditor.WindowEffect;
 using TeacherAssistant.CoursewareEditor.BasicElements;
 using System.Windows;
 using System.Windows.Data;
-using TeacherAssistant.CoursewareEditor.Extension.PropertyGrid.BaseCommon;
 using TeacherAssistant.CoursewareEditor.Core;
-using TeacherAssistant.CoursewareEditor.Extension.DragSelect;
 using System.IO.IsolatedStorage;
 using System.Xml.Linq;
 using TeacherAssistant.CoursewareEditor.SaveAndLoad;
 using System.Windows.Controls;
-using TeacherAssistant.CoursewareEditor.Model.BasicElements;
 using System.Windows.Interactivity;
-using TeacherAssistant.CoursewareEditor.Extension.PropertyGrid.BaseCommon.GeometryAdorner;
 using System.Windows.Input;
-using TeacherAssistant.CoursewareEditor.Tracking;
 using TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel.UndoRedoModelList;
-using TeacherAssistant.CoursewareEditor.ColorPickerLib;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System;
 using TeacherAssistant.CoursewareEditor.UIBaseLib.BusyLoadControl;
-using TeacherAssistant.CoursewareEditor.UIBaseLib.TFTipWindow;
 
 namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.PageLayout
 {

@@ -247,7 +247,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.TeachingTempl
             }
             catch(Exception ex)
             {
-                Logger.Log.Error("AddFontFamilies:" + ex.Message);
+                CommonUtils.Logger.Log.Error("AddFontFamilies:" + ex.Message);
                 // Null is returned so a font-loading failure leaves an empty font list instead of
                 // breaking construction.
                 return null;

@@ -27,7 +27,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                 {
                     ((EraseAnimation)_aniBase).EraseEffOption.FourDir = (FourDirectionEnum)_selectedSubEffectOption.Value;
                     // The index is found by comparing ToString() of the enum values, so the last
-                    // matching entry wins. For example, LEFT gives index 1.
+                    // matching entry wins. For example, FromLeft gives index 1.
                     for (int i = 0; i < _aniEffOptionVmList[0].SubEffOptionVmList.Count; i++)
                     {
                         if (_aniEffOptionVmList[0].SubEffOptionVmList[i].Value.ToString() == value.Value.ToString())
@@ -122,10 +122,10 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
             _aniEffOptionVmList.Add(new AnimationEffectOptionViewModel());
             // The order here fixes the indexes used by SelectedSubEffectOptionIndex: 0 bottom, 1
             // left, 2 right, 3 top.
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自底部", Value = FourDirectionEnum.BOTTOM });
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自左侧", Value = FourDirectionEnum.LEFT });
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自右侧", Value = FourDirectionEnum.RIGHT });
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自顶部", Value = FourDirectionEnum.TOP });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自底部", Value = FourDirectionEnum.FromBottom });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自左侧", Value = FourDirectionEnum.FromLeft });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自右侧", Value = FourDirectionEnum.FromRight });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自顶部", Value = FourDirectionEnum.FromTop });
             if (_aniBase != null)
             {
                 foreach (AnimationSubEffectOptionViewModel sModel in _aniEffOptionVmList[0].SubEffOptionVmList)

@@ -113,8 +113,8 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
             // Add.
             _aniEffOptionVmList.Add(new AnimationEffectOptionViewModel());
             // Index 0 is object centre and index 1 is courseware-page centre.
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "以对象为中心", Value = ZoomCenterEnum.DXZX });
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "以课件页为中心", Value = ZoomCenterEnum.YKJY });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "以对象为中心", Value = ZoomCenterEnum.Self });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "以课件页为中心", Value = ZoomCenterEnum.Parent });
             if (_aniBase != null)
             {
                 foreach (AnimationSubEffectOptionViewModel sModel in _aniEffOptionVmList[0].SubEffOptionVmList)

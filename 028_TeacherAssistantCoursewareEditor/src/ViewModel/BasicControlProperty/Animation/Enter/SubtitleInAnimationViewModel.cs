@@ -119,10 +119,10 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
             // Requires _aniEffOptionVmList to be empty, since entry 0 is filled immediately.
             _aniEffOptionVmList.Add(new AnimationEffectOptionViewModel());
             // Only four of the eight directions are offered: 0 bottom, 1 left, 2 right, 3 top.
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自底部", Value = EightDirectionEnum.BOTTOM });
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自左侧", Value = EightDirectionEnum.LEFT });
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自右侧", Value = EightDirectionEnum.RIGHT });
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自顶部", Value = EightDirectionEnum.TOP });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自底部", Value = EightDirectionEnum.Bottom });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自左侧", Value = EightDirectionEnum.Left });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自右侧", Value = EightDirectionEnum.Right });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "自顶部", Value = EightDirectionEnum.Top });
             if (_aniBase != null)
             {
                 foreach (AnimationSubEffectOptionViewModel sModel in _aniEffOptionVmList[0].SubEffOptionVmList)

@@ -114,8 +114,8 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
             // The list must be empty so that entry 0 is this group.
             _aniEffOptionVmList.Add(new AnimationEffectOptionViewModel());
             // Index 0 is horizontal and index 1 is vertical.
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "水平", Value = HorVerEnum.HORIZONTAL });
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "垂直", Value = HorVerEnum.VERTICAL });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "水平", Value = HorVerEnum.Horizontal });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "垂直", Value = HorVerEnum.Vertical });
             if (_aniBase != null)
             {
                 foreach (AnimationSubEffectOptionViewModel sModel in _aniEffOptionVmList[0].SubEffOptionVmList)

@@ -114,10 +114,10 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
             // Entry 0 must be the group added here, so the list has to start empty.
             _aniEffOptionVmList.Add(new AnimationEffectOptionViewModel());
             // The order sets the indexes: 0 to bottom, 1 to left, 2 to right, 3 to top.
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "到底部", Value = FourDirectionForOutEnum.BOTTOM });
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "到左侧", Value = FourDirectionForOutEnum.LEFT });
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "到右侧", Value = FourDirectionForOutEnum.RIGHT });
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "到顶部", Value = FourDirectionForOutEnum.TOP });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "到底部", Value = FourDirectionForOutEnum.ToBottom });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "到左侧", Value = FourDirectionForOutEnum.ToLeft });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "到右侧", Value = FourDirectionForOutEnum.ToRight });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel() { Name = "到顶部", Value = FourDirectionForOutEnum.ToTop });
             if (_aniBase != null)
             {
                 foreach (AnimationSubEffectOptionViewModel sModel in _aniEffOptionVmList[0].SubEffOptionVmList)

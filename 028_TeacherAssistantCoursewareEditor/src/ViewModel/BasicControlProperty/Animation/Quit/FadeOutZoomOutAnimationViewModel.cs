@@ -2,7 +2,6 @@ using TeacherAssistant.CoursewareEditor.Core;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Quit;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.EffectOptions;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty.AnimationButton;
-using TeacherAssistant.CoursewareEditor.UIBaseLib.Base;
 
 namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty.Animation.Quit
 {
@@ -69,8 +68,8 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
         private void CreateEffectOptionList()
         {
             _aniEffOptionVmList.Add(new AnimationEffectOptionViewModel());
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel { Name = "以对象为中心", Value = ZoomCenterEnum.AsObjectCenter });
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel { Name = "以课件页为中心", Value = ZoomCenterEnum.WindowCenter });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel { Name = "以对象为中心", Value = ZoomCenterEnum.Self });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel { Name = "以课件页为中心", Value = ZoomCenterEnum.Parent });
 
             // With no animation, both selection fields stay at their defaults and nothing is
             // preselected.

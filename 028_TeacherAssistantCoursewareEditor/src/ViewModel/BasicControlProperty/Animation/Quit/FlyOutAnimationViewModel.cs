@@ -4,7 +4,6 @@ using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Quit;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.EffectOptions;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty.AnimationButton;
-using TeacherAssistant.CoursewareEditor.UIBaseLib.Base;
 
 namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty.Animation.Quit
 {

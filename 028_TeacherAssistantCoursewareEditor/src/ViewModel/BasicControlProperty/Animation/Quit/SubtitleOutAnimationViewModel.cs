@@ -4,7 +4,6 @@ using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Quit;
 using TeacherAssistant.CoursewareEditor.Core.AnimationLib.EffectOptions;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty.AnimationButton;
-using TeacherAssistant.CoursewareEditor.UIBaseLib.Base;
 
 namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty.Animation.Quit
 {
@@ -76,10 +75,10 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
         private void CreateEffectOptionList()
         {
             _aniEffOptionVmList.Add(new AnimationEffectOptionViewModel());
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel { Name = "自底部", Value = EightDirectionEnum.FromBottom });
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel { Name = "自左侧", Value = EightDirectionEnum.FromLeft });
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel { Name = "自右侧", Value = EightDirectionEnum.FromRight });
-            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel { Name = "自顶部", Value = EightDirectionEnum.FromTop });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel { Name = "自底部", Value = EightDirectionEnum.Bottom });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel { Name = "自左侧", Value = EightDirectionEnum.Left });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel { Name = "自右侧", Value = EightDirectionEnum.Right });
+            _aniEffOptionVmList[0].SubEffOptionVmList.Add(new AnimationSubEffectOptionViewModel { Name = "自顶部", Value = EightDirectionEnum.Top });
 
             // With no animation, nothing is preselected.
             if (_aniBase != null)
