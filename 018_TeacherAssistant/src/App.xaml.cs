@@ -68,6 +68,11 @@ namespace TeacherAssistant
 
         public static new App Current { get { return (App)Application.Current; } }
 
+        /// <summary>
+        /// The signed-in user's id (empty before the login).
+        /// </summary>
+        public string UserId { get { return User == null ? string.Empty : User.UserId; } }
+
         public IEventFacade EventFacade { get { return _eventFacade; } }
 
         IUser IPluginHost.User { get { return User; } }

@@ -23,5 +23,38 @@ namespace Quanevel.Common.Utility
                 Log.Error("改变只读属性报错", ex);
             }
         }
+
+        /// <summary>
+        /// 文件是否被占用: true while another process holds the file open (it cannot be opened for
+        /// exclusive read/write); a missing file is not locked.
+        /// </summary>
+        public static bool IsFileLocked(FileInfo file)
+        {
+            if (!file.Exists)
+                return false;
+            try
+            {
+                using (file.Open(FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                {
+                }
+                return false;
+            }
+            catch (IOException)
+            {
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// 去掉标题中不能作文件名的字符.
+        /// </summary>
+        public static string FilterTittleErroChar(string title)
+        {
+            if (string.IsNullOrEmpty(title))
+                return title;
+            foreach (var c in Path.GetInvalidFileNameChars())
+                title = title.Replace(c.ToString(), string.Empty);
+            return title;
+        }
     }
 }

@@ -8,5 +8,10 @@ namespace Quanevel.Common.Utility
         {
             return JsonConvert.SerializeObject(obj);
         }
+
+        public static T DeSerialize<T>(string json)
+        {
+            return JsonConvert.DeserializeObject<T>(json);
+        }
     }
 }

@@ -6,6 +6,7 @@ using Xunit;
 
 namespace TeacherAssistant.Tests
 {
+    [Collection("TransportManager")]
     public class UploadQueueTests
     {
         private class PreparedInfo : UploaderInfo<PreparedInfo>

@@ -1,7 +1,6 @@
 using System;
 using Quanevel.Common.Business.ViewModel;
 using TeacherAssistant.Models;
-using Quanevel.Common.Control.Model;
 
 namespace TeacherAssistant.Core
 {
@@ -100,7 +99,7 @@ namespace TeacherAssistant.Core
         /// 排序方式改变时，强制回到首页
         /// </summary>
         /// <param name="obj"></param>
-        private void NavPageVMBase_OrderByChangedEvent(Quanevel.Common.Business.ViewModel.IOrderByItem obj)
+        private void NavPageVMBase_OrderByChangedEvent(IOrderByItem obj)
         {
             // Goes back to page 1 without running the page command, so only one query runs.
             NotFireToSetPageIndex(1);

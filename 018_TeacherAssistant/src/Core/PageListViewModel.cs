@@ -2,7 +2,6 @@ using System;
 using Quanevel.Common.Business.ViewModel;
 using System.Linq.Expressions;
 using System.Windows.Controls;
-using Quanevel.Common.Control.Model;
 using System.Windows;
 using Quanevel.Common.Utility;
 using System.Threading;

@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Update;
 using Quanevel.Common.Utility;
-using TeacherAssistant.Modules.Setting.CollectionResource;
 
 namespace TeacherAssistant.Services
 {

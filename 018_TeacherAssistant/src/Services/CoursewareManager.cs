@@ -6,7 +6,6 @@ using TeacherAssistant.Core;
 using TeacherAssistant.Core.DbContext;
 using Quanevel.Common.Network;
 using Quanevel.Common.Utility;
-using Quanevel.Common.Utility.Extensions;
 using TeacherAssistant.Modules.Beike;
 using TeacherAssistant.Models.Beike;
 

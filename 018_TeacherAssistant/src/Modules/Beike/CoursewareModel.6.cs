@@ -31,7 +31,6 @@ namespace TeacherAssistant.Modules.Beike
 {
     public partial class CoursewareModel : TransportViewModel
     {
-        public enum CourseTypeStatus: int { ppt = 0, edux = 1 }
 
         /// <summary>
         /// 修改章节后课件的上下传

@@ -10,7 +10,6 @@ using TeacherAssistant.Models.PreLearning;
 using Quanevel.Common.Business;
 using Quanevel.Common.Controls;
 using Quanevel.Common.Controls.Windows;
-using Quanevel.Common.Data.Interface.BusinessData;
 using Quanevel.Common.ManageUserBehavior;
 using Quanevel.Common.NetTask;
 using Quanevel.Common.Utility;

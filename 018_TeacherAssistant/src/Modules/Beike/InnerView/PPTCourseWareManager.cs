@@ -1,4 +1,4 @@
-using PowerPoint;
+using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 using System;
 using System.IO;
 using System.Diagnostics;

@@ -1,0 +1,12 @@
+namespace TeacherAssistant.Models.PreResource
+{
+    /// <summary>
+    /// 资源类型: a resource kind of the platform (or of the ResourceTypeName/ResourceTypeID settings).
+    /// </summary>
+    public class ResType
+    {
+        public string ResTypeId { get; set; }
+
+        public string ResTypeName { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace TeacherAssistant.Modules.ResBase
+{
+    /// <summary>
+    /// The view model of one of my resources (its members come with the PreResource module).
+    /// </summary>
+    public class ResFileModel
+    {
+    }
+}
