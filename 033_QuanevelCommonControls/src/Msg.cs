@@ -271,7 +271,7 @@ namespace Quanevel.Common.Controls
         /// <param name="owner">未使用</param>
         /// <param name="left">Grid的Margin</param>
         /// <param name="callBackAction">提示结束后执行的动作</param>
-        public static void CloseBusyPrompt(string message,
+        public static void CloseBusyPrompt(string message = null,
             PromptEnum promptEnum = PromptEnum.None,
             DependencyObject owner = null,
             double left = 0d,
