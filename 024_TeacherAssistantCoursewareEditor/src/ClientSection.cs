@@ -1,4 +1,3 @@
-using TeacherAssistant.CoursewareEditor.BasicElementsInterface;
 
 namespace TeacherAssistant.CoursewareEditor
 {

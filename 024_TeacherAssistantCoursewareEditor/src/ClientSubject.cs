@@ -1,5 +1,4 @@
 using System;
-using TeacherAssistant.CoursewareEditor.BasicElementsInterface;
 
 namespace TeacherAssistant.CoursewareEditor
 {

@@ -12,6 +12,7 @@ using TeacherAssistant.Plugins;
 using System.Windows.Threading;
 using Quanevel.Common.Network;
 using Quanevel.Common.ManageUserBehavior;
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 namespace TeacherAssistant.CoursewareEditor
 {
     public class CoursewareEditorApp
@@ -545,6 +546,7 @@ namespace TeacherAssistant.CoursewareEditor
         public static void Dispose()
         {
             Editor = null;
+            CommonData.Editor = null;
             EditingID = string.Empty;
             // Releases the subject; the subject getter creates a new one on next access.
             if (CoursewareEditorApp._subject != null)

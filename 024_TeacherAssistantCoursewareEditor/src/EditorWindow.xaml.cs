@@ -42,6 +42,9 @@ using TeacherAssistant.CoursewareEditor.ViewModel;
 using Quanevel.Common.Events;
 using Quanevel.Common.Utility;
 
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
+using Utils = TeacherAssistant.CoursewareEditor.CommonUtils.Utils;
+using WpfApplication = TeacherAssistant.CoursewareEditor.CommonUtils.WpfApplication;
 namespace TeacherAssistant.CoursewareEditor
 {
     /// <summary>
@@ -964,6 +967,7 @@ namespace TeacherAssistant.CoursewareEditor
             // course.
             InitAutoSaveConfig();
             CoursewareEditorApp.Editor = this;
+            CommonData.Editor = this;
 
             // Both the bottom bar and the view model send teaching requests through the same
             // save-then-hand-over path.
@@ -2587,7 +2591,7 @@ namespace TeacherAssistant.CoursewareEditor
                         }
                         continue;
                     }
-                    else if (item.ChildTypeExtend == DesignerItemType.ReferenceMaterial_PDF)
+                    else if (item.ChildTypeExtend == DesignerItemType.PdfMaterial)
                     {
                         var pdfCtrl = this.fullPlayerContainer.Content as PdfMaterialControl;
                         if (pdfCtrl != null && pdfCtrl.VM.IsFullScreen)

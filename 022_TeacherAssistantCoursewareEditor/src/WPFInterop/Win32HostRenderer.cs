@@ -41,10 +41,13 @@ namespace WPFInterop.Interop
         }
 
         /// <summary>The children of the panel that holds the designer item this host sits in.</summary>
+        private UIElementCollection parentChildren;
         public UIElementCollection ParentChildren
         {
+            set { parentChildren = value; }
             get
             {
+                if (parentChildren != null) return parentChildren;
                 DependencyObject item = this;
                 while (item != null)
                 {

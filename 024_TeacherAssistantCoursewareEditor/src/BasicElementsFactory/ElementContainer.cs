@@ -72,25 +72,25 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
             RegisterType(DesignerItemType.NetMeida, typeof(NetMedia));
             RegisterType(DesignerItemType.Group, typeof(Group));
             RegisterType(DesignerItemType.Resource, typeof(Resource));
-            RegisterType(DesignerItemType.Tool_TextRead, typeof(ToolTextRead));
-            RegisterType(DesignerItemType.Tool_Extended, typeof(ToolExtendedRead));
-            RegisterType(DesignerItemType.Tool_Celebrity, typeof(ToolCelebrityCard));
-            RegisterType(DesignerItemType.Tool_Subject, typeof(ToolSubject));
-            RegisterType(DesignerItemType.Tool_math, typeof(MathFomulor));
-            RegisterType(DesignerItemType.Tool_RichText_Math, typeof(ToolMathAssistant));
+            RegisterType(DesignerItemType.TextRead, typeof(ToolTextRead));
+            RegisterType(DesignerItemType.ExtendedRead, typeof(ToolExtendedRead));
+            RegisterType(DesignerItemType.CelebrityCard, typeof(ToolCelebrityCard));
+            RegisterType(DesignerItemType.SubjectTool, typeof(ToolSubject));
+            RegisterType(DesignerItemType.MathFomulor, typeof(MathFomulor));
+            RegisterType(DesignerItemType.MathAssistantTool, typeof(ToolMathAssistant));
             RegisterType(DesignerItemType.PPT, typeof(FilePPT));
 
-            RegisterType(DesignerItemType.Tool_Gallery, typeof(Comm.BasicElementsFactory.TeachingTemplate.Gallery));
-            RegisterType(DesignerItemType.Tool_TimeAxis, typeof(Comm.BasicElementsFactory.TeachingTemplate.TimeAxis));
-            RegisterType(DesignerItemType.Tool_KnowledgeTree, typeof(Comm.BasicElementsFactory.TeachingTemplate.KnowledgeTree));
-            RegisterType(DesignerItemType.Tool_Reveal, typeof(Comm.BasicElementsFactory.TeachingTemplate.Flop));
-            RegisterType(DesignerItemType.Tool_Sorting, typeof(Comm.BasicElementsFactory.TeachingTemplate.Classification));
+            RegisterType(DesignerItemType.Gallery, typeof(Comm.BasicElementsFactory.TeachingTemplate.Gallery));
+            RegisterType(DesignerItemType.TimeAxis, typeof(Comm.BasicElementsFactory.TeachingTemplate.TimeAxis));
+            RegisterType(DesignerItemType.KnowledgeTree, typeof(Comm.BasicElementsFactory.TeachingTemplate.KnowledgeTree));
+            RegisterType(DesignerItemType.Flop, typeof(Comm.BasicElementsFactory.TeachingTemplate.Flop));
+            RegisterType(DesignerItemType.Classification, typeof(Comm.BasicElementsFactory.TeachingTemplate.Classification));
             RegisterType(DesignerItemType.HaiciTranslater, typeof(TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.HaiciTranslater));
-            RegisterType(DesignerItemType.File_CefBrowser, typeof(TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.FileCefBrowser));
-            RegisterType(DesignerItemType.Tool_FillBlanks, typeof(Comm.BasicElementsFactory.TeachingTemplate.Cloze));
-            RegisterType(DesignerItemType.Tool_AtomicStructure, typeof(Comm.BasicElementsFactory.AtomicStructureTool));
-            RegisterType(DesignerItemType.Tool_Sequencing, typeof(Comm.BasicElementsFactory.TeachingTemplate.SortQuestion));
-            RegisterType(DesignerItemType.Tool_Subiective, typeof(Comm.BasicElementsFactory.TeachingTemplate.ObjectiveFill));
+            RegisterType(DesignerItemType.CefGlueBrowser, typeof(TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.FileCefBrowser));
+            RegisterType(DesignerItemType.ClozeTest, typeof(Comm.BasicElementsFactory.TeachingTemplate.Cloze));
+            RegisterType(DesignerItemType.AtomicStructureTool, typeof(Comm.BasicElementsFactory.AtomicStructureTool));
+            RegisterType(DesignerItemType.SortQuestion, typeof(Comm.BasicElementsFactory.TeachingTemplate.SortQuestion));
+            RegisterType(DesignerItemType.ObjectiveFillTest, typeof(Comm.BasicElementsFactory.TeachingTemplate.ObjectiveFill));
 
             // ChemistryTool and PhysicalTool have entries here, but ElementFactory.GetT remaps a
             // DesignerItem of either type to Image, so these entries are only used when the bare
@@ -98,9 +98,9 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
             RegisterType(DesignerItemType.ChemistryTool, typeof(Comm.BasicElementsFactory.ChemistryTool));
 
             RegisterType(DesignerItemType.PhysicalTool, typeof(Comm.BasicElementsFactory.PhysicalTool));
-            RegisterType(DesignerItemType.Tool_Select, typeof(Comm.BasicElementsFactory.TeachingTemplate.Dial));
-            RegisterType(DesignerItemType.Tool_Fill, typeof(Comm.BasicElementsFactory.TeachingTemplate.Fill));
-            RegisterType(DesignerItemType.Tool_MakeUpSen, typeof(Comm.BasicElementsFactory.TeachingTemplate.MakeSentence));
+            RegisterType(DesignerItemType.Dial, typeof(Comm.BasicElementsFactory.TeachingTemplate.Dial));
+            RegisterType(DesignerItemType.FillTest, typeof(Comm.BasicElementsFactory.TeachingTemplate.Fill));
+            RegisterType(DesignerItemType.MakeSentence, typeof(Comm.BasicElementsFactory.TeachingTemplate.MakeSentence));
 
         }
 

@@ -4,14 +4,10 @@ using TeacherAssistant.CoursewareEditor.Core;
 using TeacherAssistant.CoursewareEditor.Core.Model;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty;
-using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.FileControl;
-using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.TabControl;
-using PropertyTabControl = TeacherAssistant.CoursewareEditor.PropertyGrid.View.TabControl;
 using BasicControlProperty = TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProperty;
 using FileControl = TeacherAssistant.CoursewareEditor.PropertyGrid.View.FileControl;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.Combination;
 using TeacherAssistant.CoursewareEditor.Cache;
-using TeacherAssistant.CoursewareEditor.Core.Function;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
 {

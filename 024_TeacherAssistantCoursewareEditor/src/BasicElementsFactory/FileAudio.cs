@@ -1,16 +1,12 @@
-using TeacherAssistant.CoursewareEditor.BasicElements.FileAttachment.View;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using System.Windows.Controls;
-using TeacherAssistant.CoursewareEditor.Model.DrawingShapes;
 using System.Windows;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel;
 using TeacherAssistant.CoursewareEditor.Cache;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.FileControl;
 using TeacherAssistant.CoursewareEditor.Core.Model;
-using TeacherAssistant.CoursewareEditor.Comm.Interface;
 using Newtonsoft.Json;
-using TeacherAssistant.CoursewareEditor.BasicElements.Media.APIModels.Conf;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
 {

@@ -7,9 +7,7 @@ using TeacherAssistant.CoursewareEditor.BasicElements.FileControls;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using TeacherAssistant.CoursewareEditor.Core.Model;
 using TeacherAssistant.CoursewareEditor.Cache;
-using TeacherAssistant.CoursewareEditor.Tool.LogHelper;
 using TeacherAssistant.CoursewareEditor.Core;
-using TeacherAssistant.CoursewareEditor.ExternalInterface.Tool.LogHelper;
 using TeacherAssistant.CoursewareEditor.Interface;
 using TeacherAssistant.CoursewareEditor.ViewModel;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.FileControl;
@@ -319,7 +317,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
 
                 // The element's Width and Height must be set before this call, since the size of
                 // the new item comes from the element.
-                DesignerItem designerItem = designerCanvas.CreateDesignerItem(element);
+                DesignerItem designerItem = designerCanvas.CreateDesignerItem((FrameworkElement)element);
                 if (designerItem == null)
                     return;
                 // On deletion, Flash content releases its player (see item_Deleted).

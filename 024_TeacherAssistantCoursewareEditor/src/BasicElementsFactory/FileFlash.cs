@@ -1,16 +1,12 @@
-using TeacherAssistant.CoursewareEditor.BasicElements.FileAttachment.View;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using System.Windows.Controls;
-using TeacherAssistant.CoursewareEditor.Model.DrawingShapes;
 using System.Windows;
-using RES = TeacherAssistant.CoursewareEditor.Model.Resources;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel;
 using TeacherAssistant.CoursewareEditor.Cache;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.FileControl;
 using Newtonsoft.Json;
 using TeacherAssistant.CoursewareEditor.Core.Model;
-using TeacherAssistant.CoursewareEditor.Comm.Interface;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
 {

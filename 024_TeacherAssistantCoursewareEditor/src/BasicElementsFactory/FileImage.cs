@@ -1,16 +1,11 @@
-using TeacherAssistant.CoursewareEditor.BasicElements.FileAttachment.View;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using System.Windows.Controls;
-using TeacherAssistant.CoursewareEditor.Model.DrawingShapes;
 using System.Windows;
-using RES = TeacherAssistant.CoursewareEditor.Model.Resources;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel;
 using TeacherAssistant.CoursewareEditor.Cache;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.FileControl;
 using TeacherAssistant.CoursewareEditor.Core.Model;
-using SD = TeacherAssistant.CoursewareEditor.BasicElements.FileAttachment.Services;
-using TeacherAssistant.CoursewareEditor.Comm.Interface;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
 {

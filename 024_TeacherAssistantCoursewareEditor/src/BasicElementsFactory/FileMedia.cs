@@ -1,15 +1,11 @@
-using TeacherAssistant.CoursewareEditor.BasicElements.FileAttachment.View;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using System.Windows.Controls;
-using TeacherAssistant.CoursewareEditor.Model.DrawingShapes;
 using System.Windows;
-using MEDIA = TeacherAssistant.CoursewareEditor.BasicElements.Media;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel;
 using TeacherAssistant.CoursewareEditor.Cache;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.FileControl;
 using TeacherAssistant.CoursewareEditor.Core.Model;
-using TeacherAssistant.CoursewareEditor.Comm.Interface;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
 {

@@ -1,15 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
-using TeacherAssistant.CoursewareEditor.BasicElements.FileAttachment.View;
-using TeacherAssistant.CoursewareEditor.Model.DrawingShapes;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel;
-using RES = TeacherAssistant.CoursewareEditor.Model.Resources;
 using TeacherAssistant.CoursewareEditor.Cache;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.FileControl;
 using TeacherAssistant.CoursewareEditor.Core.Model;
-using TeacherAssistant.CoursewareEditor.Comm.Interface;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
 {

@@ -1,7 +1,6 @@
 using System.Media;
 using System.Windows;
 using System.Windows.Controls;
-using TeacherAssistant.CoursewareEditor.BasicElements.Animations.Model;
 using TeacherAssistant.CoursewareEditor.Cache;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.Core;

@@ -2,10 +2,10 @@ using System.Windows;
 using System.Windows.Controls;
 using TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View;
 using TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.ViewModel;
-using TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.ViewModel.CollectionGroup;
 using TeacherAssistant.CoursewareEditor.Cache;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.Core;
+using TeacherAssistant.CoursewareEditor.Core.Model;
 using TeacherAssistant.CoursewareEditor.Model;
 using TeacherAssistant.CoursewareEditor.Model.Interface;
 using TeacherAssistant.CoursewareEditor.Model.RichEditorBox;
@@ -14,6 +14,7 @@ using TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProperty;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.RichEditorBox;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty;
 
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
 {
     public class PlateContent : ElementBase
@@ -106,7 +107,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
                 // the data model.
                 styleTemplateControl.SetSelectIndex(rtbText);
 
-                textFontStyleVM.StylesTemplateVM.TemplateType = Model.BasicControlProperty.PropertyGridTemplateType.PlateProperty;
+                textFontStyleVM.StylesTemplateVM.TemplateType = Model.BasicControlProperty.PropertyGridTemplateType.PlatContext;
                 textFontStyleVM.StylesTemplateVM.Data = rtbText;
                 //添加公共区域需要的属性
                 textFontStyleVM.StylesTemplateVM.Course = Course;

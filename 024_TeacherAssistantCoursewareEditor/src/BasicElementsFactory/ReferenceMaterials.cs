@@ -1,47 +1,30 @@
-using TeacherAssistant.CoursewareEditor.BasicElements.FileAttachment.View;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using System.Windows.Controls;
-using TeacherAssistant.CoursewareEditor.Model.DrawingShapes;
 using System.Windows;
 using System.Collections.Generic;
-using RES = TeacherAssistant.CoursewareEditor.Model.Resources;
 using PDF = TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel;
 using TeacherAssistant.CoursewareEditor.Cache;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.FileControl;
 using System.IO;
-using TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.Services;
-using TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.PdfViewer;
 using TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.View;
-using TeacherAssistant.CoursewareEditor.Model.Local;
-using TeacherAssistant.CoursewareEditor.BasicElements.FileAttachment.Services;
 using TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.ViewModel;
 using System.Threading;
-using TeacherAssistant.CoursewareEditor.ManageResource;
 using TeacherAssistant.CoursewareEditor.BasicElements.BasicControl;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using System;
 using BDRModels = TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Model;
-using BDRViewModels = TeacherAssistant.CoursewareEditor.BookReader.BookCenter.ViewModel;
 using BDRViews = TeacherAssistant.CoursewareEditor.BookReader.BookCenter.View;
-using BDRServices = TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Service;
 using System.Windows.Interop;
-using BN = TeacherAssistant.CoursewareEditor.BookReader.Common.Base;
-using FN = TeacherAssistant.CoursewareEditor.BookReader.Common.Data;
-using BookReaderCommon;
-using BDRM = TeacherAssistant.CoursewareEditor.BookReader.MainFrame;
-using BM = TeacherAssistant.CoursewareEditor.BookReader.MainFrame.Base;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Timers;
-using Path = TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.Path;
 using System.Collections.Specialized;
 using TeacherAssistant.CoursewareEditor.Core.Model;
-using Quanevel.Common.Logger;
-using TeacherAssistant.CoursewareEditor.Comm.Interface;
 
+using Quanevel.Common.Controls;
 namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
 {
     /// <summary>

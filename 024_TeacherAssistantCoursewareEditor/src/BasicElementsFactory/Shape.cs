@@ -7,18 +7,14 @@ using TeacherAssistant.CoursewareEditor.BasicElements.BasicControl;
 using TeacherAssistant.CoursewareEditor.Cache;
 using TeacherAssistant.CoursewareEditor.Core;
 using TeacherAssistant.CoursewareEditor.Core.Model;
-using TeacherAssistant.CoursewareEditor.Model.DrawingShapes;
 using TeacherAssistant.CoursewareEditor.Model.Interface;
-using TeacherAssistant.CoursewareEditor.Model.Local;
 using TeacherAssistant.CoursewareEditor.Model.BasicControlProperty;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProperty;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.Shape;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty;
-using TeacherAssistant.CoursewareEditor.Model.Interface.BasicControlProperty;
 using TeacherAssistant.CoursewareEditor.Model;
-using RES = TeacherAssistant.CoursewareEditor.Model.Resources;
 using System.Security.Cryptography;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 

@@ -14,9 +14,6 @@ using TeacherAssistant.CoursewareEditor.PropertyGrid.View.Table;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.Table;
-using TeacherAssistant.CoursewareEditor.Model.ContentModel;
-using TeacherAssistant.CoursewareEditor.BasicElementsInterface;
-using TeacherAssistant.CoursewareEditor.BasicElementsFeature.Enum;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
 {

@@ -15,9 +15,6 @@ using TeacherAssistant.CoursewareEditor.Cache;
 
 using System.Windows.Controls.Primitives;
 
-using TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.View.Button;
-using TeacherAssistant.CoursewareEditor.Interface.Undo;
-using TeacherAssistant.CoursewareEditor.Caches;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel;
 using TeacherAssistant.CoursewareEditor.ViewModel;
 

@@ -108,7 +108,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
                 // Routes style picks to the static handler, which works on ParentItem rather than
                 // on the sender.
                 textFontStyleVM.StylesTemplateVM.SelectPageStyle = SelectStylesTemplate;
-                textFontStyleVM.StylesTemplateVM.TemplateType = Model.BasicControlProperty.PropertyGridTemplateType.TextProperty;
+                textFontStyleVM.StylesTemplateVM.TemplateType = Model.BasicControlProperty.PropertyGridTemplateType.TextEditor;
                 textFontStyleVM.StylesTemplateVM.Data = tmp;
                 //添加公共区域需要的属性
                 textFontStyleVM.StylesTemplateVM.Course = Course;

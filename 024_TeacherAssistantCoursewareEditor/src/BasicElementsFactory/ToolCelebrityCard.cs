@@ -7,10 +7,8 @@ using TeacherAssistant.CoursewareEditor.Cache;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProperty;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.Combination;
 using TeacherAssistant.CoursewareEditor.PageManager;
-using TeacherAssistant.CoursewareEditor.PropertyGrid.View.Image;
-using TeacherAssistant.CoursewareEditor.PropertyGrid.View.Image.Graphics;
-using TeacherAssistant.CoursewareEditor.SubjectTools.Physics;
 
+using TeacherAssistant.CoursewareEditor.SubjectTools.Physics;
 namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
 {
     /// <summary>

@@ -10,6 +10,7 @@ using System.Windows.Media;
 using TeacherAssistant.CoursewareEditor.BasicElements.Table.View;
 using System.Windows.Controls;
 
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 namespace TeacherAssistant.CoursewareEditor.Converters
 {
     /// <summary>

@@ -20,6 +20,7 @@ using TeacherAssistant.CoursewareEditor.PageManager;
 using Quanevel.Common.ManageUserBehavior;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 namespace TeacherAssistant.CoursewareEditor.SubjectTools
 {
     /// <summary>

@@ -6,8 +6,7 @@ using TeacherAssistant.CoursewareEditor.Core;
 using TeacherAssistant.CoursewareEditor.Model;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using TeacherAssistant.CoursewareEditor.Interface;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Log;
-using TeacherAssistant.CoursewareEditor.Utility.Overall;
+using TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 
 namespace TeacherAssistant.CoursewareEditor.UndoRedo
 {

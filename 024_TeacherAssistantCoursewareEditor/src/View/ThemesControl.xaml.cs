@@ -1,13 +1,11 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using TeacherAssistant.CoursewareEditor.UIBaseLib.Controls;
 using TeacherAssistant.CoursewareEditor.Core;
 using TeacherAssistant.CoursewareEditor.PageManager;
-using TeacherAssistant.CoursewareEditor.Controls;
 using TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel;
 using TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel.UndoRedoModelList;
-using TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel.UndoRedoResult;
+using UndoRedoModelList = TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel.UndoRedoModelList;
 using TeacherAssistant.CoursewareEditor.ViewModel;
 using TeacherAssistant.CoursewareEditor.Model;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
@@ -19,6 +17,7 @@ using System.Text;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Windows.Media.Imaging;
 
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 namespace TeacherAssistant.CoursewareEditor.View
 {
     /// <summary>

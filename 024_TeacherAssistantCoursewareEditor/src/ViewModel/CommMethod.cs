@@ -16,10 +16,8 @@ using TeacherAssistant.CoursewareEditor.Model.ShowUserInfo;
 using System.Globalization;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using TeacherAssistant.CoursewareEditor.View;
-using UserInfoSvc;
-using LoginSvc;
-using UIBaseLib;
 using Courseware = TeacherAssistant.CoursewareEditor.PageManager.Courseware;
+using UserInfo = TeacherAssistant.CoursewareEditor.Model.ShowUserInfo.UserInfo;
 
 namespace TeacherAssistant.CoursewareEditor.ViewModel
 {

@@ -37,11 +37,13 @@ using TeacherAssistant.CoursewareEditor.Model.FileControls;
 using TeacherAssistant.CoursewareEditor.UIBaseLib;
 using TeacherAssistant.CoursewareEditor.UndoRedo;
 using TeacherAssistant.CoursewareEditor.PageManager;
-using TeacherAssistant.CoursewareEditor.Play.View;
 using Point = System.Windows.Point;
 
 #endregion
 
+using Courseware = TeacherAssistant.CoursewareEditor.PageManager.Courseware;
+using TeacherAssistant.CoursewareEditor.Play.View;
+using TeacherAssistant.CoursewareEditor.Play.ViewModel;
 namespace TeacherAssistant.CoursewareEditor.ViewModel
 {
     /// <summary>

@@ -10,6 +10,7 @@ using TeacherAssistant.CoursewareEditor.DAL.NetModel;
 using System.Threading;
 using System.Windows;
 using TeacherAssistant.CoursewareEditor.UIBaseLib;
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 namespace TeacherAssistant.CoursewareEditor.ViewModel
 {
     //通知消息

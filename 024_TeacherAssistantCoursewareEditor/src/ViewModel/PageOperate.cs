@@ -20,6 +20,7 @@ using System.Data;
 using TeacherAssistant.CoursewareEditor.BasicElements.PageLayoutControl;
 using System.Text.RegularExpressions;
 
+using TeacherAssistant.CoursewareEditor.Model;
 namespace TeacherAssistant.CoursewareEditor.ViewModel
 {
     /// <summary>
@@ -270,7 +271,7 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
                     // selected, and only if a serialized entry exists for them.
                     if (Course.PageList[iconList.SelectedIndex].IsLoaded == false && Course.PageSerializeXml.Keys.Contains(Course.PageList[iconList.SelectedIndex]))
                     {
-                        SaveAndLoadInstance.GetInstance(Course).CoursewareLoadInstance.LoadPage(Course.PageSerializeXml[Course.PageList[iconList.SelectedIndex]].FirstNode as XElement, Course.PageList[iconList.SelectedIndex]);
+                        SaveAndLoadInstance.GetInstance(Course).CoursewareLoadInstance.LoadPage(Course.PageSerializeXml[Course.PageList[iconList.SelectedIndex]].FirstNode as XElement, Course.PageList[iconList.SelectedIndex], 1, 1, false);
                         Course.PageList[iconList.SelectedIndex].IsLoaded = true;
                     }
                     // The flag is set before the callback runs, so page events are wired only once
@@ -474,7 +475,7 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
                                 var tempPage = new CoursePage();
                                 var themeId = Course.ThemeId;
 
-                                tempPage = loadInst.LoadPage(pages[i], tempPage, 1, 1, loadToTop: false, pasteMode: true);
+                                tempPage = loadInst.LoadPage(pages[i], tempPage, 1, 1, IsPresenter: false, IsCopy: true);
                                 Course.ThemeId = themeId;
 
                                 if (tempPage != null)
@@ -514,7 +515,7 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
                             {
                                 var tempPage = new CoursePage();
                                 var themeId = Course.ThemeId;
-                                tempPage = loadInst.LoadPage(pages[i], tempPage, 1, 1, loadToTop: false, pasteMode: true);
+                                tempPage = loadInst.LoadPage(pages[i], tempPage, 1, 1, IsPresenter: false, IsCopy: true);
                                 Course.ThemeId = themeId;
 
                                 if (tempPage != null)

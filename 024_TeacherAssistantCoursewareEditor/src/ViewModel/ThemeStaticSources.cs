@@ -8,7 +8,6 @@ using System.Xml.Linq;
 using TeacherAssistant.CoursewareEditor.FormulaEditor;
 using TeacherAssistant.CoursewareEditor.Model.Themes;
 using TeacherAssistant.CoursewareEditor.PageManager;
-using WPFBackgroundProgressIndicator;
 
 namespace TeacherAssistant.CoursewareEditor.ViewModel
 {

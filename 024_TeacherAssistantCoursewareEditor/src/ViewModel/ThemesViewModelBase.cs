@@ -10,7 +10,6 @@ using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using System.Windows.Media;
-using TeacherAssistant.CoursewareEditor.BasicElements.Workspaces;
 using System.Configuration;
 using TeacherAssistant.CoursewareEditor.SaveAndLoad;
 using System.Xml;

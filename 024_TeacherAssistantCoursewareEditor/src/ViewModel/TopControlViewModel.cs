@@ -12,6 +12,7 @@ using TeacherAssistant.CoursewareEditor.BasicElements.Shapes.ViewModel;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.Core;
 using TeacherAssistant.CoursewareEditor.Core.Model;
+using TeacherAssistant.CoursewareEditor.Model;
 using TeacherAssistant.CoursewareEditor.Model.Table;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using TeacherAssistant.CoursewareEditor.View;
@@ -20,7 +21,6 @@ using ShapeControl = TeacherAssistant.CoursewareEditor.Core.DesignerItem;
 using System.Windows;
 using System.IO;
 using System.Windows.Input;
-using TeacherAssistant.CoursewareEditor.CoursewareEditor.ViewModel;
 using TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.View;
 using TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.ViewModel;
 using System.IO.Packaging;
@@ -824,7 +824,7 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
             if (obj != null && obj is BookReader.BookCenter.Model.BookShelf)
             {
                 var book = obj as BookReader.BookCenter.Model.BookShelf;
-                var bookId = book.TextbookId;
+                var bookId = book.EbookId;
 
                 BasicElementsFactory.ReferenceMaterials.OpenBookRefForEditor(Course,
                     CoursewareEditorApp.Editor, book);

@@ -1,10 +1,11 @@
 using System;
 using System.Windows;
-using Quanevel.Common.Business.Commands;
+using Quanevel.Common.Utility.Commands;
 using Quanevel.Common.Business.ViewModel;
 using Quanevel.Common.NetTask;
 using TeacherAssistant.CoursewareEditor.CallResource;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 
 namespace TeacherAssistant.CoursewareEditor.Model.CallResource
 {

@@ -107,7 +107,7 @@ namespace TeacherAssistant.CoursewareEditor.Model.NetAPIModel
         public string ThumbnailUrl { get; set; }
         public string Title { get; set; }
         public string Update_time { get; set; }
-        public int? ViewCount { get; set; }
+        public int ViewCount { get; set; }
         public string showSpaceUrl { get; set; }
         public string SourcesType { get; set; }
     }

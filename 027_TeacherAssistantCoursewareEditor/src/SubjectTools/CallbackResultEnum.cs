@@ -131,5 +131,20 @@ namespace TeacherAssistant.CoursewareEditor.Model.SubjectTools
 		/// 精品资源库中视频音频的操作
 		/// </summary>
 		ClassicMediaResource = 25,
+
+		// Further callback kinds of the editor's resource library, subject tools and previews (Comm).
+		QuerySubjectToolsList = 26,
+		CheckTMPreFile = 27,
+		CheckResource = 28,
+		ImageNetSourceReturn = 29,
+		H5NetSourceReturn = 30,
+		MediaNetSourceReturn = 31,
+		ChapterInitialize = 32,
+		GetSubjectTools = 33,
+		GetPriceCollection = 34,
+		SubjectToolPreview = 35,
+		MaterialPreview = 36,
+		ResourcePreview = 37,
+		ShareResourcePreview = 38,
 	}
 }

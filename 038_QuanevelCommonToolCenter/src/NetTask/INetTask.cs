@@ -49,6 +49,10 @@ namespace Quanevel.Common.NetTask
     /// </summary>
     public enum TaskState
     {
+        // A task waits in these before it works (the courseware editor's download list shows them).
+        NeedToPrepare = 1,
+        Preparing = 2,
+        Prepared = 3,
         Working = 4,
         Ending = 5,
         Paused = 6,
@@ -67,6 +71,11 @@ namespace Quanevel.Common.NetTask
         Transformed = Ended,
         Done = Ended,
         Pause = Paused,
-        TransformFailed = Error
+        TransformFailed = Error,
+        // Names the courseware editor reads for the same states.
+        WaitingForReconnect = Working,
+        Pausing = Paused,
+        EndedWithError = Error,
+        Failed = Error
     }
 }

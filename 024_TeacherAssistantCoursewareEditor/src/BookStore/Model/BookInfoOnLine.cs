@@ -1,6 +1,5 @@
 using System;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
-using TeacherAssistant.CoursewareEditor.WebClients.Downloads;
 using TeacherAssistant.CoursewareEditor.Model.NetAPIModel;
 using System.IO;
 using System.Windows.Media.Imaging;

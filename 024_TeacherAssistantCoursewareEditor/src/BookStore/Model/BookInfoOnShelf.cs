@@ -3,6 +3,9 @@ using System.Windows.Media.Imaging;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using System.Windows;
 using TeacherAssistant.CoursewareEditor.BookStore.Model.NetDownloader;
+using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network;
+using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Data;
+using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Common;
 using TeacherAssistant.CoursewareEditor.View;
 
 namespace TeacherAssistant.CoursewareEditor.BookStore.Model
@@ -149,7 +152,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
             Url = url;
             // Looks up a downloader already running for this course id, so a rebuilt shelf item
             // reconnects to it instead of starting a second download.
-            SimpleDownloader sdl = DownloaderManager.Instance.GetSimpleDownloader(CourseWareId);
+            SimpleDownloader sdl = DownloaderManager.Instance.GetSimpleDownloader(CourseWareId, CoursewareEditorApp.ShowUser.UserID, CoursewareEditorApp.ShowUser.Platform.LoginPlatformID);
             if (sdl != null)
             {
                 InitDownLoader(sdl);
@@ -171,7 +174,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
             _dl = sdl;
             // The downloader reports progress as a fraction, so 0.42 becomes 42 here, truncated,
             // not rounded.
-            Progress = (int)(_dl.Progress * 100);
+            Progress = (int)(_dl.ProgressInner * 100);
             IsPause = _dl.IsPause;
             // Binding a downloader always marks the item as loading, even when that downloader is
             // paused.
@@ -198,7 +201,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
             Progress = (int)(arg1 * 100);
         }
 
-        void _dl_StatusChanged(Downloader arg1, Status arg2)
+        void _dl_StatusChanged(Loader arg1, Status arg2)
         {
             switch (arg2)
             {
@@ -273,7 +276,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
 
                         }
                         Image = new BitmapImage(new Uri(ImageUrl));
-                        var sdl = DownloaderManager.Instance.AddDownloader(CourseWareId, Url, GetPath(Url, CourseWareId), LoaderFrom.BookStoer, 3, false);
+                        var sdl = DownloaderManager.Instance.AddDownloader(CourseWareId, Url, GetPath(Url, CourseWareId), CoursewareEditorApp.ShowUser.UserID, LoaderFromExtent.Props(LoaderFrom.BookStoer, CourseWareId, CourseWareName), 3, false);
 
                         InitDownLoader(sdl);
                     }

@@ -637,9 +637,9 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
         }
 
         /// <summary>
-        /// Normal means no local copy was found. DownLoad means the local copy's UpdateTime is
-        /// older than the given time. OpenOffLine means it is the same or newer. A null UpdateTime
-        /// compares as false and so gives OpenOffLine.
+        /// Normal means no local copy was found. Update means the local copy's UpdateTime is
+        /// older than the given time. Loaded means it is the same or newer. A null UpdateTime
+        /// compares as false and so gives Loaded.
         /// </summary>
         public OnLineOperateEnum GetOnLineOperateEnum(string coursewareid, DateTime updatetime)
         {
@@ -656,7 +656,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
                     string savaPath = System.IO.Path.Combine(Path, book.CourseWarePath);
                     if (File.Exists(savaPath))
                     {
-                        result = book.UpdateTime < updatetime ? OnLineOperateEnum.DownLoad : OnLineOperateEnum.OpenOffLine;
+                        result = book.UpdateTime < updatetime ? OnLineOperateEnum.Update : OnLineOperateEnum.Loaded;
                         break;
                     }
                 }

@@ -6,7 +6,7 @@ using System.Xml.Linq;
 using System.Collections.Concurrent;
 using System.IO.IsolatedStorage;
 using System.Windows;
-using TeacherAssistant.CoursewareEditor.Network;
+using TeacherAssistant.CoursewareEditor.BookStore.Model.NetDownloader;
 using TeacherAssistant.CoursewareEditor.DAL;
 using TeacherAssistant.CoursewareEditor.DAL.NetModel;
 
@@ -63,11 +63,11 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
 
         private void BindEvent()
         {
-            NetDownloader.DownloaderManager.Instance.CompleteDownLoader += (s) =>
+            TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network.DownloaderManager.Instance.CompleteDownLoader += (s) =>
                 {
-                    // Only downloads tagged "BookStore" light the dot; other downloads are
-                    // ignored.
-                    if (s.Flog == "BookStore")
+                    // Only downloads started from the book store light the dot; other downloads
+                    // are ignored.
+                    if (s.GetLoaderFrom() == LoaderFrom.BookStoer)
                     {
                         IsNewLoaded = true;
                     }

@@ -144,7 +144,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
                      Complete(this, EventArgs.Empty);
                  }
              }
-             else if (this.State == DownloaderState.EndedWithError)
+             else if (this.State == DownloaderState.Error)
              {
                  // LoadType Error raises LoadTypeChange, which re-runs the queue without this
                  // task.

@@ -539,7 +539,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
              DownLoader load = sender as DownLoader;
              // A task that ended with an error is paused and marked Error, so StartLoading stops
              // counting it as Loading.
-             if (load != null && load.State == DownloaderState.EndedWithError)
+             if (load != null && load.State == DownloaderState.Error)
              {
                  load.Pause();
                  load.LoadType = DownEnum.Error;

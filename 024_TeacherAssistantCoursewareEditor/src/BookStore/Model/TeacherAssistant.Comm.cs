@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using TeacherAssistant.CoursewareEditor.Model.NetAPIModel;
 using TeacherAssistant.CoursewareEditor.BookStore.Model.NetDownloader;
+using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network;
+using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Data;
+using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Common;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.DAL.NetModel;
 using TeacherAssistant.CoursewareEditor.DAL;
@@ -49,14 +52,15 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
         /// </summary>
         /// <param name="dl"></param>
         /// <param name="from"></param>
-        private void AddDownLoader(SimpleDownloader dl, LoaderFrom from)
+        private void AddDownLoader(SimpleDownloader dl)
         {
+            LoaderFrom from = dl.GetLoaderFrom();
             // The matching unsubscribe happens in DeleteDownLoader; a downloader never deleted
             // keeps this instance reachable.
             dl.StatusChanged += StatusChanged;
         }
 
-        private void StatusChanged(Downloader dl, TeacherAssistant.CoursewareEditor.BookStore.Model.NetDownloader.Status status)
+        private void StatusChanged(Loader dl, Status status)
         {
             // Only SimpleDownloader carries the Pkid used to match a book, so other downloaders
             // are ignored.
@@ -66,30 +70,30 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
             {
                 switch (status)
                 {
-                    case NetDownloader.Status.Init: break;
-                    case NetDownloader.Status.Prepare:
+                    case Status.Init: break;
+                    case Status.Prepare:
                         LoadingVis();
                         break;
-                    case NetDownloader.Status.Loading:
+                    case Status.Loading:
                         LoadingVis();
                         break;
-                    case NetDownloader.Status.Pause:
+                    case Status.Pause:
                         LoadingVis();
                         break;
-                    case NetDownloader.Status.Cancle:
+                    case Status.Cancle:
                         LoadingVis();
                         break;
-                    case NetDownloader.Status.Error:
+                    case Status.Error:
                         // Error and Finish report first and then refresh loading state; the other
                         // statuses only refresh.
                         OnError(s);
                         LoadingVis();
                         break;
-                    case NetDownloader.Status.Finish:
+                    case Status.Finish:
                         CompleteDownLoader(s);
                         LoadingVis();
                         break;
-                    case NetDownloader.Status.WaitForLoading:
+                    case Status.WaitForLoading:
                         LoadingVis();
                         break;
                     default:
@@ -103,7 +107,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
         /// </summary>
         /// <param name="dl"></param>
         /// <param name="from"></param>
-        private void DeleteDownLoader(SimpleDownloader dl, DeleteFrom from)
+        private void DeleteDownLoader(SimpleDownloader dl)
         {
             dl.StatusChanged -= StatusChanged;
         }

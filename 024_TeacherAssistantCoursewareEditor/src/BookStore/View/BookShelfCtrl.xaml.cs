@@ -12,6 +12,8 @@ using TeacherAssistant.CoursewareEditor.UIBaseLib;
 using TeacherAssistant.CoursewareEditor.View;
 using TeacherAssistant.CoursewareEditor.ViewModel;
 
+using TeacherAssistant.CoursewareEditor.Model;
+using Quanevel.Common.Controls;
 namespace TeacherAssistant.CoursewareEditor.BookStore.View
 {
     /// <summary>

@@ -8,12 +8,18 @@ using TeacherAssistant.CoursewareEditor.BookReader.PdfReader.View;
 using TeacherAssistant.CoursewareEditor.BookReader.PdfReader.ViewModel;
 using TeacherAssistant.CoursewareEditor.BookStore.Model;
 using TeacherAssistant.CoursewareEditor.BookStore.Model.NetDownloader;
+using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network;
+using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Data;
+using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Common;
 using TeacherAssistant.CoursewareEditor.BookStore.ViewModel;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.UIBaseLib.OfflineControl;
 using TeacherAssistant.CoursewareEditor.View;
 using TeacherAssistant.CoursewareEditor.ViewModel;
 
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
+using TeacherAssistant.CoursewareEditor.Model;
+using Quanevel.Common.Controls;
 namespace TeacherAssistant.CoursewareEditor.BookStore.View
 {
     public partial class BookStoreOnLineControl
@@ -108,17 +114,18 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.View
             IsNetWorking.NetConectChanged += new Action<bool, string>(IsNetWorking_NetConectChanged);
             // The downloader manager is a shared singleton, so this subscription keeps the control
             // reachable until it is removed.
-            DownloaderManager.Instance.AddDownLoader -= new Action<SimpleDownloader, LoaderFrom>(AddDownLoader);
-            DownloaderManager.Instance.AddDownLoader += new Action<SimpleDownloader, LoaderFrom>(AddDownLoader);
+            DownloaderManager.Instance.AddDownLoader -= new Action<SimpleDownloader>(AddDownLoader);
+            DownloaderManager.Instance.AddDownLoader += new Action<SimpleDownloader>(AddDownLoader);
             offineControl.Retry += new RoutedEventHandler(ReTry);
             DataContext = new BookStoreOnlineViewModel(this);
         }
 
-        private void AddDownLoader(SimpleDownloader loader, LoaderFrom from)
+        private void AddDownLoader(SimpleDownloader loader)
         {
+            LoaderFrom from = loader.GetLoaderFrom();
             // Downloads started from the book store already update their own row; only downloads
             // added from elsewhere need the matching row refreshed by package id.
-            if (from != LoaderFrom.BookStore)
+            if (from != LoaderFrom.BookStoer)
             {
                 var vm = DataContext as BookStoreOnlineViewModel;
                 if (vm != null)
@@ -269,7 +276,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.View
             if (result == MessageBoxResult.OK &&
                 vm.Operate.Operate != OnLineOperateEnum.Loaded)
             {
-                DownloaderManager.Instance.RomoveSimpleDownloaderAndFile(vm.DownLoader, DeleteFrom.BookStoer);
+                DownloaderManager.Instance.RomoveSimpleDownloaderAndFile(vm.DownLoader);
             }
         }
 

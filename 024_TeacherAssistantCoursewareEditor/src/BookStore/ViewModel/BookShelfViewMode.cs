@@ -4,6 +4,9 @@ using System.ComponentModel;
 using System.Linq;
 using TeacherAssistant.CoursewareEditor.DAL.NetModel;
 using TeacherAssistant.CoursewareEditor.BookStore.Model.NetDownloader;
+using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network;
+using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Data;
+using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Common;
 using TeacherAssistant.CoursewareEditor.BookStore.Model;
 using System.Collections.ObjectModel;
 using TeacherAssistant.CoursewareEditor.BookStore.View;
@@ -52,11 +55,11 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.ViewModel
             // Removing before adding keeps each handler attached only once, even if this runs more
             // than once on the same manager.
             DownloaderManager.Instance.AddDownLoader -= AddDownLoader;
-            DownloaderManager.Instance.AddDownLoader += new Action<Model.NetDownloader.SimpleDownloader, Model.NetDownloader.LoaderFrom>(AddDownLoader);
+            DownloaderManager.Instance.AddDownLoader += new Action<SimpleDownloader>(AddDownLoader);
             DownloaderManager.Instance.DeleteDownLoader -= DeleteDownLoader;
-            DownloaderManager.Instance.DeleteDownLoader += new Action<Model.NetDownloader.SimpleDownloader, Model.NetDownloader.DeleteFrom>(DeleteDownLoader);
+            DownloaderManager.Instance.DeleteDownLoader += new Action<SimpleDownloader>(DeleteDownLoader);
             DownloaderManager.Instance.CompleteDownLoader -= CompleteDownLoader;
-            DownloaderManager.Instance.CompleteDownLoader += new Action<Model.NetDownloader.SimpleDownloader>(CompleteDownLoader);
+            DownloaderManager.Instance.CompleteDownLoader += new Action<SimpleDownloader>(CompleteDownLoader);
         }
 
         private void DispatcherInvoke(Action func)
@@ -95,7 +98,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.ViewModel
                 );
         }
 
-        private void DeleteDownLoader(SimpleDownloader loader, DeleteFrom from)
+        private void DeleteDownLoader(SimpleDownloader loader)
         {
             // Any deletion reloads the whole shelf from the manager instead of removing one entry.
             this.Update();
@@ -200,7 +203,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.ViewModel
                             }
                         }
                     }
-                }), bSys: false);
+                }), isAsy: false);
             }
         }
 
@@ -218,8 +221,9 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.ViewModel
         /// Books not on the shelf are ignored; only existing shelf entries get the new downloader
         /// attached.
         /// </summary>
-        private void AddDownLoader(SimpleDownloader arg1, LoaderFrom arg2)
+        private void AddDownLoader(SimpleDownloader arg1)
         {
+            LoaderFrom arg2 = arg1.GetLoaderFrom();
             var bios = BookInfoOnShekfs.FirstOrDefault(x => x.CourseWareId == arg1.Pkid);
             if (bios != null)
             {
@@ -241,7 +245,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.ViewModel
                 {
                     bios.Image = new System.Windows.Media.Imaging.BitmapImage(new Uri(info.ImageUrl));
                 }
-                SimpleDownloader loader = DownloaderManager.Instance.GetSimpleDownloader(bios.CourseWareId);
+                SimpleDownloader loader = DownloaderManager.Instance.GetSimpleDownloader(bios.CourseWareId, CoursewareEditorApp.ShowUser.UserID, CoursewareEditorApp.ShowUser.Platform.LoginPlatformID);
                 if (loader == null)
                 {
                     bios.InitDownLoader(info.Url);

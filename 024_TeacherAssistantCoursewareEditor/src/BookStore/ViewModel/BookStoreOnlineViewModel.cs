@@ -7,8 +7,10 @@ using TeacherAssistant.CoursewareEditor.DAL.NetModel;
 using TeacherAssistant.CoursewareEditor.Model;
 using TeacherAssistant.CoursewareEditor.BookStore.View;
 using TeacherAssistant.CoursewareEditor.Model.NetAPIModel;
-using TeacherAssistant.CoursewareEditor.WpfApp;
 using TeacherAssistant.CoursewareEditor.BookStore.Model.NetDownloader;
+using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network;
+using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Data;
+using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Common;
 
 namespace TeacherAssistant.CoursewareEditor.BookStore.ViewModel
 {
@@ -68,7 +70,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.ViewModel
                             SetStatus(BookStoreOnLineControl.NetServiceEnum.ServerError);
                         }
                         _control.DataContext = this;
-                    }), bSys: false);
+                    }), isAsy: false);
             }
             else
             {
@@ -80,11 +82,12 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.ViewModel
         {
             DownloaderManager.Instance.AddDownLoader -= AddDownLoader;
             // Removing before adding keeps one subscription if this runs more than once.
-            DownloaderManager.Instance.AddDownLoader += new Action<Model.NetDownloader.SimpleDownloader, LoaderFrom>(AddDownLoader); 
+            DownloaderManager.Instance.AddDownLoader += new Action<SimpleDownloader>(AddDownLoader); 
         }
 
-        private void AddDownLoader(SimpleDownloader loader, LoaderFrom from)
+        private void AddDownLoader(SimpleDownloader loader)
         {
+            LoaderFrom from = loader.GetLoaderFrom();
             var model = BookInfoOnLines.FirstOrDefault(x => x.CourseWareId == loader.Pkid);
             if (model != null)
             {
@@ -150,14 +153,14 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.ViewModel
         {
             this.IsNewVisibility = BookTipInfo.Instance.IsNewTipShow(ebook.CourseWareId) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
             _from = from;
-            var loader = DownloaderManager.Instance.GetSimpleDownloader(CourseWareId);
+            var loader = DownloaderManager.Instance.GetSimpleDownloader(CourseWareId, CoursewareEditorApp.ShowUser.UserID, CoursewareEditorApp.ShowUser.Platform.LoginPlatformID);
             if (loader != null)
             {
                 // Marks the downloader as handled so the DownLoader getter does not create a
                 // second one.
                 _isInitLoader = true;
                 Operate.Operate = loader.IsPause ? OnLineOperateEnum.Pause : (loader.IsErorr ? OnLineOperateEnum.Error : OnLineOperateEnum.Loading);
-                Operate.Percentage = loader.Progress;
+                Operate.Percentage = loader.ProgressInner;
                 InitLoader(loader);
             }
         }
@@ -171,7 +174,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.ViewModel
 
         private void AddCount()
         {
-            ModelFactory<AddDownloadCollectInfoXmlModel>.GetModel(new Ats<string, string, int, int>(CourseWareId, CoursewareEditorApp.ShowUser.UserID, 2, 3), null, bSys: false);
+            ModelFactory<AddDownloadCollectInfoXmlModel>.GetModel(new { resId = CourseWareId, userId = CoursewareEditorApp.ShowUser.UserID, downloadSource = 2, resType = 3 }, (Action<AddDownloadCollectInfoXmlModel>)null, isAsy: false);
         }
 
         #region 属性
@@ -183,11 +186,11 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.ViewModel
         {
             get
             {
-                var loader = DownloaderManager.Instance.GetSimpleDownloader(this.CourseWareId);
+                var loader = DownloaderManager.Instance.GetSimpleDownloader(this.CourseWareId, CoursewareEditorApp.ShowUser.UserID, CoursewareEditorApp.ShowUser.Platform.LoginPlatformID);
                 if (loader == null && !_isInitLoader)
                 {
                     _isInitLoader = true;
-                    loader = DownloaderManager.Instance.AddDownloader(CourseWareId, Operate.Url, GetPath(Operate.Url, CourseWareId), _from);
+                    loader = DownloaderManager.Instance.AddDownloader(CourseWareId, Operate.Url, GetPath(Operate.Url, CourseWareId), CoursewareEditorApp.ShowUser.UserID, LoaderFromExtent.Props(_from, CourseWareId, CourseWareName));
                     Operate.Speed = WaitMsg;
                     InitLoader(loader);
                 }
@@ -213,9 +216,9 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.ViewModel
             }
         }
 
-        private void loader_Complete(Downloader obj)
+        private void loader_Complete(Loader obj)
         {
-            var loader = DownloaderManager.Instance.GetSimpleDownloader(CourseWareId);
+            var loader = DownloaderManager.Instance.GetSimpleDownloader(CourseWareId, CoursewareEditorApp.ShowUser.UserID, CoursewareEditorApp.ShowUser.Platform.LoginPlatformID);
             if (loader != null)
             {
                 Operate.SavePath = loader.LocalFile;
@@ -230,7 +233,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.ViewModel
             }
         }
 
-        private void loader_StatusChanged(Downloader loader, Status status)
+        private void loader_StatusChanged(Loader loader, Status status)
         {
             if (loader != null)
             {
@@ -281,7 +284,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.ViewModel
         /// </summary>
         public void Update()
         {
-            var loader = DownloaderManager.Instance.GetSimpleDownloader(CourseWareId);
+            var loader = DownloaderManager.Instance.GetSimpleDownloader(CourseWareId, CoursewareEditorApp.ShowUser.UserID, CoursewareEditorApp.ShowUser.Platform.LoginPlatformID);
             if (!_isInitLoader)
             {
                 _isInitLoader = true;

@@ -36,10 +36,10 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory
         public override void InitControl(Courseware Course, object para = null)
         {
             Core.DesignerCanvas designerCanvas = Course.CurrentPage.DesingerCanvas;
-            designerCanvas.designerItemType = Core.Model.DesignerItemType.化学原子结构;
+            designerCanvas.designerItemType = Core.Model.DesignerItemType.AtomicStructure;
             // The result is unused; the call only makes sure the cache holds the atomic structure
             // panel.
-            System.Windows.Controls.UserControl u = CoursewareEditor.Cache.PropertyControlCache.GetInstance(Course).GetControl(Core.Model.DesignerItemType.化学原子结构, Course);
+            System.Windows.Controls.UserControl u = CoursewareEditor.Cache.PropertyControlCache.GetInstance(Course).GetControl(Core.Model.DesignerItemType.AtomicStructure, Course);
             // Clearing the selection and the item list keeps the previous selection out of the new
             // tool mode.
             designerCanvas.SelectionService.ClearSelection();

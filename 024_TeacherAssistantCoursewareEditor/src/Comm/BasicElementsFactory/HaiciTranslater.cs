@@ -34,10 +34,10 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory
         {
             // Needs Course.CurrentPage and its canvas to be non-null.
             DesignerCanvas designerCanvas = Course.CurrentPage.DesingerCanvas;
-            designerCanvas.designerItemType = DesignerItemType.海词工具;
+            designerCanvas.designerItemType = DesignerItemType.HaiciTranslater;
             // Loading the view model here readies the panel before anything is selected on the
             // canvas.
-            HaiciToolControl toolControl = PropertyControlCache.GetInstance(Course).GetControl(DesignerItemType.海词工具, Course) as HaiciToolControl;
+            HaiciToolControl toolControl = PropertyControlCache.GetInstance(Course).GetControl(DesignerItemType.HaiciTranslater, Course) as HaiciToolControl;
             if (toolControl != null)
             {
                 toolControl.LoadVM(Course);

@@ -33,10 +33,10 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory
         public override void InitControl(Courseware course, object para = null)
         {
             DesignerCanvas designerCanvas = course.CurrentPage.DesingerCanvas;
-            designerCanvas.designerItemType = DesignerItemType.物理工具;
+            designerCanvas.designerItemType = DesignerItemType.PhysicalTool;
             // The result is discarded; the call only makes sure the physics panel is cached, and
             // its view model is not loaded here.
-            CoursewareEditor.Cache.PropertyControlCache.GetInstance(course).GetControl(DesignerItemType.物理工具, course);
+            CoursewareEditor.Cache.PropertyControlCache.GetInstance(course).GetControl(DesignerItemType.PhysicalTool, course);
             // Clearing the selection and the item list keeps the previous selection out of the
             // physics mode.
             designerCanvas.SelectionService.ClearSelection();

@@ -4,6 +4,8 @@ using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network;
 using System.Windows;
 using System.Linq;
 using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Model;
+using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Common;
+using TeacherAssistant.CoursewareEditor.BookStore.Model.NetDownloader;
 using System.Threading;
 using System.Windows.Threading;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
@@ -104,7 +106,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.ViewModel
         /// <summary>
         /// 记录运行数
         /// </summary>
-        public int RunCount { get { return Loaders.Count(x => x.Status == Status.Running || x.Status == Status.Cache); } }
+        public int RunCount { get { return Loaders.Count(x => x.Status == Status.Loading || x.Status == Status.Prepare); } }
 
         /// <summary>
         /// 所有的记录
@@ -122,7 +124,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.ViewModel
             {
                 // Only running or cached loaders count toward speed, so finished or queued ones do
                 // not inflate the total.
-                var list = Loaders.FindAll(x => x.Status == Status.Running || x.Status == Status.Cache);
+                var list = Loaders.FindAll(x => x.Status == Status.Loading || x.Status == Status.Prepare);
                 return list.Sum(x => x.Rate);
             }
         }
@@ -131,7 +133,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.ViewModel
         {
             get
             {
-                var list = Loaders.FindAll(x => x.Status == Status.Running || x.Status == Status.Cache);
+                var list = Loaders.FindAll(x => x.Status == Status.Loading || x.Status == Status.Prepare);
                 // Returns 0 when nothing is active, because Average throws on an empty sequence.
                 if (list.Count <= 0) return 0;
                 // Progress is the plain mean of each loader's ProgressInner, not weighted by size:
@@ -179,7 +181,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.ViewModel
         {
             if (RunCount > 0)
             {
-                if (Loaders.Any(x => x.Status == Status.Running || x.Status == Status.Cache))
+                if (Loaders.Any(x => x.Status == Status.Loading || x.Status == Status.Prepare))
                 {
                     Invoke(() =>
                     {

@@ -1,7 +1,4 @@
 using TeacherAssistant.CoursewareEditor.Model.NetAPIModel;
-using Quanevel.Common.NetTaskCore.NetTasks;
-using TeacherAssistant.CoursewareEditor.DAL.NetServices;
-using Quanevel.Common.NetTaskCore.NetServices;
 
 namespace TeacherAssistant.CoursewareEditor.DAL.NetModel
 {

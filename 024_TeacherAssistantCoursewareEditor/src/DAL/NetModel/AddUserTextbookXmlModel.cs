@@ -1,8 +1,5 @@
 using TeacherAssistant.CoursewareEditor.Model.NetAPIModel;
 using System.Xml.Linq;
-using Quanevel.Common.NetTaskCore.NetTasks;
-using TeacherAssistant.CoursewareEditor.DAL.NetServices;
-using Quanevel.Common.NetTaskCore.NetServices;
 
 namespace TeacherAssistant.CoursewareEditor.DAL.NetModel
 {

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using TeacherAssistant.CoursewareEditor.Model.NetAPIModel;
 using System.Xml.Linq;
-using Quanevel.Common.NetTaskCore.NetTasks;
-using TeacherAssistant.CoursewareEditor.DAL.NetServices;
-using Quanevel.Common.NetTaskCore.NetServices;
 
 namespace TeacherAssistant.CoursewareEditor.DAL.NetModel
 {

@@ -1,7 +1,6 @@
 using System;
 using TeacherAssistant.CoursewareEditor.Model.NetAPIModel;
 using System.Xml.Linq;
-using TeacherAssistant.CoursewareEditor.DAL.NetServices;
 
 namespace TeacherAssistant.CoursewareEditor.DAL.NetModel
 {

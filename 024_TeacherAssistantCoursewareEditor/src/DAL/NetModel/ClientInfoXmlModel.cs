@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TeacherAssistant.CoursewareEditor.Model.NetAPIModel;
 using System.Xml.Linq;
-using Quanevel.Common.NetTaskCore.NetTasks;
-using TeacherAssistant.CoursewareEditor.DAL.NetServices;
-using Quanevel.Common.NetTaskCore.NetServices;
 
 namespace TeacherAssistant.CoursewareEditor.DAL.NetModel
 {

@@ -56,11 +56,7 @@ namespace TeacherAssistant.CoursewareEditor.DAL.NetModel
             Encoding encoding = Encoding.GetEncoding("UTF-8");
             if (isAll)
             {
-                var shower = System.Windows.Application.Current;
-                sbuilder.AppendFormat("personid={0}", HttpUtility.UrlEncode(GetString(CoursewareEditorApp.ShowUser.UserID), encoding));
-                sbuilder.AppendFormat("&versioncode={0}", HttpUtility.UrlEncode(CoursewareEditorApp.Version, encoding));
-                sbuilder.AppendFormat("&subjectid={0}", HttpUtility.UrlEncode(CoursewareEditorApp.SubjectID, encoding));
-                sbuilder.AppendFormat("&studysection={0}", HttpUtility.UrlEncode(CoursewareEditorApp.Section, encoding));
+                AppendGlobalFields(sbuilder, encoding);
             }
             if (data != null)
             {
@@ -86,6 +82,19 @@ namespace TeacherAssistant.CoursewareEditor.DAL.NetModel
                 }
             }
             return sbuilder.ToString();
+        }
+
+        /// <summary>
+        /// The global user, version, subject and section fields. Kept in a method of its own, so a
+        /// request without them never loads the editor's window types.
+        /// </summary>
+        static void AppendGlobalFields(StringBuilder sbuilder, Encoding encoding)
+        {
+            var shower = System.Windows.Application.Current;
+            sbuilder.AppendFormat("personid={0}", HttpUtility.UrlEncode(GetString(CoursewareEditorApp.ShowUser.UserID), encoding));
+            sbuilder.AppendFormat("&versioncode={0}", HttpUtility.UrlEncode(CoursewareEditorApp.Version, encoding));
+            sbuilder.AppendFormat("&subjectid={0}", HttpUtility.UrlEncode(CoursewareEditorApp.SubjectID, encoding));
+            sbuilder.AppendFormat("&studysection={0}", HttpUtility.UrlEncode(CoursewareEditorApp.Section, encoding));
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TeacherAssistant.CoursewareEditor.Model.NetAPIModel;
-using TeacherAssistant.CoursewareEditor.SaveAndLoad.FormatBase;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

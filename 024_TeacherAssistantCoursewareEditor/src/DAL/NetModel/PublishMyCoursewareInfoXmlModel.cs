@@ -3,7 +3,6 @@ using System.Linq;
 using System.Xml.Linq;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.Model.NetAPIModel;
-using TeacherAssistant.CoursewareEditor.Core.WebService;
 
 namespace TeacherAssistant.CoursewareEditor.DAL.NetModel
 {

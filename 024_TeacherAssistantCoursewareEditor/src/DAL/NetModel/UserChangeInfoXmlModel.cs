@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Xml.Linq;
-using TeacherAssistant.CoursewareEditor.Infrastructure;
 namespace TeacherAssistant.CoursewareEditor.DAL.NetModel
 {
     class UserChangeInfoXmlModel : ModelBase

@@ -29,6 +29,8 @@ using TeacherAssistant.CoursewareEditor.SubjectTools;
 using System.Windows.Media;
 using System.Globalization;
 
+using Courseware = TeacherAssistant.CoursewareEditor.PageManager.Courseware;
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 namespace TeacherAssistant.CoursewareEditor.ViewModel.CallResource
 {
     /// <summary>

@@ -14,18 +14,14 @@ using Quanevel.Common.NetTaskCore;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 using TeacherAssistant.CoursewareEditor.Core;
-using TeacherAssistant.CoursewareEditor.Core.Enum;
 using TeacherAssistant.CoursewareEditor.Core.Model;
-using TeacherAssistant.CoursewareEditor.CoursewareEditorApp;
 using TeacherAssistant.CoursewareEditor.DAL;
 using TeacherAssistant.CoursewareEditor.DAL.NetModel;
 using TeacherAssistant.CoursewareEditor.Model.FileControls;
 using TeacherAssistant.CoursewareEditor.Model.NetAPIModel;
-using TeacherAssistant.CoursewareEditor.Model.Save;
 using TeacherAssistant.CoursewareEditor.Model.SubjectTools;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using TeacherAssistant.CoursewareEditor.Play;
-using TeacherAssistant.CoursewareEditor.Play.ViewModel;
 using TeacherAssistant.CoursewareEditor.SubjectTools;
 using TeacherAssistant.CoursewareEditor.SubjectTools.Chinese;
 using TeacherAssistant.CoursewareEditor.Resource;
@@ -40,6 +36,8 @@ using TeacherAssistant.CoursewareEditor.BasicElements.FileControls;
 using TeacherAssistant.CoursewareEditor.BasicElements.FileControls.ViewModel;
 #endregion
 
+using Courseware = TeacherAssistant.CoursewareEditor.PageManager.Courseware;
+using static TeacherAssistant.CoursewareEditor.CoursewareEditorApp;
 namespace TeacherAssistant.CoursewareEditor.ViewModel.SubjectTools
 {
     /// <summary>

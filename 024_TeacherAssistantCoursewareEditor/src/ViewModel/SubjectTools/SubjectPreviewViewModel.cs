@@ -9,14 +9,11 @@ using TeacherAssistant.CoursewareEditor.PageManager;
 using TeacherAssistant.CoursewareEditor.BasicElements;
 using TeacherAssistant.CoursewareEditor.BasicElementsFactory;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
-using TeacherAssistant.CoursewareEditor.KFContainer;
 using TeacherAssistant.CoursewareEditor.Model;
 using TeacherAssistant.CoursewareEditor.DAL.NetModel;
 using TeacherAssistant.CoursewareEditor.Model.NetAPIModel;
 using TeacherAssistant.CoursewareEditor.Model.FileControls;
 using TeacherAssistant.CoursewareEditor.UIBaseLib;
-using TeacherAssistant.CoursewareEditor.MainUILibCore;
-using TeacherAssistant.CoursewareEditor.DataAccessLayer;
 using TeacherAssistant.CoursewareEditor.BasicElements.FileControls;
 using TeacherAssistant.CoursewareEditor.Model.SubjectTools;
 using TeacherAssistant.CoursewareEditor.Core;
@@ -24,6 +21,7 @@ using TeacherAssistant.CoursewareEditor.Core.Model;
 using TeacherAssistant.CoursewareEditor.BasicElements.FileControls.ViewModel;
 using Quanevel.Common.ManageMyResource;
 
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 namespace TeacherAssistant.CoursewareEditor.ViewModel.SubjectTools
 {
     public class SubjectPreviewViewModel : ObservableObject
@@ -48,7 +46,7 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel.SubjectTools
                 // The server request is a JSON string holding the session, the resource id and the
                 // platform codes. The reply is handled as MaterialPreview, which fills
                 // SubPreviewModel through InitResource.
-                ModelFactory<PreMediaResourcesInfoJsonModel>.GetModel(new { json = loginUser.ToString() }, model => xmltoModel_ResultModel(model.MediaResourcesModels, CallbackResultEnum.MaterialPreview), method: "post",isQuickRefresh:true);
+                ModelFactory<PreMediaResourcesInfoJsonModel>.GetModel(new { json = loginUser.ToString() }, model => xmltoModel_ResultModel(model.MediaResourcesModels, CallbackResultEnum.MaterialPreview), method: "post");
                 courseType = 4;
                 this.SourceType = 0;
             }
@@ -63,7 +61,7 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel.SubjectTools
                 // Same request as the textbook branch. The reply is also routed as
                 // MaterialPreview, so it goes through InitResource and not InitShareResource. Only
                 // SourceType tells the two apart afterwards.
-                ModelFactory<PreMediaResourcesInfoJsonModel>.GetModel(new { json = loginUser.ToString() }, model => xmltoModel_ResultModel(model.MediaResourcesModels, CallbackResultEnum.MaterialPreview), method: "post",isQuickRefresh:true);
+                ModelFactory<PreMediaResourcesInfoJsonModel>.GetModel(new { json = loginUser.ToString() }, model => xmltoModel_ResultModel(model.MediaResourcesModels, CallbackResultEnum.MaterialPreview), method: "post");
                 courseType = 4;
                 this.SourceType = 1;
             }
@@ -110,7 +108,7 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel.SubjectTools
             #endregion
             else if (resourcetype == CallbackResultEnum.SubjectToolPreview)
             {
-                ModelFactory<PreviewSubjectToolMediaXmlModel>.GetModel(new { coursewareId = coursewareid }, model => xmltoModel_ResultModel(model.PreviewSubjectToolMediaModels, CallbackResultEnum.SubjectToolPreview), method:"post",isQuickRefresh:true);
+                ModelFactory<PreviewSubjectToolMediaXmlModel>.GetModel(new { coursewareId = coursewareid }, model => xmltoModel_ResultModel(model.PreviewSubjectToolMediaModels, CallbackResultEnum.SubjectToolPreview), method:"post");
                 // Opening a subject tool also logs a download record with no callback. The tool
                 // details come from the request above.
                 ModelFactory<AddDownloadCollectInfoXmlModel>.GetModel(new { resId = coursewareid, userId = CoursewareEditorApp.ShowUser.UserID, downloadSource = 1, resType = 5 }, (Action<AddDownloadCollectInfoXmlModel>)null, true, false, 0, "post", true);

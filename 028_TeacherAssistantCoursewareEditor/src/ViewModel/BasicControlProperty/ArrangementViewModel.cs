@@ -11,7 +11,22 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
     {
         private ArrangementModel _arrangementModel;
 
+        private bool _canGroup;
+        private bool _canUnGroup;
+
         public Courseware Course { get; set; }
+
+        public bool CanGroup
+        {
+            get { return _canGroup; }
+            set { _canGroup = value; Notify("CanGroup"); }
+        }
+
+        public bool CanUnGroup
+        {
+            get { return _canUnGroup; }
+            set { _canUnGroup = value; Notify("CanUnGroup"); }
+        }
 
         public ArrangementModel ArrangementModel
         {

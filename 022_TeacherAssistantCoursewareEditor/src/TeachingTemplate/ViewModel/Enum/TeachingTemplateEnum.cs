@@ -23,7 +23,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
             /// <summary>
             /// 图文混排
             /// </summary>
-            TextImage
+            TextImage,
+            Separation
         }
 
         /// <summary>

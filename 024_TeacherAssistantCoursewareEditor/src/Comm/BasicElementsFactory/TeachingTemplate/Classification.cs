@@ -14,7 +14,6 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
     using System.Windows;
     using TeacherAssistant.CoursewareEditor.PropertyGrid.View;
     using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel;
-    using TeacherAssistant.CoursewareEditor.BasicElements.WordBank.View;
     using System;
     using TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProperty;
     using TeacherAssistant.CoursewareEditor.Model;

@@ -10,7 +10,6 @@ using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlPrope
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.TeachingTemplate;
 using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View;
 using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel;
-using TeacherAssistant.CoursewareEditor.Core.Extensions;
 using System.Windows.Controls.Primitives;
 using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Entity;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View;

@@ -13,7 +13,6 @@ using TeacherAssistant.CoursewareEditor.CommonUtils;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel;
-using TeacherAssistant.CoursewareEditor._3DModel;
 using TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Entity;
 using TeacherAssistant.CoursewareEditor.Cache;
 using TeacherAssistant.CoursewareEditor.Model;

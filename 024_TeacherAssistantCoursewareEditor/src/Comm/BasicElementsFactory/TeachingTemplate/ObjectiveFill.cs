@@ -21,7 +21,6 @@ using System.Windows;
 using TeacherAssistant.CoursewareEditor.Model;
 using TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlProperty;
 using TeacherAssistant.CoursewareEditor.BasicElements.BasicControl;
-using TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicViewModel;
 using TeacherAssistant.CoursewareEditor.Interface;
 
 namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTemplate

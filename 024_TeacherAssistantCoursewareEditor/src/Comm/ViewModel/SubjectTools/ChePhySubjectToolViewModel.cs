@@ -6,8 +6,6 @@ using System.IO;
 
 using TeacherAssistant.CoursewareEditor.PageManager;
 using System.Windows;
-using TeacherAssistant.CoursewareEditor.Properties;
-using TeacherAssistant.CoursewareEditor.Action;
 using TeacherAssistant.CoursewareEditor.Core;
 using TeacherAssistant.CoursewareEditor.BasicElements.FileControls;
 using TeacherAssistant.CoursewareEditor.Core.Model;

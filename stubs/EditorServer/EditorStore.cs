@@ -1,0 +1,66 @@
+// Stand-in for the courseware editor's back end: the data it answers from (users with their licences, coursewares).
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+
+namespace EditorServer
+{
+    public class EditorStore
+    {
+        public List<User> Users { get; set; } = new List<User>();
+        public List<Courseware> Coursewares { get; set; } = new List<Courseware>();
+
+        public static EditorStore Load(string file)
+        {
+            return JsonConvert.DeserializeObject<EditorStore>(File.ReadAllText(file));
+        }
+
+        public User FindUser(string account)
+        {
+            return Users.FirstOrDefault(u => u.Account == account);
+        }
+
+        public class User
+        {
+            public string Personid { get; set; }
+            public string Account { get; set; }
+            public string Password { get; set; }
+            public string Name { get; set; }
+            public string Phone { get; set; }
+            public string Email { get; set; }
+            public List<Item> Products { get; set; } = new List<Item>();
+            public List<Licence> Licences { get; set; } = new List<Licence>();
+        }
+
+        public class Item
+        {
+            public string Id { get; set; }
+            public string Name { get; set; }
+            public string Endtime { get; set; }
+        }
+
+        /// <summary>
+        /// A sold package: range is "section___subject___grade___volume".
+        /// </summary>
+        public class Licence
+        {
+            public string Range { get; set; }
+            public List<Item> Items { get; set; } = new List<Item>();
+        }
+
+        public class Courseware
+        {
+            public string Personid { get; set; }
+            public string Id { get; set; }
+            public string Name { get; set; }
+            public string Author { get; set; }
+            public string Describe { get; set; }
+            public string Size { get; set; }
+            public string Updated { get; set; }
+            public string Grade { get; set; }
+            public string Version { get; set; }
+            public string Chapter { get; set; }
+        }
+    }
+}
