@@ -4,16 +4,14 @@ using System.Linq;
 using TeacherAssistant.CoursewareEditor;
 using System.Windows;
 using Quanevel.Common.Events;
-using TeacherAssistant.CoursewareEditor.Core.Courseware;
 using TeacherAssistant.CoursewareEditor.CommonUtils.Config;
 using TeacherAssistant.Plugins;
-using TeacherAssistant.Views;
 using Quanevel.Common.Data.Interface;
 using TeacherAssistant.Plugins.Interface;
 using TeacherAssistant.CoursewareEditor.Editor;
-using TeacherAssistant.Plugins.Interface.UI;
 using System.Windows.Threading;
 using TeacherAssistant.CoursewareEditor.CommonUtils;
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 
 namespace TeacherAssistant.CoursewareEditor.Plugin
 {
@@ -133,10 +131,10 @@ namespace TeacherAssistant.CoursewareEditor.Plugin
             //当前用户的使用权限
             List<Quanevel.Common.Model.AuthorisedModel> authorisedModelList = obj.AuthorisedModelList;
 
-            // Subject and IP configuration is rebuilt from the current user on every create,
-            // before the editor is built, so a switched user gets fresh settings.
-            SubjectIDConfig.InitSubjectDictionary(CommonUtils.CommonData.EditorRootPath, user.subjectidlist);
-            IPConfig.InitIPInfo(CommonUtils.CommonData.EditorRootPath, user.QuerySHMyResourceListUrl, user.ResourceDownUrlFormat, user.ResourceH5PlayUrl);
+            // Subject and IP configuration is rebuilt from the program's settings on every create,
+            // before the editor is built.
+            SubjectIDConfig.InitSubjectDictionary(CommonUtils.CommonData.EditorRootPath);
+            IPConfig.InitIPInfo(CommonUtils.CommonData.EditorRootPath);
 
             string coursewareId = obj.Id;
             string title = obj.Title;
@@ -207,7 +205,7 @@ namespace TeacherAssistant.CoursewareEditor.Plugin
                     coursewareId,
                     title,
                     themeId,
-                    new Action<Core.PageManager.Courseware, string, bool, bool>(NotifySaveCourseware),
+                    new Action<PageManager.Courseware, string, bool, bool>(NotifySaveCourseware),
                     new Action<bool>(NotifyOpenError),
                     new Action<string, Window>(NotifyCoursewareTeaching),
                     courseWareVersion,
@@ -249,14 +247,14 @@ namespace TeacherAssistant.CoursewareEditor.Plugin
 
 
             List<Quanevel.Common.Model.AuthorisedModel> authorisedModelList = obj.AuthorisedModelList;//必须，当前授权的功能
-            SubjectIDConfig.InitSubjectDictionary(CommonUtils.CommonData.EditorRootPath, user.subjectidlist);
-            IPConfig.InitIPInfo(CommonUtils.CommonData.EditorRootPath, user.QuerySHMyResourceListUrl, user.ResourceDownUrlFormat, user.ResourceH5PlayUrl);
+            SubjectIDConfig.InitSubjectDictionary(CommonUtils.CommonData.EditorRootPath);
+            IPConfig.InitIPInfo(CommonUtils.CommonData.EditorRootPath);
 
             dynamic coursewareInfo = obj.CoursewareInfo;
             // Opening always uses this fixed theme Id; the theme in the incoming courseware info
             // is not read.
             string themeId = "1EFEA964E1604D4B9C872382E561F331";//必须，主题Id，也是guid
-            Action<Core.PageManager.Courseware, string, bool,bool> notifySaveCourseware = NotifySaveCourseware;//课件保存、修改内容后的通知到外部事件
+            Action<PageManager.Courseware, string, bool,bool> notifySaveCourseware = NotifySaveCourseware;//课件保存、修改内容后的通知到外部事件
             Action<bool> notifyOpenError = NotifyOpenError;//打开错误，通知到外部
             Action<string, Window> notifyCWTeaching = NotifyCoursewareTeaching;//微课
 
@@ -304,7 +302,7 @@ namespace TeacherAssistant.CoursewareEditor.Plugin
         /// 采用协议编辑
         /// </summary>
         /// <param name="courseware"></param>
-        void NotifySaveCourseware(Core.PageManager.Courseware courseware,string eduxPath,bool IsUpload,bool IsFirstCreate)
+        void NotifySaveCourseware(PageManager.Courseware courseware,string eduxPath,bool IsUpload,bool IsFirstCreate)
         {
             // A null courseware means there is nothing to report, so the host gets no save event.
             if (courseware == null)

@@ -17,6 +17,9 @@ using TeacherAssistant.CoursewareEditor.CommonUtils.Config;
 using TeacherAssistant.CoursewareEditor.Model;
 
 using System.Reflection;
+using Quanevel.Common.Data.Interface;
+using Quanevel.Common.Model;
+using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;
 
 namespace TeacherAssistant.CoursewareEditor.Editor
 {
@@ -246,12 +249,38 @@ namespace TeacherAssistant.CoursewareEditor.Editor
 		}
 
 		/// <summary>
+		/// The plug-in's call (TeacherAssistant's create-new and open-old): takes the host's user and
+		/// opens the editor through the call above. A new courseware goes without GUID and edux path.
+		/// </summary>
+		public void CreateEditor(string bookid, List<ChapterModel> chapterTree, ChapterModel selectedChapter, IUser user, List<AuthorisedModel> authorisedModelList,
+			string SubjectID, string PeriodId, string GradeID, string VolumeID, string editingID, string Title, string ThemeId,
+			Action<Courseware, string, bool, bool> SaveAction, Action<bool> ErrorAction, Action<string, Window> TeachingAction,
+			string CoursewareVersion, string CoursewareGUID, string EduxPath, string CoursewarePath, bool isNew, object xueyouCoursePack = null, object openSubItem = null)
+		{
+			CommonData.User = new EditorUser { UserId = user.UserId };
+			CoursewareEditorApp.OutUser = user;
+			UserInfo userInfo = new UserInfo { UserID = user.UserId, UserName = user.UserName, UserAccount = user.UserName, ShowAccount = user.RealName, UserSessionId = user.USessionId };
+			userInfo.Platform.PlatformID = user.PlatformCode;
+			userInfo.Platform.LoginPlatformID = user.LoginPlatformCode;
+			CreateEditor(bookid, chapterTree, selectedChapter, userInfo, SubjectID, PeriodId, GradeID, VolumeID, editingID, Title, ThemeId, SaveAction, ErrorAction, TeachingAction,
+				isNew ? null : CoursewareGUID, isNew ? null : EduxPath, CoursewarePath);
+		}
+
+		/// <summary>
 		/// get the editing id
 		/// </summary>
 		/// <returns>the current editing id</returns>
 		public string GetEditingID()
 		{
 			return CoursewareEditorApp.EditingID;
+		}
+
+		/// <summary>
+		/// the open editor window, null when none is open
+		/// </summary>
+		public Window GetEditingWin()
+		{
+			return CoursewareEditorApp.Editor;
 		}
 
 	}
