@@ -291,4 +291,12 @@ namespace Microsoft.Office.Interop.PowerPoint
         float Duration { get; set; }
         MsoAnimTriggerType TriggerType { get; set; }
     }
+
+    public interface Selection
+    {
+    }
+
+    public interface DocumentWindow
+    {
+    }
 }

@@ -5,7 +5,6 @@ using System.ServiceModel.Channels;
 using Quanevel.Common.Utility;
 using System.ServiceModel;
 using Quanevel.Common.Events;
-using Quanevel.Common.Events.Event;
 using TeacherAssistant.Services;
 using TeacherAssistant.Modules.Login;
 using System.Threading.Tasks;

@@ -5,10 +5,8 @@ using System.Windows;
 
 using Quanevel.Common.Utility;
 using Quanevel.Common.NetTask;
-using TeacherAssistant.Entity;
 using Quanevel.Common.Utility.Logger;
 using System.Collections.Specialized;
-using TeacherAssistant.Modules.NetLib;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using TeacherAssistant.Modules.Beike;

@@ -6,15 +6,10 @@ using System.Web.Security;
 using TeacherAssistant.Modules.Beike;
 using TeacherAssistant.Plugins.Interface;
 using TeacherAssistant.Services;
-using Quanevel.Common.Business.Protocol;
 using Quanevel.Common.NetTask;
-using Quanevel.Common.UserBehavior;
 using Quanevel.Common.Utility;
-using TeacherAssistant.Modules.Beike.Courseware;
-using Quanevel.Common.Model.Beike;
 using Quanevel.Common.NetTaskCore;
 using TeacherAssistant.Models.Homework;
-using TeacherAssistant.Constants;
 
 namespace TeacherAssistant.Core
 {

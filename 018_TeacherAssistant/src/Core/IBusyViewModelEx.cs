@@ -6,12 +6,8 @@ using System.Threading;
 using System.Windows;
 using Quanevel.Common.Utility;
 using Quanevel.Common.Controls;
-using TeacherAssistant.Core.Event;
 using Quanevel.Common.Business;
 using Quanevel.Common.Data.Interface;
-using Quanevel.Common.Tool.PPT;
-using Quanevel.Common.Utility.FileHelper;
-using TeacherAssistant.Modules.Classroom.CourseDesign.ViewModel;
 using TeacherAssistant.Core;
 
 namespace TeacherAssistant.Core

@@ -1,4 +1,3 @@
-using Gat.Controls;
 using System;
 using System.Collections.Generic;
 using System.Linq;

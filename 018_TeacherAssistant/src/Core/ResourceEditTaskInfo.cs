@@ -2,7 +2,6 @@ using Quanevel.Common.NetTask;
 using TeacherAssistant.Models;
 using TeacherAssistant.Models.PreResource;
 using TeacherAssistant.Services;
-using Quanevel.Common.NetTask.Upload;
 
 namespace TeacherAssistant.Core
 {

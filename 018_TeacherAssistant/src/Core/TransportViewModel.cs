@@ -27,6 +27,18 @@ namespace TeacherAssistant.Core
         {
         }
 
+        protected virtual void SyncStart()
+        {
+        }
+
+        protected virtual void SyncPause()
+        {
+        }
+
+        protected virtual void SyncCancel()
+        {
+        }
+
         private INetTask _DownloadNetTask;
         public INetTask DownloadNetTask
         {

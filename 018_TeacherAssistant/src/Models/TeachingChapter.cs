@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using Quanevel.Common.Data.Interface;
 
 namespace TeacherAssistant.Models
 {
@@ -8,7 +9,7 @@ namespace TeacherAssistant.Models
     /// A node of a textbook's tree: the textbook itself (root, ParentId empty) or a chapter.
     /// </summary>
     [Serializable]
-    public class TeachingChapter
+    public class TeachingChapter : ITeachingChapter
     {
         public string Id { get; set; }
         public string ParentId { get; set; }
@@ -19,6 +20,7 @@ namespace TeacherAssistant.Models
         public string BookId { get; set; }
         public string GradeId { get; set; }
         public string GradeName { get; set; }
+        public string SectionId { get; set; }
         public string SectionName { get; set; }
         public string ChapterName { get; set; }
         public bool IsHasUpdated { get; set; }

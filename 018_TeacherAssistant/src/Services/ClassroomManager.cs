@@ -6,7 +6,6 @@ using Newtonsoft.Json.Linq;
 using TeacherAssistant.Core;
 using TeacherAssistant.Core.DbContext;
 using TeacherAssistant.Models.Classroom;
-using TeacherAssistant.Models.Resource;
 using Quanevel.Common.Network;
 using Quanevel.Common.Utility.Logger;
 

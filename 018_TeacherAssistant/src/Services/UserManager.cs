@@ -31,6 +31,7 @@ using System.Web.Security;
 using System.Windows.Threading;
 using TeacherAssistant.OpenAuth;
 using TeacherAssistant.Modules;
+using TeacherAssistant.Modules.PreLearning;
 
 namespace TeacherAssistant.Services
 {

@@ -19,7 +19,6 @@ using Quanevel.Common.NetTaskCore;
 using Quanevel.Common.Controls;
 using Quanevel.Common.ManageUserBehavior;
 using TeacherAssistant.Models;
-using TeacherAssistant.Utility;
 using TeacherAssistant.Core;
 using Newtonsoft.Json.Linq;
 using ICSharpCode.SharpZipLib.Zip;

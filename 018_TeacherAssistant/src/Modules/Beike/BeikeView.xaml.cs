@@ -1,14 +1,11 @@
 using System.Windows;
-using Microsoft.Practices.Unity;
 using Quanevel.Common.Controls;
 using TeacherAssistant.Controls;
 using TeacherAssistant.Core;
-using TeacherAssistant.Models.Core;
 using TeacherAssistant.Services;
 using TeacherAssistant.Models;
 using Quanevel.Common.Business;
 using TeacherAssistant.Core.Utility;
-using TeacherAssistant.Controls.CommonCtrl;
 using Quanevel.Common.Utility.Logger;
 using Quanevel.Common.ManageUserBehavior;
 

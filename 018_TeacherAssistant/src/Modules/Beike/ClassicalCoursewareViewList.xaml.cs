@@ -10,11 +10,8 @@ using TeacherAssistant.Core;
 using TeacherAssistant.Core.Utility;
 using TeacherAssistant.Models;
 using TeacherAssistant.Modules.Beike.InnerView;
-using TeacherAssistant.Modules.Beike.Preview.View.Window;
-using TeacherAssistant.Modules.Beike.Preview.ViewModel;
 using TeacherAssistant.Services;
 using Quanevel.Common.Model;
-using Quanevel.Common.Controls.Extensions;
 using TeacherAssistant.Models.Beike;
 
 namespace TeacherAssistant.Modules.Beike

@@ -15,8 +15,6 @@ using TeacherAssistant.Core.Utility;
 using TeacherAssistant.Models;
 using TeacherAssistant.Models.Beike;
 using TeacherAssistant.Modules.Beike.InnerView;
-using TeacherAssistant.Modules.Beike.Preview.View.Window;
-using TeacherAssistant.Modules.Beike.Preview.ViewModel;
 using TeacherAssistant.Services;
 
 namespace TeacherAssistant.Modules.Beike

@@ -8,7 +8,6 @@ using Quanevel.Common.Business;
 using Quanevel.Common.Business.ViewModel;
 using Quanevel.Common.Controls;
 using Quanevel.Common.NetTask;
-using Quanevel.Common.NetTask.CopyFile;
 using Quanevel.Common.Utility;
 
 using TeacherAssistant.Controls;
@@ -18,8 +17,8 @@ using TeacherAssistant.Modules.Beike.InnerView;
 using TeacherAssistant.Modules.Classroom;
 using TeacherAssistant.Modules.PreResource.InnerView;
 using TeacherAssistant.Services;
-using TeacherAssistant.Sync;
-using TeacherAssistant.Syncing;
+using BusyPromptControl = TeacherAssistant.Controls.BusyPromptControl;
+using ProgressBarWithButton = TeacherAssistant.Controls.ProgressBarWithButton;
 
 namespace TeacherAssistant.Modules.Beike
 {

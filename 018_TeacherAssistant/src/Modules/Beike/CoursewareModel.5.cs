@@ -6,22 +6,17 @@ using System.Windows.Threading;
 using Microsoft.Win32;
 using TeacherAssistant.Controls;
 using TeacherAssistant.Core;
-using TeacherAssistant.CoursewareEditor.BookReader.Config;
-using TeacherAssistant.CoursewareEditor.CommonUtils.ExamSection;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Sound;
-using TeacherAssistant.CoursewareEditor.CommonUtils.Utils;
+using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.Models;
 using TeacherAssistant.Modules.Beike.InnerView;
 using TeacherAssistant.Modules.Classroom;
 using TeacherAssistant.Modules.PreResource.InnerView;
 using TeacherAssistant.Services;
 using Quanevel.Common.Controls;
-using Quanevel.Common.Controls.Utils;
 using Quanevel.Common.Data.Interface;
 using Quanevel.Common.Events;
 using Quanevel.Common.ManageUserBehavior;
 using Quanevel.Common.Utility;
-using Quanevel.Common.Utility.Config;
 using Quanevel.Common.Utility.Logger;
 namespace TeacherAssistant.Modules.Beike
 {

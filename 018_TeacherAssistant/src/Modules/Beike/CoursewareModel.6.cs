@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using Quanevel.Common.Business.Utility;
 using Quanevel.Common.Business.ViewModel;
 using Quanevel.Common.Controls;
 using Quanevel.Common.Utility;
 using TeacherAssistant.Models;
-using TeacherAssistant.Protocol;
 using TeacherAssistant.Core;
 using System.Windows;
 using Quanevel.Common.NetTask;
@@ -17,15 +15,15 @@ using TeacherAssistant.Controls;
 using Quanevel.Common.ManageUserBehavior;
 using TeacherAssistant.Models.Beike;
 using TeacherAssistant.Modules.PreResource.InnerView;
-using TeacherAssistant.Modules.PreResource.LocalView;
 using TeacherAssistant.Controls.ProgressBarWithButton;
 using System.Windows.Controls;
-using System.Windows.Xps;
 using System.IO;
 using System.Windows.Threading;
 using Microsoft.Win32;
 using TeacherAssistant.Modules.Beike;
 using ICSharpCode.SharpZipLib.Zip;//新建PPT添加
+using BusyPromptControl = TeacherAssistant.Controls.BusyPromptControl;
+using ProgressBarWithButton = TeacherAssistant.Controls.ProgressBarWithButton;
 
 namespace TeacherAssistant.Modules.Beike
 {

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using TeacherAssistant.Core;
 using System.ComponentModel;
 using System.Windows;
 

@@ -8,17 +8,16 @@ using Quanevel.Common.Utility.Commands;
 using System.Windows.Input;
 using System.Windows;
 using TeacherAssistant.Controls;
+using BusyPromptControl = TeacherAssistant.Controls.BusyPromptControl;
 using System.Threading;
 using Quanevel.Common.NetTask;
 using TeacherAssistant.Models.Beike;
 using Quanevel.Common.Utility.Logger;
 using Quanevel.Common.Controls;
 using TeacherAssistant.Services;
-using TeacherAssistant.Resources;
 using System.IO;
 using System.Data.SqlClient;
 using TeacherAssistant.Beike.View;
-using Quanevel.Common.NetTask.CopyFile;
 using TeacherAssistant.Core;
 using Quanevel.Common.Events;
 using System.Windows.Threading;
@@ -27,10 +26,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using Quanevel.Common.Utility;
 using Xceed.Wpf.Toolkit;
 using System.Security;
-using TeacherAssistant.NewXmlParse;
-using TeacherAssistant.Resources.Pages;
-using TeacherAssistant.NewXmlParse.Images;
-using TeacherAssistant.CoursewareEditor.CommonUtils;
+using TeacherAssistant.Controls.ProgressBarWithButton;
 
 namespace TeacherAssistant.Modules.Beike
 {

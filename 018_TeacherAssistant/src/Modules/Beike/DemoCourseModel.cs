@@ -12,7 +12,6 @@ using Quanevel.Common.Utility;
 using TeacherAssistant.Models;
 using Quanevel.Common.Business;
 using Quanevel.Common.Utility.Logger;
-using Quanevel.Common.Ixvarel;
 using Quanevel.Common.Events;
 using Quanevel.Common.Data.Interface;
 using System.IO;
@@ -20,13 +19,8 @@ using System.IO.Compression;
 using TeacherAssistant.CoursewareEditor.Model;
 using TeacherAssistant.CoursewareEditor;
 using System.Windows.Controls;
-using Quanevel.Common.Declare;
-using Quanevel.Common.NetworkInvoke;
 using TeacherAssistant.Controls;
-using XFER.CloudHelper;
-using TeacherAssistant.UserManage.ViewModel;
 using TeacherAssistant.Modules.Classroom;
-using TeacherAssistant.Controls.Primitives;
 namespace TeacherAssistant.Modules.Beike
 {
     /// <summary>

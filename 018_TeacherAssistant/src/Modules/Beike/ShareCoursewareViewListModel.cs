@@ -14,9 +14,7 @@ using Quanevel.Common.Utility.Logger;
 using TeacherAssistant.Core;
 using TeacherAssistant.Core.Utility;
 using TeacherAssistant.Models;
-using TeacherAssistant.Modules.Beike.Preview.ViewModel;
 using TeacherAssistant.Services;
-using TeacherAssistant.ViewModels.ClassicalView;
 
 namespace TeacherAssistant.Modules.Beike
 {

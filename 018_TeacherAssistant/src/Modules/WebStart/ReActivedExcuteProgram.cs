@@ -651,7 +651,7 @@ namespace TeacherAssistant.Modules.WebStart
         /// <param name="mw"></param>
         private void SelectedChapter(MainWindow mw)
         {
-            var tsc = VisualTreeHelperEx.FindChild<TeachingSelectorControl>(mw);
+            var tsc = MireRa.VisualTreeExtensions.FindChild<TeachingSelectorControl>(mw);
             var data = new ObservableCollection<TeachingChapter>(UserManager.Instance.UserCacheData.ChapterDict.Values.ToList());
             tsc.listBoxButton.listBox.ItemsSource = data;
             tsc.Select(webParam.BookId, webParam.SectionId);

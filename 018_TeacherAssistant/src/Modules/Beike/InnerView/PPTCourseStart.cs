@@ -1,6 +1,7 @@
 using Microsoft.Win32;
 using Microsoft.Office.Core;
-using PowerPoint;
+using Microsoft.Office.Interop.PowerPoint;
+using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -62,7 +63,7 @@ namespace TeacherAssistant.Modules.Beike.InnerView
         /// </summary>
         public string PowerPointID = string.Empty;
 
-        PowerPoint.ApplicationClass pa;
+        PowerPoint.Application pa;
 
         /// <summary>
         /// 请求答案标识

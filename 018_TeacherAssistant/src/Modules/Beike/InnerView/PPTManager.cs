@@ -2,7 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
-using PowerPoint;
+using Microsoft.Office.Interop.PowerPoint;
+using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Office.Core;
 using Quanevel.Common.Utility;
 namespace TeacherAssistant.Modules.Beike.InnerView
@@ -211,8 +212,8 @@ namespace TeacherAssistant.Modules.Beike.InnerView
         private string _ID;
         public string ID { get { return _ID; } set { _ID = value; } }
 
-        private PowerPoint.ApplicationClass _pa;
-        public PowerPoint.ApplicationClass pa
+        private PowerPoint.Application _pa;
+        public PowerPoint.Application pa
         {
             get { return _pa; }
             set { _pa = value; }
