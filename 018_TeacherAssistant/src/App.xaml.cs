@@ -69,6 +69,11 @@ namespace TeacherAssistant
         public static new App Current { get { return (App)Application.Current; } }
 
         /// <summary>
+        /// The main window once the login has opened it (null before).
+        /// </summary>
+        public static MainWindow Shell { get { return Application.Current.MainWindow as MainWindow; } }
+
+        /// <summary>
         /// The signed-in user's id (empty before the login).
         /// </summary>
         public string UserId { get { return User == null ? string.Empty : User.UserId; } }

@@ -1,4 +1,6 @@
+using System.Linq;
 using System.Runtime.InteropServices;
+using System.Windows;
 using Quanevel.Common.Controls;
 
 namespace TeacherAssistant
@@ -12,6 +14,28 @@ namespace TeacherAssistant
         public MainWindow()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Brings the main window back (un-minimized, in front), as App.Shell after a book was
+        /// added or the chapters reloaded.
+        /// </summary>
+        public void Restore()
+        {
+            if (WindowState == WindowState.Minimized)
+                WindowState = WindowState.Normal;
+            Show();
+            Activate();
+        }
+
+        /// <summary>
+        /// Closes the module windows (ShellWindow: courseware, classroom...) open over the main
+        /// window, before a web start switches the module.
+        /// </summary>
+        public void CloseShellWindow()
+        {
+            foreach (var window in Application.Current.Windows.OfType<ShellWindow>().ToList())
+                window.Close();
         }
 
         /// <summary>

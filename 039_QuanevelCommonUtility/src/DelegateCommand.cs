@@ -32,5 +32,10 @@ namespace Quanevel.Common.Utility.Commands
         {
             execute();
         }
+
+        public void Execute()
+        {
+            execute();
+        }
     }
 }

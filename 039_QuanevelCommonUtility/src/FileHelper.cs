@@ -46,6 +46,16 @@ namespace Quanevel.Common.Utility
         }
 
         /// <summary>
+        /// 文件名: the title without the characters a file name cannot hold, plus the extension
+        /// (given with or without its dot), e.g. ("第1课: 认识", "edux") gives "第1课 认识.edux".
+        /// </summary>
+        public static string FileFullName(string title, string ext)
+        {
+            var name = FilterTittleErroChar(title);
+            return string.IsNullOrEmpty(ext) ? name : name + "." + ext.TrimStart('.');
+        }
+
+        /// <summary>
         /// 去掉标题中不能作文件名的字符.
         /// </summary>
         public static string FilterTittleErroChar(string title)

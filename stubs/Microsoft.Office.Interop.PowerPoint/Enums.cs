@@ -18,7 +18,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     public enum PpEntryEffect { ppEffectNone = 0, ppEffectFadeSmoothly = 3849, ppEffectPushUp = 3852, ppEffectWarpIn = 3926 }
 
-    public enum PpSaveAsFileType { ppSaveAsDefault = 11, ppSaveAsPDF = 32 }
+    public enum PpSaveAsFileType { ppSaveAsDefault = 11, ppSaveAsPDF = 32, ppSaveAsXPS = 33 }
 
     public enum MsoAnimTriggerType { msoAnimTriggerOnPageClick = 1, msoAnimTriggerWithPrevious = 2, msoAnimTriggerAfterPrevious = 3 }
 

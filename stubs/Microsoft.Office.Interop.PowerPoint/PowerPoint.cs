@@ -13,6 +13,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         string Version { get; }
         string Caption { get; set; }
         int HWND { get; }
+        DocumentWindow ActiveWindow { get; }
         void Quit();
     }
 
@@ -27,7 +28,10 @@ namespace Microsoft.Office.Interop.PowerPoint
         PageSetup PageSetup { get; }
         MsoTriState Saved { get; set; }
         SlideShowSettings SlideShowSettings { get; }
+        string FullName { get; }
+        Application Application { get; }
         void Close();
+        void Export(string Path, string FilterName, int ScaleWidth = 0, int ScaleHeight = 0);
         void SaveAs(string FileName, PpSaveAsFileType FileFormat = PpSaveAsFileType.ppSaveAsDefault, MsoTriState EmbedTrueTypeFonts = MsoTriState.msoTriStateMixed);
     }
 
@@ -298,5 +302,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     public interface DocumentWindow
     {
+        int HWND { get; }
     }
 }

@@ -31,7 +31,7 @@ namespace TeacherAssistant.Core
 
         /// <summary>
         /// The task key is the courseware Id plus "Res", the same form PPTCourseAddTaskInfo builds.
-        /// The passed ResFile is changed in place, with its FileSize filled from fileLength.
+        /// The passed ResFile is changed in place, with its FileSize filled from FileLength.
         /// </summary>
         public PPTCourseDownloadTask Create(ResFile resfile, string url, string title, string fileName, LocalCourseware localres, Courseware res, User user, TeachingChapter SelectChapter, object tag = null, bool isMyRes = true)
         {
@@ -45,7 +45,7 @@ namespace TeacherAssistant.Core
             this.Tag = tag;
             this.LocalRes = localres;
             this.resfile = resfile;
-            this.resfile.FileSize = GetFileSize(resfile.fileLength);
+            this.resfile.FileSize = GetFileSize(resfile.FileLength);
             return this;
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using Quanevel.Common.Data.Interface;
 
 namespace TeacherAssistant.Models
@@ -44,16 +45,60 @@ namespace TeacherAssistant.Models
     /// A class the teacher teaches, with its students.
     /// </summary>
     [Serializable]
-    public class Class
+    public class Class : INotifyPropertyChanged
     {
+        private bool _isChecked;
+        private bool _expand;
+
         public string ClassId { get; set; }
         public string ClassName { get; set; }
-        public List<Student> StudentList { get; set; }
+        public ObservableCollection<Student> StudentList { get; set; } = new ObservableCollection<Student>();
+
+        /// <summary>Ticked in the push picker (PushView2): every student of the class is ticked.</summary>
+        public bool IsChecked
+        {
+            get { return _isChecked; }
+            set { _isChecked = value; OnPropertyChanged("IsChecked"); }
+        }
+
+        /// <summary>The push picker shows the class's students while set.</summary>
+        public bool Expand
+        {
+            get { return _expand; }
+            set { _expand = value; OnPropertyChanged("Expand"); }
+        }
+
+        [field: NonSerialized]
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        private void OnPropertyChanged(string name)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        }
     }
 
     [Serializable]
-    public class Student
+    public class Student : INotifyPropertyChanged
     {
+        private bool _isChecked;
+
+        /// <summary>Ticked in the push picker (PushView2).</summary>
+        public bool IsChecked
+        {
+            get { return _isChecked; }
+            set
+            {
+                _isChecked = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("IsChecked"));
+            }
+        }
+
+        /// <summary>The name shown in the push picker.</summary>
+        public string StudentName { get { return RealName; } }
+
+        [field: NonSerialized]
+        public event PropertyChangedEventHandler PropertyChanged;
+
         public string StudentId { get; set; }
         public string UserId { get; set; }
         public string RealName { get; set; }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Threading;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Quanevel.Common.Utility.Logger;
 
@@ -33,6 +34,38 @@ namespace Quanevel.Common.Network
             {
                 Log.Error("HttpPost " + url, ex);
                 return new JsonResultAgent();
+            }
+        }
+
+        /// <summary>
+        /// POST请求,应答读入template的(匿名)类型;请求失败时记日志并返回template本身
+        /// </summary>
+        public static T HttpPostEx<T>(string url, string data, T template, int timeout = 0, string contentType = HTTP_CONTENTTYPE_JSON)
+        {
+            try
+            {
+                return JsonConvert.DeserializeAnonymousType(Request(url, data ?? "", timeout, "POST", contentType), template);
+            }
+            catch (Exception ex)
+            {
+                Log.Error("HttpPostEx " + url, ex);
+                return template;
+            }
+        }
+
+        /// <summary>
+        /// POST请求,返回应答原文;请求失败时记日志并返回null
+        /// </summary>
+        public static string HttpPostNew(string url, string data, int timeout = 0, string contentType = HTTP_CONTENTTYPE_JSON)
+        {
+            try
+            {
+                return Request(url, data ?? "", timeout, "POST", contentType);
+            }
+            catch (Exception ex)
+            {
+                Log.Error("HttpPostNew " + url, ex);
+                return null;
             }
         }
 

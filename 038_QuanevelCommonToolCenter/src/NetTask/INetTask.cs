@@ -49,6 +49,8 @@ namespace Quanevel.Common.NetTask
     /// </summary>
     public enum TaskState
     {
+        // No transfer: the courseware list's idle state.
+        None = 0,
         // A task waits in these before it works (the courseware editor's download list shows them).
         NeedToPrepare = 1,
         Preparing = 2,
@@ -59,6 +61,11 @@ namespace Quanevel.Common.NetTask
         Ended = 7,
         Error = 8,
         NoNetwork = 9,
+        // The main program's courseware list: a cancelled transfer, a download being stopped, and
+        // a progress shown with its cancel button before the transfer task exists.
+        Canceled = 10,
+        Stopping = 11,
+        DisPlayWithCancel = 12,
         // Names the tool center and the main program read for the same states.
         Running = Working,
         Loading = Working,
@@ -71,7 +78,11 @@ namespace Quanevel.Common.NetTask
         Transformed = Ended,
         Done = Ended,
         Pause = Paused,
+        Suspended = Paused,
         TransformFailed = Error,
+        Queued = NeedToPrepare,
+        Start = Working,
+        Downdowning = Working,
         // Names the courseware editor reads for the same states.
         WaitingForReconnect = Working,
         Pausing = Paused,

@@ -1,20 +1,26 @@
 using System;
 using System.ComponentModel;
+using System.Configuration;
+using System.IO;
+using System.Net;
+using System.Text;
 using System.Threading;
+using Newtonsoft.Json.Linq;
+using Quanevel.Common.Utility;
 using Quanevel.Common.Utility.Logger;
 
 namespace Quanevel.Common.NetTask
 {
     /// <summary>
-    /// 上传任务. Start runs Upload on its own thread; Pause aborts that thread. The sending itself is
-    /// done by the subclasses (CoursewareUploader and the others override Upload); this base runs
-    /// the task info's Prepare and Completed steps around it.
+    /// 上传任务. Start runs Upload on its own thread; Pause aborts that thread. Upload runs the task
+    /// info's Prepare, sends the file by HttpResumeUpload, then its Completed step; CoursewareUploader
+    /// and the others override both to send to their own endpoints.
     /// </summary>
     public class Uploader : INetTask, INotifyPropertyChanged
     {
         public UploaderInfo InnerInfo;
 
-        private Thread mainThread;
+        protected Thread mainThread;
 
         public event Action<INetTask, double> ProgressChanged;
         public event Action<INetTask, TaskState> StateChanged;
@@ -127,7 +133,7 @@ namespace Quanevel.Common.NetTask
         }
 
         /// <summary>
-        /// Prepares the file, then finishes the task: the subclasses send the file in between.
+        /// Prepares the file, sends it, then finishes the task.
         /// </summary>
         protected virtual void Upload()
         {
@@ -135,6 +141,11 @@ namespace Quanevel.Common.NetTask
             {
                 State = TaskState.Working;
                 InnerInfo.Prepare();
+                if (!HttpResumeUpload())
+                {
+                    if (State != TaskState.Paused) State = TaskState.Error;
+                    return;
+                }
                 Progress = 100;
                 State = TaskState.Ended;
                 FinishDateTime = DateTime.Now;
@@ -150,9 +161,94 @@ namespace Quanevel.Common.NetTask
             }
         }
 
+        /// <summary>
+        /// Where HttpResumeUpload sends the file: the UploadFileUrl setting.
+        /// </summary>
+        protected virtual string UploadFileUrl
+        {
+            get { return ConfigurationManager.AppSettings["UploadFileUrl"]; }
+        }
+
+        /// <summary>
+        /// 断点上传: sends the file in 64 KB parts to UploadFileUrl, each part from the
+        /// position the server reports (UploadFileInfo.FilePos), so a paused or broken upload
+        /// resumes there; the server's file id comes back in UploadFileInfo. False when the file is
+        /// missing, the task is paused, or a part still fails after five retries.
+        /// </summary>
+        public virtual bool HttpResumeUpload()
+        {
+            var url = UploadFileUrl;
+            var file = InnerInfo.FileName;
+            if (string.IsNullOrEmpty(url) || !File.Exists(file)) return false;
+            var info = InnerInfo.UploadFileInfo ?? (InnerInfo.UploadFileInfo = new UploadFileInfo());
+            long length = new FileInfo(file).Length;
+            info.FileLength = length;
+            info.FileSize = length.ToString();
+            info.FileExt = Path.GetExtension(file).TrimStart('.');
+            if (string.IsNullOrEmpty(info.FileMd5)) info.FileMd5 = SerializableHelper.GetMD5HashFromFile(file);
+            int errCount = 0;
+            while (info.FilePos < length || string.IsNullOrEmpty(info.FId))
+            {
+                if (State == TaskState.Paused) return false;
+                try
+                {
+                    var reply = PostPart(url, file, info);
+                    var data = JObject.Parse(reply)["data"] as JObject;
+                    if (data == null || string.IsNullOrEmpty((string)data["fileid"])) throw new ApplicationException("服务器返回错误!返回值:" + reply);
+                    info.FId = (string)data["fileid"];
+                    info.FilePos = (long)data["filePos"];
+                    Progress = length == 0 ? 100 : Math.Round(info.FilePos * 100.0 / length, 2);
+                }
+                catch (ThreadAbortException) { throw; }
+                catch (Exception ex)
+                {
+                    if (errCount++ >= 5) throw;
+                    Log.Warn("上传文件中途失败，重试！", ex);
+                    Thread.Sleep(2000);
+                }
+            }
+            return true;
+        }
+
+        private static string PostPart(string url, string file, UploadFileInfo info)
+        {
+            var buffer = new byte[65536];
+            int length;
+            using (var fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                fs.Seek(info.FilePos, SeekOrigin.Begin);
+                length = fs.Read(buffer, 0, buffer.Length);
+            }
+            string boundary = "---------------------------" + DateTime.Now.Ticks.ToString("x");
+            var body = new MemoryStream();
+            Action<string> write = t => { var b = Encoding.UTF8.GetBytes(t); body.Write(b, 0, b.Length); };
+            foreach (var field in new[] { new[] { "fId", info.FId ?? "" }, new[] { "fileSize", info.FileLength.ToString() },
+                new[] { "md5", info.FileMd5 }, new[] { "fileNameLocal", Path.GetFileName(file) }, new[] { "filePos", info.FilePos.ToString() } })
+            {
+                write("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + field[0] + "\"\r\n\r\n" + field[1] + "\r\n");
+            }
+            write("--" + boundary + "\r\nContent-Disposition: form-data; name=\"part\"; filename=\"" + Path.GetFileName(file) + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
+            body.Write(buffer, 0, length);
+            write("\r\n--" + boundary + "--\r\n");
+            using (var client = new WebClient())
+            {
+                client.Headers[HttpRequestHeader.ContentType] = "multipart/form-data; boundary=" + boundary;
+                return Encoding.UTF8.GetString(client.UploadData(url, "POST", body.ToArray()));
+            }
+        }
+
         protected void OnCompleted()
         {
             var handler = Completed;
+            if (handler != null) handler(this);
+        }
+
+        /// <summary>
+        /// The server holds another version of the courseware than the one being uploaded.
+        /// </summary>
+        protected void OnCourseExchanged()
+        {
+            var handler = CourseExchanged;
             if (handler != null) handler(this);
         }
 

@@ -18,15 +18,16 @@ namespace Quanevel.Common.NetTask
 
         /// <summary>
         /// Fills this instance and returns it. classify is the server category of the file (may be
-        /// empty), creatorName the real name of the uploading user.
+        /// empty), creatorName the real name of the uploading user; callers that name only the file,
+        /// the id and the user leave them empty.
         /// </summary>
-        public UploaderInfo Create(string fileName, string id, string userId, string title, string classify, string creatorName, Action<UploaderInfo> taskAction = null)
+        public UploaderInfo Create(string fileName, string id, string userId, string title = "", string classify = "", string creatorName = "", Action<UploaderInfo> taskAction = null)
         {
             this.FileName = fileName;
             this.Id = id;
             this.UserId = userId;
             this.Title = title;
-            this.Classify = classify;
+            this.ClassfiitonId = classify;
             this.CreatorName = creatorName;
             this.TaskAction = taskAction;
             this.Ext = Path.GetExtension(fileName);
@@ -38,8 +39,12 @@ namespace Quanevel.Common.NetTask
         public string Id { get; set; }
         public string FileName { get; set; }
         public string UserId { get; set; }
+        /// <summary>
+        /// The user the task is kept for (the classroom and courseware upload infos set it).
+        /// </summary>
+        public string UserKey { get; set; }
         public string Title { get; set; }
-        public string Classify { get; set; }
+        public string ClassfiitonId { get; set; }
         public string CreatorName { get; set; }
         public string Ext { get; set; }
         public long FileSize { get; set; }
@@ -98,5 +103,9 @@ namespace Quanevel.Common.NetTask
         public string FileSize { get; set; }
         public string FileExt { get; set; }
         public string FileMd5 { get; set; }
+        /// <summary>
+        /// How many bytes the server holds: where a resumed upload goes on.
+        /// </summary>
+        public long FilePos { get; set; }
     }
 }

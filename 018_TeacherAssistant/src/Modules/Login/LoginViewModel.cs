@@ -162,5 +162,14 @@ namespace TeacherAssistant.Modules.Login
                 if (UserManager.Instance.CloseAction != null) UserManager.Instance.CloseAction();
             });
         }
+
+        /// <summary>
+        /// Opens a web address (workspace, help centre, shop) in the system's browser.
+        /// </summary>
+        public static void OpenBrowser(string url)
+        {
+            if (string.IsNullOrWhiteSpace(url)) return;
+            System.Diagnostics.Process.Start(url);
+        }
     }
 }
