@@ -8,8 +8,6 @@ using System.Windows.Input;
 using TeacherAssistant.Core;
 using Quanevel.Common.Controls;
 using Quanevel.Common.Business.Trees;
-using Quanevel.Common.Controls.Dialogs;
-using Quanevel.Common.Controls.Enums;
 using TeacherAssistant.Models;
 using Quanevel.Common.Utility;
 using TeacherAssistant.Models.AssociateBook;

@@ -32,5 +32,18 @@ namespace Quanevel.Common.Business.Trees
             }
             return roots;
         }
+
+        /// <summary>
+        /// Calls action on every node of the tree, parents before their Children.
+        /// </summary>
+        public static void ForEachTree(IList<TeachingChapter> list, System.Action<TeachingChapter> action)
+        {
+            if (list == null) return;
+            foreach (var item in list)
+            {
+                action(item);
+                ForEachTree(item.Children, action);
+            }
+        }
     }
 }

@@ -8,7 +8,6 @@ using TeacherAssistant.Core.Utility;
 using TeacherAssistant.Modules.AssociateBooks;
 using TeacherAssistant.Services;
 using Quanevel.Common.Controls;
-using Quanevel.Common.Controls.Extensions;
 using TeacherAssistant.Models;
 using TeacherAssistant.Core;
 using TeacherAssistant.Models.AssociateBook;

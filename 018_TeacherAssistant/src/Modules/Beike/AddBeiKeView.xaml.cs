@@ -16,6 +16,8 @@ using Quanevel.Common.Model;
 using Quanevel.Common.Events;
 using Quanevel.Common.Utility;
 using Quanevel.Common.NetTaskCore;
+using Downloader = Quanevel.Common.NetTaskCore.Downloader;
+using DownloadManager = Quanevel.Common.NetTaskCore.DownloadManager;
 using Quanevel.Common.Controls;
 using Quanevel.Common.ManageUserBehavior;
 using TeacherAssistant.Models;

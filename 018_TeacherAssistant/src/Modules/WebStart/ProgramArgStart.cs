@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Windows;
 using System.Runtime.InteropServices;
 using TeacherAssistant.Models;
-using TeacherAssistant.Entity;
 using TeacherAssistant.Services;
 using TeacherAssistant.Core;
 using Newtonsoft.Json.Linq;
@@ -21,7 +20,6 @@ using TeacherAssistant.Modules.Beike;
 using Quanevel.Common.Utility;
 using TeacherAssistant.Modules.Classroom;
 using Quanevel.Common.ManageUserBehavior;
-using TeacherAssistant.Modules.HomeWork;
 using System.Windows.Interop;
 using TeacherAssistant.Modules.PreLearning;
 

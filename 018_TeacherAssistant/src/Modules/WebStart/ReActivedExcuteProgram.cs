@@ -515,7 +515,7 @@ namespace TeacherAssistant.Modules.WebStart
                             // DoEvents lets the switched view render, so SelectedChapter can find
                             // TeachingSelectorControl in the visual tree.
                             var listVm =
-                                (mainWindow.Select(ShellViewEnum.PreLearing, 0).DataContext as MyListViewModel);
+                                (mainWindow.Select(ShellViewEnum.PreLearing, 0).DataContext as Modules.PreLearning.MyListViewModel);
                             WpfApplication.DoEvents();
                             SelectedChapter(mainWindow);
                             // The view opens after a one-second delay on the UI thread. The
