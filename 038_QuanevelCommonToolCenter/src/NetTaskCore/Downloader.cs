@@ -13,7 +13,8 @@ namespace Quanevel.Common.NetTaskCore
         Working,
         Paused,
         Ended,
-        Error
+        Error,
+        EndedWithError = Error
     }
 
     /// <summary>

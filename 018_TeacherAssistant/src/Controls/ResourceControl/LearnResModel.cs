@@ -15,5 +15,12 @@ namespace TeacherAssistant.Controls.ResourceControl
         public string ResExt { get; set; }
 
         public string Fid { get; set; }
+
+        /// <summary>A homework attachment's size, md5 and file type, as its upload returned them.</summary>
+        public string ResSize { get; set; }
+
+        public string Md5 { get; set; }
+
+        public string FileType { get; set; }
     }
 }

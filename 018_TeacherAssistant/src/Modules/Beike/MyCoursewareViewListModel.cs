@@ -2,9 +2,12 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Dynamic;
 using System.Linq;
 using Quanevel.Common.Utility.Logger;
 using TeacherAssistant.Core;
+using TeacherAssistant.Models;
+using Quanevel.Common.Data.Interface;
 using TeacherAssistant.Models.Beike;
 using TeacherAssistant.Services;
 
@@ -30,6 +33,34 @@ namespace TeacherAssistant.Modules.Beike
         public event Action CloseCoursewareShellWindow;
 
         public string CoursewareThemeId { get; set; }
+
+        /// <summary>The chapter and title AddBeiKeView chose for the new courseware.</summary>
+        public TeachingChapter AddChapter { get; set; }
+
+        public string CoursewareTitle { get; set; }
+
+        /// <summary>
+        /// Asks the editor plug-in to create a courseware under AddChapter with CoursewareTitle and
+        /// CoursewareThemeId, then closes the dialog.
+        /// </summary>
+        public void CreateCoursewareInstance()
+        {
+            if (AddChapter == null || string.IsNullOrWhiteSpace(CoursewareTitle))
+                return;
+            dynamic param = new ExpandoObject();
+            param.exePath = System.Reflection.Assembly.GetEntryAssembly()?.Location ?? string.Empty;
+            param.Id = Guid.NewGuid().ToString();
+            param.Title = CoursewareTitle.Trim();
+            param.ThemeId = CoursewareThemeId;
+            param.CourseWareVersion = string.Empty;
+            param.ChapterTree = UserManager.Instance.GetTeachingChapterByRootId(App.CurrentTeachingChapterId).OfType<ITeachingChapter>().ToList();
+            param.SelectedChapter = AddChapter;
+            param.User = App.User;
+            param.AuthorisedModelList = CustomConfiguration.AuthorisedModelList;
+            param.XueyouCoursePack = null;
+            App.Current.EventFacade.Action("CoursewareEditor_Func_CreateNewCourseware", (object)param);
+            CloseShellWindow();
+        }
 
         public MyCoursewareViewListModel()
         {

@@ -4,7 +4,7 @@ using System.Windows;
 using Quanevel.Common.Business.ViewModel;
 using TeacherAssistant.Core;
 using Quanevel.Common.Utility;
-using TeacherAssistant.Core.Events;
+using TeacherAssistant.Events;
 using TeacherAssistant.Models.Homework;
 using TeacherAssistant.Services;
 using TeacherAssistant.Core.Utility;

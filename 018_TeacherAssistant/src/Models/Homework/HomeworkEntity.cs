@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+namespace TeacherAssistant.Models.Homework
+{
+    /// <summary>
+    /// One homework of the teacher's list (HomeworkManager.GetAllHomeworkList / GetHomeworkListByType).
+    /// </summary>
+    public class HomeworkEntity
+    {
+        public string HwId { get; set; }
+        public string CId { get; set; }
+        /// <summary>How many students have handed it in, as text.</summary>
+        public string CompeletNum { get; set; }
+    }
+
+    /// <summary>The data of the paged homework list.</summary>
+    public class Homeworks
+    {
+        public IList<HomeworkEntity> HomeWorkes { get; set; }
+    }
+}
