@@ -14,6 +14,20 @@ namespace Quanevel.Common.Network
         /// </summary>
         public const string SucceedCode = "000000";
 
+        public JsonResultAgent()
+        {
+        }
+
+        /// <summary>
+        /// Wraps a reply parsed elsewhere (an upload's answer) so the same rules apply to it; the two
+        /// strings name the request and are not kept.
+        /// </summary>
+        public JsonResultAgent(JObject jObject, string url, string postData)
+        {
+            JObject = jObject;
+            JsonString = jObject == null ? null : jObject.ToString();
+        }
+
         /// <summary>
         /// 应答原文;请求失败时为null
         /// </summary>
