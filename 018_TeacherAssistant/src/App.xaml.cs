@@ -1,36 +1,34 @@
 using System;
+using System.Collections.Generic;
+using System.Threading;
 using System.Windows;
 using Quanevel.Common.Data.Interface;
-using Quanevel.Common.Controls;
 using Quanevel.Common.Events;
-using Quanevel.Common.Network;
-using Quanevel.Common.Utility;
-using TeacherAssistant.Models;
+using TeacherAssistant.Core;
 using TeacherAssistant.Core.Pipe;
+using TeacherAssistant.Models;
 using TeacherAssistant.Modules.Login;
+using TeacherAssistant.Modules.WebStart;
 using TeacherAssistant.Plugins;
 using TeacherAssistant.Plugins.Interface;
 
 namespace TeacherAssistant
 {
     /// <summary>
-    /// The application: the state the whole program shares (user, online state, start arguments),
-    /// the event facade the plug-ins use, and the start: plug-ins, then the login window.
+    /// The application: the state the whole program shares (kept in AppState, forwarded here), the
+    /// web start arguments, the event facade the plug-ins use, and the start: pipe server,
+    /// plug-ins, then the login window (or, started from the web portal, ProgramArgStart).
     /// </summary>
     public partial class App : Application, IPluginHost
     {
-        private IEventFacade _eventFacade = new EventFacade();
-
-        private TeacherAssistantPipeService pipeService;
-
         /// <summary>
         /// The signed-in user, set by UserManager.Login.
         /// </summary>
-        public static User User { get; set; }
+        public static User User { get { return AppState.User; } set { AppState.User = value; } }
 
-        public static bool IsOnline { get; set; } = true;
+        public static bool IsOnline { get { return AppState.IsOnline; } set { AppState.IsOnline = value; } }
 
-        public static bool IsStartFromWeb { get; set; }
+        public static bool IsStartFromWeb { get { return AppState.IsStartFromWeb; } set { AppState.IsStartFromWeb = value; } }
 
         /// <summary>
         /// Start type given by the web start arguments ("3": open the classroom).
@@ -52,6 +50,49 @@ namespace TeacherAssistant
         public static string CurrentTeachingChapterId { get; set; }
 
         /// <summary>
+        /// The screen's scale (DPI / 96): the browser views size their content by it.
+        /// </summary>
+        public static double Rate { get; set; } = 1;
+
+        /// <summary>
+        /// True on screens wider than 1280 (the guide picks its wide pictures).
+        /// </summary>
+        public static bool IsWide { get; set; }
+
+        /// <summary>
+        /// True until the first-use guide was closed (GuideControl); kept as the config's
+        /// IsUsedGuide.
+        /// </summary>
+        public static bool IsLoginFirst
+        {
+            get { return !CustomConfiguration.IsUsedGuide; }
+            set { CustomConfiguration.IsUsedGuide = !value; }
+        }
+
+        /// <summary>
+        /// Set when the first textbook was added (the guide then follows in the main window).
+        /// </summary>
+        public static bool IsOnlyOne { get; set; }
+
+        /// <summary>
+        /// The classroom without a real class handed to the interactive class program.
+        /// </summary>
+        public static Class VirtualClass { get; set; }
+
+        public static List<Student> StudentList { get; set; }
+
+        /// <summary>
+        /// Messages between view models that don't know each other (comments, excellence marks).
+        /// </summary>
+        public static AppMessenger Messenger { get; } = new AppMessenger();
+
+        /// <summary>
+        /// Set when the network changed (or a login state refresh is wanted); the main window's
+        /// watcher then sets the login state again.
+        /// </summary>
+        public static AutoResetEvent NetChangeEvent { get; } = new AutoResetEvent(false);
+
+        /// <summary>
         /// Raised once the start-up work is done and the login window may load its accounts.
         /// </summary>
         public static event Action LoginViewLoaded;
@@ -59,12 +100,16 @@ namespace TeacherAssistant
         /// <summary>
         /// Raised with the new state whenever SetResIsOnline changes it.
         /// </summary>
-        public static event Action<bool> NetworkStatusChanged;
+        public static event Action<bool> NetworkStatusChanged
+        {
+            add { AppState.NetworkStatusChanged += value; }
+            remove { AppState.NetworkStatusChanged -= value; }
+        }
 
         /// <summary>
         /// Set by the main window: switches its screens to online (true) or offline (false).
         /// </summary>
-        public static Action<bool> ChangeUIState;
+        public static Action<bool> ChangeUIState { get { return AppState.ChangeUIState; } set { AppState.ChangeUIState = value; } }
 
         public static new App Current { get { return (App)Application.Current; } }
 
@@ -78,13 +123,13 @@ namespace TeacherAssistant
         /// </summary>
         public string UserId { get { return User == null ? string.Empty : User.UserId; } }
 
-        public IEventFacade EventFacade { get { return _eventFacade; } }
+        public IEventFacade EventFacade { get { return AppState.EventFacade; } }
 
         IUser IPluginHost.User { get { return User; } }
 
         public static TEventType GetEvent<TEventType>() where TEventType : EventBase, new()
         {
-            return Current.EventFacade.GetEvent<TEventType>();
+            return AppState.GetEvent<TEventType>();
         }
 
         /// <summary>
@@ -92,10 +137,15 @@ namespace TeacherAssistant
         /// </summary>
         public static void SetResIsOnline(bool isOnline)
         {
-            IsOnline = isOnline;
-            NetworkConnectivityHelper.IsOnline = isOnline;
-            var handler = NetworkStatusChanged;
-            if (handler != null) handler(isOnline);
+            AppState.SetResIsOnline(isOnline);
+        }
+
+        /// <summary>
+        /// Wakes the main window's network watcher (NetChangeEvent).
+        /// </summary>
+        public static void InvokeNetworkChangeEvent()
+        {
+            NetChangeEvent.Set();
         }
 
         /// <summary>
@@ -103,16 +153,29 @@ namespace TeacherAssistant
         /// </summary>
         public static void ShowUnOnlineSb()
         {
-            Current.Dispatcher.BeginInvoke(new Action(() => Msg.ShowInfo("网络连接不可用，请检查网络")));
+            AppState.ShowUnOnlineSb();
         }
 
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
+            using (var g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
+            {
+                Rate = g.DpiX / 96.0;
+            }
+            IsWide = SystemParameters.PrimaryScreenWidth > 1280;
             PluginContext.Current = this;
+            PipeService.Start();
+            PluginsBusiness.Register();
             PluginsManager.Instance.LoadPlugins();
-            pipeService = new TeacherAssistantPipeService();
-            pipeService.Start();
+
+            if (ReadStartArgs(e.Args))
+            {
+                // Started from the web portal: log in with its session and open the module asked.
+                IsStartFromWeb = true;
+                new ProgramArgStart();
+                return;
+            }
 
             var loginView = new LoginView(true);
             MainWindow = loginView;
@@ -122,9 +185,34 @@ namespace TeacherAssistant
             if (loaded != null) loaded();
         }
 
+        /// <summary>
+        /// Reads the web start's arguments (key=value, the keys of its WM_COPYDATA message, as
+        /// GetMessageWindow reads them); true when a start type was given.
+        /// </summary>
+        private static bool ReadStartArgs(string[] args)
+        {
+            foreach (var arg in args)
+            {
+                int i = arg.IndexOf('=');
+                if (i <= 0) continue;
+                string value = arg.Substring(i + 1);
+                switch (arg.Substring(0, i))
+                {
+                    case "usessionId": UsessionId = value; break;
+                    case "platformCode": PlatformCode = value; break;
+                    case "bookId": BookId = value; break;
+                    case "sectionId": SectionId = value; break;
+                    case "startType": StartType = value; break;
+                    case "uid": Uid = value; break;
+                    case "accessToken": AccessToken = value; break;
+                }
+            }
+            return !string.IsNullOrEmpty(StartType);
+        }
+
         protected override void OnExit(ExitEventArgs e)
         {
-            if (pipeService != null) pipeService.Stop();
+            PipeService.Stop();
             base.OnExit(e);
         }
     }

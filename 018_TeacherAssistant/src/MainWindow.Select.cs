@@ -4,8 +4,10 @@ using System.Linq;
 using System.Windows;
 using Quanevel.Common.Controls;
 using TeacherAssistant.Controls;
+using TeacherAssistant.Models;
 using TeacherAssistant.Modules.Beike;
 using TeacherAssistant.Modules.Classroom;
+using TeacherAssistant.Modules.OnlineTest;
 using TeacherAssistant.Modules.PreLearning;
 using TeacherAssistant.Modules.PreResource;
 
@@ -14,14 +16,27 @@ namespace TeacherAssistant
     public partial class MainWindow
     {
         /// <summary>
-        /// The menu module each shell view opens (the view types MainWindowViewModel's menu uses).
+        /// The menu module each shell view opens (the view types MainWindowViewModel's menu uses);
+        /// the index passed with it counts that module's pages.
         /// </summary>
         private static readonly Dictionary<ShellViewEnum, Type> ShellViewTypes = new Dictionary<ShellViewEnum, Type>
         {
+            { ShellViewEnum.ResourceCenter, typeof(PreResourceView) },
             { ShellViewEnum.MyResource, typeof(PreResourceView) },
+            { ShellViewEnum.LocalMyResource, typeof(PreResourceView) },
+            { ShellViewEnum.GetMyResources, typeof(PreResourceView) },
+            { ShellViewEnum.ShareResource, typeof(PreResourceView) },
+            { ShellViewEnum.MainView, typeof(PreLearningView) },
             { ShellViewEnum.PreLearing, typeof(PreLearningView) },
+            { ShellViewEnum.PreLearningBoard, typeof(PreLearningView) },
             { ShellViewEnum.Beike, typeof(BeikeView) },
-            { ShellViewEnum.Classroom, typeof(ClassroomView) }
+            { ShellViewEnum.WeikeEdit, typeof(BeikeView) },
+            { ShellViewEnum.XueXi, typeof(BeikeView) },
+            { ShellViewEnum.Classroom, typeof(ClassroomView) },
+            { ShellViewEnum.Interaction, typeof(ClassroomView) },
+            { ShellViewEnum.ClassicalContentArea, typeof(OnlineTestView) },
+            { ShellViewEnum.PersonalSpace, typeof(OnlineTestView) },
+            { ShellViewEnum.MyStudyView, typeof(OnlineTestView) }
         };
 
         /// <summary>

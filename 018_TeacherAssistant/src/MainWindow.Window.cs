@@ -2,18 +2,26 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
 using Quanevel.Common.Controls;
+using TeacherAssistant.Controls;
 
 namespace TeacherAssistant
 {
     /// <summary>
-    /// The main window: shellContent shows the module picked in the menu (MainWindowViewModel);
-    /// canvasSB, over it, carries the fly-to-menu animations (MainWindowSbUtility).
+    /// The main window: the menu (MainWindowViewModel's modules, by the licence's codes), and
+    /// shellContent showing the module picked; canvasSB, over it, carries the fly-to-menu
+    /// animations (MainWindowSbUtility).
     /// </summary>
     public partial class MainWindow : TWindow
     {
         public MainWindow()
         {
             InitializeComponent();
+            var viewModel = new MainWindowViewModel { shellObject = new NavViewShellLayout() };
+            DataContext = viewModel;
+            // The menu opens on its default module.
+            var first = viewModel.ActionMenuItemList.FirstOrDefault(r => r.DefaultColumn) ?? viewModel.ActionMenuItemList.FirstOrDefault();
+            if (first != null) first.IsChecked = true;
+            Closed += (s, e) => viewModel.MainWindowDispose();
         }
 
         /// <summary>

@@ -15,7 +15,6 @@ namespace TeacherAssistant
     using System.Windows.Media.Imaging;
     using System.Windows.Threading;
     using System.Xml.Linq;
-    using Commands;
     using Controls;
     using CoursewareEditor.BookReader.BookCenter.Data;
     using CoursewareEditor.BookReader.BookCenter.Model;
@@ -26,7 +25,6 @@ namespace TeacherAssistant
     using Modules.Beike;
     using Modules.Beike.InnerView;
     using Modules.Classroom;
-    using Modules.Exercises;
     using Modules.Homework;
     using Modules.Login;
     using Modules.Notice.View;
@@ -37,16 +35,15 @@ namespace TeacherAssistant
     using Modules.Setting;
     using Modules.ToolCenter;
     using Modules.UseRanking;
-    using Modules.Vcd.UI;
     using Plugins;
     using Services;
-    using Services.ResourceAccess;
     using Quanevel.Common.Business;
     using Quanevel.Common.Business.ViewModel;
     using Quanevel.Common.Controls;
     using Quanevel.Common.Controls.Windows;
     using Quanevel.Common.Data.Interface;
     using Quanevel.Common.Events;
+    using Quanevel.Common.ManageMyResource;
     using Quanevel.Common.ManageUserBehavior;
     using Quanevel.Common.Utility;
     using Quanevel.Common.Utility.Commands;
@@ -851,6 +848,7 @@ namespace TeacherAssistant
             }
 
             // 初始化课件展示设置。
+            InitIsSelectedPropertyByFile();
             InitColumnsShow();
             // Subscribed here and removed in UnLoad. A view model that is built again without
             // UnLoad running would receive the event twice.
@@ -1629,7 +1627,7 @@ namespace TeacherAssistant
                     // ChapterDict, and it is null when that load threw.
                     if (UserManager.Instance.UserCacheData.ChapterDict == null || UserManager.Instance.UserCacheData.ChapterDict.Count <= 0)
                     {
-                        Msg.ShowPrompt("请关联教材后，再操作！", PromptEnum.Warnning);
+                        Msg.ShowPrompt("请关联教材后，再操作！", PromptEnum.Warning);
                         return;
                     }
 
@@ -1891,6 +1889,9 @@ namespace TeacherAssistant
                     //// 获取学校平台服务器地址
                     UserManager.Instance.UpdatePlatformUrlInfo();
                     GetActivityList();
+                    //// 积分与任务
+                    GetTotalScore();
+                    GetTaskList();
                 }
 
                 // Both calls return at once and do their work on background threads.

@@ -99,6 +99,16 @@ namespace Quanevel.Common.Tool.Preview
             return isOneDrive ? PreviewPlayType.OneDriveOnline : PreviewPlayType.Online;
         }
 
+        /// <summary>
+        /// The factor the H5 player's size is given in for fileExt: the screen's scale (rate) for
+        /// video and sound, which the page plays at device pixels; 1 for the rest.
+        /// </summary>
+        public static double GetFormatUrlRate(string fileExt, double rate)
+        {
+            var type = GetPreviewType(fileExt);
+            return type == PreviewControlType.Video || type == PreviewControlType.Music ? rate : 1;
+        }
+
         private static string Normalize(string fileExt)
         {
             return string.IsNullOrEmpty(fileExt) ? string.Empty : fileExt.Trim().Trim('.').ToLowerInvariant();

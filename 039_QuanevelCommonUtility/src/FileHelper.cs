@@ -25,6 +25,21 @@ namespace Quanevel.Common.Utility
         }
 
         /// <summary>
+        /// 把文件设为只读（上传前只读的文件在上传后恢复），出错只记日志。
+        /// </summary>
+        public static void ChangeFileSateToReadOnly(string filePath)
+        {
+            try
+            {
+                File.SetAttributes(filePath, File.GetAttributes(filePath) | FileAttributes.ReadOnly);
+            }
+            catch (Exception ex)
+            {
+                Log.Error("改变只读属性报错", ex);
+            }
+        }
+
+        /// <summary>
         /// 文件是否被占用: true while another process holds the file open (it cannot be opened for
         /// exclusive read/write); a missing file is not locked.
         /// </summary>

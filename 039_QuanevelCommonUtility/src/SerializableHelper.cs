@@ -34,7 +34,7 @@ namespace Quanevel.Common.Utility
             }
         }
 
-        public static string GetMD5HashFromFile(string fileName)
+        public static string GetMD5HashFromFile(this string fileName)
         {
             using (var fs = File.OpenRead(fileName))
             using (var md5 = MD5.Create())

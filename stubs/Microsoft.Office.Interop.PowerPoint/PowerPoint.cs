@@ -7,6 +7,11 @@ using Microsoft.Office.Core;
 
 namespace Microsoft.Office.Interop.PowerPoint
 {
+    public delegate void EApplication_PresentationCloseEventHandler(Presentation Pres);
+    public delegate void EApplication_PresentationSaveEventHandler(Presentation Pres);
+    public delegate void EApplication_WindowSelectionChangeEventHandler(Selection Sel);
+    public delegate void EApplication_WindowDeactivateEventHandler(Presentation Pres, DocumentWindow Wn);
+
     public interface Application
     {
         Presentations Presentations { get; }
@@ -15,11 +20,16 @@ namespace Microsoft.Office.Interop.PowerPoint
         int HWND { get; }
         DocumentWindow ActiveWindow { get; }
         void Quit();
+        event EApplication_PresentationCloseEventHandler PresentationClose;
+        event EApplication_PresentationSaveEventHandler PresentationSave;
+        event EApplication_WindowSelectionChangeEventHandler WindowSelectionChange;
+        event EApplication_WindowDeactivateEventHandler WindowDeactivate;
     }
 
     public interface Presentations : IEnumerable
     {
         Presentation Open(string FileName, MsoTriState ReadOnly = MsoTriState.msoFalse, MsoTriState Untitled = MsoTriState.msoFalse, MsoTriState WithWindow = MsoTriState.msoTrue);
+        Presentation Add(MsoTriState WithWindow = MsoTriState.msoTrue);
     }
 
     public interface Presentation

@@ -16,7 +16,7 @@ using Newtonsoft.Json.Linq;
 
 namespace TeacherAssistantServer
 {
-    public sealed class PlatformHost : IDisposable
+    public sealed partial class PlatformHost : IDisposable
     {
         private readonly HttpListener listener = new HttpListener();
         private readonly PlatformStore store;
@@ -83,7 +83,25 @@ namespace TeacherAssistantServer
                 ["oauth/api/users/query_classes.json"] = PartnerClasses,
                 ["oauth/api/users/query_students.json"] = PartnerStudents,
             };
+            // the modules' calls, one file each (PlatformHost.<Module>.cs)
+            AddOnlineTestRoutes();
+            AddCoursewareRoutes();
+            AddResourceRoutes();
+            AddPreLearningRoutes();
+            AddHomeworkRoutes();
+            AddStartRoutes();
+            AddUserRoutes();
+            AddToolRoutes();
         }
+
+        partial void AddOnlineTestRoutes();
+        partial void AddCoursewareRoutes();
+        partial void AddResourceRoutes();
+        partial void AddPreLearningRoutes();
+        partial void AddHomeworkRoutes();
+        partial void AddStartRoutes();
+        partial void AddUserRoutes();
+        partial void AddToolRoutes();
 
         public string BaseAddress { get; }
 

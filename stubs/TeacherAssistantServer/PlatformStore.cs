@@ -36,6 +36,9 @@ namespace TeacherAssistantServer
         public IEnumerable<JObject> Partners => data["partners"].Children<JObject>();
         public JArray Tools => (JArray)data["tools"];
         public JArray Versions => (JArray)data["versions"];
+        /// <summary>Resources of the resource centre (kind "my": uploaded by a teacher; "classic", "edu").</summary>
+        public JArray Resources => (JArray)data["resources"];
+        public JArray ResourceTypes => (JArray)data["resourceTypes"];
 
         public JObject Platform(string code) => Platforms.FirstOrDefault(p => (string)p["code"] == code);
         public JObject School(string orgId) => data["schools"].Children<JObject>().FirstOrDefault(s => (string)s["orgId"] == orgId);

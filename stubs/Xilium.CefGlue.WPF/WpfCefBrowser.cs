@@ -68,6 +68,12 @@ namespace Xilium.CefGlue.WPF
 
         public void ExecuteJavaScript(string code) { }
 
+        /// <summary>As CefFrame.ExecuteJavaScript: the script, the address it is said to come from, its first line.</summary>
+        public void ExecuteJavaScript(string code, string url, int line) { }
+
+        /// <summary>The window type a page's popup opens in.</summary>
+        public Type PopupWindowClass { get; set; }
+
         public void Dispose()
         {
             Content = null;

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
-using TeacherAssistant.Modules.Activity;
 using TeacherAssistant.Modules.Login;
 using TeacherAssistant.Services;
 using TeacherAssistant.Core;

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using TeacherAssistant.Configuration;
 using TeacherAssistant.Controls;
 using Quanevel.Common.Business.ViewModel;
 using Quanevel.Common.Controls;

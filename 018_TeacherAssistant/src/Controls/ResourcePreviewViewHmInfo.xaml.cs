@@ -4,13 +4,8 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using Quanevel.Common.Utility;
 using Quanevel.Common;
-using TeacherAssistant.CourseWare.BusinessModels;
-using Quanevel.Common.WcfProxy;
 using Quanevel.Common.Business;
-using Quanevel.Common.Model.Base;
-using TeacherAssistant.Common.Communication;
 using Quanevel.Common.Controls;
-using TeacherAssistant.Common.Communication.Models;
 
 namespace TeacherAssistant.Controls
 {

@@ -9,7 +9,6 @@ using System.Linq;
 using Quanevel.Common.Utility;
 using Quanevel.Common.Controls;
 using Quanevel.Common.Business.Trees;
-using Quanevel.Common.Controls.Trees;
 using Quanevel.Common.Utility.Logger;
 using Quanevel.Common.ManageUserBehavior;
 

@@ -28,14 +28,14 @@ namespace TeacherAssistant.Core
         }
 
         /// <summary>
-        /// This endpoint is a literal and is not read from AppConfig, so configuration changes do
-        /// not reach it.
+        /// The video resume endpoint has its own full address (appSettings ClassroomVideoFileResume),
+        /// not one under WebAPIDomain.
         /// </summary>
         protected override string FileResumeUrl
         {
             get
             {
-                return "http://203.0.113.10:30018/coursecenter_api/uploadFileResume";
+                return AppConfig.Get("ClassroomVideoFileResume");
             }
         }
 

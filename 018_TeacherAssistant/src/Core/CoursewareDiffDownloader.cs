@@ -41,7 +41,7 @@ namespace TeacherAssistant.Core
                 InnerInfo.FileSize = info.Res.FileSize;
                 //查询同步差异数据
                 string result = string.Format("{0}?fId={1}&userSessionId={2}&platformCode={3}",
-                    TeacherAssistant.AppConfig.SyncDownLoadManiFestUrl, info.Res.ResId, App.User.USessionId, App.User.PlatformCode);
+                    AppConfig.SyncDownLoadManiFestUrl, info.Res.ResId, App.User.USessionId, App.User.PlatformCode);
                 // Each user and courseware id gets its own folder under the app base directory,
                 // e.g. Users\<UserId>\Courseware\<Id>.
                 string userdir = string.Format("Users\\{0}\\Courseware\\{1}", App.User.UserId, info.Res.Id);

@@ -33,7 +33,7 @@ namespace TeacherAssistant.Core
         /// The task key is the courseware Id plus "Res", the same form PPTCourseAddTaskInfo builds.
         /// The passed ResFile is changed in place, with its FileSize filled from FileLength.
         /// </summary>
-        public PPTCourseDownloadTask Create(ResFile resfile, string url, string title, string fileName, LocalCourseware localres, Courseware res, User user, TeachingChapter SelectChapter, object tag = null, bool isMyRes = true)
+        public PPTCourseDownloadTask Create(ResFile resfile, string url, string title, string fileName, LocalCourseware localres, Courseware res, User user, TeachingChapter SelectChapter, object tag = null, bool isPreDown = true)
         {
             //调用父类Create方法
             base.Create(url, title, fileName, res.Id + "Res", user.UserId);

@@ -1,4 +1,5 @@
 using Quanevel.Common.NetTask;
+using Quanevel.Common.NetTask.Upload;
 using TeacherAssistant.Models;
 using TeacherAssistant.Models.PreResource;
 using TeacherAssistant.Services;

@@ -67,6 +67,15 @@ namespace TeacherAssistant.Core
             set { _BusyPrompyVis = value; this.RaisePropertyChanged(r => r.BusyPrompyVis); }
         }
 
+        /// <summary>
+        /// True while a transfer is shown on the item (its busy prompt): the page takes no clicks
+        /// on it then. Raised by name after the flags are set.
+        /// </summary>
+        public bool IsNotHitTest
+        {
+            get { return BusyPrompyVis == Visibility.Visible; }
+        }
+
         private string _NormalText;
         /// <summary>正常状态的文字</summary>
         public string NormalText

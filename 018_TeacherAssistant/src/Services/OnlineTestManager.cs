@@ -5,7 +5,6 @@ using Newtonsoft.Json.Linq;
 using TeacherAssistant.Models.OnlineTest;
 using System.Collections.Specialized;
 using TeacherAssistant.Core;
-using TeacherAssistant.Utility;
 using Quanevel.Common.Utility;
 using TeacherAssistant.Models;
 namespace TeacherAssistant.Services

@@ -203,3 +203,10 @@ namespace TeacherAssistant.Services
 public class UpdateTotalScoreEvent : CompositePresentationEvent<object>
 {
 }
+
+/// <summary>
+/// Shows the 精品课程 page of the resources in place of 精品资源 (true) or the other way round.
+/// </summary>
+public class SetClassicCourseVisibleEvent : CompositePresentationEvent<bool>
+{
+}

@@ -175,7 +175,9 @@ namespace TeacherAssistant.Services
 
         public bool IsLineToOffLogin = false;
 
-        public TeacherAssistant.Modules.WebStart.GetMessageWindow WebMessageWindow { get; set; }//平台推送的消息通知窗口
+        // Held as object: a window-typed field would make loading the manager need WPF.
+        private object webMessageWindow;
+        public TeacherAssistant.Modules.WebStart.GetMessageWindow WebMessageWindow { get { return (TeacherAssistant.Modules.WebStart.GetMessageWindow)webMessageWindow; } set { webMessageWindow = value; } }//平台推送的消息通知窗口
 
         private string LocalUserName = "loginUsers";
 
@@ -341,7 +343,7 @@ namespace TeacherAssistant.Services
                 //如果用户信息发生变化，则发布
                 if (value != _UserCacheData)
                 {
-                    App.GetEvent<UserChanagedEvent>().Publish(value == null ? null : value.UserInfo);
+                    AppState.GetEvent<UserChanagedEvent>().Publish(value == null ? null : value.UserInfo);
                     _UserCacheData = value;
                 }
             }
@@ -498,7 +500,7 @@ namespace TeacherAssistant.Services
         public UserInfo_2 UpdateUserInfomation(string aam_url_user)
         {
             //如果网络不可达，则返回
-            if (!App.IsOnline) { return null; }
+            if (!AppState.IsOnline) { return null; }
 
             UserInfo_2 m = null;
             try
@@ -716,8 +718,8 @@ namespace TeacherAssistant.Services
             try
             {
                 ClientInterfaceInfo platformUrlInfo = null;
-                JObject Json = new JObject(new JProperty("userPlatformCode", App.User.PlatformCode),
-                    new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode));
+                JObject Json = new JObject(new JProperty("userPlatformCode", AppState.User.PlatformCode),
+                    new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode));
                 JsonResultAgent result = HttpHelperEx.HttpPost(AppConfig.GetUserPlatformParamsUrl, Json.ToString(), 3000);
                 if (string.IsNullOrEmpty(result.JsonString))
                 {
@@ -765,10 +767,10 @@ namespace TeacherAssistant.Services
         {
             try
             {
-                string paramsPath = string.Format("Users\\{0}\\{1}\\PlatformUrlInfo.Dat", App.User.UserId, App.User.PlatformCode);
+                string paramsPath = string.Format("Users\\{0}\\{1}\\PlatformUrlInfo.Dat", AppState.User.UserId, AppState.User.PlatformCode);
                 string path = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), paramsPath);
 
-                string dirpath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), string.Format("Users\\{0}\\{1}", App.User.UserId, App.User.PlatformCode));
+                string dirpath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), string.Format("Users\\{0}\\{1}", AppState.User.UserId, AppState.User.PlatformCode));
                 if (!Directory.Exists(dirpath))
                 {
                     Directory.CreateDirectory(dirpath);
@@ -791,7 +793,7 @@ namespace TeacherAssistant.Services
         public ClientInterfaceInfo GetPlatformUrlInfoFromLocal()
         {
             ClientInterfaceInfo platformUrlInfo = null;
-            string paramsPath = string.Format("Users\\{0}\\{1}\\PlatformUrlInfo.Dat", App.User.UserId, App.User.PlatformCode);
+            string paramsPath = string.Format("Users\\{0}\\{1}\\PlatformUrlInfo.Dat", AppState.User.UserId, AppState.User.PlatformCode);
             string UsersPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), paramsPath);
             SavePlatformUrlInstance = new DatEx(UsersPath);
             if (File.Exists(UsersPath))
@@ -1089,7 +1091,7 @@ namespace TeacherAssistant.Services
 
             #region 登录获取
 
-            if (App.IsOnline)
+            if (AppState.IsOnline)
             {
                 IsOfflineLoginAction = false;
                 switch (cLoginMode)
@@ -1217,7 +1219,7 @@ namespace TeacherAssistant.Services
                     throw new ApplicationException("当前登录用户不是教师！");
                 }
                 loginUser.EncrptionPassword = EncryptPassword;
-                App.User = loginUser;
+                AppState.User = loginUser;
 
                 var ucache = new UserCache();
 
@@ -1352,7 +1354,7 @@ namespace TeacherAssistant.Services
                     {
                         var addPlatformCount = 0;
 
-                        GetPlatFormAndInterfaceInfo(App.User.UserName, EncryptPasswordMD5, VersionCode);
+                        GetPlatFormAndInterfaceInfo(AppState.User.UserName, EncryptPasswordMD5, VersionCode);
                         if (ClientInterfaceList != null && ClientInterfaceList.Count > 0)
                         {
                             ClientInterfaceInfo olderInfo;
@@ -1366,14 +1368,14 @@ namespace TeacherAssistant.Services
                             }
                             if (addPlatformCount > 0)
                             {
-                                App.User.ClientInterfaceList = new ObservableCollection<ClientInterfaceInfo>(ClientInterfaceList);
+                                AppState.User.ClientInterfaceList = new ObservableCollection<ClientInterfaceInfo>(ClientInterfaceList);
                             }
                         }
-                        SaveUserInfo(App.User);
+                        SaveUserInfo(AppState.User);
                     }
                     catch (Exception e)
                     {
-                        SaveUserInfo(App.User);
+                        SaveUserInfo(AppState.User);
                         Logger.Log.Error(e);
                     }
                 };
@@ -1784,7 +1786,7 @@ namespace TeacherAssistant.Services
                 List<TeachingChapter> TextBookList = AssociateBookManager.Instance.GetTextBookInfoFromLocal(user);
                 if (TextBookList == null || TextBookList.Count <= 0)
                 {
-                    if (App.IsOnline)
+                    if (AppState.IsOnline)
                     {
                         TextBookList = AssociateBookManager.Instance.GetMyTeachingBooks(user);
                         if (TextBookList != null && TextBookList.Count > 0)
@@ -1862,9 +1864,9 @@ namespace TeacherAssistant.Services
             try
             {
                 UserCacheData.ClassDict = new Dictionary<string, Class>();
-                if (App.User != null && App.User.TeachingInfoList != null && App.User.TeachingInfoList.Count > 0)
+                if (AppState.User != null && AppState.User.TeachingInfoList != null && AppState.User.TeachingInfoList.Count > 0)
                 {
-                    foreach (var item in App.User.TeachingInfoList)
+                    foreach (var item in AppState.User.TeachingInfoList)
                     {
                         stum = new Class();
                         stum.ClassId = item.ClassId;
@@ -1875,9 +1877,9 @@ namespace TeacherAssistant.Services
                             stuList = GetStudentsLocal(stum.ClassId);
                             if (stuList == null || stuList.Count <= 0)
                             {
-                                if (App.IsOnline)
+                                if (AppState.IsOnline)
                                 {
-                                    queryStudents = QueryClassMember(stum.ClassId, App.User.PlatformData.PlantFormUrl + AppConfig.queryClassStudentReq);
+                                    queryStudents = QueryClassMember(stum.ClassId, AppState.User.PlatformData.PlantFormUrl + AppConfig.queryClassStudentReq);
                                     if (queryStudents != null && queryStudents.Count > 0)
                                         stuList = new ObservableCollection<Student>(queryStudents);
                                 }
@@ -1915,10 +1917,10 @@ namespace TeacherAssistant.Services
         /// <param name="stuList"></param>
         public void SaveStudentsInfo(ObservableCollection<Student> stuList, string classId)
         {
-            string paramsPath = string.Format("Users\\{0}\\{1}\\StudentsInfo.Dat", App.User.UserId, App.User.PlatformData.LoginPlantFormCode);
+            string paramsPath = string.Format("Users\\{0}\\{1}\\StudentsInfo.Dat", AppState.User.UserId, AppState.User.PlatformData.LoginPlantFormCode);
             string path = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), paramsPath);
 
-            string dirpath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), string.Format("Users\\{0}\\{1}", App.User.UserId, App.User.PlatformData.LoginPlantFormCode));
+            string dirpath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), string.Format("Users\\{0}\\{1}", AppState.User.UserId, AppState.User.PlatformData.LoginPlantFormCode));
             if (!Directory.Exists(dirpath))
             {
                 Directory.CreateDirectory(dirpath);
@@ -1927,7 +1929,7 @@ namespace TeacherAssistant.Services
             {
                 SaveStuInstance = new DatEx(path);
             }
-            SaveStuInstance.SetData(App.User.PlatformData.LoginPlantFormCode+"_"+classId, stuList);
+            SaveStuInstance.SetData(AppState.User.PlatformData.LoginPlantFormCode+"_"+classId, stuList);
             SaveStuInstance.SaveDataInfo(path);
         }
 
@@ -1939,10 +1941,10 @@ namespace TeacherAssistant.Services
             ObservableCollection<Student> userList = new ObservableCollection<Student>();
             try
             {
-                string paramsPath = string.Format("Users\\{0}\\StudentsInfo.Dat", App.User.UserId);
+                string paramsPath = string.Format("Users\\{0}\\StudentsInfo.Dat", AppState.User.UserId);
                 string UsersPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), paramsPath);
 
-                string paramsPath2 = string.Format("Users\\{0}\\{1}\\StudentsInfo.Dat", App.User.UserId, App.User.PlatformData.LoginPlantFormCode);
+                string paramsPath2 = string.Format("Users\\{0}\\{1}\\StudentsInfo.Dat", AppState.User.UserId, AppState.User.PlatformData.LoginPlantFormCode);
                 string UsersPath2 = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), paramsPath2);
 
                 string path = string.Empty;
@@ -1961,10 +1963,10 @@ namespace TeacherAssistant.Services
                 }
                 if (File.Exists(path))
                 {
-                    SaveStuInstance.LoadDataInfo(App.User.PlatformData.LoginPlantFormCode+"_"+classId);
-                    if (SaveStuInstance.IsExist(App.User.PlatformData.LoginPlantFormCode+"_"+ classId))
+                    SaveStuInstance.LoadDataInfo(AppState.User.PlatformData.LoginPlantFormCode+"_"+classId);
+                    if (SaveStuInstance.IsExist(AppState.User.PlatformData.LoginPlantFormCode+"_"+ classId))
                     {
-                        var re = SaveStuInstance.GetData(App.User.PlatformData.LoginPlantFormCode+"_" + classId) as ObservableCollection<Student>;
+                        var re = SaveStuInstance.GetData(AppState.User.PlatformData.LoginPlantFormCode+"_" + classId) as ObservableCollection<Student>;
                         if (re != null && re.Count > 0)
                             userList = re;
                     }
@@ -1984,21 +1986,21 @@ namespace TeacherAssistant.Services
         {
             try
             {
-                if (App.IsOnline)
+                if (AppState.IsOnline)
                 {
                     Action aa = () =>
                     {
                         try
                         {
-                            if (App.User != null && App.User.TeachingInfoList != null && App.User.TeachingInfoList.Count > 0)
+                            if (AppState.User != null && AppState.User.TeachingInfoList != null && AppState.User.TeachingInfoList.Count > 0)
                             {
                                 Class stum;
-                                foreach (var item in App.User.TeachingInfoList)
+                                foreach (var item in AppState.User.TeachingInfoList)
                                 {
                                     stum = new Class();
                                     stum.ClassId = item.ClassId;
                                     stum.ClassName = item.ClassName;
-                                    var queryStudents = QueryClassMember(stum.ClassId, App.User.PlatformData.PlantFormUrl + AppConfig.queryClassStudentReq);
+                                    var queryStudents = QueryClassMember(stum.ClassId, AppState.User.PlatformData.PlantFormUrl + AppConfig.queryClassStudentReq);
                                     if (queryStudents != null && queryStudents.Count > 0)
                                     {
                                         SaveStudentsInfo(new ObservableCollection<Student>(queryStudents), stum.ClassId);
@@ -2080,7 +2082,7 @@ namespace TeacherAssistant.Services
         /// <returns></returns>
         public bool UserFeedback(string feedContext)
         {
-            JObject Json = new JObject(new JProperty("userId", App.User.UserId),
+            JObject Json = new JObject(new JProperty("userId", AppState.User.UserId),
                 new JProperty("feedContext", feedContext)
                 );
             JsonResultAgent result = HttpHelperEx.HttpPost(userFeedbackUrl, Json.ToString(), 10000);
@@ -2104,7 +2106,7 @@ namespace TeacherAssistant.Services
                     {
                         if (logo.UserLogoType == "2")
                         {
-                            if (App.IsStartFromWeb || Instance.IsCountryPlantLogin)//网页启动 国级平台
+                            if (AppState.IsStartFromWeb || Instance.IsCountryPlantLogin)//网页启动 国级平台
                                 imgUrl=user.UserLogoDomain + logo.UserLogoUrl;
                             else if(IsThirdPartLogin)
                                 imgUrl = logo.UserLogoUrl;
@@ -2119,7 +2121,7 @@ namespace TeacherAssistant.Services
                  WebDownload wclient= new WebDownload(5000);
                 try
                 {
-                    if (App.IsOnline && !string.IsNullOrWhiteSpace(imgUrl))
+                    if (AppState.IsOnline && !string.IsNullOrWhiteSpace(imgUrl))
                     {
                             imageData = wclient.DownloadData(new Uri(imgUrl, UriKind.RelativeOrAbsolute));
                      }
@@ -2183,7 +2185,7 @@ namespace TeacherAssistant.Services
                     new JProperty("userType", user.UserType),
                     new JProperty("loginPlatformCode", user.PlatformData.LoginPlantFormCode)
                     );
-                JsonResultAgent result = HttpHelperEx.HttpPost(App.User.ClientCurrentInterfaceInfo.Edu_User_Experience, Json.ToString(), 10000);
+                JsonResultAgent result = HttpHelperEx.HttpPost(AppState.User.ClientCurrentInterfaceInfo.Edu_User_Experience, Json.ToString(), 10000);
                 return result.GetData<UserLevel>();
             }
             catch (Exception ex)
@@ -2337,12 +2339,12 @@ namespace TeacherAssistant.Services
         {
             try
             {
-                if (App.User != null)
+                if (AppState.User != null)
                 {
                     JObject Json = new JObject(
                         new JProperty("event_code", @"STATIS_E_0001"),
                         new JProperty("client_guid", Instance.LoginGuid),
-                        new JProperty("user_id", App.User.UserId)
+                        new JProperty("user_id", AppState.User.UserId)
                     );
                     HttpHelperEx.HttpForAsy(AppConfig.UserBehaviorUpdate, Json.ToString(), (ss, ee) => { });
                 }
@@ -2375,18 +2377,18 @@ namespace TeacherAssistant.Services
             var r = false;
             try
             {
-                if (App.User != null)
+                if (AppState.User != null)
                 {
-                    if (!string.IsNullOrWhiteSpace(App.User.USessionId) && App.User.ClientCurrentInterfaceInfo != null)
+                    if (!string.IsNullOrWhiteSpace(AppState.User.USessionId) && AppState.User.ClientCurrentInterfaceInfo != null)
                     {
-                        JsonResultAgent result = HttpHelperEx.HttpGet(App.User.ClientCurrentInterfaceInfo.Aam_Usessionid_Check + App.User.USessionId, 0);
+                        JsonResultAgent result = HttpHelperEx.HttpGet(AppState.User.ClientCurrentInterfaceInfo.Aam_Usessionid_Check + AppState.User.USessionId, 0);
                         if (result.IsSucceed)
                         {
                             //用户信息验证通过代表本次连接正常
                             return true;
                         }
                     }
-                    r = getNewUserInfo(App.User);
+                    r = getNewUserInfo(AppState.User);
                 }
             }
             catch (Exception ex)
@@ -2404,7 +2406,7 @@ namespace TeacherAssistant.Services
             {
                 if (!string.IsNullOrWhiteSpace(u.USessionId))
                 {
-                    App.User.USessionId = u.USessionId;
+                    AppState.User.USessionId = u.USessionId;
                 }
                 else
                 {
@@ -2413,7 +2415,7 @@ namespace TeacherAssistant.Services
 
                 if (!IsCountryPlantLogin)
                 {
-                    App.User.ClientCurrentInterfaceInfo.WorkspaceUrl = GetWorkspaceUrl(App.User.ClientCurrentInterfaceInfo.WorkspaceUrl, App.User);
+                    AppState.User.ClientCurrentInterfaceInfo.WorkspaceUrl = GetWorkspaceUrl(AppState.User.ClientCurrentInterfaceInfo.WorkspaceUrl, AppState.User);
                 }
                 return true;
             }
@@ -2502,7 +2504,7 @@ namespace TeacherAssistant.Services
 
                 #region 离线保存逻辑
 
-                if (App.IsOnline)
+                if (AppState.IsOnline)
                 {
                     luser.OfflineLoginDate = null;
                     luser.OfflineLoginTimes = 0;
@@ -2740,13 +2742,13 @@ namespace TeacherAssistant.Services
             var rs = false;
             try
             {
-                if (App.IsOnline)
+                if (AppState.IsOnline)
                 {
-                    rs = getNewUserInfo(App.User);
+                    rs = getNewUserInfo(AppState.User);
                     if (rs)
                     {
-                        App.GetEvent<UpdateTotalScoreEvent>().Publish(null);
-                        if (App.User != null)
+                        AppState.GetEvent<UpdateTotalScoreEvent>().Publish(null);
+                        if (AppState.User != null)
                         {
 
                             System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
@@ -2754,13 +2756,13 @@ namespace TeacherAssistant.Services
                                 try
                                 {
                                     NetworkConnectivityHelper.IsOnline = true;
-                                    App.SetResIsOnline(true);
+                                    AppState.SetResIsOnline(true);
                                     //当第一次网络状态为时离线时，在线则不建立联网客户端的流程，切换登录要求建立
                                     //第二次通过在线状态返回重新建立
                                     if (HasEnterMainView == false && OffLineLoginTimes >= 1)
                                         OffLineLoginTimes = 0;
-                                    if (App.ChangeUIState != null)
-                                        App.ChangeUIState(true);
+                                    if (AppState.ChangeUIState != null)
+                                        AppState.ChangeUIState(true);
                                 }
                                 catch (Exception ex)
                                 {
@@ -2775,15 +2777,15 @@ namespace TeacherAssistant.Services
                         {
                             try
                             {
-                                if (HasEnterMainView == false && App.IsOnline && OffLineLoginTimes >= 1)
+                                if (HasEnterMainView == false && AppState.IsOnline && OffLineLoginTimes >= 1)
                                     OffLineLoginTimes = 0;
 
                                 NetworkConnectivityHelper.IsOnline = false;
-                                App.SetResIsOnline(false);
-                                App.ShowUnOnlineSb();
-                                if (App.ChangeUIState != null)
+                                AppState.SetResIsOnline(false);
+                                AppState.ShowUnOnlineSb();
+                                if (AppState.ChangeUIState != null)
                                 {
-                                    App.ChangeUIState(false);
+                                    AppState.ChangeUIState(false);
                                 }
                             }
                             catch (Exception ex)
@@ -2797,14 +2799,14 @@ namespace TeacherAssistant.Services
                 {
                     //当第一次网络状态为时离线时，在线则不建立联网客户端的流程，切换登录要求建立
                     //第二次通过在线状态返回重新建立
-                    if (HasEnterMainView == false && App.IsOnline && OffLineLoginTimes >= 1)
+                    if (HasEnterMainView == false && AppState.IsOnline && OffLineLoginTimes >= 1)
                         OffLineLoginTimes = 0;
-                    App.IsOnline = false;
+                    AppState.IsOnline = false;
                     NetworkConnectivityHelper.IsOnline = false;
-                    App.SetResIsOnline(false);
-                    App.ShowUnOnlineSb();
-                    if (App.ChangeUIState != null)
-                        App.ChangeUIState(false);
+                    AppState.SetResIsOnline(false);
+                    AppState.ShowUnOnlineSb();
+                    if (AppState.ChangeUIState != null)
+                        AppState.ChangeUIState(false);
                     rs = true;
                 }
             }
@@ -2905,7 +2907,7 @@ namespace TeacherAssistant.Services
         public void SetDefalut(System.Windows.Controls.Image img)
         {
             img.IsEnabled = true;
-            img.Source = Instance.GetUserLogo(App.User.ImageByte);
+            img.Source = Instance.GetUserLogo(AppState.User.ImageByte);
         }
 
         /// <summary>
@@ -2959,16 +2961,16 @@ namespace TeacherAssistant.Services
             if (Instance.IsQRCLogin)
             {
                 OffLineLoginTimes = 0;
-                App.IsOnline = true;
+                AppState.IsOnline = true;
                 throw new LoginException("999999", "网络连接失败，请检查网络设置");//设置状态为在线
             }
 
             if (luser == null)
             {
-                if (App.IsStartFromWeb)
+                if (AppState.IsStartFromWeb)
                 {
                     OffLineLoginTimes = 0;
-                    App.IsOnline = true;
+                    AppState.IsOnline = true;
                     throw new LoginException("999999", "网络连接失败，请检查网络设置");//设置状态为在线
                 }
 
@@ -3026,10 +3028,10 @@ namespace TeacherAssistant.Services
             //如果为国级平台登录，则不进行离线登录获取平台参数列表
             if (IsCountryPlantLogin)
             {
-                App.IsOnline = false;
+                AppState.IsOnline = false;
                 IsOfflineLoginAction = true;
                 NetworkConnectivityHelper.IsOnline = false;
-                App.SetResIsOnline(false);
+                AppState.SetResIsOnline(false);
                 return userInfo;
             }
 
@@ -3081,7 +3083,7 @@ namespace TeacherAssistant.Services
             }
             else//这里发生了异常，在线的情况下会造成本地平台的账号列表格式被破坏
             {
-                if (App.IsOnline)
+                if (AppState.IsOnline)
                 {
                     OffLineLoginTimes = 0;
                     throw new LoginException("OnlineToOfflineLogin", "登录异常，请稍后再试");
@@ -3091,10 +3093,10 @@ namespace TeacherAssistant.Services
             }
 
             //到此可以离线登录
-            App.IsOnline = false;
+            AppState.IsOnline = false;
             IsOfflineLoginAction = true;
             NetworkConnectivityHelper.IsOnline = false;
-            App.SetResIsOnline(false);
+            AppState.SetResIsOnline(false);
             return userInfo;
 
             #endregion 离线的进行平台ClientInterface.GetSession请求取出session然后用户名密码登录取给平台的code
@@ -3109,14 +3111,14 @@ namespace TeacherAssistant.Services
         {
             try
             {
-                if (App.User == null)
+                if (AppState.User == null)
                     return;
                 //获取当前登录的对象名称
-                var uname = App.User.UserName;//这里的用于登录的用户名需要修改
+                var uname = AppState.User.UserName;//这里的用于登录的用户名需要修改
                 /////获取本地登录过的用户自动登录列表
-                if (LocalUserList != null && (App.User.IsEmailLogin || App.User.IsTelephoneLogin))
+                if (LocalUserList != null && (AppState.User.IsEmailLogin || AppState.User.IsTelephoneLogin))
                 {
-                    var luser = LocalUserList.FirstOrDefault(r => r.UserAccount == App.User.UserId);
+                    var luser = LocalUserList.FirstOrDefault(r => r.UserAccount == AppState.User.UserId);
                     if (luser != null)
                     {
                         uname = luser.UserName;
@@ -3124,7 +3126,7 @@ namespace TeacherAssistant.Services
                 }
 
                 var srcpath = string.Format(@"{0}\Users\{1}", Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), uname);//这里需要用到登录框的当前用户名
-                var despath = string.Format(@"{0}\Users\{1}", Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), App.User.UserId);
+                var despath = string.Format(@"{0}\Users\{1}", Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), AppState.User.UserId);
                 if (Directory.Exists(srcpath))
                 {
                     if (!Directory.Exists(despath))
@@ -3182,16 +3184,16 @@ namespace TeacherAssistant.Services
         {
             try
             {
-                List<TeacherAssistant.Models.Beike.LocalCourseware> list = CoursewareManager.Instance.QueryAllLocalCourseware(App.User.UserId);
+                List<TeacherAssistant.Models.Beike.LocalCourseware> list = CoursewareManager.Instance.QueryAllLocalCourseware(AppState.User.UserId);
                 foreach (var item in list)
                 {
                     TeacherAssistant.Models.Beike.LocalCourseware model = item;
-                    model.LoginPlantFormCode = App.User.PlatformData.LoginPlantFormCode;
+                    model.LoginPlantFormCode = AppState.User.PlatformData.LoginPlantFormCode;
                     CoursewareManager.Instance.DeleteLocalCourseware(item);
                     if (item.FilePath != null)
-                        model.FilePath = item.FilePath.Replace(App.User.UserName, App.User.UserId);//课件路径 课件的OSSID来替换
+                        model.FilePath = item.FilePath.Replace(AppState.User.UserName, AppState.User.UserId);//课件路径 课件的OSSID来替换
                     if (item.ThumbnailPath != null)
-                        model.ThumbnailPath = item.ThumbnailPath.Replace(App.User.UserName, App.User.UserId);//缩略图路径
+                        model.ThumbnailPath = item.ThumbnailPath.Replace(AppState.User.UserName, AppState.User.UserId);//缩略图路径
                     CoursewareManager.Instance.InsertLocalCourseware(model);
                 }
                 var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
@@ -3376,7 +3378,9 @@ namespace TeacherAssistant.Services
             }
 
             bool rs = true;
-            if (e is ApplicationException)
+            // LoginException is an ApplicationException too: it is told apart first, so its codes
+            // (wrong password, licence refused...) decide.
+            if (e is ApplicationException && !(e is LoginException))
             {
                 //为了兼容离线登录
                 if (e.Message == "当前登录用户不是教师！" ||
@@ -3430,7 +3434,7 @@ namespace TeacherAssistant.Services
         {
             try
             {
-                JObject param = new JObject(new JProperty("platformCode", App.User.PlatformCode));
+                JObject param = new JObject(new JProperty("platformCode", AppState.User.PlatformCode));
                 var result = HttpHelperEx.HttpPost(AppConfig.QueryClientActivityInfo, param.ToString(), 10000);
                 //API返回的也是DateEx参数列表，待客户端更新后则删除该属性
                 var list = result.GetListData<ClientActivityInfo>();
@@ -3455,7 +3459,7 @@ namespace TeacherAssistant.Services
                     JObject activityParam = new JObject(new JProperty("params",
                                                                       new JObject(
                                                                           new JProperty("activityId", CustomConfiguration.ActivityId),
-                                                                          new JProperty("userId", App.User.UserId))));
+                                                                          new JProperty("userId", AppState.User.UserId))));
                     var result2 = HttpHelperEx.HttpPost(CustomConfiguration.CheckActivityIsRegisterUrl, activityParam.ToString(), 10000);
                     dynamic state = JObject.Parse(result2.JsonString);
                     if (state.code == "000000")
@@ -3497,7 +3501,7 @@ namespace TeacherAssistant.Services
             List<ClientActivityInfo> list = null;
             try
             {
-                JObject param = new JObject(new JProperty("platformCode", App.User.PlatformCode));
+                JObject param = new JObject(new JProperty("platformCode", AppState.User.PlatformCode));
                 var result = HttpHelperEx.HttpPost(AppConfig.QueryClientActivityInfo, param.ToString(), 10000);
                 //API返回的也是DateEx参数列表，待客户端更新后则删除该属性
                 list = result.GetListData<ClientActivityInfo>();
@@ -3518,7 +3522,7 @@ namespace TeacherAssistant.Services
             try
             {
                 //paltform
-                string dirpath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), string.Format("Users\\{0}\\{1}", App.User.UserId, App.User.PlatformCode));
+                string dirpath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), string.Format("Users\\{0}\\{1}", AppState.User.UserId, AppState.User.PlatformCode));
                 if (!Directory.Exists(dirpath))
                 {
                     Directory.CreateDirectory(dirpath);
@@ -3543,7 +3547,7 @@ namespace TeacherAssistant.Services
             List<ClientActivityInfo> infolist = null;
             try
             {
-                string activityPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), string.Format("Users\\{0}\\{1}\\ActivityInfo.dat", App.User.UserId, App.User.PlatformCode));
+                string activityPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), string.Format("Users\\{0}\\{1}\\ActivityInfo.dat", AppState.User.UserId, AppState.User.PlatformCode));
                 if (File.Exists(activityPath))
                 {
                     DatEx datex = new DatEx(activityPath);

@@ -3,6 +3,7 @@ namespace TeacherAssistant.WCFService
     using System.ServiceModel;
     using System.CodeDom.Compiler;
     using System.Diagnostics;
+    using WcfJudgeService;
 
     [DebuggerStepThroughAttribute()]
     [GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
@@ -46,6 +47,11 @@ namespace TeacherAssistant.WCFService
         public string QueryUserData()
         {
             return base.Channel.QueryUserData();
+        }
+
+        public string CheckAndStartProgram(string xml)
+        {
+            return base.Channel.CheckAndStartProgram(xml);
         }
     }
 }

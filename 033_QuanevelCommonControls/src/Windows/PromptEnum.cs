@@ -11,6 +11,8 @@ namespace Quanevel.Common.Controls.Windows
         OK,
         Information,
         Warning,
-        Error
+        Error,
+        // The name the online test's lists use for Error.
+        Erro = Error
     }
 }

@@ -120,6 +120,22 @@ namespace Quanevel.Common.Network
         }
 
         /// <summary>
+        /// A ranking's list: as GetListData (data, or data.list).
+        /// </summary>
+        public List<T> GetMyListData<T>()
+        {
+            return GetListData<T>();
+        }
+
+        /// <summary>
+        /// An unpaged list (data is the array itself): as GetListData.
+        /// </summary>
+        public List<T> GetMyNopageListData<T>()
+        {
+            return GetListData<T>();
+        }
+
+        /// <summary>
         /// One page: data.list and data.pageInfo.
         /// </summary>
         public PageListAgent<T> GetPageData<T>()
@@ -130,6 +146,13 @@ namespace Quanevel.Common.Network
             if (pageInfo != null && pageInfo.Type == JTokenType.Object)
             {
                 page.PageInfo = pageInfo.ToObject<PageListAgent<T>.PageInfoAgent>();
+            }
+            if (data != null && data.Type == JTokenType.Object)
+            {
+                page.CanPreview = (string)data["canPreview"];
+                page.PreviewUrl = (string)data["previewUrl"];
+                page.AddViewCount = (string)data["addViewCount"];
+                page.Total = (int?)data["total"] ?? 0;
             }
             return page;
         }

@@ -87,6 +87,20 @@ namespace Quanevel.Common.NetTask
         WaitingForReconnect = Working,
         Pausing = Paused,
         EndedWithError = Error,
-        Failed = Error
+        Failed = Error,
+        // Names the online test's Word export reads (a queued export, a finished one).
+        Ready = NeedToPrepare,
+        OK = Ended,
+        // Names the main program's progress bar (ProgressBarCustom) reads for the same states.
+        InTransit = Working,
+        ChangedPause = Paused,
+        ChangedCanceled = Canceled,
+        // The name the main program's micro-lesson view reads for an upload that stopped on an error.
+        Stopped = Error,
+        // Names the main program's resource lists read: an upload running, one done, and a task
+        // taken off the list (canceled).
+        Uploading = Working,
+        Success = Ended,
+        Disable = Canceled
     }
 }

@@ -45,6 +45,8 @@ namespace Quanevel.Common.NetTask
         public string SubFileExt { get { return null; } }
         public ITaskInfo TaskInfo { get { return InnerInfo; } }
         public DateTime CreatedDateTime { get { return InnerInfo.CreatedDateTime; } }
+        public string CreatorName { get { return InnerInfo.CreatorName; } }
+        public string ClassfiitonId { get { return InnerInfo.ClassfiitonId; } }
         public bool IsCollect { get; set; }
 
         public string FileName
@@ -64,6 +66,9 @@ namespace Quanevel.Common.NetTask
             get { return InnerInfo.IsHideMyRecord; }
             set { InnerInfo.IsHideMyRecord = value; }
         }
+
+        /// <summary>Kept out of the user's transfer list (a task of another list), as for downloads.</summary>
+        public bool IsShowMyRecord { get; set; }
 
         public int ProgressInt { get { return (int)Progress; } }
 
@@ -157,9 +162,15 @@ namespace Quanevel.Common.NetTask
             catch (Exception ex)
             {
                 Log.Warn("上传失败!", ex);
+                LastError = ex;
                 State = TaskState.Error;
             }
         }
+
+        /// <summary>
+        /// Why the last upload failed (set before the state turns to Error).
+        /// </summary>
+        public Exception LastError { get; private set; }
 
         /// <summary>
         /// Where HttpResumeUpload sends the file: the UploadFileUrl setting.

@@ -95,18 +95,42 @@ namespace Quanevel.Common.Utility.PetaPoco
             return Execute(string.Format("delete from {0} where {1}=@0", tableName, primaryKeyName), primaryKeyValue);
         }
 
+        /// <summary>
+        /// A list argument (any IEnumerable but a string or bytes) stands for its items, as in
+        /// "Id in(@1)": @1 becomes @1_0,@1_1,...; an empty list matches nothing (NULL).
+        /// </summary>
         private DbCommand CreateCommand(string sql, object[] args)
         {
             var cmd = _connection.CreateCommand();
-            cmd.CommandText = sql;
             for (int i = 0; i < args.Length; i++)
             {
-                var p = cmd.CreateParameter();
-                p.ParameterName = "@" + i;
-                p.Value = args[i] ?? DBNull.Value;
-                cmd.Parameters.Add(p);
+                var list = args[i] as System.Collections.IEnumerable;
+                if (list != null && !(args[i] is string) && !(args[i] is byte[]))
+                {
+                    var names = new List<string>();
+                    foreach (var item in list)
+                    {
+                        var name = "@" + i + "_" + names.Count;
+                        names.Add(name);
+                        AddParameter(cmd, name, item);
+                    }
+                    sql = System.Text.RegularExpressions.Regex.Replace(sql, "@" + i + "(?![0-9_])", names.Count == 0 ? "NULL" : string.Join(",", names));
+                }
+                else
+                {
+                    AddParameter(cmd, "@" + i, args[i]);
+                }
             }
+            cmd.CommandText = sql;
             return cmd;
+        }
+
+        private static void AddParameter(DbCommand cmd, string name, object value)
+        {
+            var p = cmd.CreateParameter();
+            p.ParameterName = name;
+            p.Value = value ?? DBNull.Value;
+            cmd.Parameters.Add(p);
         }
 
         private static string TableName(Type type)

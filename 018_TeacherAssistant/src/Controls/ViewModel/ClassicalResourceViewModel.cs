@@ -1,7 +1,5 @@
 using TeacherAssistant.Core;
-using TeacherAssistant.Core.Interfaces;
 using TeacherAssistant.Models.PreResource;
-using TeacherAssistant.Modules.ViewModel;
 using System.Windows.Input;
 
 namespace TeacherAssistant.Controls.ViewModel

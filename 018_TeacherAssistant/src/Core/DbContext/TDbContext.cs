@@ -16,7 +16,8 @@ namespace TeacherAssistant.Core.DbContext
         {
             "create table if not exists LocalCourseware (Id TEXT, UserId TEXT, TextbookId TEXT, ChapterId TEXT, FilePath TEXT, ThumbnailPath TEXT, Md5 TEXT, UploadTime TEXT, IsUploading TEXT, LoginPlantFormCode TEXT)",
             "create table if not exists LocalRes (Id TEXT, UserId TEXT, TextbookId TEXT, ChapterId TEXT, FilePath TEXT, Md5 TEXT, UploadTime TEXT, IsUploading TEXT, ResType TEXT, ResFormat TEXT, IsJiBeiRes TEXT, LoginPlantFormCode TEXT)",
-            "create table if not exists LocalClassroom (Id TEXT, Md5 TEXT, FilePath TEXT, UserId TEXT, ChapterId TEXT, TextbookId TEXT, UploadTime TEXT, IsUploading TEXT, LoginPlantFormCode TEXT)"
+            "create table if not exists LocalClassroom (Id TEXT, Md5 TEXT, FilePath TEXT, UserId TEXT, ChapterId TEXT, TextbookId TEXT, UploadTime TEXT, IsUploading TEXT, LoginPlantFormCode TEXT)",
+            "create table if not exists LocalHomeWork (Id TEXT, UserId TEXT, Md5 TEXT, UploadTime TEXT, LoginPlantFormCode TEXT, FilePath TEXT, FileExt TEXT)"
         };
 
         public static string DbPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Users", "TeacherAssistant.db");

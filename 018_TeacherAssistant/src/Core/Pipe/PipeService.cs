@@ -44,7 +44,7 @@ namespace TeacherAssistant.Core.Pipe
                         // the dispatcher. Invoke blocks this handler until subscribers return.
                         App.Current.Dispatcher.Invoke(new Action(() =>
                         {
-                            TeacherAssistant.Core.App.GetEvent<MyClassroomViewListModel.RefreshMyClassroomViewListEvent>().Publish(new object());
+                            App.GetEvent<MyClassroomViewListModel.RefreshMyClassroomViewListEvent>().Publish(new object());
                         }));
                         break;
                     case "TeacherAssistant_Func_UploadWeCourse":

@@ -14,6 +14,8 @@ namespace TeacherAssistant.Models.Beike
         public string Id { get; set; }
         /// <summary>The file id (fId) of the courseware file on the platform.</summary>
         public string ResId { get; set; }
+        /// <summary>The id of the user's own copy once a shared/classic courseware is collected.</summary>
+        public string CourseIdForMy { get; set; }
         public string PerresId { get; set; }
         public string Title { get; set; }
         public string Intro { get; set; }
@@ -106,6 +108,35 @@ namespace TeacherAssistant.Models.Beike
         public string FilePath { get; set; }
         [Column]
         public string ThumbnailPath { get; set; }
+
+        /// <summary>
+        /// Where a courseware stands between the net copy and the local one: Net (no local file),
+        /// Local (never uploaded), Same (same Md5), LocalNew (changed here, see
+        /// CoursewareModel.CheckMd5AndUpdate, or not older than the net copy), NetNew (the net copy
+        /// is newer).
+        /// </summary>
+        public static TeacherAssistant.Models.ResFileState StateOf(Courseware net, LocalCourseware local)
+        {
+            if (local == null || string.IsNullOrEmpty(local.FilePath) || !File.Exists(local.FileFullPath))
+                return TeacherAssistant.Models.ResFileState.Net;
+            if (net == null)
+                return TeacherAssistant.Models.ResFileState.Local;
+            if (!string.IsNullOrEmpty(net.Md5) && net.Md5 == local.Md5)
+                return TeacherAssistant.Models.ResFileState.Same;
+            if (local.IsUploading == "LocalNew")
+                return TeacherAssistant.Models.ResFileState.LocalNew;
+            return net.Timestamp > local.Timestamp ? TeacherAssistant.Models.ResFileState.NetNew : TeacherAssistant.Models.ResFileState.LocalNew;
+        }
+
+        /// <summary>UploadTime as a time; null when not set.</summary>
+        public DateTime? Timestamp
+        {
+            get
+            {
+                DateTime t;
+                return DateTime.TryParse(UploadTime, out t) ? t : (DateTime?)null;
+            }
+        }
 
         /// <summary>FilePath, taken from the program folder when it is relative.</summary>
         public string FileFullPath

@@ -24,5 +24,10 @@ namespace TeacherAssistant.Models.Homework
         public string FilePath { get; set; }
         [Column]
         public string FileExt { get; set; }
+        /// <summary>FilePath resolved against the program's folder (an absolute FilePath stays as it is).</summary>
+        public string FileFullPath
+        {
+            get { return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), FilePath); }
+        }
     }
 }

@@ -48,6 +48,8 @@ namespace TeacherAssistant.Models.PreLearning
         public string UserId { get; set; }
         public string UserName { get; set; }
         public string OrgName { get; set; }
+        /// <summary>分享者的个人空间</summary>
+        public string ShowSpaceUrl { get; set; }
         public string FileExt { get; set; }
         public string FileSize { get; set; }
         public string HistoryId { get; set; }
@@ -81,7 +83,7 @@ namespace TeacherAssistant.Models.PreLearning
     /// A resource of a guide (my, shared or classic resource dropped on it).
     /// </summary>
     [Serializable]
-    public class Resource
+    public class Resource : Quanevel.Common.Business.ViewModel.NotifyBase
     {
         public string ResourceId { get; set; }
         public string ResourceName { get; set; }
@@ -89,6 +91,68 @@ namespace TeacherAssistant.Models.PreLearning
         public string ResourceExt { get; set; }
         public string ResourceUrl { get; set; }
         public string Fid { get; set; }
+
+        /// <summary>Previewed through the H5 player (the platform's flag).</summary>
+        public bool H5Data { get; set; }
+
+        /// <summary>Already on the guide (no second drag from the resource list).</summary>
+        public bool IsAdded { get; set; }
+
+        /// <summary>A recorded micro-lesson: its local file, its resource record and its upload.</summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public string FileName { get; set; }
+
+        [Newtonsoft.Json.JsonIgnore]
+        public TeacherAssistant.Models.PreResource.ResFile Res { get; set; }
+
+        [NonSerialized]
+        private Quanevel.Common.NetTask.INetTask netTask;
+
+        [Newtonsoft.Json.JsonIgnore]
+        public Quanevel.Common.NetTask.INetTask NetTask
+        {
+            get { return netTask; }
+            set { netTask = value; RaisePropertyChanged(); }
+        }
+
+        private Visibility visProgressBar = Visibility.Collapsed;
+
+        [Newtonsoft.Json.JsonIgnore]
+        public Visibility VisProgressBar
+        {
+            get { return visProgressBar; }
+            set { visProgressBar = value; RaisePropertyChanged(); }
+        }
+
+        [NonSerialized]
+        private System.Windows.Input.ICommand uploadCommand;
+
+        /// <summary>Retries the upload (the error tip's button).</summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public System.Windows.Input.ICommand UploadCommand
+        {
+            get { return uploadCommand; }
+            set { uploadCommand = value; RaisePropertyChanged(); }
+        }
+    }
+
+    /// <summary>
+    /// A student a guide was pushed to (studentList) or who answered it (joinList), with the
+    /// portrait the completion view shows.
+    /// </summary>
+    [Serializable]
+    public class Student : TeacherAssistant.Core.Utility.IImamge
+    {
+        public string StudentId { get; set; }
+        public string StudentName { get; set; }
+        public string UserId { get; set; }
+        public string UserName { get; set; }
+        public string Picture { get; set; }
+
+        public string ImageId { get { return string.IsNullOrEmpty(StudentId) ? UserId : StudentId; } }
+
+        [Newtonsoft.Json.JsonIgnore]
+        public System.Windows.Media.Imaging.BitmapImage SImage { get; set; }
     }
 
     /// <summary>

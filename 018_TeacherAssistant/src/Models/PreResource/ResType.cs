@@ -8,5 +8,8 @@ namespace TeacherAssistant.Models.PreResource
         public string ResTypeId { get; set; }
 
         public string ResTypeName { get; set; }
+
+        /// <summary>Ticked in the type dialog (UpdateResourceType).</summary>
+        public bool IsChecked { get; set; }
     }
 }

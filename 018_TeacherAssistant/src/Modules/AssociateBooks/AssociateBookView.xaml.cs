@@ -93,6 +93,11 @@ namespace TeacherAssistant.Modules.AssociateBooks
             this.model.VolumeCurrent = value;
         }
 
+        private void Ok_Click(object sender, RoutedEventArgs e)
+        {
+            model.AddBook(Close);
+        }
+
         private void Cancel_Click(object sender, RoutedEventArgs e)
         {
             Close();

@@ -844,7 +844,7 @@ namespace TeacherAssistant.Modules.Beike
             ppr.ClassfiitonId = "jl01";//病例去std_group=jl01的范围查询，写入到resource表中一定要写这个，不然查不到所有的教案文档
             ppr.CreateTime = Convert.ToDateTime(rfm.createTime);
             ppr.FileLength = rfm.fileSize;
-            var ptd = new PPTCourseDownloadTask().Create(ppr, downloadPath, rfm.fileName, saveresfile, null, Res, App.User, isPreDown: true);
+            var ptd = new PPTCourseDownloadTask().Create(ppr, downloadPath, rfm.fileName, saveresfile, null, Res, App.User, Parent.SelectedChapter, isPreDown: true);
 
             ResSyncNetTask = TeacherAssistant.Core.TransportService.AddToDownload(ptd);
             ProgressValue = 0.0;

@@ -35,7 +35,7 @@ namespace TeacherAssistant.Modules.Beike
         {
             // Export happens only when the archive's top folder has already been unpacked under
             // Users\Courseware\{Id}Res. Otherwise no state changes and no export starts.
-            string topFolder = Ziplib.GetUnZipTopFolderName(this.LocalRes.FileFullPath, "<zip-password>");
+            string topFolder = Ziplib.GetUnZipTopFolderName(this.LocalRes.FileFullPath, "ZIP_PASSWORD_PLACEHOLDER");
             string resFolder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Users\Courseware\" + this.Res.Id + "Res", topFolder);
             if (Directory.Exists(resFolder))
             {
@@ -44,7 +44,7 @@ namespace TeacherAssistant.Modules.Beike
                 // The folder is repacked into tempresfile.edux under the user's course folder
                 // before being copied to ExportFilePath. IsFileExport is set before the copy
                 // thread starts.
-                Ziplib.ZipFileDictory(resFolder, tempFile, "<zip-password>");
+                Ziplib.ZipFileDictory(resFolder, tempFile, "ZIP_PASSWORD_PLACEHOLDER");
                 this.IsFileExport = true;
                 CopyFileState.ExcuteCopyThread(tempFile, ExportFilePath);
             }
@@ -284,7 +284,7 @@ namespace TeacherAssistant.Modules.Beike
             string newPath = string.Format(@"Users\{0}\Courseware\{1}\{2}.edux", App.User.UserId, Res.Id, Res.Title);
             string newFile = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, newPath);
 
-            Ziplib.ZipFileDictory(destfile, newFile, "<zip-password>");
+            Ziplib.ZipFileDictory(destfile, newFile, "ZIP_PASSWORD_PLACEHOLDER");
 
             return newFile;
             #endregion

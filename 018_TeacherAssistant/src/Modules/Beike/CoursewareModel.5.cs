@@ -54,7 +54,7 @@ namespace TeacherAssistant.Modules.Beike
             {
                 // Items not on disk are downloaded instead of opened. When offline, only a notice
                 // is shown and nothing is opened.
-                if (this.ResFileState == ResFileState.NetDownloadNeeded || this.ResFileState == ResFileState.NetNew)
+                if (this.ResFileState == ResFileState.Net || this.ResFileState == ResFileState.NetNew)
                 {
                     if (!App.IsOnline)
                     {
@@ -120,7 +120,7 @@ namespace TeacherAssistant.Modules.Beike
                             if (string.IsNullOrEmpty(App.User.OrgId))
                             {
                                 NoClassTipView view = new NoClassTipView("您尚未加入学校，快去个人空间绑定吧！");
-                                bool? dialogresult = view.ShowDialog(null, true);
+                                view.ShowDialog(null, true);
                                 return;
                             }
                             App.Current.EventFacade.AddAction("CoursewareEditor_Func_SaveCoursewareResult", (p) =>
@@ -136,7 +136,7 @@ namespace TeacherAssistant.Modules.Beike
                                     // unchanged.
                                     if (res != null && res != this)
                                     {
-                                        res.SetChangeCharpeterData(p.result, p.IsUpload);
+                                        res.SetChangeCharpeterData(p.EduxPath, p.IsUpload);
                                         return;
                                     }
                                     // Invoke blocks until the dispatcher has applied the state
@@ -145,7 +145,7 @@ namespace TeacherAssistant.Modules.Beike
                                     {
                                         ResSyncState = ResSyncState.Default;
                                     }));
-                                    var saveResult = p.result;
+                                    var saveResult = p.EduxPath;
                                     var isUpload = p.IsUpload;
 
                                     // A save that was not uploaded stops here, with the state
@@ -183,9 +183,9 @@ namespace TeacherAssistant.Modules.Beike
 
                             App.Current.EventFacade.AddAction("CoursewareEditor_Func_OpenErrorInfo", (p) =>
                             {
-                                // An error report resets the state only when p.Result is true.
+                                // An error report resets the state only when p.Error is true.
                                 // Otherwise the item stays in Editing.
-                                if (p.Result)
+                                if (p.Error)
                                 {
                                     ResSyncState = ResSyncState.Default;
                                 }
@@ -197,9 +197,9 @@ namespace TeacherAssistant.Modules.Beike
                                 {
                                     // Teaching from the editor keeps the item in Editing.
                                     ResSyncState = ResSyncState.Editing;
-                                    string filePath = p.CoursewarePath;
-                                    TeachingChapter chapter = p.SelectedChapter;
-                                    Window ownwindow = p.OwnerWindow;
+                                    string filePath = p.Path;
+                                    TeachingChapter chapter = p.Selectedchapter;
+                                    Window ownwindow = p.Window;
                                     MyClassroomViewListModel.CoursewarePath = filePath;
                                     MyClassroomViewListModel.ShowDialogOnwer = ownwindow;
                                     bool b = MyClassroomViewListModel.StartNewPreLearning(chapter, null, true, false);
@@ -224,23 +224,26 @@ namespace TeacherAssistant.Modules.Beike
                             });
 
                             // A new Guid is generated for every open request.
-                            var readerParam = new
-                            {
-                                ChapterList = UserManager.Instance.GetTeachingChapterByRootId(App.CurrentTeachingChapterId).OfType<ITeachingChapter>().ToList(),
-                                SelectChapter = this.Parent.SelectedChapter,
-                                User = App.User,
-                                Param = (object)DynamicFactory.ToDynamic(new
-                                {
-                                    CoursewareId = Res.Id,
-                                    FilePath = LocalRes.FileFullPath,
-                                    TextbookId = Parent.SelectedChapter.TextbookId,
-                                    SubjectId = Parent.SelectedChapter.SubjectId, //学科
-                                    VolumeId = Parent.SelectedChapter.VolumeId,
-                                    GradeId = Parent.SelectedChapter.GradeId,
-                                    Guid = Guid.NewGuid().ToString()
-                                })
-                            };
-                            object dynamicReader = DynamicFactory.ToDynamic(readerParam);
+                            // The names are those the editor plug-in (011, OpenCourseware) reads.
+                            dynamic coursewareInfo = new System.Dynamic.ExpandoObject();
+                            coursewareInfo.exePath = System.Reflection.Assembly.GetEntryAssembly()?.Location ?? string.Empty;
+                            coursewareInfo.Id = Res.Id;
+                            coursewareInfo.EduxPath = LocalRes.FileFullPath;
+                            coursewareInfo.CoursewareVersion = string.Empty;
+                            coursewareInfo.TextbookId = Parent.SelectedChapter.TextbookId;
+                            coursewareInfo.SubjectID = Parent.SelectedChapter.SubjectId; //学科
+                            coursewareInfo.VolumeID = Parent.SelectedChapter.VolumeId;
+                            coursewareInfo.GradeID = Parent.SelectedChapter.GradeId;
+                            coursewareInfo.CoursewareGuid = Guid.NewGuid().ToString();
+                            dynamic readerParam = new System.Dynamic.ExpandoObject();
+                            readerParam.ChapterTree = UserManager.Instance.GetTeachingChapterByRootId(App.CurrentTeachingChapterId).OfType<ITeachingChapter>().ToList();
+                            readerParam.SelectedChapter = this.Parent.SelectedChapter;
+                            readerParam.User = App.User;
+                            readerParam.AuthorisedModelList = CustomConfiguration.AuthorisedModelList;
+                            readerParam.CoursewareInfo = coursewareInfo;
+                            readerParam.XueyouCoursePack = null;
+                            readerParam.OpenSubItem = null;
+                            object dynamicReader = readerParam;
                             // Editing is set before the plug-in is asked to open the file. The
                             // error handler above puts it back to Default.
                             ResSyncState = ResSyncState.Editing;

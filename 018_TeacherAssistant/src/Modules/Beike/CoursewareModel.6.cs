@@ -21,7 +21,9 @@ using System.IO;
 using System.Windows.Threading;
 using Microsoft.Win32;
 using TeacherAssistant.Modules.Beike;
+using TeacherAssistant.Modules.Classroom;
 using ICSharpCode.SharpZipLib.Zip;//新建PPT添加
+using Quanevel.Common.Data.Interface;
 using BusyPromptControl = TeacherAssistant.Controls.BusyPromptControl;
 using ProgressBarWithButton = TeacherAssistant.Controls.ProgressBarWithButton;
 
@@ -302,7 +304,7 @@ namespace TeacherAssistant.Modules.Beike
                                 share.ClosedSuccessEvent += () =>
                                 {
                                     RefreshManager.AddToRefresh(typeof(ShareCoursewareViewListModel));
-                                    QueryData();
+                                    Parent.QueryData();
                                 };
                                 share.CloseCancelEvent += () =>
                                 {
@@ -567,10 +569,7 @@ namespace TeacherAssistant.Modules.Beike
             view.ClosedSuccessEvent += () =>
             {
                 RefreshManager.AddToRefresh(typeof(ShareCoursewareViewListModel));
-                var schoolShareViewListModel =
-                    ViewModelMappingManager.Instance.GetViewListModel(typeof(TeacherAssistant.Modules.PreResource.SchoolView.CoursewareVIewListModel)) as
-                        TeacherAssistant.Modules.PreResource.SchoolView.CoursewareVIewListModel;
-                QueryData();
+                Parent.QueryData();
             };
             view.ShowDialog();
         }
@@ -736,49 +735,25 @@ namespace TeacherAssistant.Modules.Beike
         /// <returns></returns>
         public void ActionToDownloadForNewPreLearning(string saveFielName)
         {
+            // The downloaded courseware starts the new pre-learning, as a local one does
+            // (View.NewPreLearningCommand). The scheduler/plan dialog this once opened belongs to a
+            // module that is not part of this program.
             ActionToDownload(saveFielName, "2", () =>
             {
-                SchedulerFacadeAddViewModel scheduler = Res.SchedulerFacade as SchedulerFacadeAddViewModel;
-                PreLearningView presView = new PreLearningView(Res);
-                presView.Owner = Application.Current.MainWindow;
-                presView.ShowDialog();
-
-                // Runs only when the dialog closed with false and the cancel flag is not set.
-                if (presView.DialogResult == false && Constant.IsOperationOfMakingButtonCancle == false)
+                Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    // 更新收藏库
-
-                    collection.UpdateLeadingToPageVisibility(scheduler.PreLearningIndex, "preLearningIndex");
-                    string text = scheduler.PreLearningReourceTitle;
-                    // Clearing first means the second call always passes a value different from
-                    // the one before it.
-                    collection.UpdateLeadingToPageText("");
-                    collection.UpdateLeadingToPageText(text);
-                    scheduler.PreLearningReourceTitle = text;
-                    scheduler.PreLearningResource.Title = text;
-                    scheduler.PreLearningResource.Url = scheduler.LeadingToCourseware;
-                    scheduler.PreLearningResource.Order = scheduler.PreLearningIndex;
-                    scheduler.PreLearningResource.Cid = scheduler.LeadingToCourseware;
-                    scheduler.PreLearningResource.AssignmentClasses = "";
-
-
-                    scheduler.SaveHomeWorkPreLearningToLocal();
-                    Plan plan = TeacherAssistant.Services.PlanManger.Instance.GetPlanById(collection.planId, App.User.UserId);
-                    plan.AssignmentsString = scheduler.LocalAssignmentAddTask;
-                    plan.InteractiveString = scheduler.contents;
-                    plan.PlanName = collection.PlanTitle;
-                    try
+                    MyClassroomViewListModel.CoursewarePath = saveFielName;
+                    MyClassroomViewListModel.ShowDialogOnwer = null;
+                    if (MyClassroomViewListModel.StartNewPreLearning(Parent.SelectedChapter, null, true, false))
                     {
-                        // The local plan is saved before the server one. A failure in either is
-                        // only logged.
-                        PlanManger.Instance.UpdatePlanLocalAll(plan, App.User.UserId);
-                        PlanManger.Instance.UpdatePlan(plan, App.User.UserId);
+                        if (eduxPreviewWindow != null)
+                        {
+                            eduxPreviewWindow.ClosePreview();
+                        }
+                        eduxPreviewWindow = null;
                     }
-                    catch (Exception ex)
-                    {
-                        Logger.Log.Error(ex);
-                    }
-                }
+                    RefreshManager.AddToRefresh(typeof(MyClassroomViewListModel));
+                }));
             });
         }
 

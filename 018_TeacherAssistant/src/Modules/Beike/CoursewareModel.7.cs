@@ -55,7 +55,7 @@ namespace TeacherAssistant.Modules.Beike
                 if(t.IsFaulted)
                 {
                     AggregateException aggregateException = t.Exception;
-                    MsgBox.Show(aggregateException.Message + "PrepareFileDifference:666666666666");
+                    Log.Error("PrepareFileDifference", aggregateException);
                     
                 }else
                    if (csw.State == SyncWorkerState.Working)
@@ -379,6 +379,11 @@ namespace TeacherAssistant.Modules.Beike
                 else if (uploadNewFilePath == "")
                 {
                     dstMetadataFile = csw.UpdateCourseware(null);
+                    // Only deletions: the rebuilt package replaces the local one.
+                    if (!string.IsNullOrEmpty(dstMetadataFile))
+                    {
+                        File.Copy(dstMetadataFile, LocalRes.FileFullPath, true);
+                    }
                     LocalRes.Md5 = Res.Md5;
                     LocalRes.UploadTime =
                         CoursewareManager.Instance.GetCoursewareCreateTime(Res.Id).ToString();
@@ -512,7 +517,7 @@ namespace TeacherAssistant.Modules.Beike
             del_Obj.userSessionId = App.User.USessionId;
             del_Obj.loginPlatformCode = App.User.LoginPlatformCode;
             string json_del_Obj = JsonHelper.Serialize(del_Obj, false);
-            string json_del_Result = Quanevel.Common.Network.HttpHelper.HttpPost(AppConfig.DeleteServerTempUrl, json_del_Obj, 0, "application/json;charset=utf-8");
+            string json_del_Result = Quanevel.Common.Network.HttpHelperEx.HttpPostNew(AppConfig.DeleteServerTempUrl, json_del_Obj, 0, "application/json;charset=utf-8");
             // An empty or non-object reply makes the cast or the "result" lookup throw before the
             // courseware is updated.
             Newtonsoft.Json.Linq.JObject json_del = (Newtonsoft.Json.Linq.JObject)JsonConvert.DeserializeObject(json_del_Result);

@@ -77,7 +77,7 @@ namespace TeacherAssistant.Modules.Beike
                             // one is queued.
                             TransportManager<Uploader, UploadManager>.Instance.RemoveTask(Res.Id + "DiffUP");
                             SyncNetTask = TransportService.AddToUpload(coursewareUploadTaskInfo, null);
-                            SyncNetTask.IsShowMyRecord = false;
+                            SyncNetTask.IsHideMyRecord = true;
                             // Removing first keeps the handler from being attached twice.
                             SyncNetTask.Completed -= DifferenceSyncUploadCompleteHandler;
                             SyncNetTask.Completed += DifferenceSyncUploadCompleteHandler;

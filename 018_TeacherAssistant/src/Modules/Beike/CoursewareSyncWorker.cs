@@ -3,8 +3,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Net;
 using System.Xml;
+using Quanevel.Common.Data.Interface;
 using Quanevel.Common.Utility;
+using TeacherAssistant.Models.Beike;
 
 namespace TeacherAssistant.Modules.Beike {
 	/// <summary>
@@ -24,7 +27,7 @@ namespace TeacherAssistant.Modules.Beike {
 		/// 课件包压缩时加密所用的密码
 		/// </summary>
 		static private string ZipPassword {
-			get { return "<zip-password>"; }
+			get { return "ZIP_PASSWORD_PLACEHOLDER"; }
 		}
 		/// <summary>
 		/// 下载差异包时保存的差异文件清单文件名
@@ -80,6 +83,50 @@ namespace TeacherAssistant.Modules.Beike {
 			FilesToDelete = new List<string>();
 			FilesToTransport = new List<string>();
 		}
+		/// <summary>
+		/// 向服务器端同步(MatchWithServer)所用的工作者
+		/// </summary>
+		/// <param name="user">当前用户(会话)</param>
+		/// <param name="res">服务器上的课件</param>
+		/// <param name="localCoursewareFullName">本地课件压缩包的完整路径</param>
+		/// <param name="tempFileName">服务器端的临时文件名</param>
+		/// <param name="remoteManifestFile">服务器课件manifest的保存路径, null : 保存在主目录中</param>
+		public CoursewareSyncWorker(IUser user, Courseware res, string localCoursewareFullName, string tempFileName, string remoteManifestFile) : this() {
+			User = user;
+			Res = res;
+			LocalCoursewareFullName = localCoursewareFullName;
+			TempFileName = tempFileName;
+			RemoteManifestFile = remoteManifestFile;
+		}
+		#endregion
+		#region 向服务器端同步
+		public IUser User { get; private set; }
+		public Courseware Res { get; private set; }
+		public string LocalCoursewareFullName { get; private set; }
+		public string TempFileName { get; private set; }
+		public string RemoteManifestFile { get; private set; }
+		/// <summary>
+		/// 从服务器(manifestUrl)取得课件Res的manifest文件, 同本地课件比对, 统计出要上传的差异
+		/// (之后由GetUploadPackage打包)
+		/// </summary>
+		/// <param name="manifestUrl">取课件manifest文件的地址</param>
+		/// <returns>true : 成功, false : 请求或比对失败</returns>
+		public bool MatchWithServer(string manifestUrl) {
+			PrepareSyncFromClient(LocalCoursewareFullName);
+			if (CoursewareTempDirectory == null) return false;
+			string manifestFile = RemoteManifestFile ?? Path.Combine(MainTempDirectory, "server-edux-new.manifest");
+			try {
+				string url = string.Format("{0}?fId={1}&userSessionId={2}&platformCode={3}", manifestUrl, Res.ResId, User.USessionId, User.PlatformCode);
+				using (WebClient client = new WebClient()) {
+					client.DownloadFile(url, manifestFile);
+				}
+			}
+			catch (Exception e) {
+				Logger.Log.Error("取服务器课件manifest失败", e);
+				return false;
+			}
+			return MatchFromClient(manifestFile);
+		}
 		#endregion
 		#region 从服务器端同步所使用的成员
 		/// <summary>
@@ -91,7 +138,7 @@ namespace TeacherAssistant.Modules.Beike {
 			// 准备好课件临时工作目录
 			_mainTempDirectory = System.IO.Path.Combine(
 									System.IO.Path.GetTempPath(),
-									string.Format("CoursewareSyncWorker_SyncFromServer_{0}", DateTime.Now.ToString("yyyyMMddhhmmss")));
+									string.Format("CoursewareSyncWorker_SyncFromServer_{0}", DateTime.Now.ToString("yyyyMMddHHmmss")));
 			// The folder name carries a timestamp, so each sync works in a new directory. Close
 			// relies on this and deletes nothing.
 			_coursewareTempDirectory = UnzipCoursewarePackage(localCoursewareFullName, this.MainTempDirectory);
@@ -189,8 +236,8 @@ namespace TeacherAssistant.Modules.Beike {
 							string fileTo = Path.Combine(CoursewareTempDirectory, fileName);
 							if (!IsInsideDirectory(downloadEduxTempFilesDir, fileFrom) || !IsInsideDirectory(CoursewareTempDirectory, fileTo)) continue;
 							if (File.Exists(fileFrom)) {
-								// File.Copy does not create missing subdirectories. A new file in
-								// a new folder throws and fails the whole update.
+								// A new file may lie in a folder the local courseware lacks.
+								Directory.CreateDirectory(Path.GetDirectoryName(fileTo));
 								File.Copy(fileFrom, fileTo, true);
 							}
 						}
@@ -225,7 +272,7 @@ namespace TeacherAssistant.Modules.Beike {
 		public void PrepareSyncFromClient(string localCoursewareFullName) {
 			// 准备好课件临时工作目录
 			_mainTempDirectory = Path.Combine(Path.GetTempPath(),
-												 string.Format("CoursewareSyncWorker_SyncFromClient_{0}", DateTime.Now.ToString("yyyyMMddhhmmss")));
+												 string.Format("CoursewareSyncWorker_SyncFromClient_{0}", DateTime.Now.ToString("yyyyMMddHHmmss")));
 			_coursewareTempDirectory = UnzipCoursewarePackage(localCoursewareFullName, this.MainTempDirectory);
 
 			// 清空上一次可能残留的数据
@@ -522,8 +569,10 @@ namespace TeacherAssistant.Modules.Beike {
 				XmlDocument xDoc = new XmlDocument();
 				XmlReaderSettings settings = new XmlReaderSettings();
 				settings.IgnoreComments = true;
-				XmlReader reader = XmlReader.Create(manifestFile, settings);
-				xDoc.Load(reader);
+				// The reader is closed at once: the manifest is replaced later in the same sync.
+				using (XmlReader reader = XmlReader.Create(manifestFile, settings)) {
+					xDoc.Load(reader);
+				}
 				// 1. 处理页面
 				XmlNode reNode = xDoc.GetElementsByTagName("resources")[0];
 				if (reNode == null) throw new Exception("未能读取到imsmanifest.xml.manifest中的resources结点");

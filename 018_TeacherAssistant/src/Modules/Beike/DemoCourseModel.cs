@@ -16,7 +16,6 @@ using Quanevel.Common.Events;
 using Quanevel.Common.Data.Interface;
 using System.IO;
 using System.IO.Compression;
-using TeacherAssistant.CoursewareEditor.Model;
 using TeacherAssistant.CoursewareEditor;
 using System.Windows.Controls;
 using TeacherAssistant.Controls;
@@ -481,7 +480,7 @@ namespace TeacherAssistant.Modules.Beike
                                        {
                                            // The saved result is imported under the GUID folder's
                                            // id, not under the demo's id.
-                                           MyCoursewareViewListModel.Instance.ImportDemoCourse(id1, EidtResult.result, SelectedChapter);
+                                           MyCoursewareViewListModel.Instance.ImportDemoCourse(id1, EidtResult.EduxPath, SelectedChapter);
                                            RefreshManager.AddToRefreshOrNow(typeof(MyCoursewareViewListModel).Name);
                                        }
                                        else
@@ -501,9 +500,9 @@ namespace TeacherAssistant.Modules.Beike
                       {
                           try
                           {
-                              string path = p.CoursewarePath;
-                              TeachingChapter chapter = p.SelectedChapter;
-                              Window ownerWindow = p.OwnerWindow;
+                              string path = p.Path;
+                              TeachingChapter chapter = p.Selectedchapter;
+                              Window ownerWindow = p.Window;
 
                               // These static fields are set before StartNewPreLearning is called.
                               Classroom.MyClassroomViewListModel.CoursewarePath = path;
@@ -517,24 +516,28 @@ namespace TeacherAssistant.Modules.Beike
                               Log.Error("返回值解析失败!\r\n" + p.ToString());
                           }
                       });
-                var dynamicData = DynamicFactory.ToDynamic(new
-                        {
-                            TeachingChapters = UserManager.Instance.GetTeachingChapterByRootId(App.CurrentTeachingChapterId).OfType<ITeachingChapter>().ToList(),
-                            SelectedChapter = SelectedChapter,
-                            SavePath = saveFielName,
-                            User = App.User,
-                            Courseware = DynamicFactory.ToDynamic(new
-                            {
-                                Id = Courseware.Id,
-                                FileFullPath = this.Localcourseware.FileFullPath,
-                                TextbookId = this.SelectedChapter.TextbookId,
-                                Subject = this.SelectedChapter.SubjectId,
-                                Volume = this.SelectedChapter.VolumeId,
-                                Grade = this.SelectedChapter.GradeId,
-                                PreLocation = Guid.NewGuid().ToString()
-                            })
-                        });
-                ef.Action("CoursewareEditor_Func_OpenOldCourseware", dynamicData);
+                // The names are those the editor plug-in (011, OpenCourseware) reads; NewEduxPath is
+                // where the edited demo is saved.
+                dynamic coursewareInfo = new System.Dynamic.ExpandoObject();
+                coursewareInfo.exePath = System.Reflection.Assembly.GetEntryAssembly()?.Location ?? string.Empty;
+                coursewareInfo.Id = Courseware.Id;
+                coursewareInfo.EduxPath = this.Localcourseware.FileFullPath;
+                coursewareInfo.CoursewareVersion = string.Empty;
+                coursewareInfo.TextbookId = this.SelectedChapter.TextbookId;
+                coursewareInfo.SubjectID = this.SelectedChapter.SubjectId;
+                coursewareInfo.VolumeID = this.SelectedChapter.VolumeId;
+                coursewareInfo.GradeID = this.SelectedChapter.GradeId;
+                coursewareInfo.CoursewareGuid = Guid.NewGuid().ToString();
+                dynamic dynamicData = new System.Dynamic.ExpandoObject();
+                dynamicData.ChapterTree = UserManager.Instance.GetTeachingChapterByRootId(App.CurrentTeachingChapterId).OfType<ITeachingChapter>().ToList();
+                dynamicData.SelectedChapter = SelectedChapter;
+                dynamicData.NewEduxPath = saveFielName;
+                dynamicData.User = App.User;
+                dynamicData.AuthorisedModelList = CustomConfiguration.AuthorisedModelList;
+                dynamicData.CoursewareInfo = coursewareInfo;
+                dynamicData.XueyouCoursePack = null;
+                dynamicData.OpenSubItem = null;
+                ef.Action("CoursewareEditor_Func_OpenOldCourseware", (object)dynamicData);
             });
         }
 

@@ -70,6 +70,16 @@ namespace TeacherAssistant.Modules.Beike
         public void InitalImportEvent()
         {
             RefreshManager.Regester(GetType().Name, this);
+            // A courseware made outside the list (a new PPT courseware, see PPTCourseWareManager and
+            // PPTCourseStart): (chapter, file, _, id, _) becomes a local courseware of the chapter.
+            App.GetEvent<TeacherAssistant.Events.CreateCoursewareEvent>().Unsubscribe(ImportCreatedCourseware);
+            App.GetEvent<TeacherAssistant.Events.CreateCoursewareEvent>().Subscribe(ImportCreatedCourseware);
+        }
+
+        private void ImportCreatedCourseware(Tuple<TeachingChapter, string, bool, string, bool> created)
+        {
+            ImportDemoCourse(created.Item4, created.Item2, created.Item1);
+            RefreshManager.AddToRefreshOrNow(GetType().Name);
         }
 
         public void SetCourseCopyStatus(string id, bool copying)
@@ -104,19 +114,96 @@ namespace TeacherAssistant.Modules.Beike
             if (SelectedChapter == null)
                 return;
             string chapterId = SelectedChapter.ChapterId;
-            DoAsyncWithBusy(() => CoursewareManager.Instance.GetCoursewareList(chapterId, null, null, null, PageIndex, PageSize), e =>
+            string textbookId = SelectedChapter.TextbookId;
+            // The net list (when online) and the local records of the chapter, each courseware
+            // once, with where it stands (Courseware.StateOf); demo copies (IsUploading "2") stay out.
+            DoAsyncWithBusy(() => new
             {
-                if (e.Error == null && e.Result != null && e.Result.DataList != null)
+                Net = App.IsOnline ? CoursewareManager.Instance.GetCoursewareList(chapterId, null, null, null, PageIndex, PageSize) : null,
+                Local = CoursewareManager.Instance.QueryLocalCourseware(App.User.UserId, textbookId, chapterId, App.User.PlatformData.LoginPlantFormCode)
+                    .Where(l => l.IsUploading != "2").ToList()
+            }, e =>
+            {
+                var list = new ObservableCollection<CoursewareModel>();
+                TotalCount = 0;
+                if (e.Error == null && e.Result != null)
                 {
-                    CurrentObjectList = new ObservableCollection<CoursewareModel>(e.Result.DataList.Select(c => new CoursewareModel(c, this)));
-                    TotalCount = e.Result.PageInfo == null ? 0 : e.Result.PageInfo.TotalPage;
+                    var net = e.Result.Net == null || e.Result.Net.DataList == null ? new List<Courseware>() : e.Result.Net.DataList.ToList();
+                    foreach (var c in net)
+                    {
+                        var local = e.Result.Local.FirstOrDefault(l => l.Id == c.Id);
+                        list.Add(new CoursewareModel(c, this) { LocalRes = local, ResFileState = LocalCourseware.StateOf(c, local) });
+                    }
+                    foreach (var local in e.Result.Local.Where(l => net.All(c => c.Id != l.Id)))
+                    {
+                        if (LocalCourseware.StateOf(null, local) != ResFileState.Local)
+                            continue;
+                        var file = new System.IO.FileInfo(local.FileFullPath);
+                        var c = new Courseware
+                        {
+                            Id = local.Id,
+                            Title = System.IO.Path.GetFileNameWithoutExtension(file.Name),
+                            FileExt = file.Extension.TrimStart('.'),
+                            FileSize = file.Length,
+                            ChapterId = local.ChapterId,
+                            TextbookId = local.TextbookId,
+                            UpdateDate = file.LastWriteTime,
+                            ThumbnailId = local.ThumbnailPath
+                        };
+                        list.Add(new CoursewareModel(c, this) { LocalRes = local, ResFileState = ResFileState.Local });
+                    }
+                    TotalCount = e.Result.Net == null || e.Result.Net.PageInfo == null ? 1 : e.Result.Net.PageInfo.TotalPage;
                 }
-                else
-                {
-                    CurrentObjectList = new ObservableCollection<CoursewareModel>();
-                    TotalCount = 0;
-                }
+                CurrentObjectList = list;
+                SendDemoCourse();
             });
+        }
+
+        /// <summary>The demo courseware of the chapter's subject, shown above the list (SendDataSourceEvent).</summary>
+        public event Action<DemoCourseModel> SendDataSourceEvent;
+
+        private void SendDemoCourse()
+        {
+            var chapter = SelectedChapter;
+            if (chapter == null || !App.IsOnline || SendDataSourceEvent == null)
+                return;
+            Quanevel.Common.Utility.AsyncHelper.DoAsync(() => CoursewareManager.Instance.GetDemoCoursewareList(chapter.SubjectId, chapter.PeriodId, 1, 1), e =>
+            {
+                if (e.Error != null || e.Result == null || e.Result.DataList == null || !e.Result.DataList.Any())
+                    return;
+                var demo = e.Result.DataList.First();
+                var model = new DemoCourseModel { Parent = this, SelectedChapter = chapter, DemoCourseware = demo };
+                model.Localcourseware = CoursewareManager.Instance.QueryLocalDemoCourseware(demo.Id);
+                SendDataSourceEvent?.Invoke(model);
+            });
+        }
+
+        /// <summary>
+        /// Takes a courseware file (the one the editor saved from the demo, or a new one; eduxPath,
+        /// in the folder of id) in as the teacher's own local courseware of the chapter.
+        /// </summary>
+        public void ImportDemoCourse(string id, string eduxPath, TeachingChapter chapter)
+        {
+            if (string.IsNullOrEmpty(eduxPath) || !System.IO.File.Exists(eduxPath) || chapter == null)
+                return;
+            string baseDir = AppDomain.CurrentDomain.BaseDirectory;
+            string full = System.IO.Path.GetFullPath(eduxPath);
+            var local = new LocalCourseware
+            {
+                Id = id,
+                UserId = App.User.UserId,
+                TextbookId = chapter.TextbookId,
+                ChapterId = chapter.ChapterId,
+                FilePath = full.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase) ? full.Substring(baseDir.Length).TrimStart('\\', '/') : full,
+                Md5 = Quanevel.Common.Utility.SerializableHelper.GetMD5HashFromFile(full),
+                UploadTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+                IsUploading = "1",
+                LoginPlantFormCode = App.User.PlatformData.LoginPlantFormCode
+            };
+            if (CoursewareManager.Instance.ExistLocalRes(local.UserId, id, local.LoginPlantFormCode))
+                CoursewareManager.Instance.UpdateLocalCourseware(local);
+            else
+                CoursewareManager.Instance.InsertLocalCourseware(local);
         }
 
         public override void PageSwitch()

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Controls;
-using TeacherAssistant.Interface;
 using TeacherAssistant.Models.Classroom;
 using Quanevel.Common.Controls;
 

@@ -29,10 +29,20 @@ namespace TeacherAssistant.Modules.Classroom
 
         public DelegateCommand NewPreLearning { get; private set; }
 
+        /// <summary>Opens a classroom of the list (record, blackboard, comments) with its details.</summary>
+        public DelegateCommand<Models.Classroom.ClassRoomEntity> Preview { get; private set; }
+
         public MyClassroomViewListModel()
         {
             NewPreLearning = new DelegateCommand(() => StartNewPreLearning(SelectedChapter));
+            Preview = new DelegateCommand<Models.Classroom.ClassRoomEntity>(PreviewClassroom);
             RefreshManager.Regester(GetType().Name, this);
+            App.GetEvent<RefreshMyClassroomViewListEvent>().Subscribe(o => QueryData());
+        }
+
+        /// <summary>Published when a classroom was recorded or pushed elsewhere (the interactive class tool, over the pipe).</summary>
+        public class RefreshMyClassroomViewListEvent : Quanevel.Common.Events.CompositePresentationEvent<object>
+        {
         }
 
         public static bool StartNewPreLearning(TeachingChapter chapter, Window owner = null, bool isFromBeike = false, bool isFromWeb = false)
@@ -70,8 +80,53 @@ namespace TeacherAssistant.Modules.Classroom
             });
         }
 
+        private void PreviewClassroom(Models.Classroom.ClassRoomEntity item)
+        {
+            if (item == null)
+                return;
+            DoAsyncWithBusy(() => ClassroomManager.Instance.GetClassroomDetail(item.Id), e =>
+            {
+                if (e.Error != null || e.Result == null)
+                {
+                    Log.Error("获取课堂详情失败", e.Error);
+                    Quanevel.Common.Controls.Msg.ShowPrompt("获取课堂详情失败", Quanevel.Common.Controls.Windows.PromptEnum.Error);
+                    return;
+                }
+                var detail = e.Result;
+                detail.Id = item.Id;
+                detail.PushStatus = item.PushStatus;
+                var window = new ClassroomPreviewControl(new PackClassroomModel(item), detail, this);
+                window.Closed += (s, a) => window.Dispose();
+                window.ShowDialog(null, true);
+            });
+        }
+
         public override void PageSwitch()
         {
+        }
+
+        /// <summary>
+        /// What the interactive class (a tool of the tool center) is started with: the teacher,
+        /// the chapter and books, the classes, and the seats the licence grants (MaxClientCount;
+        /// -1 when the licence is not active).
+        /// </summary>
+        public class InteractiveClassParm
+        {
+            public string CoursewarePath { get; set; }
+            public int MaxClientCount { get; set; }
+            public bool IsActive { get; set; }
+            public string ChapterName { get; set; }
+            public string ChapterId { get; set; }
+            public string BookId { get; set; }
+            public string BookName { get; set; }
+            public string SubjectId { get; set; }
+            public string SubjectName { get; set; }
+            public User UserInfo { get; set; }
+            public System.Collections.Generic.List<Class> ClassList { get; set; }
+            public Class VirtualClass { get; set; }
+            public System.Collections.Generic.List<Student> StudentList { get; set; }
+            public System.Collections.Generic.List<Models.AssociateBook.Book> ListBook { get; set; }
+            public System.Collections.Generic.List<TeachingChapter> TChapter { get; set; }
         }
     }
 }

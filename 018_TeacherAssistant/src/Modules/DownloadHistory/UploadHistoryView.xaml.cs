@@ -3,8 +3,6 @@ using System.Windows.Controls;
 using Quanevel.Common.Controls;
 using Quanevel.Common.Events;
 using Quanevel.Common.NetTask;
-using TeacherAssistant.Models.TaskModel;
-using TeacherAssistant.Models.Manager;
 using TeacherAssistant.Core;
 using Quanevel.Common.Utility;
 

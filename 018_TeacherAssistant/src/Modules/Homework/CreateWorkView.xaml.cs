@@ -3,17 +3,10 @@ using System.Windows;
 using System.Windows.Input;
 using Quanevel.Common.Controls;
 using TeacherAssistant.Controls.ResourceControl;
-using TeacherAssistant.Models.Manager;
 using System.Windows.Controls;
 using Quanevel.Common.Utility.Logger;
-using TeacherAssistant.Business.Test;
-using Quanevel.Common.Business.TipMessage;
 using Quanevel.Common.Utility;
 using System.Windows.Threading;
-using TeacherAssistant.Core.Manager;
-using TeacherAssistant.Core.Manager.UserSetting;
-using TeacherAssistant.Models.Manager.Product;
-using TeacherAssistant.Modules.User.Dialogs;
 
 namespace TeacherAssistant.Modules.Homework
 {

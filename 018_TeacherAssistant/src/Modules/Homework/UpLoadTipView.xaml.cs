@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using TeacherAssistant.Model;
 using Quanevel.Common.Controls;
 using Quanevel.Common.Tool.Preview;
-using Quanevel.Common.Utility.File;
 
 namespace TeacherAssistant.Modules.Homework
 {

@@ -1,12 +1,10 @@
 using System;
 using Quanevel.Common.NetTask;
 using TeacherAssistant.Models;
-using TeacherAssistant.Interface.Service;
 using Quanevel.Common.Business;
 using Quanevel.Common.Data.Interface;
 using TeacherAssistant.Modules.PreResource;
 using Quanevel.Common.Utility;
-using TeacherAssistant.Models.OnlineCourse;
 using System.IO;
 using TeacherAssistant.Core;
 using TeacherAssistant.Models.PreResource;

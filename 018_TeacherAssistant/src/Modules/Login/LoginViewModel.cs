@@ -155,6 +155,8 @@ namespace TeacherAssistant.Modules.Login
                 App.User.IsAutoLogin = IsAutoLogin;
                 UserManager.Instance.SaveUserInfo(App.User);
                 UserManager.Instance.HasEnterMainView = true;
+                // The tool center's list (the tools the licence grants) is loaded once signed in.
+                ToolCenter.ToolCenterView.InitTool(App.User, TeacherAssistant.Core.CustomConfiguration.AuthorisedModelList);
 
                 var mainWindow = new MainWindow();
                 App.Current.MainWindow = mainWindow;

@@ -1,4 +1,3 @@
-using TeacherAssistant.Utility;
 using System.Windows;
 using System.Windows.Controls;
 

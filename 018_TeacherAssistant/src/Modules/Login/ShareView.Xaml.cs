@@ -100,7 +100,7 @@ namespace TeacherAssistant.Modules.Login
             set
             {
                 _ContentView = value;
-                RaisePropertyChanged(r => r.ContentView);
+                this.RaisePropertyChanged(r => r.ContentView);
             }
         }
 
@@ -118,7 +118,7 @@ namespace TeacherAssistant.Modules.Login
                 if (value != _isShowDataNullInfo)
                 {
                     _isShowDataNullInfo = value;
-                    RaisePropertyChanged(r => r.IsShowDataNullInfo);
+                    this.RaisePropertyChanged(r => r.IsShowDataNullInfo);
                 }
             }
         }

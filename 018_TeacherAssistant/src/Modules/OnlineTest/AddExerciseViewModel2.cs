@@ -8,10 +8,6 @@ using System.Threading;
 using Quanevel.Common.Utility.Logger;
 using System.Windows.Media.Imaging;
 using System.IO;
-using Quanevel.Common.Tool.VideoEditer.ViewModel;
-using Quanevel.Common.Tool.VideoEditer;
-using Quanevel.Common.Interface.Data;
-using Quanevel.Common.Utility.Extension;
 using System.Windows;
 using System.Collections.Specialized;
 using TeacherAssistant.Core;
@@ -24,8 +20,6 @@ using System.Windows.Media.Animation;
 using System.Drawing.Imaging;
 using System.Drawing;
 using Xilium.CefGlue;
-using TeacherAssistant.Modules.CancelEditControlWindow;
-using Quanevel.Common.Controls.WindowMetro;
 
 namespace TeacherAssistant.Modules.OnlineTest
 {

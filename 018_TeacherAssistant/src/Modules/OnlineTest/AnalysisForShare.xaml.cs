@@ -11,8 +11,6 @@ using TeacherAssistant.Modules.OnlineTest.Controls;
 using System.IO;
 using Xilium.CefGlue.WPF;
 using Quanevel.Common.Utility;
-using TeacherAssistant.Models.OnlineTest.OnlineExerciseResourceEntity;
-using TeacherAssistant.Models.OnlineTest.ExerciseResourceEntity;
 using Microsoft.Win32;
 
 namespace TeacherAssistant.Modules.OnlineTest
@@ -161,6 +159,11 @@ namespace TeacherAssistant.Modules.OnlineTest
         private void ScrollViewer_OnManipulationBoundaryFeedback(object sender, ManipulationBoundaryFeedbackEventArgs e)
         {
             e.Handled = true;
+        }
+
+        private void Collect_Click(object sender, RoutedEventArgs e)
+        {
+            model.Collect(score.Score);
         }
 
         private void Correction_Click(object sender, RoutedEventArgs e)

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using Quanevel.Common.Business;
+using Quanevel.Common.Business.ViewModel;
 using TeacherAssistant.Core;
 using Quanevel.Common.Utility;
 using Quanevel.Common.Utility.Commands;
@@ -12,11 +13,9 @@ using TeacherAssistant.Core.Utility;
 using Xilium.CefGlue.WPF;
 using System.IO;
 using TeacherAssistant.Models;
-using TeacherAssistant.Models.Common;
 using Quanevel.Common.Controls;
 using Quanevel.Common.Controls.Windows;
 using TeacherAssistant.Services;
-using TeacherAssistant.Modules.UserInfo;
 using System.Collections.ObjectModel;
 
 namespace TeacherAssistant.Modules.OnlineTest

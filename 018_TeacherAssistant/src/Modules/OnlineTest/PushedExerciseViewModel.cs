@@ -16,13 +16,12 @@ using System.Windows.Input;
 using TeacherAssistant.Core;
 using TeacherAssistant.Services;
 using Quanevel.Common.Controls;
+using Quanevel.Common.Controls.Windows;
 using Quanevel.Common.NetTask;
-using Quanevel.Common.Network.ServiceProxy.ServiceProxy.LearningService;
 using TeacherAssistant.Models.OnlineTest;
 using TeacherAssistant.Models;
 using TeacherAssistant.Controls;
 using Quanevel.Common.ManageUserBehavior;
-using TeacherAssistant.Properties;
 
 namespace TeacherAssistant.Modules.OnlineTest
 {
@@ -64,7 +63,7 @@ namespace TeacherAssistant.Modules.OnlineTest
 		public ObservableCollection<PushedCheck> CheckList = null;
 		public PushedExerciseViewModel()
 		{
-			this.MainItemsType = Controls.MainItemsType.OnLineCheck;
+			this.MainItemsType = MainItemsType.OnLineCheck;
 			
 			base.Commands.Add(CommandItem.CreateMoveItem(new DelegateCommand(
 				() =>

@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using TeacherAssistant.Models.PreLearning;
 using Quanevel.Common.Business;
+using Quanevel.Common.Business.ViewModel;
 using Quanevel.Common.Controls;
 using Quanevel.Common.Controls.Windows;
 using Quanevel.Common.ManageUserBehavior;

@@ -11,18 +11,14 @@ using TeacherAssistant.Services;
 using System.IO;
 using Quanevel.Common.Utility;
 using Quanevel.Common.Utility.Logger;
-using TeacherAssistant.Views.UploadResource;
 using Quanevel.Common.Business;
 using TeacherAssistant.Models;
 using Quanevel.Common.NetTask;
-using Quanevel.Common.Controls.Progresses;
 using Quanevel.Common.ManageUserBehavior;
 using TeacherAssistant.Core;
 using TeacherAssistant.Modules.PreResource;
 using Quanevel.Common.ManageMyResource;
 using Xilium.CefGlue.WPF;
-using TeacherAssistant.Models.Plugins;
-using TeacherAssistant.PluginBase.ERExam;
 namespace TeacherAssistant.Modules.PreLearning
 {
     /// <summary>

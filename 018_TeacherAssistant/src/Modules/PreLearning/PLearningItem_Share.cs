@@ -92,7 +92,7 @@ namespace TeacherAssistant.Modules.PreLearning
             // Same rule as PLearningItem: an unfinished task with this GuidanceId means an export
             // is still running, and its progress is shown on this item.
             var downloadTask = TransportManager<Downloader, DownloadManager>.Instance.TaskList;
-            if (downloadTask.Where(r => r.Id == item.GuidanceId && r.State != TaskState.Complete).Count() > 0)
+            if (downloadTask.Where(r => r.Id == item.GuidanceId && r.State != TaskState.Completed).Count() > 0)
             {
                 // 正常状态的文字
                 this.NormalText = "导出中，请稍候...";
@@ -103,7 +103,7 @@ namespace TeacherAssistant.Modules.PreLearning
                 // 下载出错文字
                 this.ErroText = "网络异常，请稍候再试";
 
-                this.DownloadNetTask = TransportManager<Downloader, DownloadManager>.Instance.TaskList.Where(r => r.Id == item.GuidanceId && r.State != TaskState.Complete).FirstOrDefault();
+                this.DownloadNetTask = TransportManager<Downloader, DownloadManager>.Instance.TaskList.Where(r => r.Id == item.GuidanceId && r.State != TaskState.Completed).FirstOrDefault();
                 this.ProgressVis = Visibility.Visible;
                 this.ProgressState = this.DownloadNetTask.State;
                 this.BusyPrompyVis = Visibility.Visible;

@@ -19,6 +19,11 @@ namespace TeacherAssistant.Modules.PreLearning
 
         private static StreamReader sr = null;
 
+        /// <summary>
+        /// Message mode as on Windows; Mono on Unix has byte mode only (the result is one line either way).
+        /// </summary>
+        public static PipeTransmissionMode TransmissionMode = PipeTransmissionMode.Message;
+
         private static NamedPipeServerStream pipeStream1 = null;
 
         public static void Start(string floderPath,string args,Action<string> resultAction=null)
@@ -40,7 +45,7 @@ namespace TeacherAssistant.Modules.PreLearning
                 // recorder.
                 pipeStream1 = new NamedPipeServerStream("Pipe_WeCourse_C",
                     PipeDirection.InOut, 1,
-                    PipeTransmissionMode.Message,
+                    TransmissionMode,
                     PipeOptions.Asynchronous);
                 pipeStream1.BeginWaitForConnection((o1) =>
                 {

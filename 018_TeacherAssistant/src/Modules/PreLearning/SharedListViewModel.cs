@@ -13,7 +13,6 @@ using Quanevel.Common.Utility.Commands;
 using Quanevel.Common.Utility.Logger;
 using TeacherAssistant.Controls;
 using TeacherAssistant.Core;
-using TeacherAssistant.Core.NetTask;
 using TeacherAssistant.Core.Utility;
 using TeacherAssistant.Models;
 using TeacherAssistant.Models.PreLearning;
@@ -74,7 +73,7 @@ namespace TeacherAssistant.Modules.PreLearning
                 if (App.IsOnline)
                 {
                     MessageQueueManage.MessageQueue("KQDX-PC132");
-                    PreviewSharedLearningView view = new PreviewSharedLearningView(obj, "1")
+                    PreviewLearningView view = new PreviewLearningView(obj.GuidanceId, "1")
                     {
                         Title = obj.Title
 
@@ -205,20 +204,20 @@ namespace TeacherAssistant.Modules.PreLearning
                 System.Windows.Forms.SaveFileDialog f = new System.Windows.Forms.SaveFileDialog();
                 // Overwrite prompting is off because the loop below picks an unused name instead.
                 f.OverwritePrompt = false;
-                f.FileName = TeacherAssistant.Services.UserManager.Instance.SemesterName;
+                f.FileName = FileHelper.FilterTittleErroChar(pLearning.Title);
                 f.DefaultExt = ".rar";
                 f.Filter = string.Format("学习素材(*{0})|*{0}", f.DefaultExt);
 
                 if (f.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     // The typed name is used only when that file does not exist. Otherwise the
-                    // loop tries SemesterName(1).rar, SemesterName(2).rar and so on in the chosen
+                    // loop tries Title(1).rar, Title(2).rar and so on in the chosen
                     // folder until one is free.
                     int i = 1;
                     while ((System.IO.File.Exists(f.FileName)))
                     {
                         string path = System.IO.Path.GetDirectoryName(f.FileName);
-                        f.FileName = System.IO.Path.Combine(path, string.Format("{0}({1})", TeacherAssistant.Services.UserManager.Instance.SemesterName, i) + ".rar");
+                        f.FileName = System.IO.Path.Combine(path, string.Format("{0}({1})", FileHelper.FilterTittleErroChar(pLearning.Title), i) + ".rar");
                         i++;
                     }
                     // GuidanceId fills placeholder {0} in ExportPreLearning, and "&type=0" is

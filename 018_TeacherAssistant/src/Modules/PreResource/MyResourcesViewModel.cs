@@ -10,7 +10,7 @@ using System.Threading;
 using TeacherAssistant.Controls;
 using TeacherAssistant.Models.Homework;
 using TeacherAssistant.Modules.ResBase;
-using TeacherAssistant.Services.PreResource;
+using TeacherAssistant.Services;
 using Quanevel.Common.Business;
 using Quanevel.Common.Controls.Windows;
 using Quanevel.Common.ManageMyResource;

@@ -10,7 +10,6 @@ using Quanevel.Common.Utility.Commands;
 using Quanevel.Common.NetTask;
 using Quanevel.Common.Controls;
 using TeacherAssistant.Modules.Setting;
-using Quanevel.Update.Download;
 
 namespace TeacherAssistant.Modules.Setting
 {

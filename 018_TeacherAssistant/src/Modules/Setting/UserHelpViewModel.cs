@@ -85,7 +85,8 @@ namespace TeacherAssistant.Modules.Setting
                 {
                     // Only the trimmed text is sent, so leading and trailing spaces never reach
                     // the server.
-                    UserManager.Instance.UserFeedback(WriteText.Trim());
+                    if (!UserManager.Instance.UserFeedback(WriteText.Trim()))
+                        throw new ApplicationException("反馈未被平台接受");
                 }, e =>
                 {
                     // WriteText is not cleared in either branch, so the user can resubmit the same

@@ -1,4 +1,3 @@
-using BKSceneFramework.ViewModel;
 using System;
 using System.Linq;
 using System.Windows.Controls;
@@ -15,13 +14,11 @@ using TeacherAssistant.Core;
 using IntelligetClass.Model;
 using TeacherAssistant.Models;
 using TeacherAssistant.Modules.Classroom;
-using TeacherAssistant.Controls.PublishTemplate;
 using Quanevel.Common.Model;
 using TeacherAssistant.Controls.VideoEditer;
 using TeacherAssistant.Controls.VideoEditer.ViewModel;
 using TeacherAssistant.Modules.PreLearning;
 using TeacherAssistant.Controls;
-using TeacherAssistant.CoursewarePlayer.Models;
 using TeacherAssistant.Modules.Authorization;
 using Quanevel.Common.Utility;
 using System.Windows.Input;
@@ -263,6 +260,14 @@ namespace TeacherAssistant.Modules.ToolCenter
             // Marking this handled stops the window from being dragged when a touch scroll hits
             // the end of the list.
             e.Handled = true;
+        }
+
+        /// <summary>
+        /// App raises NetworkStatusChanged with the new state; the list is refreshed as below.
+        /// </summary>
+        private static void App_IsOnlineChanged(bool isOnline)
+        {
+            App_IsOnlineChanged(null, EventArgs.Empty);
         }
 
         private static void App_IsOnlineChanged(object sender, EventArgs e)

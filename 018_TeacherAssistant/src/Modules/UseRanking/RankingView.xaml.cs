@@ -1,6 +1,4 @@
 using System;
-using BKSceneFramework.ViewModel;
-using IntelligetClass.Model.Ranking;
 using TeacherAssistant.Controls;
 using Quanevel.Common.Controls;
 using Visifire.Charts;

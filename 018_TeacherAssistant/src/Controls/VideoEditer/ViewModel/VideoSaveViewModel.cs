@@ -16,7 +16,6 @@ using TeacherAssistant.Models.AssociateBook;
 using TeacherAssistant.Services;
 using TeacherAssistant.Models.PreResource;
 using TeacherAssistant.Converter;
-using TeacherAssistant.Core.Interfaces;
 using TeacherAssistant.Modules.ResBase;
 using TeacherAssistant.Modules.PreResource;
 using Quanevel.Common.Business;

@@ -118,7 +118,7 @@ namespace TeacherAssistant.Modules.Beike.InnerView
                 dat.SetData("bookid", SelectTeachingChapter.TextbookId);
                 dat.SetData("chapterid", SelectTeachingChapter.ChapterId);
                 // Failures are only logged, and the launch goes on without these values.
-                dat.SaveDataInfo();
+                dat.SaveDataInfo("");
                 Log.Info("启动PPT课件，初始教材id = " + SelectTeachingChapter.TextbookId + ", 章节id = " + SelectTeachingChapter.ChapterId);
             }
             catch (Exception ex)

@@ -41,7 +41,7 @@ namespace TeacherAssistant.Modules.Beike.InnerView
                     Directory.Delete(pptDir, true);
                 }
 
-                Ziplib.UnZip(filename, dir, "<zip-password>", false);
+                Ziplib.UnZip(filename, dir, "ZIP_PASSWORD_PLACEHOLDER", false);
 
                 string[] pptDirs = Directory.GetFiles(dir, "*.ppt", SearchOption.AllDirectories);
                 if (pptDirs.Length > 0)
@@ -49,7 +49,7 @@ namespace TeacherAssistant.Modules.Beike.InnerView
                     MD5 = SerializableHelper.GetMD5HashFromFile(pptDirs[0]);
                 }
 
-                string unzippath = Ziplib.GetUnZipTopFolderName(filename, "<zip-password>");
+                string unzippath = Ziplib.GetUnZipTopFolderName(filename, "ZIP_PASSWORD_PLACEHOLDER");
                 string temppath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),
                     string.Format(@"TempPreview\{0}", CourseID));
 

@@ -6,10 +6,8 @@ using Quanevel.Common.Business.ViewModel;
 using Quanevel.Common.Tool.Preview;
 using Quanevel.Common.Utility;
 using Quanevel.Common.Utility.Commands;
-using TeacherAssistant.Authorization.UI;
 using TeacherAssistant.Controls;
 using TeacherAssistant.Core;
-using TeacherAssistant.Core.HomeworkResource;
 using TeacherAssistant.Core.Utility;
 using TeacherAssistant.Models.Homework;
 using TeacherAssistant.Services;
@@ -18,7 +16,6 @@ using Quanevel.Common.Controls;
 using System;
 using System.IO;
 using Quanevel.Common.ManageMyResource;
-using TeacherAssistant.CM.BusinessFacade;
 using Quanevel.Common.ManageUserBehavior;
 
 namespace TeacherAssistant.Modules.Homework.WorkComplexModule
@@ -287,7 +284,7 @@ namespace TeacherAssistant.Modules.Homework.WorkComplexModule
         {
             if (obj != null)
             {
-                AsyncHelper.DoAsync(delegate
+                AsyncHelper.DoAsync(delegate ()
                 {
                     List<MyResourceEx> list = MyResourceManager.GetOfflineResourceByFid(obj.Fid, App.User.UserId, App.User.PlatformData.LoginPlantFormCode);
                     if (list.Count > 0)
@@ -357,13 +354,13 @@ namespace TeacherAssistant.Modules.Homework.WorkComplexModule
         /// </summary>
         private void PreviewLocal(LocalHomeWork item)
         {
-            if (PreviewType.CheckControlType(PreviewControlType.ImageControl, item.FileExt) ||
-               PreviewType.CheckControlType(PreviewControlType.XpsControl, item.FileExt) ||
-               PreviewType.CheckControlType(PreviewControlType.PDFControl, item.FileExt) ||                
-               PreviewType.CheckControlType(PreviewControlType.TXTControl, item.FileExt) ||
-               PreviewType.CheckControlType(PreviewControlType.VideoControl, item.FileExt) ||
-               PreviewType.CheckControlType(PreviewControlType.AudioControl, item.FileExt) ||
-               PreviewType.CheckControlType(PreviewControlType.AuioControlOrigQQ, item.FileExt))
+            if (PreviewType.CheckControlType(PreviewControlType.Image, item.FileExt) ||
+               PreviewType.CheckControlType(PreviewControlType.Word, item.FileExt) || PreviewType.CheckControlType(PreviewControlType.Ppt, item.FileExt) || PreviewType.CheckControlType(PreviewControlType.Excel, item.FileExt) ||
+               PreviewType.CheckControlType(PreviewControlType.Pdf, item.FileExt) ||                
+               PreviewType.CheckControlType(PreviewControlType.Txt, item.FileExt) ||
+               PreviewType.CheckControlType(PreviewControlType.Video, item.FileExt) ||
+               PreviewType.CheckControlType(PreviewControlType.Music, item.FileExt) ||
+               PreviewType.CheckControlType(PreviewControlType.Music, item.FileExt))
             {
                 PreviewView view = new PreviewView(item.FileFullPath,item.FileExt.ToLower(),item.Id);
                 view.ShowDialog();
@@ -383,7 +380,7 @@ namespace TeacherAssistant.Modules.Homework.WorkComplexModule
         {
             if (obj.FileType == "0")
             {
-                if (PreviewType.CheckControlType(PreviewControlType.ImageControl, obj.ResourceExt))
+                if (PreviewType.CheckControlType(PreviewControlType.Image, obj.ResourceExt))
                 {
                     // Images of this type are loaded from ResourcePlayUrl2 followed by ResourceId.
                     PreviewView view = new PreviewView(obj.ResourceId, AppConfig.ResourcePlayUrl2 + obj.ResourceId,true);
@@ -403,9 +400,9 @@ namespace TeacherAssistant.Modules.Homework.WorkComplexModule
             {
                 // Documents are checked before MP4 and MP3, and images after them. Each is opened
                 // by Fid with its extension and carries IsUseH5.
-                if (PreviewType.CheckControlType(PreviewControlType.XpsControl, obj.ResourceExt) ||
-                    PreviewType.CheckControlType(PreviewControlType.PDFControl, obj.ResourceExt) ||
-                    PreviewType.CheckControlType(PreviewControlType.TXTControl, obj.ResourceExt))
+                if (PreviewType.CheckControlType(PreviewControlType.Word, obj.ResourceExt) || PreviewType.CheckControlType(PreviewControlType.Ppt, obj.ResourceExt) || PreviewType.CheckControlType(PreviewControlType.Excel, obj.ResourceExt) ||
+                    PreviewType.CheckControlType(PreviewControlType.Pdf, obj.ResourceExt) ||
+                    PreviewType.CheckControlType(PreviewControlType.Txt, obj.ResourceExt))
                 {
                     PreviewView view = new PreviewView(obj.Fid, obj.ResourceExt);
                     view.IsUseH5 = obj.IsUseH5;
@@ -417,7 +414,7 @@ namespace TeacherAssistant.Modules.Homework.WorkComplexModule
                     view.IsUseH5 = obj.IsUseH5;
                     view.ShowDialog();
                 }
-                else if (PreviewType.CheckControlType(PreviewControlType.ImageControl, obj.ResourceExt))
+                else if (PreviewType.CheckControlType(PreviewControlType.Image, obj.ResourceExt))
                 {
                     PreviewView view = new PreviewView(obj.Fid, obj.ResourceExt);
                     view.IsUseH5 = obj.IsUseH5;
@@ -453,9 +450,9 @@ namespace TeacherAssistant.Modules.Homework.WorkComplexModule
             {
                 if ((obj.Fid ?? "").Trim().Length > 0)
                 {
-                    AsyncHelper.DoAsync(delegate
+                    AsyncHelper.DoAsync(delegate ()
                     {
-                        return PreResourceManager.Instance.AddResourceReferenceCount(obj.Fid);
+                        PreResourceManager.Instance.AddResourceReferenceCount(obj.Fid);
                     });
                 }                    
 
@@ -469,7 +466,7 @@ namespace TeacherAssistant.Modules.Homework.WorkComplexModule
                 if (result == true)
                 {
                     // Uses the same three-step local lookup as preview.
-                    AsyncHelper.DoAsync(delegate
+                    AsyncHelper.DoAsync(delegate ()
                     {
                         List<MyResourceEx> list = MyResourceManager.GetOfflineResourceByFid(obj.Fid, App.User.UserId, App.User.PlatformData.LoginPlantFormCode);
                         if (list.Count > 0)

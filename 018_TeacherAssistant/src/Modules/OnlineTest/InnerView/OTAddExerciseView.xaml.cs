@@ -4,9 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using TeacherAssistant.Common.TitleView;
-using TeacherAssistant.Modules.OnlineTest.View;
-using TeacherAssistant.Modules.OnlineTest.Model;
 using Quanevel.Common.Data;
 
 namespace TeacherAssistant.Modules.OnlineTest.InnerView

@@ -13,20 +13,14 @@ using TeacherAssistant.Services;
 using Microsoft.Win32;
 using System.IO;
 using TeacherAssistant.Modules.PreResource.InnerView;
-using TeacherAssistant.Utility;
 using TeacherAssistant.Controls;
 using TeacherAssistant.Core.Utility;
 using TeacherAssistant.Models.PreResource;
-using TeacherAssistant.Libs.Configs;
 using TeacherAssistant.Models.Homework;
-using TeacherAssistant.Modules.Homework.Controls;
-using Quanevel.Common.Tool.VideoEditer;
-using Quanevel.Common.Utility.UIWindowEventMediator;
 using Quanevel.Common.NetTask;
 using Quanevel.Common.ManageMyResource;
 using Quanevel.Common.Controls.Converter;
 using Quanevel.Common.ManageUserBehavior;
-using Quanevel.Common.Utility.Media;
 
 namespace TeacherAssistant.Modules.PreResource.InnerView
 {

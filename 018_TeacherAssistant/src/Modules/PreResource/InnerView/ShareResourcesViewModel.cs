@@ -12,7 +12,6 @@ using TeacherAssistant.Models;
 using TeacherAssistant.Models.PreResource;
 using TeacherAssistant.Services;
 using Quanevel.Common.Authorization;
-using Quanevel.Common.ManageMyResource.DomainModel;
 using Quanevel.Common.ManageUserBehavior;
 using Quanevel.Common.Network;
 using Quanevel.Common.Utility;

@@ -26,6 +26,22 @@ namespace TestApp.EduxView.ViewModel
         {
         }
 
+        private System.Windows.Visibility _VisMyBeikeShow = System.Windows.Visibility.Visible;
+        /// <summary>Whether the viewer offers the my-courseware actions (hidden when opened from the transfer list).</summary>
+        public System.Windows.Visibility VisMyBeikeShow
+        {
+            get { return _VisMyBeikeShow; }
+            set { _VisMyBeikeShow = value; RaisePropertyChanged("VisMyBeikeShow"); }
+        }
+
+        private System.Windows.Visibility _VisShareBeikeShow = System.Windows.Visibility.Visible;
+        /// <summary>Whether the viewer offers the shared-courseware actions.</summary>
+        public System.Windows.Visibility VisShareBeikeShow
+        {
+            get { return _VisShareBeikeShow; }
+            set { _VisShareBeikeShow = value; RaisePropertyChanged("VisShareBeikeShow"); }
+        }
+
         public bool IsNeedDownload
         {
             get { return _IsNeedDownload; }

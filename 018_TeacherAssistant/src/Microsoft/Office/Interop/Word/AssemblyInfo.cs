@@ -167,6 +167,28 @@ namespace TeacherAssistant.Controls {
         Batch = 8,
         
         Help = 16,
+        
+        StandardResources = 32,
+        
+        ShareResource = 33,
+        
+        JiBeiResources = 34,
+        
+        EduCloudResource = 35,
+        
+        MyResources = 36,
+        
+        SharedList = 37,
+        
+        BkgxView = 38,
+        
+        ClassicExercisePage = 39,
+        
+        OnlineTest = 40,
+        
+        OnLineCheck = 41,
+        
+        CEFBROWSER = 42,
     }
     
     public enum ProgressCompleteType {
@@ -419,6 +441,8 @@ namespace TeacherAssistant.Models {
         TeacherDoc = 7,
         
         Import = 8,
+        
+        Paused = 9,
     }
 }
 namespace TeacherAssistant.Modules.Authorization {
@@ -505,18 +529,4 @@ namespace TeacherAssistant.Services {
         ThirdPart = 2,
     }
 }
-namespace TeacherAssistant.WCFService {
-    [System.ServiceModel.ServiceContractAttribute(ConfigurationName="WCFService.IJudgeService")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    public interface IJudgeService {
-        
-        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IJudgeService/IsInstalled", ReplyAction="http://tempuri.org/IJudgeService/IsInstalledResponse")]
-        string IsInstalled();
-        
-        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IJudgeService/SaveUserData", ReplyAction="http://tempuri.org/IJudgeService/SaveUserDataResponse")]
-        void SaveUserData(string param);
-        
-        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IJudgeService/QueryUserData", ReplyAction="http://tempuri.org/IJudgeService/QueryUserDataResponse")]
-        string QueryUserData();
-    }
-}
+

@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using TeacherAssistant.Modules.Authorization;
+using TeacherAssistant.Modules.Login;
+using Xunit;
+
+namespace TeacherAssistant.Tests
+{
+    /// <summary>
+    /// Beneath the personal centre and the tool center: the tasks the platform lists and the
+    /// interactive class's licence (Authority), each read from a platform started here.
+    /// </summary>
+    public class LoginExtrasTests
+    {
+        /// <summary>A platform on a free port answering each call by answer(path, body).</summary>
+        private static HttpListener Serve(Func<string, JObject, string> answer, out string url)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext ctx;
+                    try { ctx = listener.GetContext(); } catch { return; }
+                    string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                    byte[] bytes = Encoding.UTF8.GetBytes(answer(ctx.Request.Url.AbsolutePath.Trim('/'), JObject.Parse(body)));
+                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    ctx.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+            return listener;
+        }
+
+        [Fact]
+        public void InteractiveClassSeatsComeOnlyFromANormalLicence()
+        {
+            string url;
+            var listener = Serve((path, body) =>
+            {
+                switch ((string)body["userId"])
+                {
+                    case "U1": return "{\"result\":\"000000\",\"data\":{\"state\":3,\"needVerify\":true,\"maxClientCount\":40}}";
+                    case "U2": return "{\"result\":\"000000\",\"data\":{\"state\":1,\"needVerify\":true,\"maxClientCount\":40}}";
+                    case "U4": return "{\"result\":\"000000\",\"data\":{\"state\":0,\"needVerify\":false,\"maxClientCount\":0}}";
+                    default: return "{\"result\":\"000003\",\"resultStr\":\"用户不存在\"}";
+                }
+            }, out url);
+            var authority = new Authority();
+            try
+            {
+                authority.Load(url + "ClientAuthorityUrl", "U1", "S1");
+                Assert.Equal(AuthState.Normal, authority.State);
+                Assert.Equal(40, authority.AuthInfo.MaxClientCount);
+                Assert.True(authority.NeedVerify);
+
+                // Out of its dates: no seats, whatever count the answer carries.
+                authority.Load(url + "ClientAuthorityUrl", "U2", null);
+                Assert.Equal(AuthState.OverDue, authority.State);
+                Assert.Null(authority.AuthInfo);
+
+                // No edu-cloud account: nothing to verify against (the tool center then sets no limit).
+                authority.Load(url + "ClientAuthorityUrl", "U4", null);
+                Assert.False(authority.NeedVerify);
+                Assert.Null(authority.AuthInfo);
+
+                authority.Load(url + "ClientAuthorityUrl", "U9", null);
+                Assert.Equal(AuthState.NotActive, authority.State);
+                Assert.True(authority.NeedVerify);
+            }
+            finally
+            {
+                listener.Close();
+            }
+
+            // The service cannot be reached: a granted licence does not outlive the failed call.
+            authority.Load(url + "ClientAuthorityUrl", "U1", "S1");
+            Assert.Equal(AuthState.NotActive, authority.State);
+            Assert.Null(authority.AuthInfo);
+        }
+
+        [Fact]
+        public void TaskStatusDecidesWhetherItsPointsAreToClaim()
+        {
+            // The platform's status: 1 done and unclaimed, 2 still to do, 3 claimed. (Read from
+            // JSON the task rows reach WPF types through Json.NET's reflection, so they are built
+            // here with the status as sent.)
+            var tasks = new List<MyTaskInfo>
+            {
+                new MyTaskInfo { TaskId = "T1", Status = "1" },
+                new MyTaskInfo { TaskId = "T2", Status = "2" },
+                new MyTaskInfo { TaskId = "T3", Status = "3" },
+                new MyTaskInfo { TaskId = "T4", Status = null },
+            };
+            tasks.ForEach(MyTaskViewModel.SetTaskState);
+
+            Assert.True(tasks[0].IsToGetScore);
+            Assert.False(tasks[0].IsToDoTask);
+            Assert.True(tasks[1].IsToDoTask);
+            Assert.False(tasks[1].IsToGetScore);
+            Assert.True(tasks[2].IsTaskCompleted);
+            Assert.False(tasks[2].IsToDoTask);
+            // An unknown status offers nothing to do or to claim.
+            Assert.False(tasks[3].IsToDoTask || tasks[3].IsToGetScore || tasks[3].IsTaskCompleted);
+        }
+    }
+}
