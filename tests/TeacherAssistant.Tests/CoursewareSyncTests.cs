@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -91,10 +90,7 @@ namespace TeacherAssistant.Tests
         /// <summary>Serves one answer (status, body) at /manifest on 127.0.0.1; records the query.</summary>
         private static HttpListener Serve(int status, string body, List<string> queries, out string url)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = StandIn.FreePort();
             url = "http://127.0.0.1:" + port + "/manifest";
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");

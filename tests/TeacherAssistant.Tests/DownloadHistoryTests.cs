@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Quanevel.Common.NetTask;
 using TeacherAssistant.Core;
@@ -23,10 +22,7 @@ namespace TeacherAssistant.Tests
     {
         private static HttpListener Serve(byte[] file, out string url)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-            probe.Stop();
+            url = "http://127.0.0.1:" + StandIn.FreePort() + "/";
             var server = new HttpListener();
             server.Prefixes.Add(url);
             server.Start();

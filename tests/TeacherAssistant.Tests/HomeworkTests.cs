@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using Newtonsoft.Json.Linq;
 using Quanevel.Common.Network;
 using TeacherAssistant.Models.Homework;
@@ -19,20 +18,10 @@ namespace TeacherAssistant.Tests
     /// </summary>
     public class HomeworkTests
     {
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
         [Fact]
         public void HomeworkSetForAClassIsListedAndRefusedWithoutOne()
         {
-            var data = Path.Combine(Path.GetDirectoryName(typeof(TeacherAssistantServer.PlatformHost).Assembly.Location), "data", "platform.json");
-            using (var host = new TeacherAssistantServer.PlatformHost(TeacherAssistantServer.PlatformStore.Load(data), FreePort()))
+            using (var host = new TeacherAssistantServer.PlatformHost(StandIn.Store(), StandIn.FreePort()))
             {
                 host.Start();
                 var add = new JObject(new JProperty("userId", "U1001"), new JProperty("hwType", "1"),

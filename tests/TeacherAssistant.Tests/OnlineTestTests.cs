@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using Newtonsoft.Json.Linq;
 using Quanevel.Common.Network;
 using TeacherAssistant.Models.OnlineTest;
@@ -18,19 +17,9 @@ namespace TeacherAssistant.Tests
     /// </summary>
     public class OnlineTestTests
     {
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
         private static TeacherAssistantServer.PlatformHost StartHost()
         {
-            var data = Path.Combine(Path.GetDirectoryName(typeof(TeacherAssistantServer.PlatformHost).Assembly.Location), "data", "platform.json");
-            var host = new TeacherAssistantServer.PlatformHost(TeacherAssistantServer.PlatformStore.Load(data), FreePort());
+            var host = new TeacherAssistantServer.PlatformHost(StandIn.Store(), StandIn.FreePort());
             host.Start();
             return host;
         }

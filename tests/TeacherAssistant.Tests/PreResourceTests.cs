@@ -1,6 +1,5 @@
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using Newtonsoft.Json.Linq;
 using Quanevel.Common.Network;
 using TeacherAssistant.Models.PreResource;
@@ -16,21 +15,11 @@ namespace TeacherAssistant.Tests
     /// </summary>
     public class PreResourceTests
     {
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
         private static TeacherAssistantServer.PlatformHost StartHost(out string session)
         {
-            var data = Path.Combine(Path.GetDirectoryName(typeof(TeacherAssistantServer.PlatformHost).Assembly.Location), "data", "platform.json");
-            var store = TeacherAssistantServer.PlatformStore.Load(data);
+            var store = StandIn.Store();
             session = store.OpenSession(store.UserById("U1001"));
-            var host = new TeacherAssistantServer.PlatformHost(store, FreePort());
+            var host = new TeacherAssistantServer.PlatformHost(store, StandIn.FreePort());
             host.Start();
             return host;
         }

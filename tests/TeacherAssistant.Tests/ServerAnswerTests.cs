@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Quanevel.Common.Network;
@@ -16,19 +15,10 @@ namespace TeacherAssistant.Tests
     /// </summary>
     public class ServerAnswerTests
     {
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
         [Fact]
         public void ResultCodeDecidesSuccessAndPagesAreRead()
         {
-            string url = "http://127.0.0.1:" + FreePort() + "/";
+            string url = "http://127.0.0.1:" + StandIn.FreePort() + "/";
             var listener = new HttpListener();
             listener.Prefixes.Add(url);
             listener.Start();

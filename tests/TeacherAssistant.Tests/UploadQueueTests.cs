@@ -40,10 +40,7 @@ namespace TeacherAssistant.Tests
             File.WriteAllText(file, "lesson");
             var done = new ManualResetEvent(false);
             var server = new System.Net.HttpListener();
-            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            probe.Start();
-            var url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/";
-            probe.Stop();
+            var url = "http://127.0.0.1:" + StandIn.FreePort() + "/";
             server.Prefixes.Add(url);
             server.Start();
             server.BeginGetContext(ar =>
