@@ -242,8 +242,9 @@ namespace TeacherAssistant.Core
         /// <param name="obj"></param>
         private static void ActionToSaveCoursewareResult(dynamic obj)
         {
-            var value = obj.result;
-            Msg.ShowInfo("编辑器返回结果：" + obj.result);
+            // The editor's save result (011's ShellModule) carries the saved package as EduxPath.
+            var value = obj.EduxPath;
+            Msg.ShowInfo("编辑器返回结果：" + obj.EduxPath);
         }
 
         /// <summary>
