@@ -92,6 +92,7 @@ namespace TeacherAssistantServer
             AddStartRoutes();
             AddUserRoutes();
             AddToolRoutes();
+            AddFileRoutes();
         }
 
         partial void AddOnlineTestRoutes();
@@ -102,6 +103,7 @@ namespace TeacherAssistantServer
         partial void AddStartRoutes();
         partial void AddUserRoutes();
         partial void AddToolRoutes();
+        partial void AddFileRoutes();
 
         public string BaseAddress { get; }
 
@@ -134,9 +136,15 @@ namespace TeacherAssistantServer
             public string Rest;
             public System.Collections.Specialized.NameValueCollection Query;
             public JObject Body;
+            /// <summary>The body as sent (the parts of a multipart upload) and the call's headers (a download's Range).</summary>
+            public byte[] Raw;
+            public System.Collections.Specialized.NameValueCollection Headers;
             public int Status = 200;
             /// <summary>Set by a handler to answer a redirect or a page instead of JSON.</summary>
             public string Redirect, Html;
+            /// <summary>Set by a handler to answer bytes (a file) instead of JSON, with these headers.</summary>
+            public byte[] Bytes;
+            public System.Collections.Specialized.NameValueCollection BytesHeaders = new System.Collections.Specialized.NameValueCollection();
         }
 
         private void Handle(HttpListenerContext context)
@@ -158,15 +166,26 @@ namespace TeacherAssistantServer
                 }
                 else
                 {
-                    string body;
-                    using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+                    byte[] raw;
+                    using (var buffer = new MemoryStream())
                     {
-                        body = reader.ReadToEnd();
+                        context.Request.InputStream.CopyTo(buffer);
+                        raw = buffer.ToArray();
+                    }
+                    string body = "";
+                    if (!(context.Request.ContentType ?? "").StartsWith("multipart/", StringComparison.OrdinalIgnoreCase))
+                    {
+                        using (var reader = new StreamReader(new MemoryStream(raw), Encoding.UTF8))
+                        {
+                            body = reader.ReadToEnd();
+                        }
                     }
                     var request = new Request
                     {
                         Rest = path.Length > route.Length ? path.Substring(route.Length + 1) : "",
                         Query = context.Request.QueryString,
+                        Raw = raw,
+                        Headers = context.Request.Headers,
                         // JSON bodies, and the form posts of the partner login.
                         Body = string.IsNullOrWhiteSpace(body) ? new JObject()
                              : body.TrimStart().StartsWith("{") ? JObject.Parse(body)
@@ -186,6 +205,16 @@ namespace TeacherAssistantServer
                         response.ContentType = "text/html;charset=utf-8";
                         response.ContentLength64 = page.Length;
                         response.OutputStream.Write(page, 0, page.Length);
+                        response.Close();
+                        return;
+                    }
+                    if (request.Bytes != null)
+                    {
+                        response.StatusCode = status;
+                        response.ContentType = "application/octet-stream";
+                        foreach (string name in request.BytesHeaders) response.AddHeader(name, request.BytesHeaders[name]);
+                        response.ContentLength64 = request.Bytes.Length;
+                        response.OutputStream.Write(request.Bytes, 0, request.Bytes.Length);
                         response.Close();
                         return;
                     }

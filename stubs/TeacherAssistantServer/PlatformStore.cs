@@ -28,8 +28,11 @@ namespace TeacherAssistantServer
 
         public static PlatformStore Load(string path)
         {
-            return new PlatformStore(JObject.Parse(File.ReadAllText(path, Encoding.UTF8)));
+            return new PlatformStore(JObject.Parse(File.ReadAllText(path, Encoding.UTF8))) { Folder = Path.GetDirectoryName(Path.GetFullPath(path)) };
         }
+
+        /// <summary>The data folder (where platform.json is; uploaded files go to its files/ subfolder).</summary>
+        public string Folder { get; private set; }
 
         public IEnumerable<JObject> Platforms => data["platforms"].Children<JObject>();
         public IEnumerable<JObject> Books => data["books"].Children<JObject>();

@@ -267,10 +267,9 @@ namespace TeacherAssistant.Core
                 try
                 {
                     CoursewareAddOrEditTaskInfo addOrEditInfo = InnerInfo as CoursewareAddOrEditTaskInfo;
-                    // InnerInfo must be a CoursewareAddOrEditTaskInfo. Otherwise each attempt
-                    // throws and the retries run out. For ppt courseware the stored PPTMD5 is sent
-                    // instead of hashing the file.
-                    if (addOrEditInfo.coursetype.Contains("ppt"))
+                    // For ppt courseware the stored PPTMD5 is sent instead of hashing the file; other
+                    // uploads (the classroom uploaders' task infos) hash the file.
+                    if (addOrEditInfo != null && addOrEditInfo.coursetype.Contains("ppt"))
                     {
                         CoursewareFileInfo.md5 = addOrEditInfo.PPTMD5;
                     }
