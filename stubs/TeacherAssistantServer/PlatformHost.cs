@@ -93,6 +93,7 @@ namespace TeacherAssistantServer
             AddUserRoutes();
             AddToolRoutes();
             AddFileRoutes();
+            AddSyncRoutes();
         }
 
         partial void AddOnlineTestRoutes();
@@ -104,6 +105,7 @@ namespace TeacherAssistantServer
         partial void AddUserRoutes();
         partial void AddToolRoutes();
         partial void AddFileRoutes();
+        partial void AddSyncRoutes();
 
         public string BaseAddress { get; }
 
