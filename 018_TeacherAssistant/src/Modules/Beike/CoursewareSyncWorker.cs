@@ -138,9 +138,9 @@ namespace TeacherAssistant.Modules.Beike {
 			// 准备好课件临时工作目录
 			_mainTempDirectory = System.IO.Path.Combine(
 									System.IO.Path.GetTempPath(),
-									string.Format("CoursewareSyncWorker_SyncFromServer_{0}", DateTime.Now.ToString("yyyyMMddHHmmss")));
-			// The folder name carries a timestamp, so each sync works in a new directory. Close
-			// relies on this and deletes nothing.
+									string.Format("CoursewareSyncWorker_SyncFromServer_{0}_{1}", DateTime.Now.ToString("yyyyMMddHHmmss"), Guid.NewGuid().ToString("N")));
+			// The folder name carries a timestamp and a unique part, so each sync (two in the same
+			// second too) works in a new directory. Close relies on this and deletes nothing.
 			_coursewareTempDirectory = UnzipCoursewarePackage(localCoursewareFullName, this.MainTempDirectory);
 
 			// 清空上一次可能残留的数据
@@ -272,7 +272,7 @@ namespace TeacherAssistant.Modules.Beike {
 		public void PrepareSyncFromClient(string localCoursewareFullName) {
 			// 准备好课件临时工作目录
 			_mainTempDirectory = Path.Combine(Path.GetTempPath(),
-												 string.Format("CoursewareSyncWorker_SyncFromClient_{0}", DateTime.Now.ToString("yyyyMMddHHmmss")));
+												 string.Format("CoursewareSyncWorker_SyncFromClient_{0}_{1}", DateTime.Now.ToString("yyyyMMddHHmmss"), Guid.NewGuid().ToString("N")));
 			_coursewareTempDirectory = UnzipCoursewarePackage(localCoursewareFullName, this.MainTempDirectory);
 
 			// 清空上一次可能残留的数据
