@@ -1,9 +1,11 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using Newtonsoft.Json.Linq;
 using Quanevel.Common.Network;
+using TeacherAssistant.Models;
 using TeacherAssistant.Models.Homework;
 using TeacherAssistant.Services;
 using Xunit;
@@ -11,36 +13,28 @@ using Xunit;
 namespace TeacherAssistant.Tests
 {
     /// <summary>
-    /// Homework: what the homework page reads from the platform (the list the manager parses into
-    /// Homeworks) after a homework is set, and the local copies of homework files (HomeworkManager's
-    /// own SQL). HomeworkManager's server calls read App.User (a WPF Application), which does not
-    /// load under Mono, so the set/list calls are made here with the body the manager builds.
+    /// Homework: a homework set for a class through HomeworkManager and read back in the month's list
+    /// (the stand-in platform at the program's own addresses), and the local copies of homework files
+    /// (HomeworkManager's own SQL).
     /// </summary>
-    public class HomeworkTests
+    public class HomeworkTests : IClassFixture<StartTests.Platform>
     {
         [Fact]
         public void HomeworkSetForAClassIsListedAndRefusedWithoutOne()
         {
-            using (var host = new TeacherAssistantServer.PlatformHost(StandIn.Store(), StandIn.FreePort()))
-            {
-                host.Start();
-                var add = new JObject(new JProperty("userId", "U1001"), new JProperty("hwType", "1"),
-                    new JProperty("planFinishTime", "2030-01-01 08:00:00"), new JProperty("hwContent", "朗读第一课"),
-                    new JProperty("isPublic", "Y"), new JProperty("userName", "李老师"),
-                    new JProperty("classes", new JArray(new JObject(new JProperty("classId", "C01"), new JProperty("className", "七年级(1)班"),
-                        new JProperty("studentList", new JArray(new JObject(new JProperty("studentId", "U3001"), new JProperty("studentName", "张同学"))))))));
+            UserManager.Instance.Login("teacher1", "123456", null, null);
+            var manager = HomeworkManager.Instance;
+            var classes = new List<Class> { new Class { ClassId = "C01", ClassName = "七年级(1)班" } };
+            classes[0].StudentList.Add(new Student { UserId = "U3001", RealName = "张同学" });
 
-                Assert.Equal("000000", HttpHelperEx.HttpPost(host.BaseAddress + "HomeworkAddUrl", add.ToString()).Result);
-                add.Remove("classes");
-                Assert.NotEqual("000000", HttpHelperEx.HttpPost(host.BaseAddress + "HomeworkAddUrl", add.ToString()).Result);
+            Assert.True(manager.AddHomework("1", "2030-01-01 08:00:00", "朗读第一课", null, classes, null));
+            Assert.False(manager.AddHomework("1", "2030-01-01 08:00:00", "朗读第一课", null, null, null));
 
-                var list = new JObject(new JProperty("userId", "U1001"), new JProperty("searchTime", DateTime.Now.ToString("yyyy-MM")), new JProperty("orderColum", "createtime"));
-                var homework = HttpHelperEx.HttpPost(host.BaseAddress + "HomeWorkListPageNoCmsUrl", list.ToString()).GetData<Homeworks>().HomeWorkes.Single();
-                Assert.Equal("C01", homework.CId);
-                Assert.Equal("朗读第一课", homework.HwContent);
-                Assert.Equal("0", homework.CompeletNum);
-                Assert.False(string.IsNullOrEmpty(homework.HwId));
-            }
+            var homework = manager.GetAllHomeworkList(AppState.User.UserId, DateTime.Now.ToString("yyyy-MM")).Single();
+            Assert.Equal("C01", homework.CId);
+            Assert.Equal("朗读第一课", homework.HwContent);
+            Assert.Equal("0", homework.CompeletNum);
+            Assert.False(string.IsNullOrEmpty(homework.HwId));
         }
 
         [Fact]

@@ -1,19 +1,24 @@
+using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Net;
 using Newtonsoft.Json.Linq;
 using Quanevel.Common.Network;
+using TeacherAssistant.Core;
+using TeacherAssistant.Models;
 using TeacherAssistant.Models.OnlineTest;
+using TeacherAssistant.Services;
 using Xunit;
 
 namespace TeacherAssistant.Tests
 {
     /// <summary>
-    /// The online test: exercises added, pushed to a class as a check, and the check's analysis as
-    /// the platform computes it, read into the program's models. OnlineTestManager reads App.User (a
-    /// WPF Application) and PushedCheck is a WPF view model, which do not load under Mono, so the
-    /// calls are made here with the bodies the manager builds and the analysis is read part by part.
+    /// The online test: exercises added, listed and pushed to a class as a check through
+    /// OnlineTestManager (the stand-in platform at the program's own addresses), and the check's
+    /// analysis as the platform computes it, read into the program's models part by part
+    /// (PushedCheck, which the manager returns, is a WPF view model and does not load under Mono).
     /// </summary>
     public class OnlineTestTests
     {
@@ -39,21 +44,19 @@ namespace TeacherAssistant.Tests
         [Fact]
         public void ExercisePushedToAClassGivesItsAnalysis()
         {
-            using (var host = StartHost())
+            using (var platform = new StartTests.Platform())
             {
-                string url = host.BaseAddress;
-                // AddExercise: a single choice (right option B) and a fill-in with two blanks.
-                Assert.True(HttpHelperEx.HttpPost(url + "AddQuestion", Body(new JProperty("chapterId", "c1"), new JProperty("type", 0),
-                    new JProperty("difficulty", 1), new JProperty("content", "1+1=?"), new JProperty("answer", "B"),
-                    new JProperty("optionList", new JArray(
-                        new JObject(new JProperty("content", "1"), new JProperty("orderABC", "A"), new JProperty("isRight", "0")),
-                        new JObject(new JProperty("content", "2"), new JProperty("orderABC", "B"), new JProperty("isRight", "1"))))).ToString()).IsSucceed);
-                Assert.True(HttpHelperEx.HttpPost(url + "AddQuestion", Body(new JProperty("chapterId", "c1"), new JProperty("type", 3),
-                    new JProperty("difficulty", 2), new JProperty("content", "__和__"), new JProperty("answer", "春##春天@@秋")).ToString()).IsSucceed);
+                UserManager.Instance.Login("teacher1", "123456", null, null);
+                string url = new Uri(AppConfig.AddQuestion).GetLeftPart(UriPartial.Authority) + "/";
+                var manager = OnlineTestManager.Instance;
+                var chapter = new TeachingChapter { ChapterId = "c1", ObjectName = "第一章" };
+                // A single choice (right option B) and a fill-in with two blanks.
+                Assert.True(manager.AddExercise(chapter, new Exercise { QuestionType = 0, Level = 1, Title = "1+1=?",
+                    Options = new ObservableCollection<ChoiceItem> { new ChoiceItem("A", "1", false), new ChoiceItem("B", "2", true) } }));
+                Assert.True(manager.AddExercise(chapter, new Exercise { QuestionType = 3, Level = 2, Title = "__和__", Answer = "春##春天@@秋" }));
 
-                // GetmyQuesList of the chapter, all types and difficulties.
-                var mine = HttpHelperEx.HttpPost(url + "GetMyQuestionList", Body(new JProperty("chapterId", "c1"), new JProperty("dataType", 0),
-                    new JProperty("difficulty", -1), new JProperty("quesType", "-1"), Page(1, 20)).ToString()).GetPageData<Exercise>();
+                // The chapter's own exercises, all types and difficulties.
+                var mine = manager.GetmyQuesList("c1", 0, -1, "-1", 1, 20);
                 Assert.Equal(2, mine.PageInfo.RecordCount);
                 Exercise choice = mine.DataList[0], blank = mine.DataList[1];
                 Assert.True(choice.HasOptions);
@@ -61,14 +64,12 @@ namespace TeacherAssistant.Tests
                 Assert.False(blank.HasOptions);
                 Assert.Equal("春或春天 秋", blank.GetShowAnswer());
 
-                // PushExercise to class C01 (two students), 40 and 60 points.
-                var push = Body(new JProperty("title", "第一章-检测"), new JProperty("chapterId", "c1"), new JProperty("questionIdType", 0),
-                    new JProperty("questionIdList", new JArray(choice.QuestionId, blank.QuestionId)), new JProperty("questionScoreList", new JArray(40, 60)),
-                    new JProperty("classList", new JArray(new JObject(new JProperty("id", "C01"), new JProperty("name", "七年级(1)班"),
-                        new JProperty("studentList", new JArray(
-                            new JObject(new JProperty("studentId", "U3001"), new JProperty("studentName", "张同学")),
-                            new JObject(new JProperty("studentId", "U3002"), new JProperty("studentName", "陈同学"))))))));
-                Assert.True(HttpHelperEx.HttpPost(url + "PublishExam", push.ToString(), 20000).IsSucceed);
+                // Pushed to class C01 (two students), 40 and 60 points.
+                var c01 = new Class { ClassId = "C01", ClassName = "七年级(1)班" };
+                c01.StudentList.Add(new Student { UserId = "U3001", RealName = "张同学" });
+                c01.StudentList.Add(new Student { UserId = "U3002", RealName = "陈同学" });
+                Assert.True(manager.PushExercise(chapter, new List<string> { choice.QuestionId, blank.QuestionId }, new List<int> { 40, 60 },
+                    "第一章-检测", new List<Class> { c01 }, 0));
 
                 // GetExamPapersList (all) shows the check as pushed; CompleteStatusAnalysis reads it.
                 var papers = HttpHelperEx.HttpPost(url + "ExamPapersList", Body(new JProperty("chapterId", "c1"), new JProperty("published", -1), Page(1, 10)).ToString());

@@ -23,7 +23,7 @@ namespace TeacherAssistant.Services
     {
         /// <summary>
         /// The single shared instance is created when the type is first initialized. Every request
-        /// below reads App.User and App.User.PlatformData, so both must be set (after login) before
+        /// below reads AppState.User and AppState.User.PlatformData, so both must be set (after login) before
         /// any call, or a NullReferenceException follows.
         /// </summary>
         private static readonly HomeworkManager _Instance = new HomeworkManager();
@@ -41,10 +41,10 @@ namespace TeacherAssistant.Services
             try
             {
                 JObject Param = new JObject(
-                    new JProperty("userId", App.User.UserId),
-                    new JProperty("loginPlatformCode",App.User.PlatformData.LoginPlantFormCode),
-                    new JProperty("userSessionId",App.User.USessionId),
-                    new JProperty("platformCode",App.User.PlatformCode));
+                    new JProperty("userId", AppState.User.UserId),
+                    new JProperty("loginPlatformCode",AppState.User.PlatformData.LoginPlantFormCode),
+                    new JProperty("userSessionId",AppState.User.USessionId),
+                    new JProperty("platformCode",AppState.User.PlatformCode));
 
                 var jsonResultAgent = Quanevel.Common.Network.HttpHelperEx.HttpPost(AppConfig.HomeworkHWTime, Param.ToString());
                 var users = jsonResultAgent.GetData<IList<string>>();
@@ -69,9 +69,9 @@ namespace TeacherAssistant.Services
                     new JProperty("searchTime", searchTime),
                      new JProperty("orderColum", "createtime"),
                     new JProperty("userType", "1"),
-                    new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                    new JProperty("userSessionId", App.User.USessionId),
-                    new JProperty("platformCode", App.User.PlatformCode),
+                    new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                    new JProperty("userSessionId", AppState.User.USessionId),
+                    new JProperty("platformCode", AppState.User.PlatformCode),
                     new JProperty("pageInfo",
                         new JObject(
                             new JProperty("currPage", "1"),
@@ -98,9 +98,9 @@ namespace TeacherAssistant.Services
                     new JProperty("userId", userId),
                     new JProperty("searchTime", searchTime),
                     new JProperty("hwType", hwType),
-                    new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                    new JProperty("userSessionId", App.User.USessionId),
-                    new JProperty("platformCode", App.User.PlatformCode)
+                    new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                    new JProperty("userSessionId", AppState.User.USessionId),
+                    new JProperty("platformCode", AppState.User.PlatformCode)
                 );
 
             var jsonResultAgent = Quanevel.Common.Network.HttpHelperEx.HttpPost(AppConfig.HomeworkListUrl, Param.ToString());
@@ -123,9 +123,9 @@ namespace TeacherAssistant.Services
                     new JProperty("userId", userId),
                     new JProperty("hwId", hwId),
                      new JProperty("cid", cid),
-                    new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                    new JProperty("userSessionId", App.User.USessionId),
-                    new JProperty("platformCode", App.User.PlatformCode)
+                    new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                    new JProperty("userSessionId", AppState.User.USessionId),
+                    new JProperty("platformCode", AppState.User.PlatformCode)
                 );
 
             var jsonResultAgent = Quanevel.Common.Network.HttpHelperEx.HttpPost(AppConfig.HomeworkDeleteUrl, Param.ToString());
@@ -148,15 +148,15 @@ namespace TeacherAssistant.Services
             List<TeacherAssistant.Models.Class> classList, List<string> resourceList, bool isPublic = true)
         {
             JObject Param = new JObject(
-                new JProperty("userId", App.User.UserId),
+                new JProperty("userId", AppState.User.UserId),
                 new JProperty("hwType", hwType),
                 new JProperty("planFinishTime", planFinishTime),
                 new JProperty("hwContent", hwContent),
                 new JProperty("isPublic", isPublic?"Y":"N"),
-                new JProperty("userName",App.User.RealName),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("userSessionId", App.User.USessionId),
-                new JProperty("platformCode", App.User.PlatformCode));
+                new JProperty("userName",AppState.User.RealName),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("userSessionId", AppState.User.USessionId),
+                new JProperty("platformCode", AppState.User.PlatformCode));
 
             //班级
             if (classList != null && classList.Count > 0)
@@ -244,12 +244,12 @@ namespace TeacherAssistant.Services
             {
                 //参数
                 var q = new System.Collections.Specialized.NameValueCollection();
-                q.Add("userId", App.User.UserId);
-                q.Add("userName", App.User.RealName);
-                q.Add("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode);
-                q.Add("userSessionId", App.User.USessionId);
+                q.Add("userId", AppState.User.UserId);
+                q.Add("userName", AppState.User.RealName);
+                q.Add("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode);
+                q.Add("userSessionId", AppState.User.USessionId);
                 q.Add("fileOldName", fileOldName);
-                q.Add("platformCode", App.User.PlatformCode);
+                q.Add("platformCode", AppState.User.PlatformCode);
 
                 string a = Quanevel.Common.Utility.HttpHelper.HttpUploadFile(AppConfig.HomeworkUploadUrl, fileUrl, q, progressAction);
 
@@ -290,12 +290,12 @@ namespace TeacherAssistant.Services
             {
                 //参数
                 var q = new System.Collections.Specialized.NameValueCollection();
-                q.Add("userId", App.User.UserId);
-                q.Add("userName", App.User.RealName);
-                q.Add("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode);
-                q.Add("userSessionId", App.User.USessionId);
+                q.Add("userId", AppState.User.UserId);
+                q.Add("userName", AppState.User.RealName);
+                q.Add("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode);
+                q.Add("userSessionId", AppState.User.USessionId);
                 q.Add("fileOldName", fileOldName);
-                q.Add("platformCode", App.User.PlatformCode);
+                q.Add("platformCode", AppState.User.PlatformCode);
 
                 string a = Quanevel.Common.Utility.HttpHelper.HttpUploadFile(AppConfig.HomeworkUploadByCMSUrl, fileUrl, q, progressAction);
 
@@ -328,10 +328,10 @@ namespace TeacherAssistant.Services
             try
             {
                 JObject Param = new JObject(
-                         new JProperty("userId", App.User.UserId),
-                         new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                         new JProperty("userSessionId", App.User.USessionId),
-                         new JProperty("platformCode", App.User.PlatformCode)
+                         new JProperty("userId", AppState.User.UserId),
+                         new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                         new JProperty("userSessionId", AppState.User.USessionId),
+                         new JProperty("platformCode", AppState.User.PlatformCode)
                      );
 
                 var jsonResultAgent = Quanevel.Common.Network.HttpHelperEx.HttpPost(AppConfig.HomeworkNotesListUrl, Param.ToString());
@@ -384,9 +384,9 @@ namespace TeacherAssistant.Services
                                     new JProperty("userId", userId),
                                     new JProperty("hwId", hwId),
                                      new JProperty("cid", cid),
-                                    new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                                    new JProperty("userSessionId", App.User.USessionId),
-                                    new JProperty("platformCode", App.User.PlatformCode),
+                                    new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                                    new JProperty("userSessionId", AppState.User.USessionId),
+                                    new JProperty("platformCode", AppState.User.PlatformCode),
                                     new JProperty("pageInfo",
                                         new JObject(
                                             new JProperty("currPage", "1"),
@@ -499,9 +499,9 @@ namespace TeacherAssistant.Services
                                     new JProperty("userId", userId),
                                     new JProperty("hwId", hwId),
                                      new JProperty("cid", cid),
-                                    new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                                    new JProperty("userSessionId", App.User.USessionId),
-                                    new JProperty("platformCode", App.User.PlatformCode),
+                                    new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                                    new JProperty("userSessionId", AppState.User.USessionId),
+                                    new JProperty("platformCode", AppState.User.PlatformCode),
                                     new JProperty("pageInfo",
                                         new JObject(
                                             new JProperty("currPage", "1"),
@@ -611,9 +611,9 @@ namespace TeacherAssistant.Services
                                     new JProperty("userId", userId),
                                     new JProperty("hwId", hwId),
                                      new JProperty("cid", cid),
-                                    new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                                    new JProperty("userSessionId", App.User.USessionId),
-                                    new JProperty("platformCode", App.User.PlatformCode),
+                                    new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                                    new JProperty("userSessionId", AppState.User.USessionId),
+                                    new JProperty("platformCode", AppState.User.PlatformCode),
                                     new JProperty("pageInfo",
                                         new JObject(
                                             new JProperty("currPage", "1"),
@@ -706,9 +706,9 @@ namespace TeacherAssistant.Services
                             new JProperty("hwId", hwId),
                              new JProperty("answerOwnerId", answerOwnerId),
                              new JProperty("hwType", hwType),
-                            new JProperty("userSessionId", App.User.USessionId),
-                            new JProperty("platformCode", App.User.PlatformCode),
-                            new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                            new JProperty("userSessionId", AppState.User.USessionId),
+                            new JProperty("platformCode", AppState.User.PlatformCode),
+                            new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                             new JProperty("evaluation",
                                 new JObject(
                                     new JProperty("aid", item.Aid),
@@ -740,9 +740,9 @@ namespace TeacherAssistant.Services
         {
             JObject Param = new JObject(
                             new JProperty("eid", eid),
-                            new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                            new JProperty("userSessionId", App.User.USessionId),
-                            new JProperty("platformCode", App.User.PlatformCode)
+                            new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                            new JProperty("userSessionId", AppState.User.USessionId),
+                            new JProperty("platformCode", AppState.User.PlatformCode)
                         );
 
             var jsonResultAgent = Quanevel.Common.Network.HttpHelperEx.HttpPost(AppConfig.HomeworkDeleteEvaluationUrl, Param.ToString());
@@ -764,9 +764,9 @@ namespace TeacherAssistant.Services
                          new JProperty("userId", userId),
                          new JProperty("hwId", hwId),
                           new JProperty("cid", cid),
-                         new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                         new JProperty("userSessionId", App.User.USessionId),
-                         new JProperty("platformCode", App.User.PlatformCode)
+                         new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                         new JProperty("userSessionId", AppState.User.USessionId),
+                         new JProperty("platformCode", AppState.User.PlatformCode)
                      );
 
             var jsonResultAgent = Quanevel.Common.Network.HttpHelperEx.HttpPost(AppConfig.HomeworkStudentCompleteUrl, Param.ToString());
@@ -783,16 +783,16 @@ namespace TeacherAssistant.Services
         /// <returns></returns>
         public bool PraisedHw(string aid, string hwId)
         {
-            // The owner name sent here is App.User.UserName, while other requests send
-            // App.User.RealName.
+            // The owner name sent here is AppState.User.UserName, while other requests send
+            // AppState.User.RealName.
             JObject Param = new JObject(
                             new JProperty("aid", aid),
-                            new JProperty("ownerId", App.User.UserId),
-                             new JProperty("ownerName", App.User.UserName),
+                            new JProperty("ownerId", AppState.User.UserId),
+                             new JProperty("ownerName", AppState.User.UserName),
                               new JProperty("hwId", hwId),
-                            new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                            new JProperty("userSessionId", App.User.USessionId),
-                            new JProperty("platformCode", App.User.PlatformCode)
+                            new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                            new JProperty("userSessionId", AppState.User.USessionId),
+                            new JProperty("platformCode", AppState.User.PlatformCode)
                         );
 
             var jsonResultAgent = Quanevel.Common.Network.HttpHelperEx.HttpPost(AppConfig.HomeworkPraisedUrl, Param.ToString());
@@ -810,11 +810,11 @@ namespace TeacherAssistant.Services
         {
             JObject Param = new JObject(
                             new JProperty("aid", aid),
-                            new JProperty("userId", App.User.UserId),
+                            new JProperty("userId", AppState.User.UserId),
                             new JProperty("hwId", hwId),
-                            new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                            new JProperty("userSessionId", App.User.USessionId),
-                            new JProperty("platformCode", App.User.PlatformCode)
+                            new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                            new JProperty("userSessionId", AppState.User.USessionId),
+                            new JProperty("platformCode", AppState.User.PlatformCode)
                         );
 
             var jsonResultAgent = Quanevel.Common.Network.HttpHelperEx.HttpPost(AppConfig.HomeworkDeletePraisedUrl, Param.ToString());
@@ -835,9 +835,9 @@ namespace TeacherAssistant.Services
             JObject Param = new JObject(
                         new JProperty("aid", aid),
                         new JProperty("score", score),
-                        new JProperty("userSessionId", App.User.USessionId),
-                        new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                        new JProperty("platformCode", App.User.PlatformCode)
+                        new JProperty("userSessionId", AppState.User.USessionId),
+                        new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                        new JProperty("platformCode", AppState.User.PlatformCode)
                     );
 
             var jsonResultAgent = Quanevel.Common.Network.HttpHelperEx.HttpPost(AppConfig.HomeworkHwScoreUrl, Param.ToString());
@@ -853,10 +853,10 @@ namespace TeacherAssistant.Services
         {
             JObject Param = new JObject(
                         new JProperty("id", id),
-                        new JProperty("userId", App.User.UserId),
-                        new JProperty("userSessionId", App.User.USessionId),
-                        new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                        new JProperty("platformCode", App.User.PlatformCode)
+                        new JProperty("userId", AppState.User.UserId),
+                        new JProperty("userSessionId", AppState.User.USessionId),
+                        new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                        new JProperty("platformCode", AppState.User.PlatformCode)
                     );
 
             var jsonResultAgent = Quanevel.Common.Network.HttpHelperEx.HttpPost(AppConfig.HomeworkDeleteNotesUrl, Param.ToString());
@@ -876,9 +876,9 @@ namespace TeacherAssistant.Services
                             new JProperty("aid", aid),
                             new JProperty("ownerId", ownerId),
                             new JProperty("hwId", hwId),
-                            new JProperty("userSessionId", App.User.USessionId),
-                            new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                            new JProperty("platformCode", App.User.PlatformCode)
+                            new JProperty("userSessionId", AppState.User.USessionId),
+                            new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                            new JProperty("platformCode", AppState.User.PlatformCode)
                         );
 
             var jsonResultAgent = Quanevel.Common.Network.HttpHelperEx.HttpPost(AppConfig.HomeworkDeleteAnswerUrl, Param.ToString());
@@ -901,10 +901,10 @@ namespace TeacherAssistant.Services
                                 new JProperty("orderBy", orderBy),
                                 new JProperty("noteType", noteType),
                                 new JProperty("noteText", noteText),
-                                new JProperty("userId", App.User.UserId),
-                                new JProperty("userSessionId", App.User.USessionId),
-                                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                                new JProperty("platformCode", App.User.PlatformCode)
+                                new JProperty("userId", AppState.User.UserId),
+                                new JProperty("userSessionId", AppState.User.USessionId),
+                                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                                new JProperty("platformCode", AppState.User.PlatformCode)
                             );
 
             var jsonResultAgent = Quanevel.Common.Network.HttpHelperEx.HttpPost(AppConfig.HomeworkInsertNotesUrl, Param.ToString());

@@ -12,7 +12,7 @@ namespace TeacherAssistant.Services
     /// <summary>
     /// Each method builds a JSON body, posts it with HttpHelperEx.HttpPost and returns the parsed
     /// result. The class keeps no fields besides Instance, so user and session values are read from
-    /// App.User on every call. App.User and App.User.PlatformData must be set, or building the body
+    /// AppState.User on every call. AppState.User and AppState.User.PlatformData must be set, or building the body
     /// throws before anything is sent.
     /// </summary>
     public class OnlineTestManager
@@ -35,14 +35,14 @@ namespace TeacherAssistant.Services
         {
             #region 获取我的题库Josn
             JObject JP1 = new JObject(
-                 new JProperty("userId", App.User.UserId),
+                 new JProperty("userId", AppState.User.UserId),
                 new JProperty("chapterId", chapterId),
                 new JProperty("dataType", dataType),
                 new JProperty("difficulty", difficulty),
                 new JProperty("quesType", quesType),
-                new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("userSessionId", App.User.USessionId)
+                new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("userSessionId", AppState.User.USessionId)
                 );
             JObject JP2 = new JObject(
                 new JProperty("currPage", pageIndex),
@@ -72,11 +72,11 @@ namespace TeacherAssistant.Services
             // This overload leaves chapterId, difficulty and quesType out of the body altogether,
             // rather than sending default values.
             JObject queryCon = new JObject(
-                new JProperty("userId", App.User.UserId),
+                new JProperty("userId", AppState.User.UserId),
                 new JProperty("dataType", dataType),
-                new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("userSessionId", App.User.USessionId)
+                new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("userSessionId", AppState.User.USessionId)
                 );
             JObject pageInfo = new JObject(
                 new JProperty("currPage", currPage),
@@ -97,12 +97,12 @@ namespace TeacherAssistant.Services
         /// <returns>成功返回 <c>true</c>，否则返回 <c>false</c>。</returns>
         public bool CancelmyQuestion(List<string> idlist, string url)
         {
-            string userId = (string)App.User.UserId;
+            string userId = (string)AppState.User.UserId;
             JObject json = new JObject(
                new JProperty("userId", userId),
-                new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("userSessionId", App.User.USessionId)
+                new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("userSessionId", AppState.User.USessionId)
                 );
             // The target url comes from the caller, so this body can be posted to any endpoint
             // that takes questionIdList. A null idlist throws in the loop, and an empty one sends
@@ -137,17 +137,17 @@ namespace TeacherAssistant.Services
             // ignoreCollect is always the string "1". areaId and orgId are sent whatever quesScope
             // is.
             JObject JP1 = new JObject(
-                new JProperty("userId", App.User.UserId),
+                new JProperty("userId", AppState.User.UserId),
                 new JProperty("chapterId", chapterId),
-                new JProperty("userSessionId", App.User.USessionId),
-                new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                new JProperty("userSessionId", AppState.User.USessionId),
+                new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                 new JProperty("quesType", quesType),
                 new JProperty("quesScope", quesScope),
                 new JProperty("difficulty", difficulty),
                 new JProperty("quesOrder", quesOrder),
-                new JProperty("areaId", App.User.AreaId),
-                new JProperty("orgId", App.User.OrgId),
+                new JProperty("areaId", AppState.User.AreaId),
+                new JProperty("orgId", AppState.User.OrgId),
                 new JProperty("ignoreCollect", "1")
                 );
             JObject JP2 = new JObject(
@@ -172,10 +172,10 @@ namespace TeacherAssistant.Services
             // number -1, while GetshareQuesList sends it as a string. No chapterId or difficulty
             // is sent.
             JObject JP1 = new JObject(
-                new JProperty("userId", App.User.UserId),
-                new JProperty("userSessionId", App.User.USessionId),
-                new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                new JProperty("userId", AppState.User.UserId),
+                new JProperty("userSessionId", AppState.User.USessionId),
+                new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                 new JProperty("quesType", -1),
                 new JProperty("quesScope", -1),
                 new JProperty("quesOrder", 2)
@@ -257,9 +257,9 @@ namespace TeacherAssistant.Services
         public Analysis GetQuesAnaly(string questionId)
         {
             JObject jobj = new JObject(
-                new JProperty("userSessionId", App.User.USessionId),
-                new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                new JProperty("userSessionId", AppState.User.USessionId),
+                new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                 new JProperty("questionId", questionId)
                 );
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.GetQuesAnaly, jobj.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
@@ -273,11 +273,11 @@ namespace TeacherAssistant.Services
             // Pages with the nested pageInfo object and reads PushedCheck items from
             // PublishedExam.
             JObject requery = new JObject(
-                 new JProperty("userId", App.User.UserId),
+                 new JProperty("userId", AppState.User.UserId),
                 new JProperty("chapterId", chapterId),
-              new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("userSessionId", App.User.USessionId)
+              new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("userSessionId", AppState.User.USessionId)
                 );
             var JsonPageInfo = new JObject(
                 new JProperty("currPage", currPage),
@@ -298,11 +298,11 @@ namespace TeacherAssistant.Services
             // chapterName is taken from tc.ObjectName here. SubmitExerciseErrInfo and the
             // paper-saving methods send tc.ChapterName instead.
             JObject JP1 = new JObject(
-                new JProperty("userId", App.User.UserId),
-                new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("userSessionId", App.User.USessionId),
-                new JProperty("userName", App.User.RealName),
+                new JProperty("userId", AppState.User.UserId),
+                new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("userSessionId", AppState.User.USessionId),
+                new JProperty("userName", AppState.User.RealName),
                 new JProperty("chapterId", tc.ChapterId),
                 new JProperty("chapterName", tc.ObjectName),
                 new JProperty("subjectId", tc.SubjectId),
@@ -314,8 +314,8 @@ namespace TeacherAssistant.Services
                 new JProperty("content", ex.Title),
                 new JProperty("analysis", ex.Analysis),
                 new JProperty("answer", ex.RightAnswer),
-                new JProperty("orgId", App.User.OrgId),
-                new JProperty("orgName", App.User.OrgName)
+                new JProperty("orgId", AppState.User.OrgId),
+                new JProperty("orgName", AppState.User.OrgName)
                 );
             // optionList is only added for option questions; otherwise the key is absent rather
             // than an empty array. isRight goes out as the string "1" or "0", not a JSON boolean,
@@ -349,10 +349,10 @@ namespace TeacherAssistant.Services
             // The question is named by questionId. Unlike AddExercise, no chapter, textbook or
             // organisation fields are sent.
             JObject JP1 = new JObject(
-               new JProperty("userId", App.User.UserId),
-                new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("userSessionId", App.User.USessionId),
+               new JProperty("userId", AppState.User.UserId),
+                new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("userSessionId", AppState.User.USessionId),
                 new JProperty("type", ex.QuestionType),
                 new JProperty("difficulty", ex.Level),
                 new JProperty("content", ex.Title),
@@ -389,13 +389,13 @@ namespace TeacherAssistant.Services
         /// <param name="questionIdList">试题Id列表</param>
         public bool BatDelExercise(List<string> questionIdList)
         {
-            string userId = App.User.UserId;
-            string ussid = App.User.USessionId;
+            string userId = AppState.User.UserId;
+            string ussid = AppState.User.USessionId;
 
             JObject requery = new JObject(
                 new JProperty("userSessionId", ussid),
-                 new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                 new JProperty("userId", userId)
                 );
             JArray arry = new JArray();
@@ -420,13 +420,13 @@ namespace TeacherAssistant.Services
         /// <param name="chapterName">章节名</param>
         public bool BatMoveExercise(List<string> questionIdList, string chapterId, string chapterName)
         {
-            string userId = App.User.UserId;
-            string ussid = App.User.USessionId;
+            string userId = AppState.User.UserId;
+            string ussid = AppState.User.USessionId;
 
             JObject JP1 = new JObject(
                  new JProperty("userSessionId", ussid),
-                 new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                 new JProperty("userId", userId),
                 new JProperty("chapterId", chapterId),
                 new JProperty("chapterName", chapterName)
@@ -453,20 +453,20 @@ namespace TeacherAssistant.Services
         /// <param name="shareType">分享范围类型-》0:本校 1:区县 2:外校</param>
         public bool ShareExercise(string questionId, string shareType)
         {
-            string userId = App.User.UserId;
-            string ussid = App.User.USessionId;
+            string userId = AppState.User.UserId;
+            string ussid = AppState.User.USessionId;
             // Builds exactly the same body as UpdateShareScope; the two methods differ only in the
             // endpoint. shareType is sent as a string.
             JObject JP1 = new JObject(
                  new JProperty("userSessionId", ussid),
-                 new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                 new JProperty("userId", userId),
                 new JProperty("questionId", questionId),
                 new JProperty("shareType", shareType),
-                new JProperty("areaId", App.User.AreaId),
-                new JProperty("orgId", App.User.OrgId),
-                new JProperty("orgName", App.User.OrgName)
+                new JProperty("areaId", AppState.User.AreaId),
+                new JProperty("orgId", AppState.User.OrgId),
+                new JProperty("orgName", AppState.User.OrgName)
                 );
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.ShareQuestion, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
             agent.PrintErrorLog();
@@ -477,19 +477,19 @@ namespace TeacherAssistant.Services
         /// </summary>
         public bool UpdateShareScope(string questionId, string shareType)
         {
-            string userId = App.User.UserId;
-            string ussid = App.User.USessionId;
+            string userId = AppState.User.UserId;
+            string ussid = AppState.User.USessionId;
             // Same body as ShareExercise, posted to UpdatesShareType.
             JObject JP1 = new JObject(
                  new JProperty("userSessionId", ussid),
-                 new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                 new JProperty("userId", userId),
                 new JProperty("questionId", questionId),
                 new JProperty("shareType", shareType),
-                new JProperty("areaId", App.User.AreaId),
-                new JProperty("orgId", App.User.OrgId),
-                new JProperty("orgName", App.User.OrgName)
+                new JProperty("areaId", AppState.User.AreaId),
+                new JProperty("orgId", AppState.User.OrgId),
+                new JProperty("orgName", AppState.User.OrgName)
                 );
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.UpdatesShareType, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
             agent.PrintErrorLog();
@@ -505,13 +505,13 @@ namespace TeacherAssistant.Services
             // here checks that questionList and questionScoreList have the same length. For ids
             // ["q1","q2"] and scores [5,10] the body carries "questionIdList":["q1","q2"] and
             // "questionScoreList":[5,10].
-            string userId = App.User.UserId;
-            string userName = App.User.RealName;
-            string ussid = App.User.USessionId;
+            string userId = AppState.User.UserId;
+            string userName = AppState.User.RealName;
+            string ussid = AppState.User.USessionId;
             JObject JP1 = new JObject(
                  new JProperty("userSessionId", ussid),
-                 new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                 new JProperty("title", pushTitle),
                 new JProperty("userId", userId),
                 new JProperty("userName", userName),
@@ -577,19 +577,19 @@ namespace TeacherAssistant.Services
         /// </summary>
         public JsonResultAgent CollectExercise(string questionId, string quesScore, string favorite)
         {
-            string userId = App.User.UserId;
-            string userName = App.User.RealName;
-            string ussid = App.User.USessionId;
+            string userId = AppState.User.UserId;
+            string userName = AppState.User.RealName;
+            string ussid = AppState.User.USessionId;
             JObject JP1 = new JObject(
                  new JProperty("userSessionId", ussid),
-                 new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                 new JProperty("userId", userId),
                 new JProperty("userName", userName),
                 new JProperty("questionId", questionId),
                 new JProperty("favorite", favorite), //0收藏 1取消收藏
-                new JProperty("orgId", App.User.OrgId),
-                new JProperty("orgName", App.User.OrgName)
+                new JProperty("orgId", AppState.User.OrgId),
+                new JProperty("orgName", AppState.User.OrgName)
                 );
             // Returns the agent itself rather than a bool, so the caller can read the reply as
             // well as success. Failures are logged first.
@@ -603,21 +603,21 @@ namespace TeacherAssistant.Services
         /// </summary>
         public JsonResultAgent CollectClassicExercise(string questionId, string quesScore, TeachingChapter tc)
         {
-            string userId = App.User.UserId;
-            string userName = App.User.RealName;
-            string ussid = App.User.USessionId;
+            string userId = AppState.User.UserId;
+            string userName = AppState.User.RealName;
+            string ussid = AppState.User.USessionId;
             // Besides the question id, the chapter, subject, period and textbook fields of tc are
             // sent with the favourite, so tc must not be null.
             JObject JP1 = new JObject(
                   new JProperty("userSessionId", ussid),
-                 new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                 new JProperty("userId", userId),
                 new JProperty("userName", userName),
                 new JProperty("questionId", questionId),
-                new JProperty("areaId", App.User.AreaId),
-                new JProperty("orgId", App.User.OrgId),
-                new JProperty("orgName", App.User.OrgName),
+                new JProperty("areaId", AppState.User.AreaId),
+                new JProperty("orgId", AppState.User.OrgId),
+                new JProperty("orgName", AppState.User.OrgName),
 
                 new JProperty("chapterId", tc.ChapterId),
                new JProperty("chapterName", tc.ObjectName),
@@ -637,11 +637,11 @@ namespace TeacherAssistant.Services
         /// </summary>
         public PushedCheck CompleteStatusAnalysis(string paperId)
         {
-            string ussid = App.User.USessionId;
+            string ussid = AppState.User.USessionId;
             JObject JP1 = new JObject(
                new JProperty("userSessionId", ussid),
-               new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+               new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                 new JProperty("paperId", paperId)
                 );
             // The reply is read with GetData and nothing is logged on failure.
@@ -656,9 +656,9 @@ namespace TeacherAssistant.Services
         public Stu_AnalizeDetail AnalyzeDatail(string memberId)
         {
             JObject JP1 = new JObject(
-                new JProperty("userSessionId", App.User.USessionId),
-                new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                new JProperty("userSessionId", AppState.User.USessionId),
+                new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                 new JProperty("memberId", memberId)
                 );
             // Only memberId and the session fields are sent, with no userId.
@@ -671,12 +671,12 @@ namespace TeacherAssistant.Services
         /// </summary>
         public bool DelExam(List<string> questionIdList)
         {
-            string ussid = App.User.USessionId;
+            string ussid = AppState.User.USessionId;
 
             JObject JP1 = new JObject(
                new JProperty("userSessionId", ussid),
-               new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode)
+               new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode)
 
 
                 );
@@ -705,9 +705,9 @@ namespace TeacherAssistant.Services
             JObject JP1 = new JObject(
                 new JProperty("paperId", paperId),
                 new JProperty("title", title),
-                 new JProperty("userSessionId", App.User.USessionId),
-                 new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode)
+                 new JProperty("userSessionId", AppState.User.USessionId),
+                 new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode)
                 );
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.UpdatePaperTitle, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
 
@@ -725,9 +725,9 @@ namespace TeacherAssistant.Services
             JObject JP1 = new JObject(
                 new JProperty("chapterId", chapterId),
                 new JProperty("childNodesFlag", childNodesFlag),
-                 new JProperty("userSessionId", App.User.USessionId),
-                 new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode)
+                 new JProperty("userSessionId", AppState.User.USessionId),
+                 new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode)
                 );
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.GetExampointByChapterId, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
             PageListAgent<QuesPoint> pageAgent = agent.GetPageData<QuesPoint>();
@@ -739,12 +739,12 @@ namespace TeacherAssistant.Services
         /// </summary>
         public JsonResultAgent IsExerciseCollected(string questionId)
         {
-            string userId = App.User.UserId;
-            string ussid = App.User.USessionId;
+            string userId = AppState.User.UserId;
+            string ussid = AppState.User.USessionId;
             JObject requery = new JObject(
                  new JProperty("userSessionId", ussid),
-                new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                 new JProperty("userId", userId),
                 new JProperty("questionId", questionId)
                 );
@@ -900,26 +900,26 @@ namespace TeacherAssistant.Services
 
             JObject JP1 = new JObject(
                 new JProperty("questionId", questionId),
-                new JProperty("userId", App.User.UserId),
+                new JProperty("userId", AppState.User.UserId),
                 new JProperty("businessType", businessType),
                 new JProperty("errorTypeId", errorTypeId),
                 new JProperty("content", errDescription),
-                new JProperty("account", App.User.UserName),
-                new JProperty("realName", App.User.RealName),
-                new JProperty("platformCode", App.User.PlatformCode),
+                new JProperty("account", AppState.User.UserName),
+                new JProperty("realName", AppState.User.RealName),
+                new JProperty("platformCode", AppState.User.PlatformCode),
                 new JProperty("chapterId", tc.ChapterId),
                 new JProperty("chapterName", tc.ChapterName),
                 new JProperty("subjectId", tc.SubjectId),
                 new JProperty("subjectName", tc.SubjectName),
                 new JProperty("textbookId", tc.TextbookId),
                 new JProperty("textbookName", tc.TextbookName),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("userSessionId", App.User.USessionId)
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("userSessionId", AppState.User.USessionId)
                 );
 
             #endregion
             // Success is read through CheckIsSucceed and nothing is logged here. "account" is
-            // App.User.UserName, while "realName" is App.User.RealName.
+            // AppState.User.UserName, while "realName" is AppState.User.RealName.
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.SaveQuestionErrorRec, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
             return agent.CheckIsSucceed;
         }
@@ -937,11 +937,11 @@ namespace TeacherAssistant.Services
             #region 获取试卷Josn
             // chapterId and paging are always sent; only the publish-status filter is optional.
             JObject JP1 = new JObject(
-                   new JProperty("userId", App.User.UserId),
+                   new JProperty("userId", AppState.User.UserId),
                 new JProperty("chapterId", chapterId),
-                new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("userSessionId", App.User.USessionId)
+                new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("userSessionId", AppState.User.USessionId)
                 );
             var JsonPageInfo = new JObject(
                 new JProperty("currPage", currPage),
@@ -972,17 +972,17 @@ namespace TeacherAssistant.Services
             JObject JP1 = new JObject(
                  new JProperty("questionIdType", questionIdType),
                 new JProperty("title", title),
-                new JProperty("userId", App.User.UserId),
-                new JProperty("userName", App.User.RealName),
-                new JProperty("platformCode", App.User.PlatformCode),
+                new JProperty("userId", AppState.User.UserId),
+                new JProperty("userName", AppState.User.RealName),
+                new JProperty("platformCode", AppState.User.PlatformCode),
                 new JProperty("chapterId", tc.ChapterId),
                new JProperty("chapterName", tc.ChapterName),
                 new JProperty("subjectId", tc.SubjectId),
                 new JProperty("subjectName", tc.SubjectName),
                 new JProperty("textbookId", tc.TextbookId),
                 new JProperty("textbookName", tc.TextbookName),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("userSessionId", App.User.USessionId)
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("userSessionId", AppState.User.USessionId)
                 );
             // The id and score lists go out in list order with no length check. A null list
             // throws, and an empty one sends [].
@@ -1011,13 +1011,13 @@ namespace TeacherAssistant.Services
         /// </summary>
         public bool PublishExamPaperInList(string paperId, List<Class> classList)
         {
-            string ussid = App.User.USessionId;
+            string ussid = AppState.User.USessionId;
             // The paper is named by paperId alone; no questions or scores are sent, only the class
             // list.
             JObject JP1 = new JObject(
                  new JProperty("userSessionId", ussid),
-                 new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                 new JProperty("paperId", paperId)
                 );
             JArray arryClass = new JArray();
@@ -1059,20 +1059,20 @@ namespace TeacherAssistant.Services
         {
             // The fields below go as form values next to the uploaded file.
             NameValueCollection nameValueCollection = new NameValueCollection();
-            nameValueCollection.Add("userId", App.User.UserId);
-            nameValueCollection.Add("userName", App.User.RealName);
-            nameValueCollection.Add("orgId", App.User.OrgId);
-            nameValueCollection.Add("orgName", App.User.OrgName);
-            nameValueCollection.Add("areaId", App.User.AreaId);
+            nameValueCollection.Add("userId", AppState.User.UserId);
+            nameValueCollection.Add("userName", AppState.User.RealName);
+            nameValueCollection.Add("orgId", AppState.User.OrgId);
+            nameValueCollection.Add("orgName", AppState.User.OrgName);
+            nameValueCollection.Add("areaId", AppState.User.AreaId);
             nameValueCollection.Add("chapterId", tc.ChapterId);
             nameValueCollection.Add("chapterName", tc.ObjectName);
             nameValueCollection.Add("subjectId", tc.SubjectId);
             nameValueCollection.Add("subjectName", tc.SubjectName);
             nameValueCollection.Add("textbookId", tc.TextbookId);
             nameValueCollection.Add("textbookName", tc.TextbookName);
-            nameValueCollection.Add("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode);
-            nameValueCollection.Add("userSessionId", App.User.USessionId);
-            nameValueCollection.Add("platformCode", App.User.PlatformCode);
+            nameValueCollection.Add("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode);
+            nameValueCollection.Add("userSessionId", AppState.User.USessionId);
+            nameValueCollection.Add("platformCode", AppState.User.PlatformCode);
 
             // The file is sent under the field name "docFile", and progressAction is handed
             // straight to HttpUploadFile. The raw response string is returned unparsed, so the
@@ -1086,13 +1086,13 @@ namespace TeacherAssistant.Services
         /// </summary>
         public PageListAgent<PushedCheck> QueryHistoryPush(string paperId, int pageIndex, int pageSize)
         {
-            string ussid = App.User.USessionId;
+            string ussid = AppState.User.USessionId;
             // paperId names the paper whose earlier pushes are listed. Paging uses the same nested
             // pageInfo object as the other lists.
             JObject JP1 = new JObject(
                  new JProperty("userSessionId", ussid),
-                new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                 new JProperty("paperId", paperId)
                );
             JObject JP2 = new JObject(
@@ -1114,14 +1114,14 @@ namespace TeacherAssistant.Services
         /// <param name="chapterName">章节名</param>
         public bool BatMoveExamPaper(List<string> paperIdList, string chapterId, string chapterName)
         {
-            string ussid = App.User.USessionId;
+            string ussid = AppState.User.USessionId;
 
             // No userId is sent; the papers are named by id, with session and platform fields
             // only.
             JObject JP1 = new JObject(
                  new JProperty("userSessionId", ussid),
-                 new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                  new JProperty("chapterId", chapterId),
                 new JProperty("chapterName", chapterName)
                 );
@@ -1146,11 +1146,11 @@ namespace TeacherAssistant.Services
         /// </summary>
         public PushedCheck EditExamPaper(string paperId)
         {
-            string ussid = App.User.USessionId;
+            string ussid = AppState.User.USessionId;
             JObject JP1 = new JObject(
                new JProperty("userSessionId", ussid),
-               new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+               new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                 new JProperty("paperId", paperId)
                 );
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.AnalyzeView, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
@@ -1169,9 +1169,9 @@ namespace TeacherAssistant.Services
                 new JProperty("paperId", paperId),
                  new JProperty("questionIdType", questionIdType),
                 new JProperty("title", title),
-                new JProperty("userId", App.User.UserId),
-                new JProperty("userName", App.User.RealName),
-                new JProperty("platformCode", App.User.PlatformCode),
+                new JProperty("userId", AppState.User.UserId),
+                new JProperty("userName", AppState.User.RealName),
+                new JProperty("platformCode", AppState.User.PlatformCode),
                 new JProperty("chapterId", tc.ChapterId),
                new JProperty("chapterName", tc.ChapterName),
                 new JProperty("subjectId", tc.SubjectId),
@@ -1179,8 +1179,8 @@ namespace TeacherAssistant.Services
                 new JProperty("textbookId", tc.TextbookId),
                 new JProperty("textbookName", tc.TextbookName),
                 new JProperty("periodId", tc.PeriodId),
-                 new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("userSessionId", App.User.USessionId)
+                 new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("userSessionId", AppState.User.USessionId)
                 );
             JArray arry = new JArray();
             foreach (string id in questionList)
@@ -1211,16 +1211,16 @@ namespace TeacherAssistant.Services
         {
             // Builds the same fields as SaveExamPaperInUpdate plus "classList", so the edited
             // paper content and the classes it goes to travel in one request.
-            string ussid = App.User.USessionId;
+            string ussid = AppState.User.USessionId;
             JObject JP1 = new JObject(
                  new JProperty("userSessionId", ussid),
-                 new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
                 new JProperty("paperId", paperId),
                  new JProperty("questionIdType", questionIdType),
                 new JProperty("title", title),
-                new JProperty("userId", App.User.UserId),
-                new JProperty("userName", App.User.RealName),
+                new JProperty("userId", AppState.User.UserId),
+                new JProperty("userName", AppState.User.RealName),
                 new JProperty("chapterId", tc.ChapterId),
                new JProperty("chapterName", tc.ChapterName),
                 new JProperty("subjectId", tc.SubjectId),

@@ -138,14 +138,14 @@ namespace TeacherAssistant.Services
                  new JProperty("currPage", pageIndex),
                  new JProperty("pageSize", pageSzie)
                  )),
-                 new JProperty("userSessionId", App.User.USessionId),
-                 new JProperty("userId", App.User.UserId),
+                 new JProperty("userSessionId", AppState.User.USessionId),
+                 new JProperty("userId", AppState.User.UserId),
                  new JProperty("from", resFormat ?? "0"),
                  new JProperty("type", "0"),
                  new JProperty("title", queryString),//根据标题查询
                  new JProperty("order", "3"), //按更新时间排序
-                 new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                 new JProperty("platformCode", App.User.PlatformCode)
+                 new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode)
                  );
 
             // Chapter and course filters are left out of the request when null or empty, rather
@@ -176,13 +176,13 @@ namespace TeacherAssistant.Services
         public PageListAgent<ResFile> GetMyPushResource(string type, string chapterId, string resId)
         {
             JObject submitObject = new JObject(
-                 new JProperty("userSessionId", App.User.USessionId),
-                 new JProperty("userId", App.User.UserId),
+                 new JProperty("userSessionId", AppState.User.USessionId),
+                 new JProperty("userId", AppState.User.UserId),
                  new JProperty("type", type),
                  new JProperty("chapterId", chapterId),
                  new JProperty("resId", resId),
-                 new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                 new JProperty("platformCode", App.User.PlatformCode)
+                 new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode)
                  );
 
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.QueryMyPushResourceListUrl, submitObject.ToString());
@@ -203,9 +203,9 @@ namespace TeacherAssistant.Services
                 new JProperty("chapterId", chapterId),
                 new JProperty("orderBy", "modifyTime")//按更新时间排序
                 )),
-                new JProperty("platformCode", App.User.PlatformCode),//平台编号
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),//登录平台编号
-                new JProperty("userSessionId", App.User.USessionId)//第一次登录sessionId
+                new JProperty("platformCode", AppState.User.PlatformCode),//平台编号
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),//登录平台编号
+                new JProperty("userSessionId", AppState.User.USessionId)//第一次登录sessionId
                 );
             string url = null;
             // The body is the same for both lists; only the endpoint changes. True selects the
@@ -244,16 +244,16 @@ namespace TeacherAssistant.Services
                 new JProperty("currPage", pageIndex),
                 new JProperty("pageSize", pageSzie)
                 )),
-                new JProperty("userSessionId", App.User.USessionId),
-                new JProperty("userId", App.User.UserId),
+                new JProperty("userSessionId", AppState.User.USessionId),
+                new JProperty("userId", AppState.User.UserId),
                 new JProperty("from", resFormat),
                 new JProperty("shareType", shareType),
                 new JProperty("type", "1"),
                 new JProperty("ignoreCollect", "1"),//查询结果中忽略已被收藏
                 new JProperty("order", order),
                 new JProperty("title", queryString), //根据关键字查询资源
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("platformCode", App.User.PlatformCode)
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("platformCode", AppState.User.PlatformCode)
                 );
 
             if (!string.IsNullOrEmpty(chapterId)) submitObject.Add(new JProperty("chapterId", chapterId));
@@ -263,11 +263,11 @@ namespace TeacherAssistant.Services
             // id. Any other share type sends neither id.
             if (shareType == "1" || shareType == "7" || shareType == "8")
             {
-                submitObject.Add(new JProperty("orgId", App.User.OrgId)); //根据组织机构Id进行查询
+                submitObject.Add(new JProperty("orgId", AppState.User.OrgId)); //根据组织机构Id进行查询
             }
             else if (shareType == "2")
             {
-                submitObject.Add(new JProperty("areaId", App.User.AreaId)); //根据行政区划Id进行查询
+                submitObject.Add(new JProperty("areaId", AppState.User.AreaId)); //根据行政区划Id进行查询
             }
 
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.QueryMyResourceListUrl, submitObject.ToString());
@@ -284,9 +284,9 @@ namespace TeacherAssistant.Services
         {
             JObject submitObject = new JObject(
                 new JProperty("courseId", courseId),//根据原始资源的courseId查询fid
-                new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("userSessionId", App.User.USessionId)//第一次登录sessionId
+                new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("userSessionId", AppState.User.USessionId)//第一次登录sessionId
                 );
 
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.QueryfIdByCourseId, submitObject.ToString());
@@ -307,16 +307,16 @@ namespace TeacherAssistant.Services
         public PageListAgent<ResFile> GetMyCollectOrShareResource(string url, string userId, string sessonId, int currPage, int pageSize)
         {
             // The URL passed in decides whether collected or shared resources come back. The
-            // session id comes from the argument, and the user id from App.User.
+            // session id comes from the argument, and the user id from AppState.User.
             JObject submitObject = new JObject(
           new JProperty("pageInfo", new JObject(
           new JProperty("currPage", currPage),
           new JProperty("pageSize", pageSize)
           )),
           new JProperty("userSessionId", sessonId),
-          new JProperty("userId", App.User.UserId),
-          new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-          new JProperty("platformCode", App.User.PlatformCode)
+          new JProperty("userId", AppState.User.UserId),
+          new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+          new JProperty("platformCode", AppState.User.PlatformCode)
           );
 
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(url, submitObject.ToString());
@@ -337,10 +337,10 @@ namespace TeacherAssistant.Services
             // differs.
             JObject submitObject = new JObject(
                 new JProperty("userSessionId", sessonId),
-                new JProperty("userId", App.User.UserId),
+                new JProperty("userId", AppState.User.UserId),
                 new JProperty("courseId", courseId),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("platformCode", App.User.PlatformCode)
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("platformCode", AppState.User.PlatformCode)
             );
 
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(url, submitObject.ToString());
@@ -357,10 +357,10 @@ namespace TeacherAssistant.Services
         {
             JObject submitObject = new JObject(
                 new JProperty("userSessionId", sessonId),
-                new JProperty("userId", App.User.UserId),
+                new JProperty("userId", AppState.User.UserId),
                 new JProperty("courseId", courseId),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("platformCode", App.User.PlatformCode)
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("platformCode", AppState.User.PlatformCode)
             );
 
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(url, submitObject.ToString());
@@ -380,11 +380,11 @@ namespace TeacherAssistant.Services
             // differs. Both the course id and the share id are sent.
             JObject submitObject = new JObject(
                 new JProperty("userSessionId", sessonId),
-                new JProperty("userId", App.User.UserId),
+                new JProperty("userId", AppState.User.UserId),
                 new JProperty("courseId", courseId),
                 new JProperty("shareId", shareId),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("platformCode", App.User.PlatformCode)
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("platformCode", AppState.User.PlatformCode)
             );
 
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(url, submitObject.ToString());
@@ -402,11 +402,11 @@ namespace TeacherAssistant.Services
         {
             JObject submitObject = new JObject(
                 new JProperty("userSessionId", sessonId),
-                new JProperty("userId", App.User.UserId),
+                new JProperty("userId", AppState.User.UserId),
                 new JProperty("courseId", courseId),
                 new JProperty("shareId", shareId),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("platformCode", App.User.PlatformCode)
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("platformCode", AppState.User.PlatformCode)
             );
 
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(url, submitObject.ToString());
@@ -444,10 +444,10 @@ namespace TeacherAssistant.Services
                 new JProperty("orderBy", order))),
                 new JProperty("ignoreCollect", "1"),//查询结果中忽略已被收藏
                 new JProperty("isLocal", "1"),
-                new JProperty("userSessionId", App.User.USessionId),//第一次登录sessionId
-                new JProperty("userId", App.User.UserId),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("platformCode", App.User.PlatformCode)
+                new JProperty("userSessionId", AppState.User.USessionId),//第一次登录sessionId
+                new JProperty("userId", AppState.User.UserId),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("platformCode", AppState.User.PlatformCode)
                 );
 
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.QuerySHMyResourceListUrl, submitObject.ToString());
@@ -461,14 +461,14 @@ namespace TeacherAssistant.Services
         /// <returns>课程包信息</returns>
         public ClassicCourse GetClassicCoursePackage(string chapterId)
         {
-            // The login platform code here comes from App.User.LoginPlatformCode, while most
+            // The login platform code here comes from AppState.User.LoginPlatformCode, while most
             // requests in this class take it from PlatformData.LoginPlantFormCode.
             JObject submitObject = new JObject(
                 new JProperty("chapterId", chapterId),
-                new JProperty("userId", App.User.UserId),
-                new JProperty("userSessionId", App.User.USessionId),
-                new JProperty("loginPlatformCode", App.User.LoginPlatformCode),
-                new JProperty("platformCode", App.User.PlatformCode)
+                new JProperty("userId", AppState.User.UserId),
+                new JProperty("userSessionId", AppState.User.USessionId),
+                new JProperty("loginPlatformCode", AppState.User.LoginPlatformCode),
+                new JProperty("platformCode", AppState.User.PlatformCode)
                 );
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.QueryClassicPackageListListUrl, submitObject.ToString());
             return jsonResult.GetData<ClassicCourse>();
@@ -481,14 +481,14 @@ namespace TeacherAssistant.Services
         /// <returns></returns>
         public bool CheckHaveCoursePackage(string chapterId)
         {
-            // The login platform code is taken from App.User.LoginPlatformCode, as in
+            // The login platform code is taken from AppState.User.LoginPlatformCode, as in
             // GetClassicCoursePackage.
             JObject submitObject = new JObject(
                new JProperty("chapterId", chapterId),
-               new JProperty("userId", App.User.UserId),
-               new JProperty("userSessionId", App.User.USessionId),
-               new JProperty("loginPlatformCode", App.User.LoginPlatformCode),
-               new JProperty("platformCode", App.User.PlatformCode)
+               new JProperty("userId", AppState.User.UserId),
+               new JProperty("userSessionId", AppState.User.USessionId),
+               new JProperty("loginPlatformCode", AppState.User.LoginPlatformCode),
+               new JProperty("platformCode", AppState.User.PlatformCode)
                );
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.CheckHaveCoursePackageUrl, submitObject.ToString());
             string isExist = jsonResult.GetData<string>();
@@ -531,10 +531,10 @@ namespace TeacherAssistant.Services
                 new JProperty("isCollect", "2,3,5"),
                 new JProperty("orderBy", order))),
                 new JProperty("ignoreCollect", "1"),//查询结果中忽略已被收藏
-                new JProperty("userSessionId", App.User.USessionId),//第一次登录sessionId
-                new JProperty("userId", App.User.UserId),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("platformCode", App.User.PlatformCode)
+                new JProperty("userSessionId", AppState.User.USessionId),//第一次登录sessionId
+                new JProperty("userId", AppState.User.UserId),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("platformCode", AppState.User.PlatformCode)
                 );
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.QueryEduCloudResListUrl, submitObject.ToString());
             return jsonResult.GetPageData<ClassicFile>();
@@ -551,7 +551,7 @@ namespace TeacherAssistant.Services
             // No session or platform fields are sent, and collectionType is always "2".
             JObject submitObject = new JObject(
                 new JProperty("collectionType", "2"),
-                new JProperty("userId", App.User.UserId),
+                new JProperty("userId", AppState.User.UserId),
                 new JProperty("productCode", productCode),
                 new JProperty("resId", resId)
                 );
@@ -570,9 +570,9 @@ namespace TeacherAssistant.Services
         {
             // Keyed by resId. Only the thumbnail URL is changed on the server.
             JObject submitObject = new JObject(
-                new JProperty("userSessionId", App.User.USessionId),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("platformCode", App.User.PlatformCode),
+                new JProperty("userSessionId", AppState.User.USessionId),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("platformCode", AppState.User.PlatformCode),
                 new JProperty("resId", resId),
                 new JProperty("thumbnailUrl", thumbnailUrl)
             );
@@ -590,13 +590,13 @@ namespace TeacherAssistant.Services
         public ResFile UploadResource(ResFile res, ITeachingChapter chapter)
         {
             JObject submitObject = new JObject(
-                 new JProperty("userSessionId", App.User.USessionId),
-                 new JProperty("userId", App.User.UserId),
+                 new JProperty("userSessionId", AppState.User.USessionId),
+                 new JProperty("userId", AppState.User.UserId),
                  new JProperty("title", res.Title),
                  new JProperty("intro", res.Intro),
                  new JProperty("fileSize", res.FileSize),
                  new JProperty("fileLength", res.FileLength),
-                 new JProperty("userName", App.User.RealName),
+                 new JProperty("userName", AppState.User.RealName),
                  new JProperty("fId", res.Fid),
                  new JProperty("courseChapterId", chapter.ChapterId),
                  new JProperty("courseChapterName", chapter.ObjectName),
@@ -608,12 +608,12 @@ namespace TeacherAssistant.Services
                  new JProperty("thumbnailUrl", res.ThumbnailUrl),
                  new JProperty("classfiitonTypeId", res.ClassfiitonId),
                  new JProperty("md5", res.Md5),
-                 new JProperty("areaId", App.User.AreaId), //经典资源传参数行政区划ID
-                 new JProperty("orgName", App.User.OrgName),//经典资源传参数组织机构名称
-                 new JProperty("account", App.User.UserName),//S派资源账号必传 手机号 邮箱
-                 new JProperty("orgId", App.User.OrgId), //经典资源传参数组织机构Id
-                 new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                 new JProperty("platformCode", App.User.PlatformCode)
+                 new JProperty("areaId", AppState.User.AreaId), //经典资源传参数行政区划ID
+                 new JProperty("orgName", AppState.User.OrgName),//经典资源传参数组织机构名称
+                 new JProperty("account", AppState.User.UserName),//S派资源账号必传 手机号 邮箱
+                 new JProperty("orgId", AppState.User.OrgId), //经典资源传参数组织机构Id
+                 new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode)
               );
             //若采用组织资源上传， 则需要修改appconfig中的uploadpath
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.UploadResourceUrl, submitObject.ToString());
@@ -630,13 +630,13 @@ namespace TeacherAssistant.Services
         public ResFile UploadJiBeiResource(ResFile res, ITeachingChapter chapter)
         {
             JObject submitObject = new JObject(
-                 new JProperty("userSessionId", App.User.USessionId),
-                 new JProperty("userId", App.User.UserId),
+                 new JProperty("userSessionId", AppState.User.USessionId),
+                 new JProperty("userId", AppState.User.UserId),
                  new JProperty("title", res.Title),
                  new JProperty("intro", res.Intro),
                  new JProperty("fileSize", res.FileSize),
                  new JProperty("fileLength", res.FileLength),
-                 new JProperty("userName", App.User.RealName),
+                 new JProperty("userName", AppState.User.RealName),
                  new JProperty("fId", res.Fid),
                  new JProperty("courseChapterId", chapter.ChapterId),
                  new JProperty("courseChapterName", chapter.ObjectName),
@@ -648,11 +648,11 @@ namespace TeacherAssistant.Services
                  new JProperty("thumbnailUrl", res.ThumbnailUrl),
                  new JProperty("classfiitonTypeId", res.ClassfiitonId),
                  new JProperty("md5", res.Md5),
-                 new JProperty("areaId", App.User.AreaId), //经典资源传参数行政区划ID
-                 new JProperty("orgName", App.User.OrgName),//经典资源传参数组织机构名称
-                 new JProperty("orgId", App.User.OrgId), //经典资源传参数组织机构Id
-                 new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                 new JProperty("platformCode", App.User.PlatformCode)
+                 new JProperty("areaId", AppState.User.AreaId), //经典资源传参数行政区划ID
+                 new JProperty("orgName", AppState.User.OrgName),//经典资源传参数组织机构名称
+                 new JProperty("orgId", AppState.User.OrgId), //经典资源传参数组织机构Id
+                 new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode)
               );
             //若采用组织资源上传， 则需要修改appconfig中的uploadpath
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.UploadJiBeiResourceUrl, submitObject.ToString());
@@ -728,7 +728,7 @@ namespace TeacherAssistant.Services
             JObject submitObject = new JObject(
                 new JProperty("params", new JObject(
                  new JProperty("activityId", activityId),
-                 new JProperty("personid", App.User.UserId),
+                 new JProperty("personid", AppState.User.UserId),
                  new JProperty("resId", resId)))
               );
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(CustomConfiguration.CancelCansaiUrl, submitObject.ToString());
@@ -754,13 +754,13 @@ namespace TeacherAssistant.Services
             // The course id identifies the existing resource. The returned model is whatever the
             // server sends back, with no fields copied from res, unlike UploadResource.
             JObject submitObject = new JObject(
-                 new JProperty("userSessionId", App.User.USessionId),
-                 new JProperty("userId", App.User.UserId),
+                 new JProperty("userSessionId", AppState.User.USessionId),
+                 new JProperty("userId", AppState.User.UserId),
                  new JProperty("title", res.Title),
                  new JProperty("intro", res.Intro),
                  new JProperty("fileSize", res.FileSize),
                  new JProperty("fileLength", res.FileLength),
-                 new JProperty("userName", App.User.RealName),//操作人姓名
+                 new JProperty("userName", AppState.User.RealName),//操作人姓名
                  new JProperty("fId", res.Fid),
                  new JProperty("courseId", res.CourseId),
                  new JProperty("courseChapterId", chapter.ChapterId),
@@ -769,8 +769,8 @@ namespace TeacherAssistant.Services
                  new JProperty("thumbnailUrl", res.ThumbnailUrl),//资源缩略图
                  new JProperty("classfiitonTypeId", res.ClassfiitonId),
                  new JProperty("md5", res.Md5),
-                 new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                 new JProperty("platformCode", App.User.PlatformCode)
+                 new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode)
               );
 
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.EditResourceUrl, submitObject.ToString());
@@ -785,10 +785,10 @@ namespace TeacherAssistant.Services
         public bool DeleteResource(List<string> resIdList)
         {
             JObject submitObject = new JObject(
-                new JProperty("userId", App.User.UserId),
-                new JProperty("userSessionId", App.User.USessionId),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("platformCode", App.User.PlatformCode)
+                new JProperty("userId", AppState.User.UserId),
+                new JProperty("userSessionId", AppState.User.USessionId),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("platformCode", AppState.User.PlatformCode)
              );
             // Each id is wrapped as {"courseId": id} inside "list". An empty list still sends a
             // request, with an empty array. A null list throws in the foreach before any request
@@ -810,10 +810,10 @@ namespace TeacherAssistant.Services
         public bool MoveResource(List<string> resIdList, string chapterId)
         {
             JObject submitObject = new JObject(
-                new JProperty("userSessionId", App.User.USessionId),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("userId", App.User.UserId),
+                new JProperty("userSessionId", AppState.User.USessionId),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("userId", AppState.User.UserId),
                 new JProperty("chapterId", chapterId)
              );
 
@@ -846,14 +846,14 @@ namespace TeacherAssistant.Services
             JObject submitObject = new JObject(
                  new JProperty("courseId", id),
                  new JProperty("resType", shareType),
-                 new JProperty("areaId", App.User.AreaId),
-                 new JProperty("orgName", App.User.OrgName),
-                 new JProperty("orgId", App.User.OrgId),
-                 new JProperty("userId", App.User.UserId),
-                 new JProperty("account", App.User.UserName),
-                 new JProperty("userSessionId", App.User.USessionId),
-                 new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                 new JProperty("platformCode", App.User.PlatformCode)
+                 new JProperty("areaId", AppState.User.AreaId),
+                 new JProperty("orgName", AppState.User.OrgName),
+                 new JProperty("orgId", AppState.User.OrgId),
+                 new JProperty("userId", AppState.User.UserId),
+                 new JProperty("account", AppState.User.UserName),
+                 new JProperty("userSessionId", AppState.User.USessionId),
+                 new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode)
               );
 
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.ShareResourceUrl, submitObject.ToString());
@@ -872,12 +872,12 @@ namespace TeacherAssistant.Services
             JObject submitObject = new JObject(
                 new JProperty("shareId", id),
                 new JProperty("resType", shareType),
-                new JProperty("areaId", App.User.AreaId),
-                new JProperty("orgName", App.User.OrgName),
-                new JProperty("orgId", App.User.OrgId),
-                new JProperty("userSessionId", App.User.USessionId),
-                new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                new JProperty("platformCode", App.User.PlatformCode)
+                new JProperty("areaId", AppState.User.AreaId),
+                new JProperty("orgName", AppState.User.OrgName),
+                new JProperty("orgId", AppState.User.OrgId),
+                new JProperty("userSessionId", AppState.User.USessionId),
+                new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                new JProperty("platformCode", AppState.User.PlatformCode)
               );
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.UpdateResourceShareTypeUrl, submitObject.ToString());
             return jsonResult.CheckIsSucceed;
@@ -895,15 +895,15 @@ namespace TeacherAssistant.Services
         public string CollectResource(string courseId, string chapterId, string shareId, string collectionScore, string userName)
         {
             JObject submitObject = new JObject(
-                 new JProperty("userSessionId", App.User.USessionId),
-                 new JProperty("userId", App.User.UserId),
+                 new JProperty("userSessionId", AppState.User.USessionId),
+                 new JProperty("userId", AppState.User.UserId),
                  new JProperty("userName", userName), //收藏的资源创建者
                  new JProperty("courseId", courseId),
                  new JProperty("chapterId", chapterId),
                  new JProperty("id", shareId),
                  new JProperty("type", "1"),
-                 new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                 new JProperty("platformCode", App.User.PlatformCode));
+                 new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode));
 
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.CollectResourceUrl, submitObject.ToString());
             dynamic res = Newtonsoft.Json.Linq.JObject.Parse(jsonResult.JsonString);
@@ -931,16 +931,16 @@ namespace TeacherAssistant.Services
         public string CollectionResDown(string chapterId, string chapterName, string shareId, string userName, string cType)
         {
             JObject submitObject = new JObject(
-                 new JProperty("userSessionId", App.User.USessionId),
-                 new JProperty("userId", App.User.UserId),
+                 new JProperty("userSessionId", AppState.User.USessionId),
+                 new JProperty("userId", AppState.User.UserId),
                  new JProperty("userName", userName), //收藏的资源创建者
                  new JProperty("chapterId", chapterId),
                  new JProperty("chapterName", chapterName),
                  new JProperty("id", shareId),
                  new JProperty("type", cType),
                  new JProperty("isLocal", "1"), //忽略已被收藏但仍需下载的
-                 new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                 new JProperty("platformCode", App.User.PlatformCode));
+                 new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode));
 
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.CollectionResDownUrl, submitObject.ToString());
             dynamic res = Newtonsoft.Json.Linq.JObject.Parse(jsonResult.JsonString);
@@ -983,9 +983,9 @@ namespace TeacherAssistant.Services
         public string CollectClassicResource(string resId, string chapterId, string chapterName, string collectionScore, string createUserName, string productCode, string type)
         {
             JObject submitObject = new JObject(
-                 new JProperty("userSessionId", App.User.USessionId),
-                 new JProperty("userId", App.User.UserId),
-                 new JProperty("userName", App.User.RealName),
+                 new JProperty("userSessionId", AppState.User.USessionId),
+                 new JProperty("userId", AppState.User.UserId),
+                 new JProperty("userName", AppState.User.RealName),
                  new JProperty("productCode", productCode),
                  new JProperty("createUserName", createUserName),
                  new JProperty("chapterId", chapterId),
@@ -994,8 +994,8 @@ namespace TeacherAssistant.Services
                  new JProperty("type", type),
                  new JProperty("isLocal", "1"), //忽略已被收藏但仍需下载的
 
-                 new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                 new JProperty("platformCode", App.User.PlatformCode));
+                 new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode));
 
             // Posts to the same endpoint as CollectResource. The requests differ by their fields:
             // here productCode, createUserName, chapterName and isLocal, plus the caller's type
@@ -1067,9 +1067,9 @@ namespace TeacherAssistant.Services
         {
 
             JObject submitObject = new JObject(
-                 new JProperty("userSessionId", App.User.USessionId),
-                 new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                 new JProperty("platformCode", App.User.PlatformCode),
+                 new JProperty("userSessionId", AppState.User.USessionId),
+                 new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode),
                  new JProperty("resId", resId)
               );
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.AddResourceViewCountUrl, submitObject.ToString());
@@ -1081,9 +1081,9 @@ namespace TeacherAssistant.Services
 
             // Keyed by fid, not by resource id as in AddResourceViewCount.
             JObject submitObject = new JObject(
-                 new JProperty("userSessionId", App.User.USessionId),
-                 new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                 new JProperty("platformCode", App.User.PlatformCode),
+                 new JProperty("userSessionId", AppState.User.USessionId),
+                 new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode),
                  new JProperty("fid", fId)
               );
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.AddResourceReferenceCountUrl, submitObject.ToString());
@@ -1102,9 +1102,9 @@ namespace TeacherAssistant.Services
             JObject submitObject = new JObject(
                  new JProperty("resId", resId),
                  new JProperty("name", newTitle),
-                 new JProperty("userSessionId", App.User.USessionId),
-                 new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
-                 new JProperty("platformCode", App.User.PlatformCode)
+                 new JProperty("userSessionId", AppState.User.USessionId),
+                 new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode),
+                 new JProperty("platformCode", AppState.User.PlatformCode)
               );
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.UpdateResourceTitleUrl, submitObject.ToString());
             return jsonResult.CheckIsSucceed;
@@ -1119,7 +1119,7 @@ namespace TeacherAssistant.Services
         /// <returns></returns>
         private List<ResType> QueryResourceType(string uSessionId, string platformCode, string LoginPlatformCode)
         {
-            // The session and platform codes come from the arguments, not App.User.
+            // The session and platform codes come from the arguments, not AppState.User.
             JObject submitObject = new JObject(
                  new JProperty("userSessionId", uSessionId),
                  new JProperty("loginPlatformCode", LoginPlatformCode),
@@ -1135,7 +1135,7 @@ namespace TeacherAssistant.Services
 
         public bool UpdateResourceType(string uSessionId, string resId, string classfiitonId, string LoginPlatformCode, string platformCode)
         {
-            // Every value is passed in explicitly instead of read from App.User. The type is sent
+            // Every value is passed in explicitly instead of read from AppState.User. The type is sent
             // as "classfiitonId", while upload and edit send it as "classfiitonTypeId".
             JObject submitObject = new JObject(
                  new JProperty("userSessionId", uSessionId),
