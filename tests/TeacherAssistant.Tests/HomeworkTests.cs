@@ -1,10 +1,6 @@
 using System;
-using System.IO;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using Newtonsoft.Json.Linq;
-using Quanevel.Common.Network;
 using TeacherAssistant.Models;
 using TeacherAssistant.Models.Homework;
 using TeacherAssistant.Services;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
-using System.Net;
 using Newtonsoft.Json.Linq;
 using Quanevel.Common.Network;
 using TeacherAssistant.Core;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Quanevel.Common.Authorization;
@@ -29,8 +28,7 @@ namespace TeacherAssistant.Tests
 
             public Platform()
             {
-                string data = Path.Combine(Path.GetDirectoryName(typeof(PlatformHost).Assembly.Location), "data", "platform.json");
-                Store = PlatformStore.Load(data);
+                Store = StandIn.Store();
                 host = new PlatformHost(Store, new Uri(AppConfig.LoginUrl).Port);
                 host.Start();
             }
