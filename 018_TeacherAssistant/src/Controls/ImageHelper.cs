@@ -67,14 +67,7 @@ namespace TeacherAssistant
         /// </summary>
         public static BitmapImage PathToBitmapImageUri(this string filePath)
         {
-            BitmapImage image = new BitmapImage();
-            image.BeginInit();
-            image.UriSource = new Uri(filePath, UriKind.RelativeOrAbsolute);
-            image.CacheOption = BitmapCacheOption.OnLoad;
-            image.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
-            image.EndInit();
-            image.Freeze();
-            return image;
+            return Quanevel.Common.Utility.ImageHelper.PathToBitmapImage(filePath);
         }
     }
 }
