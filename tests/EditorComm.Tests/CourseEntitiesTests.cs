@@ -15,6 +15,7 @@ namespace EditorComm.Tests
     {
         static CourseEntitiesTests()
         {
+            MonoConfig.KeepClientConfiguration();
             // Mono's System.Data.Entity lacks the EDM schema resources that .NET Framework's holds; EF6 carries the same files.
             AppDomain.CurrentDomain.ResourceResolve += (s, e) =>
                 e.Name.StartsWith("System.Data.Resources.") ? System.Reflection.Assembly.Load("EntityFramework") : null;

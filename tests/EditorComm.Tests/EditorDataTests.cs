@@ -15,6 +15,11 @@ namespace EditorComm.Tests
     /// </summary>
     public class EditorDataTests
     {
+        static EditorDataTests()
+        {
+            MonoConfig.KeepClientConfiguration();
+        }
+
         private static EditorHost StartServer()
         {
             var data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "editor.json");
