@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using TeacherAssistant.Core;
 using TeacherAssistant.Models.PreLearning;
 using TeacherAssistant.Models.PreResource;
@@ -49,12 +48,7 @@ namespace TeacherAssistant.Modules.Login.MyCollection
 
         protected override PageListAgent<CMyLearnningViewModelEx> QueryPage(int currPage, int pageSize)
         {
-            var page = PreLearningManager.Instance.GetMyCollectionGuidance(AppConfig.GetMyCollectGuidance, currPage, pageSize);
-            return new PageListAgent<CMyLearnningViewModelEx>
-            {
-                DataList = (page.DataList ?? new List<PLearning>()).Select(r => new CMyLearnningViewModelEx(this, r)).ToList(),
-                PageInfo = page.PageInfo == null ? null : new PageListAgent<CMyLearnningViewModelEx>.PageInfoAgent { RecordCount = page.PageInfo.RecordCount, TotalPage = page.PageInfo.TotalPage }
-            };
+            return Rows(PreLearningManager.Instance.GetMyCollectionGuidance(AppConfig.GetMyCollectGuidance, currPage, pageSize), r => new CMyLearnningViewModelEx(this, r));
         }
 
         protected override bool CancelItem(CMyLearnningViewModelEx item)

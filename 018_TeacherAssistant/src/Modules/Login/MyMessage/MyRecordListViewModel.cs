@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using Quanevel.Common.Business.ViewModel;
 using Quanevel.Common.Controls;
 using Quanevel.Common.Network;
@@ -62,6 +64,18 @@ namespace TeacherAssistant.Modules.Login.MyMessage
         /// One page of the list from the platform.
         /// </summary>
         protected abstract PageListAgent<T> QueryPage(int currPage, int pageSize);
+
+        /// <summary>
+        /// A fetched page with each entity wrapped in its list row, the page info kept.
+        /// </summary>
+        protected static PageListAgent<T> Rows<TEntity>(PageListAgent<TEntity> page, Func<TEntity, T> row)
+        {
+            return new PageListAgent<T>
+            {
+                DataList = (page.DataList ?? new List<TEntity>()).Select(row).ToList(),
+                PageInfo = page.PageInfo == null ? null : new PageListAgent<T>.PageInfoAgent { RecordCount = page.PageInfo.RecordCount, TotalPage = page.PageInfo.TotalPage }
+            };
+        }
 
         /// <summary>
         /// Takes the item back on the platform; true when the platform agreed.

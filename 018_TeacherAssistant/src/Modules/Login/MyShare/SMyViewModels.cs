@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using TeacherAssistant.Core;
 using TeacherAssistant.Models.Beike;
 using TeacherAssistant.Models.OnlineTest;
@@ -51,12 +50,7 @@ namespace TeacherAssistant.Modules.Login.MyShare
 
         protected override PageListAgent<PLearningModelEx> QueryPage(int currPage, int pageSize)
         {
-            var page = PreLearningManager.Instance.GetMyShareGuidance(AppConfig.GetmyShareGuidanceUrl, currPage, pageSize);
-            return new PageListAgent<PLearningModelEx>
-            {
-                DataList = (page.DataList ?? new List<PLearning>()).Select(r => new PLearningModelEx(this, r)).ToList(),
-                PageInfo = page.PageInfo == null ? null : new PageListAgent<PLearningModelEx>.PageInfoAgent { RecordCount = page.PageInfo.RecordCount, TotalPage = page.PageInfo.TotalPage }
-            };
+            return Rows(PreLearningManager.Instance.GetMyShareGuidance(AppConfig.GetmyShareGuidanceUrl, currPage, pageSize), r => new PLearningModelEx(this, r));
         }
 
         protected override bool CancelItem(PLearningModelEx item)
