@@ -1,10 +1,9 @@
 using System.Drawing;
-using System.Drawing.Imaging;
-using System.IO;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using TeacherAssistant.CoursewareEditor.BookReader.Reader;
 
 namespace TeacherAssistant.CoursewareEditor.BookReader.ScreenShot
 {
@@ -13,20 +12,12 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.ScreenShot
     /// </summary>
     internal static class ScreenShotHelper
     {
+        /// <summary>
+        /// A frozen copy of the capture (BitmapReader.GetImageSource).
+        /// </summary>
         public static BitmapSource ToBitmapSource(this Bitmap bitmap)
         {
-            using (var ms = new MemoryStream())
-            {
-                bitmap.Save(ms, ImageFormat.Png);
-                ms.Position = 0;
-                var image = new BitmapImage();
-                image.BeginInit();
-                image.CacheOption = BitmapCacheOption.OnLoad;
-                image.StreamSource = ms;
-                image.EndInit();
-                image.Freeze();
-                return image;
-            }
+            return BitmapReader.GetImageSource(bitmap);
         }
 
         /// <summary>
