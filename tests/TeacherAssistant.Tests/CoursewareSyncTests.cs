@@ -6,7 +6,6 @@ using System.Net;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
-using System.Threading;
 using ICSharpCode.SharpZipLib.Zip;
 using Quanevel.Common.Data.Interface;
 using TeacherAssistant.Models;
@@ -90,24 +89,13 @@ namespace TeacherAssistant.Tests
         /// <summary>Serves one answer (status, body) at /manifest on 127.0.0.1; records the query.</summary>
         private static HttpListener Serve(int status, string body, List<string> queries, out string url)
         {
-            int port = StandIn.FreePort();
-            url = "http://127.0.0.1:" + port + "/manifest";
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            new Thread(() =>
+            var listener = StandIn.Serve(ctx =>
             {
-                while (listener.IsListening)
-                {
-                    HttpListenerContext ctx;
-                    try { ctx = listener.GetContext(); } catch { return; }
-                    lock (queries) queries.Add(ctx.Request.Url.Query);
-                    byte[] bytes = Encoding.UTF8.GetBytes(body);
-                    ctx.Response.StatusCode = status;
-                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    ctx.Response.Close();
-                }
-            }) { IsBackground = true }.Start();
+                lock (queries) queries.Add(ctx.Request.Url.Query);
+                ctx.Response.StatusCode = status;
+                StandIn.Write(ctx.Response, body);
+            }, out url);
+            url += "manifest";
             return listener;
         }
 

@@ -22,29 +22,18 @@ namespace TeacherAssistant.Tests
     {
         private static HttpListener Serve(byte[] file, out string url)
         {
-            url = "http://127.0.0.1:" + StandIn.FreePort() + "/";
-            var server = new HttpListener();
-            server.Prefixes.Add(url);
-            server.Start();
-            new Thread(() =>
+            return StandIn.Serve(ctx =>
             {
-                while (server.IsListening)
+                if (ctx.Request.Url.AbsolutePath == "/lesson.mp4")
                 {
-                    HttpListenerContext ctx;
-                    try { ctx = server.GetContext(); } catch { return; }
-                    if (ctx.Request.Url.AbsolutePath == "/lesson.mp4")
-                    {
-                        ctx.Response.ContentLength64 = file.Length;
-                        ctx.Response.OutputStream.Write(file, 0, file.Length);
-                    }
-                    else
-                    {
-                        ctx.Response.StatusCode = 404;
-                    }
-                    ctx.Response.Close();
+                    ctx.Response.ContentLength64 = file.Length;
+                    ctx.Response.OutputStream.Write(file, 0, file.Length);
                 }
-            }) { IsBackground = true }.Start();
-            return server;
+                else
+                {
+                    ctx.Response.StatusCode = 404;
+                }
+            }, out url);
         }
 
         private static void WaitFor(Func<bool> condition)

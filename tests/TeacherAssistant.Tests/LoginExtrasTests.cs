@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
-using System.Threading;
 using Newtonsoft.Json.Linq;
 using TeacherAssistant.Modules.Authorization;
 using TeacherAssistant.Modules.Login;
@@ -20,23 +19,8 @@ namespace TeacherAssistant.Tests
         /// <summary>A platform on a free port answering each call by answer(path, body).</summary>
         private static HttpListener Serve(Func<string, JObject, string> answer, out string url)
         {
-            url = "http://127.0.0.1:" + StandIn.FreePort() + "/";
-            var listener = new HttpListener();
-            listener.Prefixes.Add(url);
-            listener.Start();
-            new Thread(() =>
-            {
-                while (listener.IsListening)
-                {
-                    HttpListenerContext ctx;
-                    try { ctx = listener.GetContext(); } catch { return; }
-                    string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
-                    byte[] bytes = Encoding.UTF8.GetBytes(answer(ctx.Request.Url.AbsolutePath.Trim('/'), JObject.Parse(body)));
-                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    ctx.Response.Close();
-                }
-            }) { IsBackground = true }.Start();
-            return listener;
+            return StandIn.Serve(ctx => StandIn.Write(ctx.Response, answer(ctx.Request.Url.AbsolutePath.Trim('/'),
+                JObject.Parse(new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd()))), out url);
         }
 
         [Fact]

@@ -1,8 +1,5 @@
 using System;
-using System.IO;
 using System.Net;
-using System.Text;
-using System.Threading;
 using Quanevel.Common.Network;
 using TeacherAssistant.Models.AssociateBook;
 using Xunit;
@@ -18,24 +15,10 @@ namespace TeacherAssistant.Tests
         [Fact]
         public void ResultCodeDecidesSuccessAndPagesAreRead()
         {
-            string url = "http://127.0.0.1:" + StandIn.FreePort() + "/";
-            var listener = new HttpListener();
-            listener.Prefixes.Add(url);
-            listener.Start();
-            new Thread(() =>
-            {
-                while (listener.IsListening)
-                {
-                    HttpListenerContext ctx;
-                    try { ctx = listener.GetContext(); } catch { return; }
-                    string answer = ctx.Request.Url.AbsolutePath == "/login"
-                        ? "{\"result\":\"301003\",\"resultStr\":\"密码错误\"}"
-                        : "{\"result\":\"000000\",\"data\":{\"list\":[{\"chapterId\":\"c1\",\"chapterTitle\":\"第一章\",\"chapterPId\":\"0\"}],\"pageInfo\":{\"recordCount\":1,\"totalPage\":1}}}";
-                    byte[] bytes = Encoding.UTF8.GetBytes(answer);
-                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    ctx.Response.Close();
-                }
-            }) { IsBackground = true }.Start();
+            string url;
+            var listener = StandIn.Serve(ctx => StandIn.Write(ctx.Response, ctx.Request.Url.AbsolutePath == "/login"
+                ? "{\"result\":\"301003\",\"resultStr\":\"密码错误\"}"
+                : "{\"result\":\"000000\",\"data\":{\"list\":[{\"chapterId\":\"c1\",\"chapterTitle\":\"第一章\",\"chapterPId\":\"0\"}],\"pageInfo\":{\"recordCount\":1,\"totalPage\":1}}}"), out url);
             try
             {
                 var refused = HttpHelperEx.HttpPost(url + "login", "{\"userName\":\"t\"}");
