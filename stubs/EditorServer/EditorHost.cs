@@ -108,8 +108,8 @@ namespace EditorServer
                     new XAttribute("email", user.Email ?? string.Empty)));
                 root.Add(new XElement("product_list",
                     new XElement("list", user.Products.Select(p => new XElement("item", new XAttribute("id", p.Id), new XAttribute("name", p.Name)))),
-                    new XElement("sale_product_list", user.Licences.Select(l => new XElement("product", new XAttribute("id", l.Range),
-                        l.Items.Select(i => new XElement("item", new XAttribute("id", i.Id), new XAttribute("name", i.Name), new XAttribute("endtime", i.Endtime))))))));
+                    // No product is ever sold by this stand-in: the licence check (CheckPower) refuses.
+                    new XElement("sale_product_list")));
             }
             return new XDocument(root).ToString();
         }

@@ -1,4 +1,4 @@
-// Stand-in for the courseware editor's back end: the data it answers from (users with their licences, coursewares).
+// Stand-in for the courseware editor's back end: the data it answers from (users with their products, coursewares).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -30,23 +30,12 @@ namespace EditorServer
             public string Phone { get; set; }
             public string Email { get; set; }
             public List<Item> Products { get; set; } = new List<Item>();
-            public List<Licence> Licences { get; set; } = new List<Licence>();
         }
 
         public class Item
         {
             public string Id { get; set; }
             public string Name { get; set; }
-            public string Endtime { get; set; }
-        }
-
-        /// <summary>
-        /// A sold package: range is "section___subject___grade___volume".
-        /// </summary>
-        public class Licence
-        {
-            public string Range { get; set; }
-            public List<Item> Items { get; set; } = new List<Item>();
         }
 
         public class Courseware

@@ -21,18 +21,14 @@ namespace TeacherAssistantServer
         }
 
         /// <summary>
-        /// The interactive class's licence of the caller: state 3 (normal) while his licence is in
-        /// force, 1 (overdue) when it is out of its dates, 0 (not active) without one. No seats
-        /// are sold by this stand-in (billing answers unpaid), so maxClientCount is 0.
+        /// The interactive class's licence of the caller: this stand-in sells none, so it is
+        /// always state 0 (not active) with no seats (maxClientCount 0).
         /// </summary>
         private JObject ClientAuthority(Request r)
         {
             var user = SessionOrUser(r);
             if (user == null) return Refuse("000003", "用户不存在");
-            List<string> modules;
-            string code = store.CheckLicence((string)user["personId"], DateTime.Today, out modules);
-            int state = code == "000000" ? 3 : code == "001002" || code == "002002" ? 1 : 0;
-            return Ok(new JProperty("data", new JObject(new JProperty("state", state),
+            return Ok(new JProperty("data", new JObject(new JProperty("state", 0),
                 new JProperty("needVerify", true), new JProperty("maxClientCount", 0))));
         }
 

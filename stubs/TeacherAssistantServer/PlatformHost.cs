@@ -523,34 +523,19 @@ namespace TeacherAssistantServer
 
         #region licence
 
-        /// <summary>CheckServicesAuthorization: the module codes the user's licence grants, or why none.</summary>
+        /// <summary>
+        /// CheckServicesAuthorization: this stand-in sells no licence, so every user is refused
+        /// with 002001 (his school bought none); the platform parameters still come with it.
+        /// </summary>
         private JObject Authorization(Request r)
         {
-            List<string> modules;
-            string code = store.CheckLicence(Field(r.Body, "userId"), DateTime.Today, out modules);
             var data = new JObject(
                 new JProperty("check_msg", "1"),
                 new JProperty("check_msg_time", "300"),
                 new JProperty("activityTag", "0"),
                 new JProperty("have1s1k", "0"),
                 new JProperty("jftaskTag", "0"));
-            if (code != "000000")
-            {
-                return new JObject(new JProperty("result", code), new JProperty("resultStr", LicenceMessage(code)), new JProperty("data", data));
-            }
-            data.Add(new JProperty("modelList", new JArray(modules.Select(m => new JObject(new JProperty("modelCode", m))))));
-            return Ok(new JProperty("data", data));
-        }
-
-        private static string LicenceMessage(string code)
-        {
-            switch (code)
-            {
-                case "001001": return "用户未授权";
-                case "001002": return "用户授权过期或未生效";
-                case "002001": return "学校未购买授权";
-                default: return "学校授权过期或未生效";
-            }
+            return new JObject(new JProperty("result", "002001"), new JProperty("resultStr", "学校未购买授权"), new JProperty("data", data));
         }
 
         #endregion

@@ -1,5 +1,5 @@
 // Part of the stand-in for the platform back end of TeacherAssistant (018): the data it answers
-// from (data/platform.json) and the rules of login, sessions, licence check and the book shelf.
+// from (data/platform.json) and the rules of login, sessions and the book shelf.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -178,40 +178,6 @@ namespace TeacherAssistantServer
         {
             JObject user;
             return sessionId != null && sessions.TryGetValue(sessionId, out user) ? user : null;
-        }
-
-        /// <summary>
-        /// The licence check. A licence of the user himself goes before his school's.
-        /// 000000: granted, modules gives the module codes; 001001: the user is not covered;
-        /// 001002: the user's own licence is out of its dates; 002001: his school bought none;
-        /// 002002: the school's licence is out of its dates.
-        /// </summary>
-        public string CheckLicence(string userId, DateTime today, out List<string> modules)
-        {
-            modules = null;
-            var user = UserById(userId);
-            if (user == null) return "001001";
-            var licences = data["licences"].Children<JObject>().ToList();
-            var own = licences.FirstOrDefault(l => (string)l["userId"] == userId);
-            if (own != null)
-            {
-                if (!InDates(own, today)) return "001002";
-                modules = own["modules"].Values<string>().ToList();
-                return "000000";
-            }
-            var school = licences.FirstOrDefault(l => l["orgId"] != null && (string)l["orgId"] == (string)user["orgId"]);
-            if (school == null) return "002001";
-            if (!InDates(school, today)) return "002002";
-            if (school["users"] != null && !school["users"].Values<string>().Contains(userId)) return "001001";
-            modules = school["modules"].Values<string>().ToList();
-            return "000000";
-        }
-
-        private static bool InDates(JObject licence, DateTime today)
-        {
-            var from = DateTime.ParseExact((string)licence["validFrom"], "yyyy-MM-dd", CultureInfo.InvariantCulture);
-            var to = DateTime.ParseExact((string)licence["validTo"], "yyyy-MM-dd", CultureInfo.InvariantCulture);
-            return today >= from && today <= to;
         }
 
         /// <summary>The folder ids on a user's shelf.</summary>

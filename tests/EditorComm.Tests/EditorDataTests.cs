@@ -5,6 +5,8 @@ using System.Linq;
 using EditorServer;
 using TeacherAssistant.CoursewareEditor.BookStore.Model;
 using TeacherAssistant.CoursewareEditor.DAL.NetModel;
+using TeacherAssistant.CoursewareEditor.Model.ShowUserInfo;
+using TeacherAssistant.CoursewareEditor.ViewModel;
 using Xunit;
 
 namespace EditorComm.Tests
@@ -36,9 +38,11 @@ namespace EditorComm.Tests
                 var login = ModelFactory<UserLoginInfoXmlModel>.GetModel(new { account = "teacher1", password = "pass1" });
                 Assert.Equal("000000", login.Code);
                 Assert.Equal("1001", login.UserLoginModels.Personid);
-                var range = login.UserLoginModels.ProductPower.Single();
-                Assert.Equal(new[] { "2", "03", "7", "11" }, new[] { range.Section, range.Subject, range.Grade, range.Volume });
-                Assert.Equal(new DateTime(2030, 1, 1), range.ProductUsed.Single().EndTime);
+                // no product is sold: the licence check refuses the signed-in user
+                Assert.Empty(login.UserLoginModels.ProductPower);
+                string message = null;
+                Assert.False(CommMethod.CheckPower(new UserInfo { ProductPower = login.UserLoginModels.ProductPower }, "6", DateTime.Now, "7", "11", ref message));
+                Assert.Equal("账号未授权", message);
 
                 var wrong = ModelFactory<UserLoginInfoXmlModel>.GetModel(new { account = "teacher1", password = "bad" });
                 Assert.Equal("000005", wrong.Code);

@@ -15,10 +15,17 @@ namespace TeacherAssistant.Tests
     /// </summary>
     public class HomeworkTests : IClassFixture<StartTests.Platform>
     {
+        private readonly StartTests.Platform platform;
+
+        public HomeworkTests(StartTests.Platform platform)
+        {
+            this.platform = platform;
+        }
+
         [Fact]
         public void HomeworkSetForAClassIsListedAndRefusedWithoutOne()
         {
-            UserManager.Instance.Login("teacher1", "123456", null, null);
+            platform.SignIn("teacher1");
             var manager = HomeworkManager.Instance;
             var classes = new List<Class> { new Class { ClassId = "C01", ClassName = "七年级(1)班" } };
             classes[0].StudentList.Add(new Student { UserId = "U3001", RealName = "张同学" });

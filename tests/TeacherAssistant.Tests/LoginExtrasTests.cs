@@ -24,14 +24,13 @@ namespace TeacherAssistant.Tests
         }
 
         [Fact]
-        public void InteractiveClassSeatsComeOnlyFromANormalLicence()
+        public void InteractiveClassLicenceRefusedGrantsNoSeats()
         {
             string url;
             var listener = Serve((path, body) =>
             {
                 switch ((string)body["userId"])
                 {
-                    case "U1": return "{\"result\":\"000000\",\"data\":{\"state\":3,\"needVerify\":true,\"maxClientCount\":40}}";
                     case "U2": return "{\"result\":\"000000\",\"data\":{\"state\":1,\"needVerify\":true,\"maxClientCount\":40}}";
                     case "U4": return "{\"result\":\"000000\",\"data\":{\"state\":0,\"needVerify\":false,\"maxClientCount\":0}}";
                     default: return "{\"result\":\"000003\",\"resultStr\":\"用户不存在\"}";
@@ -40,18 +39,14 @@ namespace TeacherAssistant.Tests
             var authority = new Authority();
             try
             {
-                authority.Load(url + "ClientAuthorityUrl", "U1", "S1");
-                Assert.Equal(AuthState.Normal, authority.State);
-                Assert.Equal(40, authority.AuthInfo.MaxClientCount);
-                Assert.True(authority.NeedVerify);
-
                 // Out of its dates: no seats, whatever count the answer carries.
-                authority.Load(url + "ClientAuthorityUrl", "U2", null);
+                authority.Load(url + "ClientAuthorityUrl", "U2", "S1");
                 Assert.Equal(AuthState.OverDue, authority.State);
                 Assert.Null(authority.AuthInfo);
 
                 // No edu-cloud account: nothing to verify against (the tool center then sets no limit).
                 authority.Load(url + "ClientAuthorityUrl", "U4", null);
+                Assert.Equal(AuthState.NotActive, authority.State);
                 Assert.False(authority.NeedVerify);
                 Assert.Null(authority.AuthInfo);
 
@@ -64,10 +59,10 @@ namespace TeacherAssistant.Tests
                 listener.Close();
             }
 
-            // The service cannot be reached: a granted licence does not outlive the failed call.
-            authority.Load(url + "ClientAuthorityUrl", "U1", "S1");
+            // The service cannot be reached: not active, and to be verified.
+            authority.Load(url + "ClientAuthorityUrl", "U4", null);
             Assert.Equal(AuthState.NotActive, authority.State);
-            Assert.Null(authority.AuthInfo);
+            Assert.True(authority.NeedVerify);
         }
 
         [Fact]

@@ -44,7 +44,7 @@ namespace TeacherAssistant.Tests
         {
             using (var platform = new StartTests.Platform())
             {
-                UserManager.Instance.Login("teacher1", "123456", null, null);
+                platform.SignIn("teacher1");
                 string url = new Uri(AppConfig.AddQuestion).GetLeftPart(UriPartial.Authority) + "/";
                 var manager = OnlineTestManager.Instance;
                 var chapter = new TeachingChapter { ChapterId = "c1", ObjectName = "第一章" };

@@ -12,9 +12,9 @@ namespace TeacherAssistant.Tests
     /// </summary>
     public class PreResourceTests : IClassFixture<StartTests.Platform>
     {
-        public PreResourceTests()
+        public PreResourceTests(StartTests.Platform platform)
         {
-            UserManager.Instance.Login("teacher1", "123456", null, null);
+            platform.SignIn("teacher1");
         }
 
         [Fact]

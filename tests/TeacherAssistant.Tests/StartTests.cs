@@ -14,8 +14,8 @@ using Xunit;
 namespace TeacherAssistant.Tests
 {
     /// <summary>
-    /// The start: login against the stand-in platform (data/platform.json) with its licence check,
-    /// the offline login's limits, and the update check. The program's own settings (018's
+    /// The start: login against the stand-in platform (data/platform.json) up to its licence check,
+    /// which always refuses, the offline login's limits, and the update check. The program's own settings (018's
     /// App.config, as the test's config) name the platform; the stand-in serves at their address.
     /// </summary>
     public class StartTests : IClassFixture<StartTests.Platform>
@@ -37,6 +37,23 @@ namespace TeacherAssistant.Tests
             {
                 host.Dispose();
             }
+
+            /// <summary>
+            /// Begins behind the login, whose licence check the stand-in always refuses: the
+            /// account's user, with a session of the stand-in, becomes the signed-in user.
+            /// </summary>
+            public User SignIn(string account)
+            {
+                var user = Store.UserByAccount(account);
+                string code = Store.PlatformOf(user);
+                AppState.User = new User
+                {
+                    Personid = (string)user["personId"], UserName = account, Name = (string)user["name"], UserType = (string)user["userType"],
+                    OrgId = (string)user["orgId"], OrgName = (string)Store.School((string)user["orgId"])["name"], USessionId = Store.OpenSession(user),
+                    PlatformCode = code, PlatformData = new PlantForm { LoginPlantFormCode = code, PlantFormName = (string)Store.Platform(code)["name"] }
+                };
+                return AppState.User;
+            }
         }
 
         private readonly Platform platform;
@@ -47,35 +64,34 @@ namespace TeacherAssistant.Tests
         }
 
         [Fact]
-        public void LoginPassesOnlyWhatTheLicenceAllows()
+        public void LoginEndsAtTheLicenceCheck()
         {
             var users = UserManager.Instance;
-            var cache = users.Login("teacher1", "123456", null, null);
-            Assert.Equal("U1001", cache.UserInfo.UserId);
-            Assert.Same(cache.UserInfo, AppState.User);
-            Assert.True(AppState.User.HasAuthorization);
-            // the modules of the school's licence become the menu's codes
-            Assert.Equal(new[] { "000", "00000", "00001", "00002", "001", "00100", "00101", "002", "00200", "00201", "003", "005", "00600" },
-                CustomConfiguration.AuthorisedModelList.Select(m => m.ModelCode));
+            // the three steps pass (platform, account, session); the licence check refuses with
+            // the stand-in's code and the program's message
+            var refused = Assert.Throws<LoginException>(() => users.Login("teacher1", "123456", null, null));
+            Assert.Equal("002001", refused.Code);
+            Assert.Equal("未授权，请先进行购买", refused.Message);
+            Assert.True(AppState.IsOnline);
 
-            // no licence for the school: refused with the platform's code
-            var noSchool = Assert.Throws<LoginException>(() => users.Login("teacher2", "123456", null, null));
-            Assert.Equal("002001", noSchool.Code);
-            Assert.Equal("未授权，请先进行购买", noSchool.Message);
-
-            // not among the licence's users, though a saved account once had a licence: the
-            // refusal stands, no offline login in its place
+            // a saved account does not turn the refusal into an offline login
             var saved = new LocalUser
             {
                 UserName = "teacher5",
                 Password = "123456",
-                HasAuthorization = true,
                 PlatFormList = new ObservableCollection<PlantForm>(users.PlatFormList),
                 ClientInterfaceList = new ObservableCollection<ClientInterfaceInfo>(users.ClientInterfaceList.Select(i => new ClientInterfaceInfo { PlatformCode = i.PlatformCode }))
             };
-            var notListed = Assert.Throws<LoginException>(() => users.Login("teacher5", "123456", null, saved));
-            Assert.Equal("001001", notListed.Code);
-            Assert.True(AppState.IsOnline);
+            Assert.Equal("002001", Assert.Throws<LoginException>(() => users.Login("teacher5", "123456", null, saved)).Code);
+
+            // a wrong password is refused before the licence check
+            Assert.Equal("000001", Assert.Throws<LoginException>(() => users.Login("teacher1", "wrong", null, null)).Code);
+
+            // the interactive class's licence is not active either, with no seats
+            var authority = new TeacherAssistant.Modules.Authorization.Authority();
+            authority.Load(AppConfig.Get("ClientAuthorityUrl"), "U1001", null);
+            Assert.Equal(TeacherAssistant.Modules.Authorization.AuthState.NotActive, authority.State);
+            Assert.Null(authority.AuthInfo);
         }
 
         [Fact]

@@ -3378,9 +3378,7 @@ namespace TeacherAssistant.Services
             }
 
             bool rs = true;
-            // LoginException is an ApplicationException too: it is told apart first, so its codes
-            // (wrong password, licence refused...) decide.
-            if (e is ApplicationException && !(e is LoginException))
+            if (e is ApplicationException)
             {
                 //为了兼容离线登录
                 if (e.Message == "当前登录用户不是教师！" ||
