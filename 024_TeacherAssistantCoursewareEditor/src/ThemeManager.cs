@@ -4,14 +4,17 @@ using System.Windows;
 namespace TeacherAssistant.CoursewareEditor
 {
     /// <summary>
-    /// Puts the editor's shared styles (the canvas' and the animation storyboards') into the application's resources.
+    /// Puts the editor's shared styles (the canvas', the animation storyboards', the question layouts and the window's
+    /// button style) into the application's resources.
     /// </summary>
     public static class ThemeManager
     {
         private static readonly string[] Sources =
         {
             "/TeacherAssistant.CoursewareEditor.Core;component/Themes/Generic.xaml",
-            "/TeacherAssistant.CoursewareEditor.Core;component/AnimationLib/Themes/AnimatioanStoryBoard.xaml"
+            "/TeacherAssistant.CoursewareEditor.Core;component/AnimationLib/Themes/AnimatioanStoryBoard.xaml",
+            "/TeacherAssistant.CoursewareEditor.BasicElements;component/src/TestQuestions/QuestionTemplates.xaml",
+            "/TeacherAssistant.CoursewareEditor.Comm;component/src/Themes/EditorWindowStyles.xaml"
         };
 
         public static void LoadAllResources()
