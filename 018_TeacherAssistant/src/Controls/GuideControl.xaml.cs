@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
+using TeacherAssistant.Modules.Activity;
 using TeacherAssistant.Modules.Login;
 using TeacherAssistant.Services;
 using TeacherAssistant.Core;
@@ -125,7 +126,8 @@ namespace TeacherAssistant.Controls
             {
                 animationLock = 0;
 
-                sb.Begin();
+                // Begun on this control: EasyOut names no target, it fades and collapses the guide.
+                sb.Begin(this);
             }
         }
 

@@ -1,7 +1,9 @@
+using System.Linq;
 using System.Windows;
 using Quanevel.Common.Business;
 using Quanevel.Common.Controls;
 using Quanevel.Common.ManageUserBehavior;
+using TeacherAssistant.Services;
 
 namespace TeacherAssistant.Modules.Beike
 {
@@ -41,15 +43,30 @@ namespace TeacherAssistant.Modules.Beike
         private void CreateBtn_Click(object sender, RoutedEventArgs e)
         {
             MessageQueueManage.MessageQueue("TBBK-PC026");
+            ShowAddBeiKeView();
         }
 
         /// <summary>
         /// This button appears only when the list is empty, and logs its own code apart from
-        /// CreateBtn.
+        /// CreateBtn; both open AddBeiKeView.
         /// </summary>
         private void CreateBtnWhenNull_Click(object sender, RoutedEventArgs e)
         {
             MessageQueueManage.MessageQueue("TBBK-PC071");
+            ShowAddBeiKeView();
+        }
+
+        /// <summary>
+        /// Opens the new-courseware window (AddBeiKeView) for the list's selected chapter, with
+        /// the chapters of its textbook, as the web start does.
+        /// </summary>
+        private void ShowAddBeiKeView()
+        {
+            var chapter = MyCoursewareViewListModel.Instance.SelectedChapter;
+            if (chapter == null)
+                return;
+            var chapters = UserManager.Instance.GetTeachingChapterByRootId(chapter.TextbookId).ToList();
+            new AddBeiKeView(chapters, chapter).ShowDialog();
         }
 
         private void GetBtn_Click(object sender, RoutedEventArgs e)
