@@ -17,7 +17,7 @@ namespace TeacherAssistant.CoursewareEditor.Plugin
 
         public static ChapterModel ChapterConvertor(ITeachingChapter chapter)
         {
-            return chapter == null ? null : new ChapterModel { Id = chapter.Id };
+            return chapter == null ? null : new ChapterModel { Id = chapter.Id, Title = chapter.ObjectName };
         }
     }
 }

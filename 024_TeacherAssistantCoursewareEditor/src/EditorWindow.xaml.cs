@@ -246,6 +246,15 @@ namespace TeacherAssistant.CoursewareEditor
             DesignerCanvas.CreateFileControlMethod = this.CreateFileControl;
             this.Thumbnails.GetPropertyGrid = this.GetPropertyGrid;
             this.StoreInfo.DataContext = this.BookStoreStatus = new Comm.ViewModel.BookStoreStatus();
+            // The status bar's book button (BookCmd) and its 点击引用/点击重试 open the book store and the
+            // bookshelf; their downloads and opens stay behind CommMethod.CheckPower.
+            this.BookStoreStatus.DoCmd = new CommonUtils.DelegateCommand<object>(o => new Window
+            {
+                Owner = this, Title = "素材云", Width = 900, Height = 600,
+                Content = new TabControl { Items = {
+                    new TabItem { Header = "教材商城", Content = new BookStore.View.BookStoreOnLineControl() },
+                    new TabItem { Header = "我的书架", Content = new BookStore.View.BookShelfControl { DataContext = new BookStore.ViewModel.BookShelfViewMode() } } } }
+            }.Show());
             // The network state is sampled once here, so the first tick reacts only to a real
             // change, not to the initial state.
             _curOnlineState = CommonUtils.IsNetWorking.IsConectNet;

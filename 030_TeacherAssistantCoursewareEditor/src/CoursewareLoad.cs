@@ -1149,7 +1149,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
             {
                 try
                 {
-                    MathLoadClass = Assembly.Load("TeacherAssistant.CoursewareEditor.FormulaEditor")
+                    MathLoadClass = Assembly.Load("TeacherAssistant.CoursewareEditor.PropertyGridMath")
                     .CreateInstance("TeacherAssistant.CoursewareEditor.FormulaEditor.EditorControlNew", false);
                     MathLoadMethod = MathLoadClass.GetType().GetMethod("LoadNew");
                 }

@@ -94,6 +94,7 @@ namespace TeacherAssistantServer
             AddToolRoutes();
             AddFileRoutes();
             AddSyncRoutes();
+            AddEditorRoutes();
         }
 
         partial void AddOnlineTestRoutes();
@@ -106,6 +107,7 @@ namespace TeacherAssistantServer
         partial void AddToolRoutes();
         partial void AddFileRoutes();
         partial void AddSyncRoutes();
+        partial void AddEditorRoutes();
 
         public string BaseAddress { get; }
 

@@ -42,6 +42,8 @@ namespace TeacherAssistantServer
         /// <summary>Resources of the resource centre (kind "my": uploaded by a teacher; "classic", "edu").</summary>
         public JArray Resources => (JArray)data["resources"];
         public JArray ResourceTypes => (JArray)data["resourceTypes"];
+        /// <summary>A top-level section of the data by its name (the editor's e-books, subject tools, resource classes).</summary>
+        public JToken Section(string name) => data[name];
 
         public JObject Platform(string code) => Platforms.FirstOrDefault(p => (string)p["code"] == code);
         public JObject School(string orgId) => data["schools"].Children<JObject>().FirstOrDefault(s => (string)s["orgId"] == orgId);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -35,6 +36,31 @@ namespace TeacherAssistant.CoursewareEditor.View
         private void toolButton_Click(object sender, RoutedEventArgs e)
         {
             toolPopup.IsOpen = true;
+        }
+
+        // A shape of the shape pop-up hands its name to the view-model's press, release and drag commands.
+        private void Shape_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            ((TopControlViewModel)DataContext).ShapeMouseDown.Execute(((Button)sender).Content);
+        }
+
+        private void Shape_MouseUp(object sender, MouseButtonEventArgs e)
+        {
+            ((TopControlViewModel)DataContext).ShapeMouseUp.Execute(((Button)sender).Content);
+        }
+
+        private void Shape_MouseMove(object sender, MouseEventArgs e)
+        {
+            ((TopControlViewModel)DataContext).ShapeMouseMove.Execute(((Button)sender).Content);
+        }
+
+        /// <summary>
+        /// The table picker's cells are 20 wide and high: the one clicked gives rows and columns.
+        /// </summary>
+        private void TableGrid_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            Point p = e.GetPosition(TableGrid);
+            ((TopControlViewModel)DataContext).TableMouseDown.Execute(new List<int> { (int)(p.Y / 20) + 1, (int)(p.X / 20) + 1 });
         }
         #endregion
         /// <summary>

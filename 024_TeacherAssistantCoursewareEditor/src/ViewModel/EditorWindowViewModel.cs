@@ -137,6 +137,8 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
             set
             {
                 this.course = value;
+                // The undo and redo buttons follow Course.IsUndoEnabled/IsRedoEnabled, also of a loaded course.
+                this.Notify(() => this.Course);
             }
         }
 

@@ -27,7 +27,23 @@ namespace TeacherAssistant.CoursewareEditor.Model.PlateControls
         /// <summary>
         /// 媒体
         /// </summary>
-        Media
+        Media,
+        /// <summary>
+        /// 内容（无项目符号），旧版式的名称
+        /// </summary>
+        NoSeqContent,
+        /// <summary>
+        /// 内容（带项目符号）
+        /// </summary>
+        SeqContent,
+        /// <summary>
+        /// 图片，旧版式的名称
+        /// </summary>
+        IamgeContent,
+        /// <summary>
+        /// 媒体，旧版式的名称
+        /// </summary>
+        PlayBackContent
     }
 }
 

@@ -69,12 +69,12 @@ namespace TeacherAssistant.CoursewareEditor.FormulaEditor
         }
 
         /// <summary>
-        /// 课件加载时按反射调用的入口
+        /// 课件加载时按反射调用的入口：CoursewareLoad keeps one instance and calls it for every
+        /// formula, so each call builds a control of its own
         /// </summary>
         public object LoadNew(XElement formulaXml, bool isPresent, Courseware course)
         {
-            Course = course;
-            return Load(formulaXml, isPresent);
+            return new EditorControlNew { Course = course }.Load(formulaXml, isPresent);
         }
 
         /// <summary>

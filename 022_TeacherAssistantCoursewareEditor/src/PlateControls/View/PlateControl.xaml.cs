@@ -46,6 +46,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
                 switch (plateControlViewModel.ControlExtendType)
                 {
                     case PlateControlType.Content:
+                    case PlateControlType.NoSeqContent:
+                    case PlateControlType.SeqContent:
                         Grid textContent = (this.Content as PlateTextControl).Content as Grid;
                         TextBlock textBlock = textContent.Children[0] as TextBlock;
                         RichTextBox richTextBox = textContent.Children[1] as RichTextBox;
@@ -61,6 +63,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
                         xeProperty.SetAttributeValue("VerticalAlignment", richTextBox.VerticalContentAlignment);
                         xeProperty.SetAttributeValue("TextHorizontalAlignment", plateControlViewModel.PlateControlModel.TextFontModel.FontAlign);
                         break;
+                    case PlateControlType.IamgeContent:
+                    case PlateControlType.PlayBackContent:
                     case PlateControlType.Image:
                     case PlateControlType.Media:
                         xeProperty.SetAttributeValue("Width", this.Width);
@@ -112,6 +116,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
                 switch (plateControlType)
                 {
                     case PlateControlType.Content:
+                    case PlateControlType.NoSeqContent:
+                    case PlateControlType.SeqContent:
                         double minHeight = double.Parse(xeProperty.Attribute("MinHeight").Value, System.Globalization.CultureInfo.InvariantCulture);
                         plateControlViewModel.ControlExtendType = plateControlType;
                         if (xeProperty.Attribute("RecVisibility").Value == "Hidden")
@@ -154,7 +160,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
                             TextRange textRange = new TextRange(richTextBox1.Document.ContentStart, richTextBox1.Document.ContentEnd);
                             textRange.ApplyPropertyValue(TextElement.ForegroundProperty, plateControlViewModel.PlateControlModel.TextFontModel.FontForeground);
                             richTextBox1.SetValue(Block.TextAlignmentProperty, textHorizontalAlignment);
-                            if (plateControlType == PlateControlType.Content)
+                            if (plateControlType == PlateControlType.SeqContent)
                             {
                                 EditingCommands.ToggleBullets.Execute(null, richTextBox1);
                             }
@@ -168,7 +174,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
                         }
                         // 加载有序列表时列表项符号错误bug(输入 【1. 】 等类似的)
                         // 加载列表项被删除，不显示bug
-                        if (plateControlType == PlateControlType.Content)
+                        if (plateControlType == PlateControlType.SeqContent)
                         {
                             Paragraph currentParagraph = richTextBox.Selection.Start.Paragraph;
                             string curText = RichTextBoxUtils.ReplaceFirstStr(
@@ -190,6 +196,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
                         }
                         testItem.Content = plateTextControl;
                         break;
+                    case PlateControlType.IamgeContent:
+                    case PlateControlType.PlayBackContent:
                     case PlateControlType.Image:
                     case PlateControlType.Media:
                         if (item.Attribute("Content") == null)
@@ -227,6 +235,13 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
             switch (plateControlType)
             {
                 case PlateControlType.Content:
+                case PlateControlType.NoSeqContent:
+                    if (textRange != null && RichTextBoxUtils.ReplaceFirstStr(textRange.Text, "\r\n") != "")
+                    {
+                        flag = true;
+                    }
+                    break;
+                case PlateControlType.SeqContent:
                     if (textRange != null && RichTextBoxUtils.ReplaceFirstStr(textRange.Text, "\t\r\n") != "•"
                         && RichTextBoxUtils.ReplaceFirstStr(textRange.Text, "\r\n") != "")
                     {

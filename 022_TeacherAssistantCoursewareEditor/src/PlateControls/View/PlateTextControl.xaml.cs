@@ -47,6 +47,17 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
                     switch (plateControlViewModel.ControlExtendType)
                     {
                         case Model.PlateControls.PlateControlType.Content:
+                        case Model.PlateControls.PlateControlType.NoSeqContent:
+                            if (textRange != null && RichTextBoxUtils.ReplaceFirstStr(textRange.Text, "\r\n") != "")
+                            {
+                                plateControlViewModel.RecVisibility = Visibility.Hidden;
+                            }
+                            else
+                            {
+                                plateControlViewModel.RecVisibility = Visibility.Visible;
+                            }
+                            break;
+                        case Model.PlateControls.PlateControlType.SeqContent:
                             if (textRange != null && RichTextBoxUtils.ReplaceFirstStr(textRange.Text, "\t\r\n") != "•"
                                 && RichTextBoxUtils.ReplaceFirstStr(textRange.Text, "\r\n") != "")
                             {
