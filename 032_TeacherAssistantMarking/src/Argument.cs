@@ -11,14 +11,14 @@ namespace TeacherAssistant.Marking
     internal sealed class Argument
     {
         /// <summary>
-        /// JsonProperty makes the get-only properties and the private entropy field take part in
-        /// JSON round-trips. They are populated through the constructor's matching parameter names.
-        /// </summary>
-        /// <summary>
         /// The argument this process was started with (set by App); the services read it.
         /// </summary>
         internal static Argument Current { get; set; }
 
+        /// <summary>
+        /// JsonProperty makes the get-only properties and the private entropy field take part in
+        /// JSON round-trips. They are populated through the constructor's matching parameter names.
+        /// </summary>
         [JsonProperty( "HWnd" )]
         public IntPtr HWnd { get; }
 

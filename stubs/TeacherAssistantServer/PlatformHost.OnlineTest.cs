@@ -2,7 +2,8 @@
 // calls of OnlineTestManager: the teacher's exercises (add, edit, list, delete, move, share,
 // collect, correction), the checks made of them (save, push to classes, list, rename, move,
 // delete, push history) and the completion analysis of a check. Everything lives in memory while
-// the server runs. The platform's classic bank (精品题库) is not held here: its lists are empty.
+// the server runs. Of the platform's classic bank (精品题库) only its random draws are served, from
+// the textbooks' "exercises" in platform.json; its other lists are empty.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,7 +34,7 @@ namespace TeacherAssistantServer
             routes["UpdatesShareType"] = r => OwnQuestion(r, q => { q["shareType"] = Field(r.Body, "shareType") ?? "1"; return Ok(); });
             routes["CancelShareExseciseUrl"] = r => OwnItems(r, "questionIdList", questions, "questionId", q => q["shareType"] = "0");
             routes["FavQuestion"] = CollectQuestion;
-            routes["QuestionHaveFav"] = r => Ok(new JProperty("data", false));
+            routes["QuestionHaveFav"] = r => OtherQuestion(r, (q, me) => Ok(new JProperty("data", Collectors(q).Values<string>().Contains(me) ? 1 : 0)));
             routes["SaveQuestionErrorRec"] = r => string.IsNullOrEmpty(Field(r.Body, "questionId")) || string.IsNullOrEmpty(Field(r.Body, "content"))
                 ? Refuse("000002", "缺少纠错内容") : Ok();
             // checks
@@ -51,10 +52,10 @@ namespace TeacherAssistantServer
             routes["AnalyzeView"] = r => OwnPaper(r, p => Ok(new JProperty("data", Analysis(p))));
             routes["AnalyzeDetail"] = MemberDetail;
             routes["OnlineTestDetail"] = MemberPage;
-            // the classic bank (EDUDomain): none held here
+            // the classic bank (EDUDomain): random draws (a check, the six of a guide) from the textbooks' exercises
             routes["GetClassicExerciseList"] = r => Ok(new JProperty("data", new JObject(new JProperty("list", new JArray()), new JProperty("total", 0))));
-            routes["RandomQuery"] = r => Ok(new JProperty("data", new JObject(new JProperty("list", new JArray()))));
-            routes["RandomQuestion"] = r => Ok(new JProperty("data", new JObject(new JProperty("list", new JArray()))));
+            routes["RandomQuery"] = r => RandomDraw(r, (int?)r.Body["pageSize"] ?? 10);
+            routes["RandomQuestion"] = r => RandomDraw(r, 6);
             routes["ChangeQues"] = r => Ok(new JProperty("data", new JObject(new JProperty("list", new JArray()))));
             routes["QueryCount"] = r => Ok(new JProperty("data", new JObject(new JProperty("list", new JArray()))));
             routes["GetExampointByChapterId"] = r => Ok(new JProperty("data", new JObject(new JProperty("list", new JArray()))));
@@ -173,23 +174,56 @@ namespace TeacherAssistantServer
             return item;
         }
 
-        private JObject CollectQuestion(Request r)
+        /// <summary>Runs an action on any exercise the body names (questionId) with the caller's id.</summary>
+        private JObject OtherQuestion(Request r, Func<JObject, string, JObject> action)
         {
             var user = SessionOrUser(r);
             if (user == null) return Refuse("000003", "用户不存在");
-            string me = (string)user["personId"];
             lock (testLock)
             {
                 var q = questions.FirstOrDefault(x => (string)x["questionId"] == Field(r.Body, "questionId"));
-                if (q == null) return Refuse("000002", "题目不存在");
+                return q == null ? Refuse("000002", "题目不存在") : action(q, (string)user["personId"]);
+            }
+        }
+
+        /// <summary>Who collected an exercise (kept with it).</summary>
+        private static JArray Collectors(JObject q)
+        {
+            return (JArray)(q["collectors"] ?? (q["collectors"] = new JArray()));
+        }
+
+        private JObject CollectQuestion(Request r)
+        {
+            return OtherQuestion(r, (q, me) =>
+            {
                 if ((string)q["userId"] == me) return Refuse("000002", "不能收藏自己的习题");
-                var collectors = q["collectors"] as JArray ?? new JArray();
+                var collectors = Collectors(q);
                 if (collectors.Values<string>().Contains(me)) return Refuse("000002", "已收藏");
                 collectors.Add(me);
-                q["collectors"] = collectors;
                 q["favtimes"] = collectors.Count.ToString();
                 return Ok(new JProperty("data", new JObject(new JProperty("favNum", collectors.Count), new JProperty("score", (double?)r.Body["quesScore"] ?? 0))));
-            }
+            });
+        }
+
+        /// <summary>
+        /// A random draw of at most count exercises of the classic bank: of the textbooks of the
+        /// body's periodId and subjectId, of its chapterId (or exampointId with treeType 1), of the
+        /// types questypeId lists ("t0,t1"; none: all), with a degree from minDegree to maxDegree
+        /// (0 to 1 when not sent), none of notIncludeQuesIds.
+        /// </summary>
+        private JObject RandomDraw(Request r, int count)
+        {
+            var b = r.Body;
+            string point = Field(b, "treeType") == "1" ? Field(b, "exampointId") : null;
+            var types = (Field(b, "questypeId") ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            var excluded = (Field(b, "notIncludeQuesIds") ?? "").Split(',');
+            double min = (double?)b["minDegree"] ?? 0, max = (double?)b["maxDegree"] ?? 1;
+            var drawn = Matching(b).SelectMany(book => book["exercises"]?.Children<JObject>() ?? Enumerable.Empty<JObject>())
+                .Where(q => point != null ? (string)q["exampointId"] == point : (string)q["chapterId"] == Field(b, "chapterId"))
+                .Where(q => (types.Length == 0 || types.Contains((string)q["questypeId"])) && !excluded.Contains((string)q["quesId"]))
+                .Where(q => (double)q["degree"] >= min && (double)q["degree"] <= max)
+                .OrderBy(q => Guid.NewGuid()).Take(count).Select(q => q.DeepClone());
+            return Ok(new JProperty("data", new JObject(new JProperty("list", new JArray(drawn)))));
         }
 
         /// <summary>

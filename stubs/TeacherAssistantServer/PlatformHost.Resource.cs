@@ -1,7 +1,8 @@
 // Part of the stand-in for the platform back end of TeacherAssistant (018): the resource centre
 // (PreResourceManager's calls): my, shared (and 集备), classic and educational cloud resources from
 // data/platform.json "resources", paged and filtered as the lists ask; collecting, counting,
-// uploading, moving, deleting and unsharing change them for the run.
+// uploading, moving, deleting and unsharing change them for the run; the previewer asks whether
+// one may be previewed or downloaded.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,8 +27,7 @@ namespace TeacherAssistantServer
             routes["QueryMyPushEduResourceListUrl"] = r => CatalogResources(r, "edu", true);
             routes["CollectResourceUrl"] = r => CollectResource(r, false);
             routes["CollectionResDownUrl"] = r => CollectResource(r, true);
-            routes["AddResourceViewCountUrl"] = r => Count(r, Resource(res => (string)res["resId"] == Field(r.Body, "resId")
-                || ((res["resIdList"] as JArray) ?? new JArray()).Any(id => (string)id == Field(r.Body, "resId"))), "viewCount");
+            routes["AddResourceViewCountUrl"] = r => Count(r, Resource(res => HasResId(res, Field(r.Body, "resId"))), "viewCount");
             routes["AddClassicResourceViewCountUrl"] = r => Count(r, Resource(res => (string)res["productCode"] == r.Rest), "viewCount");
             routes["AddClassicResDownCountUrl"] = r => Count(r, Resource(res => (string)res["courseId"] == Field(r.Body, "downId")), "downCount");
             routes["DeleteResourceUrl"] = r => ChangeOwn(r, (user, res) => store.Resources.Remove(res));
@@ -38,6 +38,26 @@ namespace TeacherAssistantServer
             routes["UploadResourceUrl"] = r => UploadResource(r, false);
             routes["UploadJiBeiResourceUrl"] = r => UploadResource(r, true);
             routes["EditResourceUrl"] = EditResource;
+            // the previewer's checks (CMSDomain): CanPreview?resId=, CanDownload?resId=
+            routes["CanPreview"] = r => MayOpen(r, "canPreview");
+            routes["CanDownload"] = r => MayOpen(r, "canDownload");
+        }
+
+        private static bool HasResId(JObject res, string resId) =>
+            (string)res["resId"] == resId || ((res["resIdList"] as JArray) ?? new JArray()).Any(id => (string)id == resId);
+
+        /// <summary>
+        /// Whether the resource of a resource id (or fid) may be previewed or downloaded: every
+        /// resource held here may (what "1"), the educational cloud's through the H5 player
+        /// (isH5 "1"); an unknown one is refused, the reason in resultDesc as the previewer reads it.
+        /// </summary>
+        private JObject MayOpen(Request r, string what)
+        {
+            string id = r.Query["resId"];
+            var res = Resource(x => HasResId(x, id) || (string)x["fid"] == id);
+            if (res == null) return new JObject(new JProperty("result", "000004"), new JProperty("resultDesc", "资源不存在"));
+            return new JObject(new JProperty("result", "000000"), new JProperty("resultDesc", "成功"), new JProperty("data", new JObject(
+                new JProperty(what, "1"), new JProperty("isH5", (string)res["kind"] == "edu" ? "1" : "0"))));
         }
 
         /// <summary>The owner of a resource: who collected the copy, else who uploaded it.</summary>

@@ -37,9 +37,9 @@ namespace TeacherAssistantServer
                 ["ServicesAuthorization"] = Authorization,
                 ["QuertPartner"] = r => Ok(new JProperty("data", new JArray(store.Partners.Select(p => new JObject(
                     new JProperty("platformName", (string)p["platformName"]), new JProperty("platformCode", (string)p["platformCode"])))))),
-                ["SynUserInfoUrl"] = r => Ok(),
-                ["BatchSynUserInfoUrl"] = r => Ok(),
-                ["TestNetWorkUrl"] = r => Ok(),
+                ["SynUserInfoUrl"] = SyncUsers,
+                ["BatchSynUserInfoUrl"] = SyncUsers,
+                ["TestNetWorkUrl"] = r => Ok(new JProperty("data", new JObject(new JProperty("serverTime", Now())))),
                 ["MessageQueryList"] = Messages,
                 ["MessageOperate"] = r => SessionOrUser(r) == null ? Refuse("000003", "用户不存在") : Ok(),
                 ["GetCheckNewUrl"] = CheckNew,
@@ -58,7 +58,6 @@ namespace TeacherAssistantServer
                 ["aam/userExperience"] = Experience,
                 ["aam/QueryUserOrgInfo"] = OrgInfo,
                 ["queryClassStudentReq"] = ClassStudents,
-                ["score/tasks"] = r => SessionOrUser(r) == null ? Refuse("000003", "用户不存在") : Ok(new JProperty("data", new JArray())),
                 ["score/total"] = Credit,
                 // books (WebAPIDomain)
                 ["QueryMyBooksUrl"] = MyBooks,
@@ -71,11 +70,12 @@ namespace TeacherAssistantServer
                 ["AddBookUrl"] = AddBook,
                 ["DeleteBookUrl"] = DeleteBook,
                 ["QueryClassByTeacher"] = TeacherClasses,
+                // the textbooks' page images (BookPagesDomain, BZHTDomain)
+                ["bookpages"] = BookPage,
                 // behaviour records (UserBehaviorDomain)
-                ["UserBehaviorAdd"] = r => Ok(),
                 ["UserBehaviorUpdate"] = r => Ok(),
                 ["ErrorLogUrl"] = r => Ok(),
-                ["QueryClientActivityInfo"] = r => Ok(new JProperty("data", new JArray())),
+                ["QueryClientActivityInfo"] = Activities,
                 // the partner login (OAuth 2, form posts)
                 ["oauth/api/oauth2/authorize"] = Authorize,
                 ["oauth/api/oauth2/access_token"] = AccessToken,
@@ -562,11 +562,53 @@ namespace TeacherAssistantServer
                 new JProperty("className", (string)c["className"]))))));
         }
 
+        /// <summary>
+        /// The caller's messages ("messages" of his user), newest first: the unread (status 1) or
+        /// the read ones (status 0), those whose theme or content holds key when sent; one page,
+        /// in "data", with the count of all.
+        /// </summary>
         private JObject Messages(Request r)
         {
-            if (SessionOrUser(r) == null) return Refuse("000003", "用户不存在");
-            return Ok(new JProperty("succ", true), new JProperty("list", new JArray()), new JProperty("count", 0),
-                new JProperty("currPage", (int?)r.Body["currPage"] ?? 1), new JProperty("pageSize", (int?)r.Body["pageSize"] ?? 10));
+            var user = SessionOrUser(r);
+            if (user == null) return Refuse("000003", "用户不存在");
+            int status = (int?)r.Body["status"] ?? 1, page = Math.Max(1, (int?)r.Body["currPage"] ?? 1), size = Math.Max(1, (int?)r.Body["pageSize"] ?? 10);
+            string key = Field(r.Body, "key") ?? "";
+            var found = (user["messages"]?.Children<JObject>() ?? Enumerable.Empty<JObject>())
+                .Where(m => (int)m["status"] == status && (((string)m["theme"]).Contains(key) || ((string)m["content"]).Contains(key)))
+                .OrderByDescending(m => (string)m["createTime"], StringComparer.Ordinal).ToList();
+            return Ok(new JProperty("data", new JArray(found.Skip((page - 1) * size).Take(size).Select(m => m.DeepClone()))),
+                new JProperty("count", found.Count), new JProperty("currPage", page), new JProperty("pageSize", size));
+        }
+
+        /// <summary>The activities of the platform platformCode names that have begun and not ended.</summary>
+        private JObject Activities(Request r)
+        {
+            var platform = store.Platform(Field(r.Body, "platformCode"));
+            if (platform == null) return Refuse("000004", "平台不存在");
+            string now = Now();
+            var current = (platform["activities"]?.Children<JObject>() ?? Enumerable.Empty<JObject>())
+                .Where(a => string.CompareOrdinal((string)a["startTime"], now) <= 0 && string.CompareOrdinal(now, (string)a["endTime"]) <= 0)
+                .Select(a => { var copy = (JObject)a.DeepClone(); copy["platformCode"] = platform["code"]; return copy; });
+            return Ok(new JProperty("data", new JArray(current)));
+        }
+
+        /// <summary>
+        /// The client's user sync: one user's info, or a list of them (the batch); the sync time
+        /// (createTime) of each is kept with the user. Refused, keeping none, when one is no user
+        /// of the platform.
+        /// </summary>
+        private JObject SyncUsers(Request r)
+        {
+            var sent = JToken.Parse(Encoding.UTF8.GetString(r.Raw));
+            var entries = sent is JArray list ? list.Children<JObject>().ToList() : new List<JObject> { (JObject)sent };
+            var users = entries.Select(e => store.UserById((string)e["userId"])).ToList();
+            int unknown = users.IndexOf(null);
+            if (unknown >= 0) return Refuse("000004", "用户不存在：" + (string)entries[unknown]["account"]);
+            for (int i = 0; i < users.Count; i++)
+            {
+                lock (users[i]) users[i]["synTime"] = (string)entries[i]["createTime"];
+            }
+            return Ok(new JProperty("data", users.Count));
         }
 
         #endregion
@@ -605,8 +647,23 @@ namespace TeacherAssistantServer
             var book = store.Book(Field(r.Body, "parentId"));
             var chapters = book == null ? new JArray() : new JArray(book["chapters"].Children<JObject>().Select(c => (JObject)c.DeepClone()));
             return Ok(new JProperty("data", new JObject(
-                new JProperty("dataList", chapters),
+                new JProperty("list", chapters),
                 new JProperty("pageInfo", new JObject(new JProperty("recordCount", chapters.Count), new JProperty("totalPage", 1))))));
+        }
+
+        /// <summary>A page image of a textbook: bookpages/folderId/n/n.jpg is the n-th of its "pages" (JPEG, Base64).</summary>
+        private JObject BookPage(Request r)
+        {
+            var parts = r.Rest.Split('/');
+            int n = 0;
+            var pages = parts.Length == 3 && parts[2] == parts[1] + ".jpg" && int.TryParse(parts[1], out n) ? store.Book(parts[0])?["pages"] as JArray : null;
+            if (pages == null || n < 1 || n > pages.Count)
+            {
+                r.Status = 404;
+                return Refuse("000004", "页面不存在");
+            }
+            r.Bytes = Convert.FromBase64String((string)pages[n - 1]);
+            return null;
         }
 
         /// <summary>Books of the catalogue matching the ids the body gives (periodId, subjectId, ...).</summary>

@@ -108,8 +108,8 @@ namespace TeacherAssistant.Modules.ToolCenter
                 TeachingChapter teachingChapter = TeacherAssistant.Controls.TeachingSelectorControl.LastSelectedChapter;
                 MyClassroomViewListModel.InteractiveClassParm classParmn = new MyClassroomViewListModel.InteractiveClassParm();
                 // Order matters, since the last rule that applies wins: AuthInfo sets the count,
-                // an abnormal auth state resets it to -1, and NeedVerify false overrides both. For
-                // example, an unreachable server with NeedVerify false gives Int32.MaxValue.
+                // an abnormal auth state resets it to -1, and NeedVerify false overrides both. An
+                // unreachable server leaves the licence not active and to be verified: -1.
                 int maxClient = -1;
                 //获取课堂人数授权数
                 if (Authority.Instance.AuthInfo != null)

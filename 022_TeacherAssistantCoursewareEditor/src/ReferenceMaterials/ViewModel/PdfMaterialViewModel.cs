@@ -489,12 +489,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.Vie
                             continue;
                         }
                     }
-                    // Whatever the configuration holds, requests always go to this fixed domain.
                     string domain = ConfigurationManager.AppSettings["BZHTDomain"];
-                    if (domain != "http://books.example:21215")
-                    {
-                        domain = "http://books.example:21215";
-                    }
                     var url = domain + "/" + UrlHead + "/" + pageNo + "/" + pageNo + ".jpg";
                     #endregion
                     #region 下载srcPath对应的url

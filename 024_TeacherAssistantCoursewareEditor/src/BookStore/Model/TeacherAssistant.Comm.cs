@@ -51,7 +51,6 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
         /// 添加下载、添加资源
         /// </summary>
         /// <param name="dl"></param>
-        /// <param name="from"></param>
         private void AddDownLoader(SimpleDownloader dl)
         {
             LoaderFrom from = dl.GetLoaderFrom();
@@ -106,7 +105,6 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
         /// 删除下载、删除资源
         /// </summary>
         /// <param name="dl"></param>
-        /// <param name="from"></param>
         private void DeleteDownLoader(SimpleDownloader dl)
         {
             dl.StatusChanged -= StatusChanged;

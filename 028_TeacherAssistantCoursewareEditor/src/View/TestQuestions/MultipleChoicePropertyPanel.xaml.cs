@@ -63,7 +63,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.TestQuestions
                         model.DisplayMode = MultipleChoiceDisplayMode.TitleMediaWithMore;
                     }
                     break;
-                // optionMediaBtn logs BC013 and selects the ContentImageOption modes.
+                // optionMediaBtn logs BC013 and selects the OptionMedia modes.
                 case "optionMediaBtn":
                     MessageQueueManage.MessageQueue("CJST-BC013");
                     if (model.DefaultNum <= 5)
