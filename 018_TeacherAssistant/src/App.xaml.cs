@@ -4,6 +4,7 @@ using System.Threading;
 using System.Windows;
 using Quanevel.Common.Data.Interface;
 using Quanevel.Common.Events;
+using Quanevel.Common.ManageUserBehavior;
 using TeacherAssistant.Core;
 using TeacherAssistant.Core.Pipe;
 using TeacherAssistant.Models;
@@ -11,6 +12,7 @@ using TeacherAssistant.Modules.Login;
 using TeacherAssistant.Modules.WebStart;
 using TeacherAssistant.Plugins;
 using TeacherAssistant.Plugins.Interface;
+using TeacherAssistant.Plugins.Interface.Events;
 
 namespace TeacherAssistant
 {
@@ -212,6 +214,13 @@ namespace TeacherAssistant
 
         protected override void OnExit(ExitEventArgs e)
         {
+            // the editor and the screen recorder close their windows and stop a recording
+            GetEvent<ApplicationClosedEvent>().Publish(null);
+            // what is left of the usage events is sent, and their senders stop
+            MessageQueueManage.SendAllMsg();
+            ResMessageQueueManage.SendAllMsg();
+            MessageQueueManage.ExitThread();
+            ResMessageQueueManage.ExitThread();
             PipeService.Stop();
             base.OnExit(e);
         }

@@ -22,6 +22,7 @@ using Quanevel.Common.Network;
 using Quanevel.Common.NetTask;
 using Quanevel.Common.Model;
 using Quanevel.Common.Authorization;
+using Quanevel.Common.ManageUserBehavior;
 using System.Configuration;
 using TeacherAssistant.Plugins.Interface.Events;
 using System.Windows.Media;
@@ -1331,6 +1332,7 @@ namespace TeacherAssistant.Services
                     Logger.Log.Error(e);
                 }
 
+                StartUsageQueues(loginUser);
                 return ucache;
             }
             else
@@ -1339,6 +1341,23 @@ namespace TeacherAssistant.Services
             }
 
             #endregion 登录处理结束
+        }
+
+        /// <summary>
+        /// The usage queues (034) send as the signed-in user from now on (id, login guid, version,
+        /// platform, account, login time, the events sent at once); the first login starts their
+        /// senders, App.OnExit sends what is left and stops them.
+        /// </summary>
+        public void StartUsageQueues(User user)
+        {
+            bool started = MessageQueueManage.UserIdAndGuidValues != null;
+            MessageQueueManage.UserIdAndGuidValues = new Dictionary<int, string> { { 1, user.UserId }, { 2, LoginGuid }, { 3, VersionCode }, { 4, user.PlatformCode }, { 5, user.UserName } };
+            MessageQueueManage.LoginTime = DateTime.Now;
+            MessageQueueManage.Login_Platform_Code = user.LoginPlatformCode;
+            MessageQueueManage.IntiEffectiveActivity(user.LoginPlatformCode, user.PlatformCode);
+            if (started) return;
+            MessageQueueManage.StartQueue(0);
+            ResMessageQueueManage.StartQueue(0);
         }
 
         /// <summary>

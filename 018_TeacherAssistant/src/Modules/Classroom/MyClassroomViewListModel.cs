@@ -22,7 +22,7 @@ namespace TeacherAssistant.Modules.Classroom
         public static Window ShowDialogOnwer;
 
         /// <summary>
-        /// What starts the interactive class (the tool center sets it): chapter, owner, from Beike,
+        /// What starts the interactive class (ToolCenterView.InitTool sets it once signed in): chapter, owner, from Beike,
         /// from the web start; returns whether the class started.
         /// </summary>
         public static Func<TeachingChapter, Window, bool, bool, bool> InteractiveClassStarter;

@@ -178,6 +178,30 @@ namespace TeacherAssistant.Modules.ToolCenter
             // Unsubscribing first keeps exactly one handler however often InitTool runs.
             App.NetworkStatusChanged -= App_IsOnlineChanged;
             App.NetworkStatusChanged += App_IsOnlineChanged;
+            MyClassroomViewListModel.InteractiveClassStarter = StartInteractiveClass;
+        }
+
+        /// <summary>
+        /// Starts a class: the interactive class tool of the list (MireRaApp) opens as the list
+        /// opens it, with GetMessageContent's parameters for the chapter; a tool still to download
+        /// opens the tool center on it instead.
+        /// </summary>
+        private static bool StartInteractiveClass(TeachingChapter chapter, Window owner, bool isFromBeike, bool isFromWeb)
+        {
+            var info = ToolCenterViewModel.ToolList == null ? null : ToolCenterViewModel.ToolList.FirstOrDefault(t => t.ToolInfo.Code == Quanevel.Common.ToolCenter.Models.ToolCode.MireRaApp);
+            if (info == null)
+            {
+                Logger.Log.Warn("开始上课: 工具中心没有互动课堂工具");
+                return false;
+            }
+            if (info.IsNeedDownload)
+            {
+                new ToolCenterView(App.User, info).ShowDialog();
+                return false;
+            }
+            TeacherAssistant.Controls.TeachingSelectorControl.LastSelectedChapter = chapter;
+            Quanevel.Common.ToolCenter.Tools.ToolFactory.GetTool(info.ToolInfo.Type).Show(info.ToolInfo, info.ToolConfig, owner as ShellWindow, GetMessageContent(isFromBeike));
+            return true;
         }
 
         void InitExeCallbackManger()

@@ -6,10 +6,12 @@ using System.Runtime.CompilerServices;
 namespace Quanevel.Common.Business.ViewModel
 {
     /// <summary>
-    /// 属性变更通知基类
+    /// 属性变更通知基类 (binary serialized with the saved User; its subscribers are not)
     /// </summary>
+    [Serializable]
     public class NotifyBase : INotifyPropertyChanged
     {
+        [field: NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;
 
         public void RaisePropertyChanged([CallerMemberName] string propertyName = null)
