@@ -22,8 +22,8 @@ namespace TeacherAssistant.Modules.Classroom
         public static Window ShowDialogOnwer;
 
         /// <summary>
-        /// What starts the interactive class (ToolCenterView.InitTool sets it once signed in): chapter, owner, from Beike,
-        /// from the web start; returns whether the class started.
+        /// What starts the interactive class (ToolCenterView.InitTool sets it once signed in):
+        /// chapter, owner, from Beike, from the web start; returns whether the class started.
         /// </summary>
         public static Func<TeachingChapter, Window, bool, bool, bool> InteractiveClassStarter;
 
