@@ -12,7 +12,6 @@ using TeacherAssistant.Modules.Login;
 using TeacherAssistant.Modules.WebStart;
 using TeacherAssistant.Plugins;
 using TeacherAssistant.Plugins.Interface;
-using TeacherAssistant.Plugins.Interface.Events;
 
 namespace TeacherAssistant
 {
@@ -214,8 +213,6 @@ namespace TeacherAssistant
 
         protected override void OnExit(ExitEventArgs e)
         {
-            // the editor and the screen recorder close their windows and stop a recording
-            GetEvent<ApplicationClosedEvent>().Publish(null);
             // what is left of the usage events is sent, and their senders stop
             MessageQueueManage.SendAllMsg();
             ResMessageQueueManage.SendAllMsg();

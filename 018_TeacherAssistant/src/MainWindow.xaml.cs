@@ -1746,6 +1746,9 @@ namespace TeacherAssistant
             App.Current.EventFacade.Remove("BookStorn_Action_DownloadOver");
             App.Current.EventFacade.Remove("BookStorn_Action_BookOpend");
             App.Current.EventFacade.Remove("BookStorn_Action_StoreOpend");
+            // the program ends with its main window: the editor and the screen recorder close their
+            // windows and stop a recording
+            App.GetEvent<TeacherAssistant.Plugins.Interface.Events.ApplicationClosedEvent>().Publish(null);
             App.Current.EventFacade.Dispose();
 
             if (_mesageNotice != null) _mesageNotice.Dispose();

@@ -335,6 +335,20 @@ namespace TeacherAssistant.Controls
                 {
                     if (value != null && !string.IsNullOrEmpty(value.ChapterId)) TeacherAssistant.Core.CustomConfiguration.LastChapterId = value.ChapterId;
                     _lastSelectedChapter = value;
+                    if (value != null)
+                    {
+                        // the usage events name the chapter chosen last
+                        MessageQueueManage.Period_Id = value.PeriodId;
+                        MessageQueueManage.Subject_Id = value.SubjectId;
+                        MessageQueueManage.Edition_Id = value.EditionId;
+                        MessageQueueManage.Volume_Id = value.VolumeId;
+                        MessageQueueManage.Textbook_Id = value.TextbookId;
+                        MessageQueueManage.Chapter_Id = value.ChapterId;
+                        MessageQueueManage.Period_Name = value.SectionName;
+                        MessageQueueManage.Subject_Name = value.SubjectName;
+                        MessageQueueManage.Textbook_Name = value.TextbookName;
+                        MessageQueueManage.Chapter_Name = value.ObjectName;
+                    }
                 }
             }
         }

@@ -256,6 +256,9 @@ namespace TeacherAssistant.Modules.WebStart
                 try
                 {
                     UserManager.Instance.UserCacheData = LoginLocal(user);
+                    // signed in as from the login window: the usage queues and the tool center's list
+                    UserManager.Instance.StartUsageQueues(user);
+                    ToolCenter.ToolCenterView.InitTool(App.User, CustomConfiguration.AuthorisedModelList);
                     AssociateBookManager.Instance.TeacherChapterList = new ObservableCollection<TeachingChapter>(UserManager.Instance.GetAllRootTeachingChapter());
 
                     string queryPlantUrl = App.User.PlatformData.PlantFormUrl + AppConfig.queryClassStudentReq;                   
