@@ -3,7 +3,7 @@
 // collect, correction), the checks made of them (save, push to classes, list, rename, move,
 // delete, push history) and the completion analysis of a check. Everything lives in memory while
 // the server runs. Of the platform's classic bank (精品题库) only its random draws are served, from
-// the textbooks' "exercises" in platform.json; its other lists are empty.
+// the textbooks' "exercises" in platform.json, and a check may hold them; its other lists are empty.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -218,7 +218,7 @@ namespace TeacherAssistantServer
             var types = (Field(b, "questypeId") ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             var excluded = (Field(b, "notIncludeQuesIds") ?? "").Split(',');
             double min = (double?)b["minDegree"] ?? 0, max = (double?)b["maxDegree"] ?? 1;
-            var drawn = Matching(b).SelectMany(book => book["exercises"]?.Children<JObject>() ?? Enumerable.Empty<JObject>())
+            var drawn = ClassicExercises(Matching(b))
                 .Where(q => point != null ? (string)q["exampointId"] == point : (string)q["chapterId"] == Field(b, "chapterId"))
                 .Where(q => (types.Length == 0 || types.Contains((string)q["questypeId"])) && !excluded.Contains((string)q["quesId"]))
                 .Where(q => (double)q["degree"] >= min && (double)q["degree"] <= max)
@@ -226,10 +226,34 @@ namespace TeacherAssistantServer
             return Ok(new JProperty("data", new JObject(new JProperty("list", new JArray(drawn)))));
         }
 
+        /// <summary>The classic bank's exercises of the books.</summary>
+        private static IEnumerable<JObject> ClassicExercises(IEnumerable<JObject> books)
+        {
+            return books.SelectMany(book => book["exercises"]?.Children<JObject>() ?? Enumerable.Empty<JObject>());
+        }
+
         /// <summary>
-        /// Saves a check (new, or paperId's) of the caller's exercises and scores, and pushes it to
-        /// the classes sent when push. Refused without exercises, with scores that do not match
-        /// them, with an exercise that does not exist, and a push without classes.
+        /// An exercise a check holds: a teacher's, or one of the classic bank in the shape of a
+        /// teacher's (its types t0, t1, t2 are 单选 0, 多选 1, 填空 3; its degree, from 1 easiest,
+        /// is the difficulty 0 to 4); null when there is none such.
+        /// </summary>
+        private JObject PaperQuestion(string id)
+        {
+            var q = questions.FirstOrDefault(x => (string)x["questionId"] == id);
+            var c = q == null ? ClassicExercises(store.Books).FirstOrDefault(x => (string)x["quesId"] == id) : null;
+            return c == null ? q : new JObject(
+                new JProperty("questionId", id), new JProperty("type", Array.IndexOf(new[] { "t0", "t1", "", "t2" }, (string)c["questypeId"])),
+                new JProperty("difficulty", (int)Math.Min(4, (1 - (double)c["degree"]) * 5)), new JProperty("content", (string)c["quesContent"]),
+                new JProperty("answer", (string)c["answers"]), new JProperty("optionList", new JArray(c["optList"].Children<JObject>().Select(o => new JObject(
+                    new JProperty("orderABC", (string)o["optTag"]), new JProperty("content", (string)o["opt"]),
+                    new JProperty("isRight", ((string)c["answers"]).Contains((string)o["optTag"]) ? "1" : "0"))))));
+        }
+
+        /// <summary>
+        /// Saves a check (new, or paperId's) of exercises (teachers' or the classic bank's) and
+        /// scores, and pushes it to the classes sent when push. Refused without exercises, with
+        /// scores that do not match them, with an exercise that does not exist, and a push without
+        /// classes.
         /// </summary>
         private JObject SavePaper(Request r, string paperId, bool push)
         {
@@ -245,7 +269,7 @@ namespace TeacherAssistantServer
             if (push && (classes == null || classes.Count == 0)) return Refuse("000002", "请选择推送的班级");
             lock (testLock)
             {
-                if (plainIds.Any(i => !questions.Any(q => (string)q["questionId"] == i))) return Refuse("000002", "题目不存在");
+                if (plainIds.Any(i => PaperQuestion(i) == null)) return Refuse("000002", "题目不存在");
                 JObject paper;
                 if (paperId == null)
                 {
@@ -357,7 +381,7 @@ namespace TeacherAssistantServer
             var list = new JArray();
             for (int i = 0; i < ids.Count; i++)
             {
-                var q = questions.FirstOrDefault(x => (string)x["questionId"] == ids[i]);
+                var q = PaperQuestion(ids[i]);
                 if (q == null) continue; // deleted since
                 var item = (JObject)q.DeepClone();
                 item.Remove("collectors");

@@ -72,6 +72,9 @@ namespace TeacherAssistantServer
                 ["QueryClassByTeacher"] = TeacherClasses,
                 // the textbooks' page images (BookPagesDomain, BZHTDomain)
                 ["bookpages"] = BookPage,
+                // the network textbook reader's catalogue and page info (BZHTDomain)
+                ["QueryCatalog"] = NetworkCatalog,
+                ["QueryPageInfo"] = PageInfo,
                 // behaviour records (UserBehaviorDomain)
                 ["UserBehaviorUpdate"] = r => Ok(),
                 ["ErrorLogUrl"] = r => Ok(),
@@ -653,19 +656,52 @@ namespace TeacherAssistantServer
                 new JProperty("pageInfo", new JObject(new JProperty("recordCount", chapters.Count), new JProperty("totalPage", 1))))));
         }
 
-        /// <summary>A page image of a textbook: bookpages/folderId/n/n.jpg is the n-th of its "pages" (JPEG, Base64).</summary>
+        /// <summary>Page pageNo (from 1) of a textbook's "pages" (JPEG, Base64); null when it has no such page.</summary>
+        private byte[] PageImage(string folderId, string pageNo)
+        {
+            int n;
+            var pages = int.TryParse(pageNo, out n) ? store.Book(folderId)?["pages"] as JArray : null;
+            return pages == null || n < 1 || n > pages.Count ? null : Convert.FromBase64String((string)pages[n - 1]);
+        }
+
+        /// <summary>A page image of a textbook: bookpages/folderId/n/n.jpg is the n-th of its "pages".</summary>
         private JObject BookPage(Request r)
         {
             var parts = r.Rest.Split('/');
-            int n = 0;
-            var pages = parts.Length == 3 && parts[2] == parts[1] + ".jpg" && int.TryParse(parts[1], out n) ? store.Book(parts[0])?["pages"] as JArray : null;
-            if (pages == null || n < 1 || n > pages.Count)
+            r.Bytes = parts.Length == 3 && parts[2] == parts[1] + ".jpg" ? PageImage(parts[0], parts[1]) : null;
+            if (r.Bytes == null)
             {
                 r.Status = 404;
                 return Refuse("000004", "页面不存在");
             }
-            r.Bytes = Convert.FromBase64String((string)pages[n - 1]);
             return null;
+        }
+
+        /// <summary>
+        /// The catalogue of the network textbook BookId (its folder id): its chapters with the pages
+        /// its "chapterPages" gives them, its name and where its page images are (suffixUrl, under
+        /// BZHTDomain). A book without pages has an empty catalogue.
+        /// </summary>
+        private JObject NetworkCatalog(Request r)
+        {
+            var book = store.Book(Field(r.Body, "BookId"));
+            var pages = book?["chapterPages"] as JObject ?? new JObject();
+            var chapters = (book?["chapters"].Children<JObject>() ?? Enumerable.Empty<JObject>()).Where(c => pages[(string)c["chapterId"]] != null);
+            return Ok(new JProperty("ebookName", (string)book?["folderName"]), new JProperty("suffixUrl", "bookpages/" + (string)book?["folderId"]),
+                new JProperty("data", new JArray(chapters.Select(c => new JObject(
+                    new JProperty("ChapterId", (string)c["chapterId"]), new JProperty("ParentId", (string)c["chapterPId"]),
+                    new JProperty("Name", (string)c["chapterTitle"]), new JProperty("StartExecuteCode", (string)pages[(string)c["chapterId"]][0]),
+                    new JProperty("EndExecuteCode", (string)pages[(string)c["chapterId"]][1]))))));
+        }
+
+        /// <summary>Where page PageNo of the network textbook BookId is: the address of its image and its size in bytes.</summary>
+        private JObject PageInfo(Request r)
+        {
+            string folderId = Field(r.Body, "BookId"), pageNo = Field(r.Body, "PageNo");
+            var image = PageImage(folderId, pageNo);
+            if (image == null) return Refuse("000004", "页面不存在");
+            return Ok(new JProperty("data", new JObject(new JProperty("PageImageUrl", BaseAddress + "bookpages/" + folderId + "/" + pageNo + "/" + pageNo + ".jpg"),
+                new JProperty("ImageSize", image.Length.ToString()))));
         }
 
         /// <summary>Books of the catalogue matching the ids the body gives (periodId, subjectId, ...).</summary>

@@ -1,14 +1,17 @@
 using System;
+using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.NetworkInformation;
-using Newtonsoft.Json.Linq;
-using Quanevel.Common.Network;
+using System.Threading;
+using Quanevel.Common.NetTask.WinForm.DownloadPluginStart;
 using Quanevel.Common.Tool.Preview;
 using Quanevel.Common.ToolCenter.Services;
 using TeacherAssistant.Core;
+using TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Model;
 using TeacherAssistant.Models;
-using TeacherAssistant.Models.AssociateBook;
 using TeacherAssistant.Models.OnlineTest;
 using TeacherAssistant.Services;
 using Xunit;
@@ -17,9 +20,7 @@ namespace TeacherAssistant.Tests
 {
     /// <summary>
     /// The stand-in platform's answers at the program's configured addresses, computed from its data
-    /// and the calls made, as the program's own managers read them. (AssociateBookManager and
-    /// MessageManager read the user through the WPF App and do not load under Mono: their calls are
-    /// made here as they make them and read with their models.)
+    /// and the calls made, as the program's own managers read them.
     /// </summary>
     public class PlatformAnswerTests : IClassFixture<StartTests.Platform>
     {
@@ -34,20 +35,25 @@ namespace TeacherAssistant.Tests
         [Fact]
         public void ChaptersAndRandomDrawsComeFromTheTextbooks()
         {
-            // the chapters of a textbook, as GetBookChapersOnline asks and reads them
-            var body = new JObject(new JProperty("parentType", "0"), new JProperty("userSessionId", AppState.User.USessionId), new JProperty("parentId", "F01"), new JProperty("retType", "0"));
-            var chapters = HttpHelperEx.HttpPost(AppConfig.QueryCatalogUrl, body.ToString(), 10000, "application/json;charset=utf-8").GetPageData<Chapter>();
-            Assert.Equal(new[] { "F01-1", "F01-1-1", "F01-2" }, chapters.DataList.Select(c => c.ChapterId));
+            // the chapters of a textbook
+            var chapters = AssociateBookManager.Instance.GetBookChapersOnline(new TeachingChapter { Id = "F01", TextbookId = "F01" });
+            Assert.Equal(new[] { "F01-1", "F01-1-1", "F01-2" }, chapters.Select(c => c.ChapterId));
 
             // the random check: by chapter, types and difficulty, leaving out those already taken; by exam point; the guide's six
             var chapter = new TeachingChapter { PeriodId = "2", SubjectId = "02", ChapterId = "F01-1" };
             var manager = OnlineTestManager.Instance;
             var easy = new Difficulty { MinDegree = 0.6, MaxDegree = 1 };
-            Assert.Equal(new[] { "Q101", "Q102" }, manager.RandomQueryQuesList("t0,t1", easy, chapter, 10, "", "").DataList.Select(q => q.QuesId).OrderBy(q => q));
+            var drawn = manager.RandomQueryQuesList("t0,t1", easy, chapter, 10, "", "").DataList.Select(q => q.QuesId).OrderBy(q => q).ToList();
+            Assert.Equal(new[] { "Q101", "Q102" }, drawn);
             Assert.Equal("Q102", manager.RandomQueryQuesList("t0,t1", easy, chapter, 10, "", "Q101").DataList.Single().QuesId);
             Assert.Single(manager.RandomQueryQuesList("t0,t1", easy, chapter, 1, "", "").DataList);
             Assert.Equal(new[] { "Q103", "Q104" }, manager.RandomQueryQuesList("t0,t1", new Difficulty { MaxDegree = 1 }, chapter, 10, "K02", "").DataList.Select(q => q.QuesId).OrderBy(q => q));
             Assert.Equal(4, manager.RandomSixQuestions("", chapter).DataList.Count);
+
+            // the drawn check, pushed to a class
+            var c01 = new Class { ClassId = "C01", ClassName = "七年级(1)班" };
+            c01.StudentList.Add(new Student { UserId = "U3001", RealName = "张同学" });
+            Assert.True(manager.PushExercise(chapter, drawn, new List<int> { 40, 60 }, "第一章-检测", new List<Class> { c01 }, 1));
         }
 
         [Fact]
@@ -69,15 +75,12 @@ namespace TeacherAssistant.Tests
         [Fact]
         public void NoticesActivitiesSyncAndNetworkTestAnswerFromTheData()
         {
-            // the notices as MessageManager asks for them (status 0 read, 1 unread) and reads them
-            Func<int, string, MessageListModel> notices = (status, key) => HttpHelperEx.HttpPost(AppConfig.MessageQueryList, new JObject(
-                new JProperty("usessionid", AppState.User.USessionId), new JProperty("currPage", 1), new JProperty("pageSize", 8),
-                new JProperty("status", status), new JProperty("key", key)).ToString(), 10000, "application/json;charset=utf-8").JObject.ToObject<MessageListModel>();
-            var read = notices(0, "");
+            // the notices, read and unread
+            var read = MessageManager.GetMessageInfo(1, false).MessageList;
             Assert.Equal(new[] { "M02", "M03" }, read.list.Select(m => m.MessageID));
             Assert.Equal(2, read.Count);
-            Assert.Equal("M03", notices(0, "升级").list.Single().MessageID);
-            Assert.Equal("期末教研安排", notices(1, "").list.Single().Theme);
+            Assert.Equal("M03", MessageManager.GetMessageInfo(1, false, "升级").MessageList.list.Single().MessageID);
+            Assert.Equal("期末教研安排", MessageManager.GetMessageInfo(1, true).MessageList.list.Single().Theme);
 
             // the platform's current activities
             Assert.Equal("A01", UserManager.Instance.GetNewActivities().Single().Id);
@@ -96,6 +99,31 @@ namespace TeacherAssistant.Tests
             File.Delete(saved);
 
             Assert.Equal(NetworkInterface.GetIsNetworkAvailable(), NetworkStatus.IsNetworkAvailable());
+        }
+
+        [Fact]
+        public void NetworkTextbookCatalogueAndPagesComeFromTheBook()
+        {
+            // asked at BZHTDomain and read as the network textbook reader (ReferenceViewModel, WPF) asks and reads them
+            T Ask<T>(string key, object body, T template)
+            {
+                var answered = new ManualResetEventSlim();
+                T answer = default(T);
+                JsonPsotSerialize.BeginInvoke(ConfigurationManager.AppSettings["BZHTDomain"] + ConfigurationManager.AppSettings[key], body, template, (e, m) => { answer = m; answered.Set(); }, 10000);
+                answered.Wait(15000);
+                return answer;
+            }
+            var catalog = Ask("QueryCatalog", new { BookId = "F01" }, new { result = "", resultDesc = "", ebookName = "", suffixUrl = "", data = new List<CatalogJson>() });
+            Assert.Equal("01数学七年级上册", catalog.ebookName);
+            Assert.Equal(new[] { "0:1-2", "F01-1:2-2", "0:3-3" }, catalog.data.Select(c => c.ParentId + ":" + c.StartExecuteCode + "-" + c.EndExecuteCode));
+            Assert.Empty(Ask("QueryCatalog", new { BookId = "F02" }, catalog).data);
+
+            var page = Ask("QueryPageInfo", new { BookId = "F01", PageNo = "2" }, new { result = "", resultDesc = "", data = new PageInfoJson() });
+            byte[] image = new WebClient().DownloadData(page.data.PageImageUrl);
+            Assert.Equal(page.data.ImageSize, image.Length.ToString());
+            // the page's address as the reader joins it when it adds pages
+            Assert.Equal(image, new WebClient().DownloadData(ConfigurationManager.AppSettings["BookPagesDomain"] + "/" + catalog.suffixUrl + "/2/2.jpg"));
+            Assert.NotEqual("000000", Ask("QueryPageInfo", new { BookId = "F01", PageNo = "4" }, page).result);
         }
 
         [Fact]

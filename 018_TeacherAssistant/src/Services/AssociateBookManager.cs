@@ -454,9 +454,9 @@ namespace TeacherAssistant.Services
             if (textbookChapter != null)
             {
                 JObject jObject = new JObject(new JProperty("parentType", "0"),
-                new JProperty("userSessionId", App.User.USessionId),
-                new JProperty("platformCode", App.User.PlatformCode),
-                new JProperty("loginPlatformCode", App.User.LoginPlatformCode),
+                new JProperty("userSessionId", AppState.User.USessionId),
+                new JProperty("platformCode", AppState.User.PlatformCode),
+                new JProperty("loginPlatformCode", AppState.User.LoginPlatformCode),
                 new JProperty("parentId", textbookChapter.TextbookId),
                  new JProperty("retType", "0"));
                 try

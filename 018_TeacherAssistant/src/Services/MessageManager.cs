@@ -28,9 +28,9 @@ namespace TeacherAssistant.Services
         public static bool SetMessageInfoInfo(int type, string id)
         {
             var request = new JObject(
-                new JProperty("userId", App.User.UserId),
-                new JProperty("loginPlatformCode", App.User.LoginPlatformCode),
-                new JProperty("userPlatformCode", App.User.PlatformCode),
+                new JProperty("userId", AppState.User.UserId),
+                new JProperty("loginPlatformCode", AppState.User.LoginPlatformCode),
+                new JProperty("userPlatformCode", AppState.User.PlatformCode),
                 new JProperty("optType", type),
                 new JProperty("id", id));
             // Any exception is logged and reported as false.
@@ -75,15 +75,15 @@ namespace TeacherAssistant.Services
         {
             var model = new MessageManager();
             // Without a user, the returned model has Succ false and a null MessageList.
-            if (App.User == null)
+            if (AppState.User == null)
                 return model;
             var request = new JObject(
-                new JProperty("userId", App.User.UserId),
-                new JProperty("usessionid", App.User.USessionId),
-                new JProperty("loginPlatformCode", App.User.LoginPlatformCode),
-                new JProperty("userPlatformCode", App.User.PlatformCode),
-                new JProperty("orgId", App.User.OrgId),
-                new JProperty("areaCode", App.User.AreaCode),
+                new JProperty("userId", AppState.User.UserId),
+                new JProperty("usessionid", AppState.User.USessionId),
+                new JProperty("loginPlatformCode", AppState.User.LoginPlatformCode),
+                new JProperty("userPlatformCode", AppState.User.PlatformCode),
+                new JProperty("orgId", AppState.User.OrgId),
+                new JProperty("areaCode", AppState.User.AreaCode),
                 new JProperty("currPage", page),
                 new JProperty("pageSize", pageSize),
                 new JProperty("status", unread ? 1 : 0));
