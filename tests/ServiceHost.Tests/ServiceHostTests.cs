@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
@@ -82,6 +83,9 @@ namespace ServiceHost.Tests
             Assert.Equal("new build", File.ReadAllText(Path.Combine(install, "TeacherAssistant.exe")));
             Assert.Equal("plug-in", File.ReadAllText(Path.Combine(install, "Plugins", "New.dll")));
             Assert.False(Directory.Exists(Path.Combine(install, "silentUpdate", "Zip")));
+            // The copy timer goes on ticking: with the marker gone it copies nothing again.
+            runner.CopyIn();
+            Assert.Single(Regex.Matches(LogText(), "静默升级完成"));
         }
 
         [Fact]
@@ -115,7 +119,7 @@ namespace ServiceHost.Tests
         {
             domain = AppDomain.CreateDomain("WindowsServiceHost", null, new AppDomainSetup
             {
-                ApplicationBase = install + Path.DirectorySeparatorChar,
+                ApplicationBase = install,
                 ConfigurationFile = Path.Combine(install, "WindowsServiceHost.exe.config"),
             });
             return (ServiceRunner)domain.CreateInstanceAndUnwrap(typeof(ServiceRunner).Assembly.FullName, typeof(ServiceRunner).FullName);

@@ -98,7 +98,7 @@ namespace WindowsServiceHost.SilentUpdate
                         return;
                     }
                 }
-                if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + Path.Combine("silentUpdate", "Zip", "UnZipOK" + Config.id + ".txt")))
+                if (!File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "silentUpdate", "Zip", "UnZipOK" + Config.id + ".txt")))
                 {
                     Log1.Info("没有解压成功信息，继续等待");
                     isCopying = false;
@@ -242,8 +242,8 @@ namespace WindowsServiceHost.SilentUpdate
                     return;
                 isDownloading = true;
                 string fileName = Config.id + ".zip";
-                zipSavePath = AppDomain.CurrentDomain.BaseDirectory +
-                           Path.Combine(
+                zipSavePath =
+                           Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
                                "silentUpdate", "Zip", fileName);
                 try
                 {
@@ -252,8 +252,8 @@ namespace WindowsServiceHost.SilentUpdate
                 catch (Exception ex) { Log1.Error("清理下载完成任务异常", ex); }
                 var task = TransportManager<Downloader, DownloadManager>
                      .Instance.TaskList.OrderByDescending(r => r.CreatedDateTime).FirstOrDefault(r => r.Id == Config.id);
-                bool aa = new FileInfo(AppDomain.CurrentDomain.BaseDirectory +
-                       Path.Combine(
+                bool aa = new FileInfo(
+                       Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
                            "silentUpdate", "Zip", "UnZipOK" + Config.id + ".txt")).Exists;
                 if (task == null)
                 {
@@ -447,7 +447,7 @@ namespace WindowsServiceHost.SilentUpdate
                     }
                 }
                 zipEnt = null;
-                using (new StreamWriter(AppDomain.CurrentDomain.BaseDirectory + Path.Combine(
+                using (new StreamWriter(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
                                "silentUpdate", "Zip", "UnZipOK" + Config.id + ".txt"), false))
                 {
                 }
@@ -652,7 +652,7 @@ namespace WindowsServiceHost.SilentUpdate
             try
             {
                 string versionNow = string.Empty;
-                string versionPath = Path.Combine(Path.Combine(new string[] { AppDomain.CurrentDomain.BaseDirectory + "silentUpdate" }), "versionNow.text");
+                string versionPath = Path.Combine(Path.Combine(new string[] { AppDomain.CurrentDomain.BaseDirectory, "silentUpdate" }), "versionNow.text");
                 if (!Directory.Exists(Path.GetDirectoryName(versionPath)))
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(versionPath));
