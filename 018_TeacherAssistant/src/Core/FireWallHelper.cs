@@ -185,6 +185,14 @@ namespace TeacherAssistant.Core
         }
 
         /// <summary>
+        /// Puts back the firewall as it was before the classroom device agent's client connected (teacherAssistant
+        /// SocketServer.clearLogin). The agent's handlers that would change it were never shipped: nothing to put back.
+        /// </summary>
+        public static void ResumeFirewallStatus()
+        {
+        }
+
+        /// <summary>
         /// 防火墙已经开启
         /// </summary>
         public static bool NetFwEnable()

@@ -12,6 +12,7 @@ using teacherAssistant.Handlers;
 using teacherAssistant.Utils;
 using teacherAssistant.Apis;
 using Newtonsoft.Json.Linq;
+using TeacherAssistant.Core;
 
 // 伪代码
 // 1.创建一个Socketketket
