@@ -57,7 +57,7 @@ namespace teacherAssistant.Handlers {
                 lr.AddRange(BitConverter.GetBytes(responseBytes.Length)); //4字节数据长度
                 lr.AddRange(responseBytes);
                 client.Send(lr.ToArray());
-                Config.server.logger.Error(Config.userInfo.GetValue("userName") + " " + Config.clientIp + " " + data.Action + " ERROR");
+                Config.server.logger.Error((Config.userInfo?.GetValue("userName") ?? "") + " " + Config.clientIp + " " + data.Action + " ERROR");
             }
         }
     }

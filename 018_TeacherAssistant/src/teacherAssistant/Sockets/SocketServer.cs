@@ -104,7 +104,7 @@ namespace teacherAssistant.Sockets
                             {
                                 Console.WriteLine("========================接受请求========================");
 
-                                if(!(socketClient.Poll(10000000, SelectMode.SelectRead))){
+                                if(lastData.Count == 0 && !(socketClient.Poll(10000000, SelectMode.SelectRead))){
                                     clearLogin(clientIp);
                                     Console.WriteLine("========================已断开连接========================");
                                     break;
@@ -123,7 +123,7 @@ namespace teacherAssistant.Sockets
 
 
                                 }
-                                if (cmdRes.Count > 0)
+                                if (curCmd != "")
                                 {
                                     if (cmdRes.Count + res.Length <= curLength)
                                     {
@@ -260,7 +260,7 @@ namespace teacherAssistant.Sockets
 
                 if (watch != null)
                 {
-                    while (watch?.Connected ?? true)
+                    // Closed once: a listening socket is never Connected, so a loop on Connected never closed it.
                     {
                         watch?.Close();
                         watch?.Dispose();
