@@ -9,21 +9,24 @@ namespace IntelligentDesktop.Ipc.MemoryFileImpl
     /// <summary>
     /// 跨进程的命名事件/互斥量与内存映射文件。Windows 上就是命名的 EventWaitHandle、Mutex 和 MemoryMappedFile；
     /// Mono 只在本进程内共享命名的对象，所以在 Mono 上映射临时目录下的同名文件，信号状态（1 为有信号）也放在
-    /// 这样的文件里，由各进程轮询。
+    /// 这样的文件里，由各进程轮询。互斥量被占用时文件里是占用进程 id 的负数，占用进程已结束时等待者接手（Windows 上的遗弃互斥量）。
     /// </summary>
     public sealed unsafe class NamedWaitHandle : WaitHandle
     {
         static readonly bool IsMono = Type.GetType("Mono.Runtime") != null;
+        static readonly int Owner = -Process.GetCurrentProcess().Id;
 
         readonly WaitHandle _handle;
         readonly bool _autoReset;
+        readonly bool _mutex;
         readonly MemoryMappedViewAccessor _view;
         readonly int* _state;
 
-        NamedWaitHandle(string name, bool initialState, bool autoReset, WaitHandle handle)
+        NamedWaitHandle(string name, bool initialState, bool autoReset, WaitHandle handle, bool mutex = false)
         {
             _handle = handle;
             _autoReset = autoReset;
+            _mutex = mutex;
             if (handle != null)
                 return;
             _view = _OpenFile(name, 4, out var created).CreateViewAccessor();
@@ -31,7 +34,7 @@ namespace IntelligentDesktop.Ipc.MemoryFileImpl
             _view.SafeMemoryMappedViewHandle.AcquirePointer(ref pointer);
             _state = (int*)pointer;
             if (created && initialState)
-                Set();
+                Interlocked.CompareExchange(ref *_state, 1, 0);
         }
 
         /// <summary>
@@ -43,11 +46,11 @@ namespace IntelligentDesktop.Ipc.MemoryFileImpl
         }
 
         /// <summary>
-        /// 命名互斥量（Mono 上是初始有信号的自动重置事件）
+        /// 命名互斥量（Mono 上是初始有信号、记下占用进程的自动重置事件）
         /// </summary>
         public static NamedWaitHandle Mutex(string name)
         {
-            return new NamedWaitHandle(name, true, true, IsMono ? null : new Mutex(false, name));
+            return new NamedWaitHandle(name, true, true, IsMono ? null : new Mutex(false, name), true);
         }
 
         /// <summary>
@@ -110,13 +113,29 @@ namespace IntelligentDesktop.Ipc.MemoryFileImpl
             if (_handle != null)
                 return _handle.WaitOne(millisecondsTimeout, exitContext);
             var watch = Stopwatch.StartNew();
-            while (!(_autoReset ? Interlocked.CompareExchange(ref *_state, 0, 1) == 1 : Volatile.Read(ref *_state) == 1))
+            while (!(_mutex ? Interlocked.CompareExchange(ref *_state, Owner, 1) == 1 : _autoReset ? Interlocked.CompareExchange(ref *_state, 0, 1) == 1 : Volatile.Read(ref *_state) == 1))
             {
+                var holder = Volatile.Read(ref *_state);
+                if (_mutex && holder != 1 && !_IsAlive(-holder) && Interlocked.CompareExchange(ref *_state, Owner, holder) == holder)
+                    throw new AbandonedMutexException();
                 if (millisecondsTimeout != Timeout.Infinite && watch.ElapsedMilliseconds >= millisecondsTimeout)
                     return false;
                 Thread.Sleep(1);
             }
             return true;
+        }
+
+        static bool _IsAlive(int processId)
+        {
+            try
+            {
+                using (Process.GetProcessById(processId))
+                    return true;
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
         }
     }
 }
