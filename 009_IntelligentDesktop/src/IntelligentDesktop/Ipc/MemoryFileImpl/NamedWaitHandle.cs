@@ -113,7 +113,7 @@ namespace IntelligentDesktop.Ipc.MemoryFileImpl
             if (_handle != null)
                 return _handle.WaitOne(millisecondsTimeout, exitContext);
             var watch = Stopwatch.StartNew();
-            while (!(_mutex ? Interlocked.CompareExchange(ref *_state, Owner, 1) == 1 : _autoReset ? Interlocked.CompareExchange(ref *_state, 0, 1) == 1 : Volatile.Read(ref *_state) == 1))
+            while (!(_autoReset ? Interlocked.CompareExchange(ref *_state, _mutex ? Owner : 0, 1) == 1 : Volatile.Read(ref *_state) == 1))
             {
                 var holder = Volatile.Read(ref *_state);
                 if (_mutex && holder != 1 && !_IsAlive(-holder) && Interlocked.CompareExchange(ref *_state, Owner, holder) == holder)
