@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.IO.MemoryMappedFiles;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace IntelligentDesktop.Ipc.MemoryFileImpl
@@ -10,11 +11,22 @@ namespace IntelligentDesktop.Ipc.MemoryFileImpl
     /// 跨进程的命名事件/互斥量与内存映射文件。Windows 上就是命名的 EventWaitHandle、Mutex 和 MemoryMappedFile；
     /// Mono 只在本进程内共享命名的对象，所以在 Mono 上映射临时目录下的同名文件，信号状态（1 为有信号）也放在
     /// 这样的文件里，由各进程轮询。互斥量被占用时文件里是占用进程 id 的负数，占用进程已结束时等待者接手（Windows 上的遗弃互斥量）。
+    /// 各进程对打开的文件持共享锁直到结束；没有进程打开时，下一个打开者把文件清零当作新建（Windows 上命名对象随最后一个句柄消失）。
     /// </summary>
     public sealed unsafe class NamedWaitHandle : WaitHandle
     {
         static readonly bool IsMono = Type.GetType("Mono.Runtime") != null;
         static readonly int Owner = -Process.GetCurrentProcess().Id;
+        const int O_RDWR = 2, LOCK_SH = 1, LOCK_EX = 2, LOCK_NB = 4, ESRCH = 3;
+
+        [DllImport("libc", SetLastError = true)]
+        static extern int open(string path, int flags);
+
+        [DllImport("libc", SetLastError = true)]
+        static extern int flock(int fd, int operation);
+
+        [DllImport("libc", SetLastError = true)]
+        static extern int kill(int pid, int signal);
 
         readonly WaitHandle _handle;
         readonly bool _autoReset;
@@ -64,17 +76,12 @@ namespace IntelligentDesktop.Ipc.MemoryFileImpl
         static MemoryMappedFile _OpenFile(string mapName, long capacity, out bool created)
         {
             var path = Path.Combine(Path.GetTempPath(), mapName);
-            FileStream stream;
-            try
-            {
-                stream = new FileStream(path, FileMode.CreateNew, FileAccess.ReadWrite, FileShare.ReadWrite | FileShare.Delete);
-                created = true;
-            }
-            catch (IOException)
-            {
-                stream = new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite | FileShare.Delete);
-                created = false;
-            }
+            var stream = new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite | FileShare.Delete);
+            var fd = open(path, O_RDWR);
+            created = flock(fd, LOCK_EX | LOCK_NB) == 0;
+            if (created)
+                stream.SetLength(0);
+            flock(fd, LOCK_SH);
             if (stream.Length < capacity)
                 stream.SetLength(capacity);
             return MemoryMappedFile.CreateFromFile(stream, null, capacity, MemoryMappedFileAccess.ReadWrite, null, HandleInheritability.None, false);
@@ -127,15 +134,7 @@ namespace IntelligentDesktop.Ipc.MemoryFileImpl
 
         static bool _IsAlive(int processId)
         {
-            try
-            {
-                using (Process.GetProcessById(processId))
-                    return true;
-            }
-            catch (ArgumentException)
-            {
-                return false;
-            }
+            return processId > 0 && (kill(processId, 0) == 0 || Marshal.GetLastWin32Error() != ESRCH);
         }
     }
 }
