@@ -47,6 +47,8 @@ namespace BlackBoard
 
         private TbxFontSizeSelectModel tbxFontSizeSelectModel;
 
+        private bool isRevokingAll;
+
         public BrushNote()
         {
             InitializeComponent();
@@ -759,7 +761,9 @@ namespace BlackBoard
                 this.btnErro.IsChecked = false;
                 this.btnHalfCorrect.IsChecked = false;
                 canvasInk.Strokes.Clear();
+                isRevokingAll = true;
                 DeleteCacheList();
+                isRevokingAll = false;
                 //结束时做出处理
                 //用最原始的image凭空放在最底层
                 InitWithoutBrush(true, false);
@@ -1116,12 +1120,12 @@ namespace BlackBoard
         {
             if (childList.Count > 0)
             {
-                // Every background-image entry has its Image cleared and taken off canvasRoot
-                // before the last entry is examined, so one undo removes all background images,
+                // When clearing all, every background-image entry has its Image cleared and taken
+                // off canvasRoot before the last entry is examined, so all background images go,
                 // not only the newest.
                 foreach (var item in childList)
                 {
-                    if (item.Item1 == BrushNoteType.BackgroundImage)
+                    if (isRevokingAll && item.Item1 == BrushNoteType.BackgroundImage)
                     {
                         var imgControl = (Image)item.Item2;
                         imgControl.Source = null;
