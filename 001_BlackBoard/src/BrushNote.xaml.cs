@@ -1179,9 +1179,9 @@ namespace BlackBoard
                         DeleteCacheList();
                     }
                 }
-                // Correct, Erro, HalfCorrect and Text live on canvasControls, so undoing them goes
-                // through this branch.
-                if ((canvasControlsBrushNoteType & itemlast.Item1) != 0)
+                // Correct, Erro, HalfCorrect, Text and the score box live on canvasControls, so undoing
+                // them goes through this branch.
+                if ((canvasControlsBrushNoteType & itemlast.Item1) != 0 || itemlast.Item1 == BrushNoteType.ScoreText)
                 {
                     if (canvasControls.Children.Contains(itemlast.Item2))
                     {
@@ -1192,6 +1192,10 @@ namespace BlackBoard
                             ClearMargin();
                         }
                         canvasControls.Children.Remove(itemlast.Item2);
+                        if (itemlast.Item2 == scoreTextBox)
+                        {
+                            scoreTextBox = null;
+                        }
                         RemoveCacheList(itemlast);
                     }
                     else

@@ -214,9 +214,9 @@ namespace BlackBoard
             }
 
             BaseImagePath = System.IO.Path.Combine(ImageByIdDir, "Base" + ResourceItemModel.Fid);
-            // BrushNoteModel is dereferenced here even in the NoBrush case where it may be null,
-            // so callers must pass a non-null model.
-            BrushImagePath = System.IO.Path.Combine(ImageByIdDir, BrushNoteModel.BrushFileName);
+            // BrushNoteModel may be null in the NoBrush case; the marked image path is then left
+            // empty.
+            BrushImagePath = BrushNoteModel == null ? "" : System.IO.Path.Combine(ImageByIdDir, BrushNoteModel.BrushFileName);
 
             InitBaseAndBrush();
             SetRemoveBtn();
@@ -408,10 +408,9 @@ namespace BlackBoard
                         {
                             if (BrushType == BrushType.NewTypeBrush || BrushType == BrushType.OldTypeBrush)
                             {
-                                // The marked image is loaded through InitBaseImage, not
-                                // InitBrushImage, so it gets no BackgroundImage undo entry after a
-                                // download.
-                                InitBaseImage(ImageHelper.PathToBitmapImage(BrushImagePath));
+                                // The marked image is loaded through InitBrushImage, so it gets a
+                                // BackgroundImage undo entry after a download as well.
+                                InitBrushImage(ImageHelper.PathToBitmapImage(BrushImagePath));
                             }
                         }
                         else
@@ -1728,7 +1727,7 @@ namespace BlackBoard
                     //因为下面有递归 ，不会有其他类型 新的跳出递归
                     DeleteCacheList();
                 }
-                else if ((canvasControlsBrushNoteType & tmp.Item1) != 0)
+                else if ((canvasControlsBrushNoteType & tmp.Item1) != 0 || tmp.Item1 == BrushNoteType.ScoreText)
                 {
                     if (canvasControls.Children.Contains(tmp.Item2))
                     {
@@ -1737,6 +1736,10 @@ namespace BlackBoard
                             this.SetShapeMargin(null, false);
                         }
                         canvasControls.Children.Remove(tmp.Item2);
+                        if (tmp.Item2 == scoreTextBox)
+                        {
+                            scoreTextBox = null;
+                        }
                         RemoveCacheList(tmp);
                     }
                     //因为下面有递归 ，不会有其他类型 新的跳出递归
@@ -1802,7 +1805,7 @@ namespace BlackBoard
                         RemoveCacheList(tmp);
                     }
                 }
-                else if ((canvasControlsBrushNoteType & tmp.Item1) != 0)
+                else if ((canvasControlsBrushNoteType & tmp.Item1) != 0 || tmp.Item1 == BrushNoteType.ScoreText)
                 {
                     if (canvasControls.Children.Contains(tmp.Item2))
                     {
@@ -1811,6 +1814,10 @@ namespace BlackBoard
                             this.SetShapeMargin(null, false);
                         }
                         canvasControls.Children.Remove(tmp.Item2);
+                        if (tmp.Item2 == scoreTextBox)
+                        {
+                            scoreTextBox = null;
+                        }
                         RemoveCacheList(tmp);
 
                     }
