@@ -128,6 +128,10 @@ namespace MireRa.Diagnostor.Diagnostics
                     {
                         using (var subKey = ndpKey.OpenSubKey(@"v4\Full"))
                         {
+                            if (subKey == null)
+                            {
+                                continue;
+                            }
                             var releaseKeyValue = subKey.GetValue<int>("Release", 0);
                             var versionValue = subKey.GetValue<string>("Version", null);
 
