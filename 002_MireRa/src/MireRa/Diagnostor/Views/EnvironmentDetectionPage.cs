@@ -79,7 +79,7 @@ namespace MireRa.Diagnostor.Views
             {
                 // Export runs off the UI thread with the chosen file name as its state. A false
                 // result means the exception was already logged inside Export.
-                if (await Task.Factory.StartNew(this.Export, saveFileDialog.FileName) == false)
+                if (await Task.Factory.StartNew(state => this.Export((string)state), saveFileDialog.FileName) == false)
                 {
                     MessageDialog.Show("导出报告时发生错误，请稍后重试...");
                 }
