@@ -255,6 +255,7 @@ namespace MireRa.Office.Applications
                 out description);
 
             this.IsLocal = isLocal;
+            this.LocationUri = deploymentManifest;
             this.AddInName = addInName;
             this.FriendlyName = friendlyName;
             this.Description = description;
