@@ -170,8 +170,8 @@ namespace MireRa.Windows.Controls
 		// <see cref="ListBox.SelectionChanged"/>附加属性的事件处理程序。
 		private static void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-			// An empty list counts as fully selected, since 0 equals 0. Only a single added or
-			// removed item changes CanUnselectAll; bulk changes leave it as it is.
+			// An empty list counts as fully selected, since 0 equals 0. Only a single added item
+			// sets CanUnselectAll; any removal that leaves the list not fully selected clears it.
 			if (sender is ListBox listBox)
 			{
 				// 判断列表中的项是否已经全部选取。
@@ -180,7 +180,7 @@ namespace MireRa.Windows.Controls
 				if (isChecked && e.AddedItems.Count == 1)
 					listBox.SetCanUnselectAll(true);
 				// 列表中的项未全部被选取时此条件仅在取消选择该项时为成立条件。
-				else if (!isChecked && e.RemovedItems.Count == 1)
+				else if (!isChecked && e.RemovedItems.Count > 0)
 					listBox.SetCanUnselectAll(false);
 				// SetCurrentValue keeps a binding on IsSelectedAll. The change re-enters
 				// OnIsSelectedAllChanged, where CanUnselectAll decides whether the list is
