@@ -83,6 +83,6 @@ namespace MireRa.Windows.Markup
 		/// <summary>
 		/// 标识用于解析 <see cref="BindingBase"/> 参数的附加依赖属性，类型为 <typeparamref name="T"/>。指示解析后的目标值。
 		/// </summary>
-		public static readonly DependencyProperty ValueProperty = DependencyProperty.RegisterAttached("Value", typeof(T), typeof(MarkupExtensionBase), new PropertyMetadata(default(T)));
+		public static readonly DependencyProperty ValueProperty = DependencyProperty.RegisterAttached("Value", typeof(T), typeof(MarkupExtensionBase<T>), new PropertyMetadata(default(T)));
 	}
 }
