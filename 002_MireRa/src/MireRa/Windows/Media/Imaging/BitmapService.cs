@@ -142,13 +142,13 @@ namespace MireRa.Windows.Media.Imaging
 		// 绑定到实际属性以进行更新。
 		private static void SetBinding(this DependencyObject d, PropertyPath propertyPath)
 		{
-			// SourceCore is bound to d itself in OneWayToSource mode. The path is SourceProperty
+			// SourceCore is bound to d itself in OneWay mode. The path is SourceProperty
 			// whenever Source is set or no target path resolves, so an explicit Source takes
 			// priority over the target property.
 			BindingOperations.SetBinding(d, SourceCoreProperty, new Binding
 			{
 				Path = propertyPath == null || GetSource(d) != null ? new PropertyPath(SourceProperty) : propertyPath,
-				Mode = BindingMode.OneWayToSource,
+				Mode = BindingMode.OneWay,
 				Source = d,
 			});
 		}
