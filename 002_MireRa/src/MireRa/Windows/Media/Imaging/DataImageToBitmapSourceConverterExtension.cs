@@ -42,12 +42,15 @@ namespace MireRa.Windows.Media.Imaging
 		{
 			// A null or non-string value matches nothing, and parameter is returned unchanged. The
 			// match is not anchored, so text before "data:image/" is ignored. Base64 that fails to
-			// decode throws FormatException instead of returning parameter.
+			// decode also returns parameter.
 			var match = regex.Match(value as string ?? string.Empty);
 			if (!match.Success)
 				return parameter;
+			byte[] data;
+			try { data = System.Convert.FromBase64String(match.Groups["Data"].Value); }
+			catch (FormatException) { return parameter; }
 			// 从数据创建。
-			return BitmapFrame.Create(new MemoryStream(System.Convert.FromBase64String(match.Groups["Data"].Value)));
+			return BitmapFrame.Create(new MemoryStream(data));
 		}
 	}
 }
