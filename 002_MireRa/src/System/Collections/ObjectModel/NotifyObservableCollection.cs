@@ -16,6 +16,8 @@ namespace System.Collections.ObjectModel {
 
     public event EventHandler<PropertyChangedEventArgs> ItemPropertyChanged;
 
+    private readonly List<T> hookedItems = new List<T>();
+
     public NotifyObservableCollection() {
     }
 
@@ -38,9 +40,14 @@ namespace System.Collections.ObjectModel {
     protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e) {
       // Reset carries no item lists, so every current item is hooked. Null items are skipped.
       if (e.Action == NotifyCollectionChangedAction.Reset) {
+        foreach (T item in hookedItems) {
+          item.PropertyChanged -= OnItemPropertyChanged;
+        }
+        hookedItems.Clear();
         foreach (T item in Items) {
           if (item != null) {
             item.PropertyChanged += OnItemPropertyChanged;
+            hookedItems.Add(item);
           }
         }
       } else {
@@ -50,6 +57,7 @@ namespace System.Collections.ObjectModel {
           foreach (object newItem in newItems) {
             if (newItem is T) {
               ((T)newItem).PropertyChanged += OnItemPropertyChanged;
+              hookedItems.Add((T)newItem);
             }
           }
         }
@@ -58,6 +66,7 @@ namespace System.Collections.ObjectModel {
           foreach (object oldItem in oldItems) {
             if (oldItem is T) {
               ((T)oldItem).PropertyChanged -= OnItemPropertyChanged;
+              hookedItems.Remove((T)oldItem);
             }
           }
         }
