@@ -237,8 +237,8 @@ namespace Quanevel.Common.ManageMyResource
                 foreach (var mr in list)
                 {
 
-                    // A locked or missing file is skipped, but its folder and record are still
-                    // removed below.
+                    // A locked or missing file is skipped, but its record is still removed below.
+                    // A folder that cannot be deleted is logged and left in place.
                     if (!FileHelperLocal.IsFileLocked(new FileInfo(mr.ResFullPath)))
                     {
                         File.Delete(mr.ResFullPath);
@@ -252,7 +252,14 @@ namespace Quanevel.Common.ManageMyResource
                     {
                         // Recursive delete of the whole course folder, including any other files
                         // in it.
-                        Directory.Delete(path, true);
+                        try
+                        {
+                            Directory.Delete(path, true);
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.Error("资源文件夹删除出错", ex);
+                        }
                     }
                     OrmSys.Delete(mr);
                 }
@@ -289,7 +296,14 @@ namespace Quanevel.Common.ManageMyResource
                     var dir = new DirectoryInfo(path);//资源文件夹信息
                     if (dir.Exists)
                     {
-                        Directory.Delete(path, true);
+                        try
+                        {
+                            Directory.Delete(path, true);
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.Error("资源文件夹删除出错", ex);
+                        }
                     }
                     OrmSys.Delete(mr);
                 }
@@ -326,7 +340,14 @@ namespace Quanevel.Common.ManageMyResource
                     var dir = new DirectoryInfo(path);//资源文件夹信息
                     if (dir.Exists)
                     {
-                        Directory.Delete(path, true);
+                        try
+                        {
+                            Directory.Delete(path, true);
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.Error("资源文件夹删除出错", ex);
+                        }
                     }
                     OrmSys.Delete(mr);
                 }
@@ -363,7 +384,14 @@ namespace Quanevel.Common.ManageMyResource
                     var dir = new DirectoryInfo(path);//资源文件夹信息
                     if (dir.Exists)
                     {
-                        Directory.Delete(path, true);
+                        try
+                        {
+                            Directory.Delete(path, true);
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.Error("资源文件夹删除出错", ex);
+                        }
                     }
                     OrmSys.Delete(mr);
                 }
@@ -488,7 +516,7 @@ namespace Quanevel.Common.ManageMyResource
             // A null FileExt is filled from the title, and this changes the caller's object.
             if (mr.FileExt == null)
             {
-                mr.FileExt = Path.GetExtension(mr.Title);
+                mr.FileExt = Path.GetExtension(mr.Title).TrimStart('.');
             }
             // "tir" is always appended, so Title "x.tir" becomes "x.tir.tir". Other extensions are
             // appended only when the path does not already end with them in lowercase.
@@ -670,9 +698,9 @@ namespace Quanevel.Common.ManageMyResource
             {
                 return false;
             }
-            // The path is rebuilt from the current folder settings, Title and FileExt. It is not
-            // passed through FormatFileName, unlike SaveRes.
-            string FullPath = GetFullResPath(MRE);
+            // The path is rebuilt from the current folder settings, Title and FileExt. It is
+            // passed through FormatFileName, as in SaveRes.
+            string FullPath = FormatFileName(GetFullResPath(MRE));
 
             MRE.ResFullPath = FullPath;
             MRE.FileType = Convert(MRE.FileExt);

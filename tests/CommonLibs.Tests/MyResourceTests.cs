@@ -58,5 +58,24 @@ namespace CommonLibs.Tests
             Assert.Null(MyResourceManager.GetFullRes(mr.CourseId, user));
             Assert.False(MyResourceManager.DeleteResByCourseIdAndUserId(mr.CourseId, user));
         }
+
+        [Fact]
+        public void UpdatedRecordWhoseTitleHasCharactersStrippedFromTheFileNameIsKept()
+        {
+            var mr = Saved(user + "c3", "Unit 1: intro");
+            Assert.True(MyResourceManager.UpdateRes(mr));
+            Assert.Equal(mr.ResFullPath, MyResourceManager.CheckRes(mr.CourseId, user));
+        }
+
+        [Fact]
+        public void ExtensionIsTakenFromTheTitleWhenFileExtIsMissing()
+        {
+            Directory.CreateDirectory(root);
+            MyResourceManager.BuildMyResourcePath(user, root, root);
+            var mr = new MyResourceEx { UserId = user, CourseId = user + "c4", Title = "notes.pptx", ChapterId = "ch1", PlatformCode = "pc", ClassfiitonId = "jl02" };
+            string path = MyResourceManager.SaveRes(mr);
+            Assert.EndsWith("\\notes.pptx", path);
+            Assert.Equal("2", mr.FileType);
+        }
     }
 }
