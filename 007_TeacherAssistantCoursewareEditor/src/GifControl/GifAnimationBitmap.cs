@@ -65,7 +65,13 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.GifControl
             sourceRect = new System.Windows.Int32Rect(0, 0, rect.Width, rect.Height);
             pixelFormat = bitmap.PixelFormat;
             System.Windows.Media.PixelFormat bitmapSourcePixelFormat = GetBitmapSourcePixelFormat(pixelFormat);
-            writeableBitmap = new WriteableBitmap(rect.Width, rect.Height, bitmap.HorizontalResolution, bitmap.VerticalResolution, bitmapSourcePixelFormat, GetBitmapSourcePalette(bitmapSourcePixelFormat));
+            System.Windows.Media.Imaging.BitmapPalette bitmapSourcePalette = GetBitmapSourcePalette(bitmapSourcePixelFormat);
+            System.Drawing.Color[] paletteEntries = bitmap.Palette.Entries;
+            if (bitmapSourcePalette != null && paletteEntries.Length > 0)
+            {
+                bitmapSourcePalette = new BitmapPalette(Array.ConvertAll(paletteEntries, c => System.Windows.Media.Color.FromArgb(c.A, c.R, c.G, c.B)));
+            }
+            writeableBitmap = new WriteableBitmap(rect.Width, rect.Height, bitmap.HorizontalResolution, bitmap.VerticalResolution, bitmapSourcePixelFormat, bitmapSourcePalette);
             bufferStride = writeableBitmap.BackBufferStride;
             // For example, a 100-pixel-wide Bgra32 image has a stride of 400 bytes; with 50 rows
             // that is 20000 bytes per copy.
@@ -127,7 +133,10 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.GifControl
         /// </summary>
         private void OnFrameChanged(object sender, EventArgs e)
         {
-            ImageAnimator.UpdateFrames(bitmap);
+            lock (bitmap)
+            {
+                ImageAnimator.UpdateFrames(bitmap);
+            }
             writeableBitmap.Dispatcher.BeginInvoke(action);
         }
 
