@@ -16,6 +16,8 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.SelfCloseWindow
         /// </summary>
         private Timer timer = new Timer(3000);
 
+        private bool closed;
+
         public SelfCloseMessageBox()
         {
             InitializeComponent();
@@ -38,10 +40,22 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.SelfCloseWindow
             // seconds.
             timer.Stop();
             this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() => {
+                if (closed)
+                {
+                    return;
+                }
                 // DialogResult can only be set on a window shown with ShowDialog.
                 this.DialogResult = true;
                 this.Close();
             }));
+        }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            closed = true;
+            timer.Stop();
+            timer.Dispose();
+            base.OnClosed(e);
         }
 
     }
