@@ -230,12 +230,14 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.Table
             // Steps from the displayed TextValue, not the last committed Value.
             this.Value = TextValue;
             SetSubRepButtonEnable(true);
-            // Clamps to Maximum and disables the add button. This path returns before ValueChanged
-            // is raised and before TextValue is written.
+            // Clamps to Maximum and disables the add button. This path raises ValueChanged and
+            // writes TextValue before returning.
             if (this.Value + Addnum > Maximum)
             {
                 this.Value = Maximum;
                 SetAddRepButtonEnable(false);
+                RaiseValueEvent(TextValue, this.Value);
+                this.TextValue = this.Value;
                 return;
             }
             this.Value = this.Value + Addnum;
@@ -252,12 +254,14 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.Table
         {
             this.Value = TextValue;
             SetAddRepButtonEnable(true);
-            // Mirrors Add: clamps to Minimum, disables the subtract button and returns without
-            // raising ValueChanged.
+            // Mirrors Add: clamps to Minimum, disables the subtract button, raises ValueChanged,
+            // writes TextValue and returns.
             if (this.Value - Addnum < Minimum)
             {
                 this.Value = Minimum;
                 SetSubRepButtonEnable(false);
+                RaiseValueEvent(TextValue, this.Value);
+                this.TextValue = this.Value;
                 return;
             }
             this.Value = this.Value - Addnum;
