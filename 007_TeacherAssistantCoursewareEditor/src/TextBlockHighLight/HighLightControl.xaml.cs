@@ -138,7 +138,7 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.TextBlockHighLight
     {
         public static readonly DependencyProperty KeyProperty =
             DependencyProperty.Register("Key", typeof(string), typeof(HighLightWithKeyControl),
-                                        new PropertyMetadata(""));
+                                        new PropertyMetadata("", new PropertyChangedCallback(TextPropertyChangedCallback)));
 
         public string Key
         {
