@@ -30,7 +30,7 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.YunPanControl
             {
                 // The bar is 166 pixels at full capacity. A used value of 45 out of 90 gives a
                 // width of 83.
-                bd.Width = 166 * usedSpace / allSpace;//图形标识总共占166像素
+                bd.Width = allSpace != 0 ? 166 * usedSpace / allSpace : 0;//图形标识总共占166像素
                 // The limit is strictly above 90 percent, so 90 out of 100 does not count as full.
                 if (usedSpace > allSpace * 0.9)//用红色标识
                 {
