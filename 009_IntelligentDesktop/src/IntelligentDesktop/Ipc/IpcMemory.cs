@@ -171,7 +171,7 @@ namespace IntelligentDesktop.Ipc
             {
                 return;
             }
-            observerDic[command].RemoveAll(sub => !sub.objRef.IsAlive || sub.objRef.Target == subscriber);
+            observerDic[command].RemoveAll(sub => (!sub.method.IsStatic && !sub.objRef.IsAlive) || sub.objRef.Target == subscriber);
             if (!observerDic[command].Any())
             {
                 observerDic.TryRemove(command, out _);
