@@ -145,6 +145,8 @@ namespace IntelligentDesktop.Ipc.MemoryFileImpl
             }
             catch
             {
+                _writerWaitHandle.Set();//写入失败，释放写入权，不通知reader
+                throw;
             }
         }
     }
