@@ -56,7 +56,7 @@ namespace IntelligentDesktop.Ipc.MemoryFileImpl
             {
                 using (var viewAccessor = _memoryMappedFile.CreateViewAccessor())
                 {
-                    counter = viewAccessor.ReadInt32(0) - 1;
+                    counter = Math.Max(0, viewAccessor.ReadInt32(0) - 1);
                     viewAccessor.Write(0, counter);
                 }
             }
