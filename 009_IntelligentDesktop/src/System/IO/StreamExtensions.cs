@@ -16,7 +16,14 @@ namespace System.IO
         public static byte[] Read(this Stream stream, uint length)
         {
             var buffer = new byte[length];
-            stream.Read(buffer, 0, (int)length);
+            int offset = 0;
+            while (offset < (int)length)
+            {
+                int read = stream.Read(buffer, offset, (int)length - offset);
+                if (read <= 0)
+                    throw new EndOfStreamException();
+                offset += read;
+            }
             return buffer;
         }
 
@@ -356,7 +363,14 @@ namespace System.IO
         public static async Task<byte[]> ReadAsync(this Stream stream, uint length, CancellationToken token = default)
         {
             byte[] buffer = new byte[length];
-            await stream.ReadAsync(buffer, 0, (int)length, token);
+            int offset = 0;
+            while (offset < (int)length)
+            {
+                int read = await stream.ReadAsync(buffer, offset, (int)length - offset, token);
+                if (read <= 0)
+                    throw new EndOfStreamException();
+                offset += read;
+            }
             return buffer;
         }
 
