@@ -71,7 +71,7 @@ namespace PreBookRecorder
                 mediaPlayer = new System.Windows.Media.MediaPlayer();
                 // The player exists only when IsWin8Above is true, which is why every use checks
                 // for null.
-                mediaPlayer.Open(new Uri(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Tool\Resources\extra.mp3"),UriKind.Relative));
+                mediaPlayer.Open(new Uri(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Tool\Resources\extra.mp3"),UriKind.Absolute));
                 mediaPlayer.MediaEnded += mediaPlayer_MediaEnded;
             }
 
