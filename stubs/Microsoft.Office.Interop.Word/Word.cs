@@ -32,6 +32,7 @@ namespace Microsoft.Office.Interop.Word
 
     public interface Documents
     {
+        int Count { get; }
         Document Open(ref object FileName, ref object ConfirmConversions, ref object ReadOnly, ref object AddToRecentFiles,
             ref object PasswordDocument, ref object PasswordTemplate, ref object Revert, ref object WritePasswordDocument,
             ref object WritePasswordTemplate, ref object Format, ref object Encoding, ref object Visible,

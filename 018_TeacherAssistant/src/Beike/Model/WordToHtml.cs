@@ -91,7 +91,8 @@ namespace TeacherAssistant.Beike.Model
                     appWord.NormalTemplate.Saved = true;
 
                     object obj = WdSaveOptions.wdDoNotSaveChanges;
-                    appWord.ActiveDocument.Close(ref obj, ref nullobj, ref nullobj);//关闭文档
+                    if (appWord.Documents.Count > 0)
+                        appWord.ActiveDocument.Close(ref obj, ref nullobj, ref nullobj);//关闭文档
                     appWord.Quit(ref obj, ref nullobj, ref nullobj);//word转换完成之后立即关闭word进程
                     DelectFile(tempfile);
                 }
