@@ -152,9 +152,12 @@ namespace TeacherAssistant.Controls.ImageSlide
                     {
                         // return leaves the whole method, so the remaining items are neither
                         // looked up in the cache nor queued on this call.
-                        if (downloadList.Contains(source))
-                            return;
-                        downloadList.Add(source);
+                        lock (downloadList)
+                        {
+                            if (downloadList.Contains(source))
+                                return;
+                            downloadList.Add(source);
+                        }
                         AsyncHelper.DoAsync(() =>
                         {
                             // The picture downloads to a GUID-named temp file that is then moved
@@ -188,7 +191,8 @@ namespace TeacherAssistant.Controls.ImageSlide
                             {
                                 // The URL is removed in finally, whatever the outcome, so a later
                                 // list can request it again.
-                                downloadList.Remove(source);
+                                lock (downloadList)
+                                    downloadList.Remove(source);
                             }
                         }, null);
 
