@@ -380,7 +380,7 @@ namespace TeacherAssistant.Controls.ProgressBarWithButton
                 TBCancel.Visibility = Visibility.Hidden;
 
             // Only the full layout swaps Pause and Start. In the other layouts InTransit hides
-            // Start and leaves Pause as InitProgressType set it.
+            // Start and shows Pause again only in the Bar_Button and Value_Button layouts.
             if (this.ProgressType == ProgressType.Bar_Value_Button || this.ProgressType == ProgressType.None)
             {
                 switch (state)
@@ -420,6 +420,8 @@ namespace TeacherAssistant.Controls.ProgressBarWithButton
                     case TaskState.InTransit:
                         if (TBNormal != null)
                             TBNormal.Visibility = Visibility.Visible;
+                        if (this.ProgressType == ProgressType.Bar_Button || this.ProgressType == ProgressType.Value_Button)
+                            ButtonPause.Visibility = Visibility.Visible;
                         ButtonStart.Visibility = Visibility.Hidden;
                         break;
                     case TaskState.ChangedPause:
@@ -429,7 +431,8 @@ namespace TeacherAssistant.Controls.ProgressBarWithButton
                             TBNormal.Visibility = Visibility.Visible;
 
                         ButtonPause.Visibility = Visibility.Hidden;
-                        ButtonStart.Visibility = Visibility.Visible;
+                        if (this.ProgressType == ProgressType.Bar_Button || this.ProgressType == ProgressType.Value_Button)
+                            ButtonStart.Visibility = Visibility.Visible;
                         break;
                     case TaskState.ChangedCanceled:
                         if (TBCancel != null)
