@@ -133,7 +133,7 @@ namespace TeacherAssistant.Controls {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/TeacherAssistant;component/controls/previewwin/resourcepreviewsecondaryview.xaml" +
+            System.Uri resourceLocater = new System.Uri("/TeacherAssistant;component/controls/videoplayer/resourcepreviewsecondaryview.xaml" +
                     "", System.UriKind.Relative);
             
             #line 1 "..\..\..\Controls\VideoPlayer\ResourcePreviewSecondaryView.xaml"

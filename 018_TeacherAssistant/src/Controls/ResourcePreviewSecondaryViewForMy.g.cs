@@ -98,7 +98,7 @@ namespace TeacherAssistant.Controls {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/TeacherAssistant;component/controls/previewwin/resourcepreviewsecondaryviewformy.xaml" +
+            System.Uri resourceLocater = new System.Uri("/TeacherAssistant;component/controls/videoplayer/resourcepreviewsecondaryviewformy.xaml" +
                     "", System.UriKind.Relative);
             
             #line 1 "..\..\..\Controls\VideoPlayer\ResourcePreviewSecondaryViewForMy.xaml"
