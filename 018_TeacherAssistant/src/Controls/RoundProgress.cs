@@ -167,7 +167,7 @@ namespace TeacherAssistant.Controls
             // the previous angle.
             p_arc.UpdateLayout();
             p_img.Clip = p_arc.RenderedGeometry;
-            p_valueNow.Text = valueNow.ToString();
+            p_valueNow.Text = (valueNow ?? nowcount).ToString();
         }
 
     }
