@@ -248,7 +248,7 @@ namespace TeacherAssistant.Controls
                 if (UserManager.Instance.IsChangeLogin == false)
                 {
                     TeachingChapter item = listBoxButton.listBox.SelectedItem as TeachingChapter;
-                    bool isReTry = Msg.ShowInfo("加载“" + item.ObjectName + "”章节信息失败！ 点击“确定”按钮将重新加载,直接关闭提示窗口则不再进行加载操作。");
+                    bool isReTry = Msg.ShowInfo("加载“" + (item != null ? item.ObjectName : string.Empty) + "”章节信息失败！ 点击“确定”按钮将重新加载,直接关闭提示窗口则不再进行加载操作。");
                     if (isReTry)
                     {
                         isReTry = false;
@@ -260,7 +260,8 @@ namespace TeacherAssistant.Controls
                         CurrentChapterCache = TeacherChapterList.FirstOrDefault(r => r.TextbookId == CustomConfiguration.LastTextBookId);
                         if (CurrentChapterCache == null)
                             CurrentChapterCache = TeacherChapterList.FirstOrDefault();
-                        ((Xceed.Wpf.Toolkit.DropDownButton)listBoxButton.tDropDownBtn).Content = CurrentChapterCache.ObjectName;
+                        if (CurrentChapterCache != null)
+                            ((Xceed.Wpf.Toolkit.DropDownButton)listBoxButton.tDropDownBtn).Content = CurrentChapterCache.ObjectName;
                         listBoxButton.listBox.SelectedItem = CurrentChapterCache;
                     }
                 }
