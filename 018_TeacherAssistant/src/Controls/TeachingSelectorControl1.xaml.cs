@@ -294,7 +294,7 @@ namespace TeacherAssistant.Controls
                     TeachingChapter item = listBoxButton.listBox.SelectedItem as TeachingChapter;
                     // Same retry-or-revert prompt as for a failed async load, used for errors
                     // thrown inside Select itself.
-                    var isClicked = Msg.ShowInfo("加载“" + item.ObjectName + "”章节信息失败！ 点击“确定”按钮将重新加载,直接关闭提示窗口则不再进行加载操作。");
+                    var isClicked = Msg.ShowInfo("加载“" + (item == null ? string.Empty : item.ObjectName) + "”章节信息失败！ 点击“确定”按钮将重新加载,直接关闭提示窗口则不再进行加载操作。");
                     if (isClicked)
                     {
                         isClicked = false;
@@ -306,7 +306,8 @@ namespace TeacherAssistant.Controls
                         if (CurrentChapterCache == null)
                             CurrentChapterCache = TeacherChapterList.FirstOrDefault();
 
-                        listBoxButton.tDropDownBtn.Content = CurrentChapterCache.ObjectName;
+                        if (CurrentChapterCache != null)
+                            listBoxButton.tDropDownBtn.Content = CurrentChapterCache.ObjectName;
 
                         listBoxButton.listBox.SelectedItem = CurrentChapterCache;
                     }
@@ -415,7 +416,8 @@ namespace TeacherAssistant.Controls
                 
             // If the drop-down differs from the stored book id, the list is brought back to that
             // book.
-            if (((listBoxButton.listBox.SelectedItem as TeachingChapter).Id.ToString()) != CustomConfiguration.LastTextBookId)
+            var selectedBook = listBoxButton.listBox.SelectedItem as TeachingChapter;
+            if (selectedBook == null || selectedBook.Id.ToString() != CustomConfiguration.LastTextBookId)
             {
                     listBoxButton.listBox.SelectedItem = TeacherChapterList.FirstOrDefault(r => r.Id.ToString() == CustomConfiguration.LastTextBookId);
             }
