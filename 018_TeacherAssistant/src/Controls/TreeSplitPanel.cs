@@ -78,7 +78,7 @@ namespace TeacherAssistant.Controls
             // The value goes to every TreeSplitPanel in the logical subtree at the moment of the
             // change. Panels added later keep their own value.
             var fe = o as FrameworkElement;
-            if (fe != null)
+            if (fe != null && e.NewValue != null)
             {
                 var sps = new List<TreeSplitPanel>();
                 LogicalTreeHelperEx.FindChilds(fe, sps, obj => obj is TreeSplitPanel);
