@@ -380,7 +380,7 @@ namespace TeacherAssistant.Controls.VideoEditer.ViewModel
         /// </summary>
         private void UploadRes()
         {
-            string sourceFilename = this.FileSourceFullPath;
+            string sourceFilename = this.FileSaveFullPath;
             // Resource type code sent with the upload. WeikeTong sources use a different code.
             string resType = "jl06";
             if (this.ResSourceType == ResourcesSourceType.WeikeTong)
@@ -635,7 +635,7 @@ namespace TeacherAssistant.Controls.VideoEditer.ViewModel
 
         /// <summary>
         /// Save flow in this order: online, chapter chosen, list item selected, source exists,
-        /// textbook present, optional upload, notify, refresh, move, close. Any failed check
+        /// textbook present, move, optional upload, notify, refresh, close. Any failed check
         /// returns quietly except a missing source, which sets HasSourceFile false.
         /// </summary>
         private void EnterCommandExecuted(object obj)
@@ -669,14 +669,6 @@ namespace TeacherAssistant.Controls.VideoEditer.ViewModel
                         return;
                     }
 
-                    if (this.IsUpdateToMyResources)
-                    {
-                        UploadRes();
-                    }
-                    // Tells other views the textbook selection may have changed, then refreshes
-                    // the local resource list now or marks it for refresh.
-                    App.GetEvent<AssociateBookChangeEvent>().Publish(0);
-                    RefreshManager.AddToRefreshOrNow(typeof(MyResourcesViewModel).Name);//本地资源更新
                     // The file is moved only when a different save path was chosen. File.Move
                     // throws if the target already exists, and the catch reports this as a save
                     // failure.
@@ -687,6 +679,15 @@ namespace TeacherAssistant.Controls.VideoEditer.ViewModel
                             System.IO.File.Move(this._fileSourceFullPath, this._fileSaveFullPath);
                         }
                     }
+
+                    if (this.IsUpdateToMyResources)
+                    {
+                        UploadRes();
+                    }
+                    // Tells other views the textbook selection may have changed, then refreshes
+                    // the local resource list now or marks it for refresh.
+                    App.GetEvent<AssociateBookChangeEvent>().Publish(0);
+                    RefreshManager.AddToRefreshOrNow(typeof(MyResourcesViewModel).Name);//本地资源更新
 
                     // The dialog is passed in as the command parameter, and only a
                     // VideoSaveControl parameter gets closed.
