@@ -119,7 +119,7 @@ namespace TeacherAssistant.Controls.VideoPlayer {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/TeacherAssistant;component/controls/previewwin/playersecondaryedite.xaml" +
+            System.Uri resourceLocater = new System.Uri("/TeacherAssistant;component/controls/videoplayer/playersecondaryedite.xaml" +
                     "", System.UriKind.Relative);
             
             #line 1 "..\..\..\Controls\VideoPlayer\PlayerSecondaryEdite.xaml"
