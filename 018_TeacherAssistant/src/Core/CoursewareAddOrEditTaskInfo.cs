@@ -165,12 +165,19 @@ namespace TeacherAssistant.Core
                 string fileName = Path.GetFileName(base.FileName);
                 string saveFile = Path.Combine(saveDir, fileName);
 
-                // The file is moved rather than copied, and its source directory is then removed
-                // recursively. In the add case that directory is the GUID folder made by Prepare.
+                // In the add case the file is moved and its source directory, the GUID folder made
+                // by Prepare, is then removed recursively. In the edit case the file is copied.
                 if (base.FileName != saveFile)
                 {
-                    File.Move(base.FileName, saveFile);
-                    Directory.Delete(Path.GetDirectoryName(base.FileName), true);
+                    if (isAdd)
+                    {
+                        File.Move(base.FileName, saveFile);
+                        Directory.Delete(Path.GetDirectoryName(base.FileName), true);
+                    }
+                    else
+                    {
+                        File.Copy(base.FileName, saveFile, true);
+                    }
                 }
 
                 //保存到数据库
