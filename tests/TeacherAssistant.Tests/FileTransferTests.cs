@@ -3,6 +3,9 @@ using System.IO;
 using System.Threading;
 using Quanevel.Common.NetTask;
 using TeacherAssistantServer;
+using System.Collections.Specialized;
+using System.Net;
+using TeacherAssistant.Core;
 using Xunit;
 
 namespace TeacherAssistant.Tests
@@ -53,6 +56,24 @@ namespace TeacherAssistant.Tests
                 Assert.NotEqual(TaskState.Ended, failed.State);
                 Assert.False(unknown.IsFinished);
                 Assert.Equal(0, new FileInfo(file + ".none").Length);
+            }
+        }
+
+        [Fact]
+        public void CoursewarePartSentToNoServerLeavesTheFileFree()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllBytes(file, new byte[1000]);
+            try
+            {
+                var uploader = new CoursewareUploader(new UploaderInfo().Create(file, "up-none", "U1001"), new CoursewareUploadFileInfo());
+                // Nothing listens on the port, so the request stream cannot be had.
+                Assert.ThrowsAny<WebException>(() => uploader.HttpResumeUpload2("http://127.0.0.1:" + StandIn.FreePort() + "/", file, "part", "application/octet-stream", new NameValueCollection(), 5000));
+                using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+            }
+            finally
+            {
+                File.Delete(file);
             }
         }
     }

@@ -504,9 +504,10 @@ namespace TeacherAssistant.Core
             {
                 wr.Timeout = timeOunt;
             }
+            FileStream fs = null;
             try
             {
-                FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read);
+                fs = new FileStream(file, FileMode.Open, FileAccess.Read);
 
                 List<byte[]> streams = new List<byte[]>();
                 string formdataTemplate = "Content-Disposition: form-data; name=\"{0}\"\r\n\r\n{1}";
@@ -573,6 +574,7 @@ namespace TeacherAssistant.Core
             finally
             {
                 //如果抛异常会关系不掉连接，所以重写了try，自行释放资源connection
+                if (fs != null) fs.Close();
                 wr.Abort();
                 wr = null;
             }
