@@ -57,6 +57,13 @@ namespace TeacherAssistant.Core
                 {
                     // An existing folder for the same FId is removed with its contents, so a
                     // repeated upload replaces the earlier file and any XPS copy made from it.
+                    // A source file kept inside this folder is moved aside first.
+                    if (Path.GetFullPath(fileName).StartsWith(Path.GetFullPath(savePath) + "\\", StringComparison.OrdinalIgnoreCase))
+                    {
+                        string keptFileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+                        File.Move(fileName, keptFileName);
+                        fileName = keptFileName;
+                    }
                     Directory.Delete(savePath, true);
                     Directory.CreateDirectory(savePath);
                 }
