@@ -27,7 +27,7 @@ namespace TeacherAssistant.Core
             vm.IsEmpty = false;
             vm.IsTimeout = false;
             //互斥锁
-            string lockObj = vm.GetType().FullName + "___Lock___";
+            object lockObj = BusyTokenDict;
 
             lock (lockObj)
             {
@@ -115,7 +115,7 @@ namespace TeacherAssistant.Core
         {
             // Same flow as the generic overload, but IsEmpty and IsTimeout are neither reset nor
             // derived from the result.
-            string lockObj = vm.GetType().FullName + "___Lock___";
+            object lockObj = BusyTokenDict;
             
             lock (lockObj)
             {
