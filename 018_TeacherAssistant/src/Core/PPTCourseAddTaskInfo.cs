@@ -141,6 +141,10 @@ namespace TeacherAssistant.Core
             // The size sent is the local file's length, not UploadFileInfo.FileLength.
             bool m_AddSuccess = CoursewareManager.Instance.AddCMSFileToCourse(fileName, this.Res.ResId, "1", info.UploadFileInfo.FId, m_Resfile.Md5, new FileInfo(base.FileName).Length, m_Resfile.FileExt, UpdateCourseID);
            
+            if (!m_AddSuccess)
+            {
+                return;
+            }
             //上传ppt成功以后 把本文件保存到本地
             ResFile = m_Resfile;
             // Dispatcher.Invoke blocks until the save has run on the UI thread, so Completed
