@@ -52,13 +52,12 @@ namespace TeacherAssistant.Core.Pipe
                         if (!string.IsNullOrEmpty(videopath))
                         {
                             // BeginInvoke queues the dialog so the pipe handler does not wait for
-                            // ShowDialog to close. PublishRes runs only after the dialog is
-                            // closed.
+                            // ShowDialog to close. PublishRes runs once the dialog has loaded.
                             App.Current.Dispatcher.BeginInvoke(new Action(() =>
                             {
                                 ToolCenterView toolCenterView = new ToolCenterView(App.User);
+                                toolCenterView.Loaded += (s, e) => toolCenterView.PublishRes(videopath, VideoSaveViewModel.ResourcesSourceType.WeikeTong);
                                 toolCenterView.ShowDialog();
-                                toolCenterView.PublishRes(videopath, VideoSaveViewModel.ResourcesSourceType.WeikeTong);
                             }));
                         }
                         break;
