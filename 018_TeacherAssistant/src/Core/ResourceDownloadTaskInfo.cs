@@ -150,7 +150,7 @@ namespace TeacherAssistant.Core
                     }
                     else//如果为云端资源，则校验文件夹是否为空
                     {
-                        if (Directory.GetDirectories(fileFullPath).Length == 0 && Directory.GetFiles(fileFullPath).Length == 0)
+                        if (Directory.GetDirectories(Path.GetDirectoryName(fileFullPath)).Length == 0 && Directory.GetFiles(Path.GetDirectoryName(fileFullPath)).Length == 0)
                         {
                             //如果不相同则覆盖我的资源
                             isSuccessFileCopy = true;
