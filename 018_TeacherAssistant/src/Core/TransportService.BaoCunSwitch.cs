@@ -122,11 +122,15 @@ namespace TeacherAssistant.Core
 
         public static void RecoverDownloadDemoCourse()
         {
-            // Progress 100 means finished, so every unfinished demo-course task is started.
+            // Progress 100 means finished, so every unfinished demo-course task without a live thread is started.
             var currDownloader = TransportManager<Downloader, DownloadManager>.Instance.TaskList.Where(r => r.Progress != 100 && r.IsShowMyRecord).ToList();
             foreach (var downloader in currDownloader)
             {
-                downloader.Start();
+                if (downloader.mainThread == null || !downloader.mainThread.IsAlive)
+                {
+                    downloader.IsCloseThread = false;
+                    downloader.Start();
+                }
             }
         }
 
