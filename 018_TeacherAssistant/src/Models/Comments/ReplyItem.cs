@@ -370,9 +370,7 @@ namespace TeacherAssistant.Models.Comments {
         #region 构造方法
 
         /// <summary>
-        /// LoginPlatformCode and ReplyedLoginPlatformCode are not copied, so they stay null on
-        /// items built here, and a reply aimed at such an item sends a null
-        /// ReplyedLoginPlatformCode.
+        /// LoginPlatformCode and ReplyedLoginPlatformCode are copied along with the other fields.
         /// </summary>
         public ReplyItem(ReplyEntity item) {
             this.Account = item.Account;
@@ -383,6 +381,8 @@ namespace TeacherAssistant.Models.Comments {
             this.Id = item.Id;
             this.ParentId = item.ParentId;
             this.PlatformCode = item.PlatformCode;
+            this.LoginPlatformCode = item.LoginPlatformCode;
+            this.ReplyedLoginPlatformCode = item.ReplyedLoginPlatformCode;
             this.RealName = item.RealName;
             this.ReplyedCommentId = item.ReplyedCommentId;
             this.ReplyedRealName = item.ReplyedRealName;
