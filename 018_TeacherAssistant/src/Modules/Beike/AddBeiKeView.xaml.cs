@@ -735,6 +735,7 @@ namespace TeacherAssistant.Modules.Beike
             catch (Exception ex)
             {
                 Logger.Log.Error("解压课件主题包时出错" + ex.Message);
+                targetIndex = null;
             }
             theEntry = null;
             GC.Collect();
@@ -1222,6 +1223,7 @@ namespace TeacherAssistant.Modules.Beike
                 }
             }
 
+            bool extracted = targetIndex != null && CheckThemeIsDownloaded(themePath);
             tm.ShowImage = Path.Combine(themePath, ThemeBigShowImageName);
 
             // The thumbnail is read and frozen on the downloader's calling thread. Only the
@@ -1229,7 +1231,12 @@ namespace TeacherAssistant.Modules.Beike
             BitmapImage image = CreateThemesLocalThumbnail(tm);
             Dispatcher.BeginInvoke(new Action(() =>
             {
-                tm.IsDownloaded = true;
+                tm.IsDownloaded = extracted;
+                tm.IsDownloadError = !extracted;
+                if (!extracted)
+                {
+                    tm.IsGetDClickTime = false;
+                }
                 tm.ShowBitmapImage = image;
                 tm.ShowTip = Visibility.Collapsed;
                 tm.IsDownloading = false;
@@ -1250,7 +1257,7 @@ namespace TeacherAssistant.Modules.Beike
                         (this.DataContext as MyCoursewareViewListModel).CoursewareThemeId = tm.ThemeId;
                         CreateBTN.IsEnabled = tm.IsDownloaded; //启动该主题的创建按钮
                         //查看是否转发双击事件
-                        if (tm.ItemDoubleClickTime > tm.ItemPressTime && (tm.ItemDoubleClickTime - tm.ItemPressTime < TimeSpan.FromMilliseconds(200)))
+                        if (tm.IsDownloaded && tm.ItemDoubleClickTime > tm.ItemPressTime && (tm.ItemDoubleClickTime - tm.ItemPressTime < TimeSpan.FromMilliseconds(200)))
                         {
                             MessageQueueManage.MessageQueue("TBBK-PC039");
                             MyCoursewareViewListModel model = this.DataContext as MyCoursewareViewListModel;
