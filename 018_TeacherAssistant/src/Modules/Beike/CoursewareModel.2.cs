@@ -117,7 +117,7 @@ namespace TeacherAssistant.Modules.Beike
                 }
                 //打开PPT
                 PowerPoint.Presentation openPresentation = GetPowerPoint(resFilePath, MsoTriState.msoTrue);
-                int slideIndex = openPresentation.Slides.Count;
+                int slideIndex = openPresentation == null ? 0 : openPresentation.Slides.Count;
                 if (slideIndex == 0) return "";
                 //导出图片
                 string fileDir = Path.GetDirectoryName(resFilePath);
@@ -205,6 +205,10 @@ namespace TeacherAssistant.Modules.Beike
             if (Directory.Exists(targetDockFileDir))
             {
                 string dockFileTargetDir = Path.Combine(targetDir, "TeacherResFile");
+                if (Directory.Exists(dockFileTargetDir))
+                {
+                    Directory.Delete(dockFileTargetDir, true);
+                }
                 Directory.Move(targetDockFileDir, dockFileTargetDir);
                 var resultDocFiles = Directory.GetFiles(dockFileTargetDir, "*.doc");
                 TeacherPath = resultDocFiles[0];
@@ -448,7 +452,10 @@ namespace TeacherAssistant.Modules.Beike
                                         var FileResTempleteFolderName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
                                             string.Format(@"Users\{0}\Courseware\{1}", App.User.UserId, Res.Id));
                                         var fp = Directory.GetFiles(FileResTempleteFolderName, "*.ppt", SearchOption.AllDirectories);
-                                        MyClassroomViewListModel.CoursewarePath = fp[0];
+                                        if (fp.Length > 0)
+                                        {
+                                            MyClassroomViewListModel.CoursewarePath = fp[0];
+                                        }
                                     }
                                 }
                             }
