@@ -187,12 +187,23 @@ namespace TeacherAssistant.Modules.Beike
                     // on the UI thread for the continuation to run there. CreatePPTCourse itself
                     // runs on a pool thread. The continuation runs whatever the outcome: if
                     // CreatePPTCourse threw, or the token was cancelled before it started,
-                    // p.Result throws here.
+                    // the error is logged and the progress state is reset.
                     System.Threading.Tasks.TaskScheduler uiTaskScheduler = System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext();
                     this.tokenSource = new System.Threading.CancellationTokenSource();
                     System.Threading.CancellationToken token = this.tokenSource.Token;
                     System.Threading.Tasks.Task<string>.Factory.StartNew(CreatePPTCourse, token).ContinueWith(p =>
                     {
+                        if (p.IsFaulted || p.IsCanceled)
+                        {
+                            if (p.Exception != null)
+                            {
+                                Quanevel.Common.Utility.Logger.Log.Warn(p.Exception.GetBaseException().Message + " CreatePPTCourse");
+                            }
+                            this.ProgressState = TaskState.None;
+                            this.ResSyncState = ResSyncState.Default;
+                            this.OnRaisePropertyChanged();
+                            return;
+                        }
                         CreatePPTNetDiskTask(p.Result, token);
 
                     }, uiTaskScheduler);
