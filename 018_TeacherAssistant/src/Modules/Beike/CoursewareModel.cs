@@ -379,7 +379,7 @@ namespace TeacherAssistant.Modules.Beike
             if ((taskdiffup1 != null && taskdiffup1.State != TaskState.Finished && taskdiffup1.State != TaskState.Failed) ||
                (SyncNetTask != null && SyncNetTask.State != TaskState.Finished))
             {
-                if (taskdiffup1.State == TaskState.Running)
+                if (taskdiffup1 != null && taskdiffup1.State == TaskState.Running)
                 {
                     ResSyncState = ResSyncState.UpLoading;
                     Thread thread = new Thread(() =>
@@ -436,7 +436,7 @@ namespace TeacherAssistant.Modules.Beike
                     }
                 }); thread.Start();
                 }
-                else if (taskdiffup1.State == TaskState.Finished)
+                else if (taskdiffup1 == null || taskdiffup1.State == TaskState.Finished)
                 {
                     SyncNetTask = TransportService.GetUploader(Id + "DiffUP");
                     if (SyncNetTask != null)
@@ -558,7 +558,7 @@ namespace TeacherAssistant.Modules.Beike
             {
                 // The manifest phase is still running, so the item is shown as downloading before
                 // any DiffDown2 task exists.
-                if (DownloadNetTask1.State == TaskState.Running)
+                if (DownloadNetTask1 != null && DownloadNetTask1.State == TaskState.Running)
                 {
                     ResSyncState = ResSyncState.Downdowning;
                     ProgressType = ProgressType.Bar_Value_Button;
