@@ -417,7 +417,7 @@ namespace TeacherAssistant.Modules.Beike.InnerView
                     ExitSaveCountIndex++;
                     return true;
                 }
-                else if (ExitSaveCountIndex + 1 == ExitSaveCountTotal)
+                else if (ExitSaveCountTotal > 0 && ExitSaveCountIndex == ExitSaveCountTotal)
                 {
                     ExitSaveCountIndex = 0;
                     ExitSaveCountTotal = 0;
