@@ -44,9 +44,8 @@ namespace TeacherAssistant.Modules.Beike
 
             if (IsZip)
             {
-                string topFolder = Path.GetDirectoryName(filename);
-                string[] fileInTopFolder =
-                    Directory.GetFiles(topFolder, "*.ppt", SearchOption.AllDirectories);
+                string[] fileInTopFolder = Directory.Exists(targetDir)
+                    ? Directory.GetFiles(targetDir, "*.ppt", SearchOption.AllDirectories) : new string[0];
                 if (fileInTopFolder.Length > 0)
                 {
                     string unzipdirTemp = Path.GetDirectoryName(fileInTopFolder[0]);

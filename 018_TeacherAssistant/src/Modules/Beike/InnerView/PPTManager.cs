@@ -33,8 +33,8 @@ namespace TeacherAssistant.Modules.Beike.InnerView
             {
                 string standardPath = Path.GetDirectoryName(filename);
                 // GetFiles with a three-letter extension pattern such as *.ppt also matches .pptx.
-                // The folder of the first match near the archive is removed before unpacking.
-                string[] pptFiles = Directory.GetFiles(standardPath, "*.ppt", SearchOption.AllDirectories);
+                // The folder of the first match in the courseware folder is removed before unpacking.
+                string[] pptFiles = Directory.Exists(dir) ? Directory.GetFiles(dir, "*.ppt", SearchOption.AllDirectories) : new string[0];
                 if (pptFiles.Length > 0)
                 {
                     string pptDir = Path.GetDirectoryName(pptFiles[0]);
