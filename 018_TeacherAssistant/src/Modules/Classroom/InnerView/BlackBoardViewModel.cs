@@ -163,29 +163,29 @@ namespace TeacherAssistant.Modules.Classroom.InnerView
                 // With a single page, neither direction is allowed.
                 if (PageNumber - 1 == 0)
                 {
-                    canMoveFoward = false;
+                    CanMoveFoward = false;
                 }
 
                 else if (currentPageIndex < PageNumber - 1)
                 {
-                    canMoveFoward = true;
+                    CanMoveFoward = true;
                 }
                 else
                 {
-                    canMoveFoward = false;
+                    CanMoveFoward = false;
                 }
 
                 if (PageNumber - 1 == 0)
                 {
-                    canMoveBack = false;
+                    CanMoveBack = false;
                 }
                 else if (currentPageIndex > 0)
                 {
-                    canMoveBack = true;
+                    CanMoveBack = true;
                 }
                 else
                 {
-                    canMoveBack = false;
+                    CanMoveBack = false;
                 }
                 this.RaisePropertyChanged("CurrentPageIndex");
             }
@@ -225,7 +225,7 @@ namespace TeacherAssistant.Modules.Classroom.InnerView
                 if (canPre != value)
                 {
                     canPre = value;
-                    this.RaisePropertyChanged("CanPer");
+                    this.RaisePropertyChanged("CanPre");
                 }
 
             }
