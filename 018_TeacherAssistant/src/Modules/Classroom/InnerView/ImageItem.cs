@@ -218,7 +218,7 @@ namespace TeacherAssistant.Modules.Classroom.InnerView
 
         #endregion
         /// <summary>
-        /// Returns null for an empty name, a missing file or any load error.
+        /// Returns null for an empty name, a missing file other than a default image, or any load error.
         /// </summary>
         protected BitmapImage ReadImgFromFile(string imageName)
         {
@@ -232,6 +232,10 @@ namespace TeacherAssistant.Modules.Classroom.InnerView
                 if (System.IO.File.Exists(imageName))
                 {
                     image = imageName.PathToBitmapImageUri();
+                }
+                else if (imageName == _ImagePathDefault || imageName == _ThumbnailPathDefault)
+                {
+                    image = new BitmapImage(new Uri("pack://application:,,," + imageName, UriKind.Absolute));
                 }
             }
             catch (Exception)
