@@ -191,7 +191,7 @@ namespace TeacherAssistant.Modules.Homework.TimeControl
                             // Blacks out everything before the first listed day.
                             range.Add(new CalendarDateRange(Convert.ToDateTime("0001-01-01"), dateTimeList[0].AddDays(-1)));
                         }
-                        else if (Math.Abs(dateTimeList[i].DayOfYear - dateTimeList[i - 1].DayOfYear) > 1)
+                        else if ((dateTimeList[i].Date - dateTimeList[i - 1].Date).TotalDays > 1)
                         {
                             range.Add(new CalendarDateRange(dateTimeList[i - 1].AddDays(1), dateTimeList[i].AddDays(-1)));
                         }
