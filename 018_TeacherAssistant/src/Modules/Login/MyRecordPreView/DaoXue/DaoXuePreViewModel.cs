@@ -397,7 +397,7 @@ namespace TeacherAssistant.Modules.Login.MyRecordPreView.DaoXue
                     {
                         string item = exercisesTemplate;
                         double degree = double.Parse(exercise.Degree);
-                        string difficultyId = difficultyList.Where(r => r.MaxDegree >= degree).Where(r => r.MinDegree < degree).FirstOrDefault().Id;
+                        string difficultyId = difficultyList.Where(r => r.MaxDegree >= degree).Where(r => r.MinDegree < degree).Select(r => r.Id).FirstOrDefault();
                         switch (difficultyId)   //难度
                         {
                             case "xd1": { item = item.Replace("$HARD_LEVEL$", "<span class=\"exeHard l1\">容易</span>"); break; }
@@ -405,6 +405,7 @@ namespace TeacherAssistant.Modules.Login.MyRecordPreView.DaoXue
                             case "xd3": { item = item.Replace("$HARD_LEVEL$", "<span class=\"exeHard l3\">一般</span>"); break; }
                             case "xd4": { item = item.Replace("$HARD_LEVEL$", "<span class=\"exeHard l4\">较难</span>"); break; }
                             case "xd5": { item = item.Replace("$HARD_LEVEL$", "<span class=\"exeHard l5\">困难</span>"); break; }
+                            default: { item = item.Replace("$HARD_LEVEL$", ""); break; }
                         }
                         switch (exercise.QuestypeId)     //题型
                         {
