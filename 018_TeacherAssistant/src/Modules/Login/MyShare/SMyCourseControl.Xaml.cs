@@ -36,7 +36,8 @@ namespace TeacherAssistant.Modules.Login.MyShare
         private void MyTBookListBox_PreviewMouseWheel(object sender, System.Windows.Input.MouseWheelEventArgs e)
         {
             // This page raises the copy on DatalistBox, not listBox. The new args carry MouseWheel
-            // instead of the preview event and start unhandled, while e itself stays unhandled.
+            // instead of the preview event and start unhandled, while e itself is marked handled.
+            e.Handled = true;
             var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eventArg.RoutedEvent = MouseWheelEvent;
             eventArg.Source = sender;
