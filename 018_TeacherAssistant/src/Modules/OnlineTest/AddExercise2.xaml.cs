@@ -313,7 +313,7 @@ namespace TeacherAssistant.Modules.OnlineTest
                         else
                         {
                             sb.Append("&answerList=").Append(_exercise.Answer);
-                            strShow = sb.ToString();
+                            strShow = sb.ToString().Replace("\n", "");
                         }
                         strShow = strShow.Replace("'", "@APOS@");
                         MainContent.ExecuteJavaScript("editQuestion('" + strShow + "')");
