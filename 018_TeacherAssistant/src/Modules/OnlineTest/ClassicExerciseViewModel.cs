@@ -84,10 +84,14 @@ namespace TeacherAssistant.Modules.OnlineTest
                                     };
                                     DirectPushClassicExercise("t0,t1", diffLevel, SelectedChapter, 10, SelectedPoint.PointId, "");
                                     break;
+                                default:
+                                    isPushWindowShow = false;
+                                    break;
                             }
                         }
                         else
                         {
+                            isPushWindowShow = false;
                             App.ShowUnOnlineSb();
                         }
                     }));
@@ -322,7 +326,7 @@ namespace TeacherAssistant.Modules.OnlineTest
                 return retList;
             }, (e) =>
             {
-                if (e.Error == null)
+                if (e.Error == null && e.Result.DataList.Count > 0)
                 {
                     var pageList = new ObservableCollection<ClassicExercise>(e.Result.DataList);
                     foreach (var r in pageList)
@@ -337,6 +341,7 @@ namespace TeacherAssistant.Modules.OnlineTest
                 }
                 else
                 {
+                    isPushWindowShow = false;
                     Logger.Log.Warn("获取随机检测习题失败！", e.Error);
 
                 }
@@ -706,7 +711,8 @@ namespace TeacherAssistant.Modules.OnlineTest
                         var exeStr = eStr;
 
                         var exeDifficulty = double.Parse(exe.Degree);
-                        string hardLevel = DifficultyList.Where(r => r.MaxDegree >= exeDifficulty && r.MinDegree < exeDifficulty).FirstOrDefault().Id;
+                        var hardBand = DifficultyList.Where(r => r.MaxDegree >= exeDifficulty && r.MinDegree < exeDifficulty).FirstOrDefault();
+                        string hardLevel = hardBand == null ? "" : hardBand.Id;
                         switch (hardLevel)
                         {
                             case "xd1":
@@ -723,6 +729,9 @@ namespace TeacherAssistant.Modules.OnlineTest
                                 break;
                             case "xd5":
                                 exeStr = exeStr.Replace("$HARD_LEVEL$", "<span class=\"exeHard l5\">困难</span>");
+                                break;
+                            default:
+                                exeStr = exeStr.Replace("$HARD_LEVEL$", "");
                                 break;
                         }
 
