@@ -608,7 +608,7 @@ namespace TeacherAssistant.Modules.OnlineTest
                                  //通过服务加载的试卷中修改来自检测 2014.10.13
                                  e.Result.ExerciseAnalysis.ForEach(r => r.IsFromCheck = true);
                              }
-                             ExerciseList = new ObservableCollection<Exercise>(e.Result.ExerciseAnalysis);
+                             ExerciseList = e.Result.ExerciseAnalysis != null ? new ObservableCollection<Exercise>(e.Result.ExerciseAnalysis) : new ObservableCollection<Exercise>();
                              FirstOrLast();
                              ShowExercisesInBrowser();
                          }
