@@ -15,7 +15,7 @@ namespace TeacherAssistant.Modules.OnlineTest.InnerView
     {
         public object TextStr
         {
-            get { return (string)GetValue(TextStrProperty); }
+            get { return GetValue(TextStrProperty); }
             set
             {
                 SetValue(TextStrProperty, value);
