@@ -373,7 +373,7 @@ namespace TeacherAssistant.Modules.OnlineTest
                         {
                             e.Result.ExerciseAnalysis.ForEach(r => r.IsFromCheck = true);
                         }
-                        this.ExerciseList = new ObservableCollection<Exercise>(e.Result.ExerciseAnalysis);
+                        this.ExerciseList = new ObservableCollection<Exercise>(e.Result.ExerciseAnalysis ?? Enumerable.Empty<Exercise>());
                         this.FirstOrLast();
                         ShowExercisesInBrowser();
                     }
