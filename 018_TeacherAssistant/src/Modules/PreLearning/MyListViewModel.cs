@@ -327,7 +327,8 @@ namespace TeacherAssistant.Modules.PreLearning
                     {
                         System.Threading.Thread.Sleep(200);
                     }
-                    PreLearningManager.Instance.AddandPushGuidance(chapter, p, stdList);
+                    if (!PreLearningManager.Instance.AddandPushGuidance(chapter, p, stdList))
+                        throw new Exception("添加导学失败！");
                     return chapter.ChapterId;
                 }, e =>
                 {
@@ -368,7 +369,8 @@ namespace TeacherAssistant.Modules.PreLearning
                 {
                     System.Threading.Thread.Sleep(200);
                 }
-                PreLearningManager.Instance.AddGuidance(chapter, obj);
+                if (!PreLearningManager.Instance.AddGuidance(chapter, obj))
+                    throw new Exception("添加导学失败！");
                 return chapter.ChapterId;
             }, e =>
             {
