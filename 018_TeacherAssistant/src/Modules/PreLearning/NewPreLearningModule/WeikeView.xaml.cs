@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
@@ -40,9 +41,9 @@ namespace TeacherAssistant.Modules.PreLearning.NewPreLearningModule
         {
             this.InitializeComponent();
             vm = new WeikeViewModel();
-            // DataContext is taken once, from the WeikeRes that exists now. Bindings to
+            // DataContext follows vm.WeikeRes whenever it is assigned. Bindings to
             // VisProgressBar, NetTask.Progress and UploadCommand resolve against that object.
-            this.DataContext = vm.WeikeRes;
+            this.SetBinding(FrameworkElement.DataContextProperty, new Binding("WeikeRes") { Source = vm });
             weikeTitle.TextChanged += new TextChangeRoutedEventHandler(weikeTitle_TextChanged);
             ErroSb = this.FindResource("CutErroStoryboard") as Storyboard;
             vm.action += SetVideoSource;
