@@ -783,9 +783,11 @@ namespace TeacherAssistant.Modules.PreLearning
         {
             // The server rename runs in the background. The local record and file are updated only
             // when the call returns true. A false result without an exception is not logged.
+            var resId = rs.Res.ResId;
+            string resourceName = rs.ResourceName;
             AsyncHelper.DoAsync<bool>(() =>
             {
-                return PreResourceManager.Instance.UpdateResourceTitle(rs.Res.ResId, rs.ResourceName);
+                return PreResourceManager.Instance.UpdateResourceTitle(resId, resourceName);
             },
            e =>
            {
@@ -820,6 +822,10 @@ namespace TeacherAssistant.Modules.PreLearning
                     res.CurrentUsedTime = DateTime.Now;
                     string parentPath = System.IO.Path.GetDirectoryName(res.ResFullPath);
                     string tmpResPath = System.IO.Path.Combine(parentPath, rs.ResourceName);
+                    if (File.Exists(tmpResPath) && !string.Equals(tmpResPath, oldtmpResPath, StringComparison.OrdinalIgnoreCase))
+                    {
+                        return;
+                    }
                     res.Title = rs.ResourceName;
                     res.ResFullPath = tmpResPath;
                     if (MyResourceManager.UpdateRes(res))
