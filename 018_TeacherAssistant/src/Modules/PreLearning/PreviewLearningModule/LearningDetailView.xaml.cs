@@ -26,6 +26,12 @@ namespace TeacherAssistant.Modules.PreLearning.PreviewLearningModule
             InitializeComponent();
             browser.LoadEnd += new LoadEndEventHandler(browser_LoadEnd);
             SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
+            Loaded += (s, args) =>
+            {
+                SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
+                SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
+            };
+            Unloaded += (s, args) => SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
 
         void browser_LoadEnd(object sender, LoadEndEventArgs e)
