@@ -43,8 +43,8 @@ namespace TeacherAssistant.Modules.ToolCenter
             InitializeComponent();
             try
             {
-                // Only the first view to run this registers the recorder callback; later views
-                // leave the existing entry in place.
+                // Each view registers the recorder callback, replacing any entry left by an
+                // earlier view.
                 InitExeCallbackManger();
                 string content = GetMessageContent();
                 //判断当前用户是否有授课信息
@@ -209,6 +209,10 @@ namespace TeacherAssistant.Modules.ToolCenter
             if (!ToolManager.Instance.ExeCallbackManger.ContainsKey("TRecorder.exe"))
             {
                 ToolManager.Instance.ExeCallbackManger.Add("TRecorder.exe", TRecorderCallback);
+            }
+            else
+            {
+                ToolManager.Instance.ExeCallbackManger["TRecorder.exe"] = TRecorderCallback;
             }
         }
 
