@@ -250,12 +250,22 @@ namespace TeacherAssistant.Modules.WebStart
                     }
                 }
 
-                // App.User is set before the cache and chapters are loaded. A failure in that
-                // loading is only logged, and startup goes on to open a module.
+                // App.User is set before the cache and chapters are loaded. A failure in
+                // LoginLocal is logged and shown, and startup stops; one in the rest is only logged.
                 App.User = user;
                 try
                 {
                     UserManager.Instance.UserCacheData = LoginLocal(user);
+                }
+                catch (Exception ex)
+                {
+                    Logger.Log.Error(ex);
+                    KillWebStartLeading();
+                    Msg.ShowInfo(ex is ApplicationException ? ex.Message : "启动失败，请稍后再试！");
+                    return;
+                }
+                try
+                {
                     // signed in as from the login window: the usage queues and the tool center's list
                     UserManager.Instance.StartUsageQueues(user);
                     ToolCenter.ToolCenterView.InitTool(App.User, CustomConfiguration.AuthorisedModelList);
