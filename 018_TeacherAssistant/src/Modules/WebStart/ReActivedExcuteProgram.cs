@@ -317,9 +317,9 @@ namespace TeacherAssistant.Modules.WebStart
                 // into the generic failure message.
                 userInfo = postJObject.JObject.GetValue("userInfo").ToObject<WebUser>();
                 userInfo.PlatformData = postJObject.JObject.GetValue("platformData").ToObject<PlantForm>();
-                if (string.IsNullOrEmpty("UserId") || string.IsNullOrEmpty("RealName") ||
-                    string.IsNullOrEmpty("UserType") || string.IsNullOrEmpty("UserName") ||
-                    string.IsNullOrEmpty("SchoolId") || string.IsNullOrEmpty("SchoolName") || string.IsNullOrEmpty("PlatformCode"))
+                if (string.IsNullOrEmpty(userInfo.UserId) || string.IsNullOrEmpty(Convert.ToString(userInfo.RealName)) ||
+                    string.IsNullOrEmpty(Convert.ToString(userInfo.UserType)) || string.IsNullOrEmpty(userInfo.UserName) ||
+                    string.IsNullOrEmpty(Convert.ToString(userInfo.SchoolId)) || string.IsNullOrEmpty(Convert.ToString(userInfo.SchoolName)) || string.IsNullOrEmpty(Convert.ToString(userInfo.PlatformCode)))
                 {
                     string arg = string.Format("UserId={0},RealName={1},UserType={2},UserName={3},SchoolId={4},SchoolName={5},USessionId={6},PlatformCode={7}",
                         userInfo.UserId, userInfo.RealName, userInfo.UserType, userInfo.UserName, userInfo.SchoolId, userInfo.SchoolName, "***",
@@ -391,9 +391,9 @@ namespace TeacherAssistant.Modules.WebStart
                 // inside a query string. The usid value is left empty.
                 var para = string.Format("&auth_key=YOUR_AUTH_KEY&uid={0}&usid=", userInfo.UserId);
                 userInfo.WorkspaceUrl = workSpaceUrl + para;
-                if (string.IsNullOrEmpty("UserId") || string.IsNullOrEmpty("RealName") ||
-                    string.IsNullOrEmpty("UserType") || string.IsNullOrEmpty("UserName") ||
-                    string.IsNullOrEmpty("SchoolId") || string.IsNullOrEmpty("SchoolName") || string.IsNullOrEmpty("PlatformCode"))
+                if (string.IsNullOrEmpty(userInfo.UserId) || string.IsNullOrEmpty(Convert.ToString(userInfo.RealName)) ||
+                    string.IsNullOrEmpty(Convert.ToString(userInfo.UserType)) || string.IsNullOrEmpty(userInfo.UserName) ||
+                    string.IsNullOrEmpty(Convert.ToString(userInfo.SchoolId)) || string.IsNullOrEmpty(Convert.ToString(userInfo.SchoolName)) || string.IsNullOrEmpty(Convert.ToString(userInfo.PlatformCode)))
                 {
                     string arg = string.Format("UserId={0},RealName={1},UserType={2},UserName={3},SchoolId={4},SchoolName={5},USessionId={6},PlatformCode={7}",
                         userInfo.UserId, userInfo.RealName, userInfo.UserType, userInfo.UserName, userInfo.SchoolId, userInfo.SchoolName, "***",
