@@ -114,8 +114,8 @@ namespace TeacherAssistant.Services
             );
 
             JObject pageInfo = new JObject(
-                new JProperty("currPage", 1),
-                new JProperty("pageSize", 1)
+                new JProperty("currPage", currentPage),
+                new JProperty("pageSize", pageSize)
             );
 
             requestJson.Add("pageInfo", pageInfo);
