@@ -439,10 +439,9 @@ namespace TeacherAssistant.Services
                                 // adds just the space.
                                 textTxt += StudentsItems[i].Answers[j].Descriptions + " ";
 
-                                // EvaluationList and ResourceList are read with no null check, so
-                                // one answer with a null list throws, and the catch makes the
-                                // whole method return null.
-                                for (int k = 0; k < StudentsItems[i].Answers[j].EvaluationList.Count; k++)
+                                // A null EvaluationList or ResourceList on an answer is treated
+                                // as empty.
+                                for (int k = 0; StudentsItems[i].Answers[j].EvaluationList != null && k < StudentsItems[i].Answers[j].EvaluationList.Count; k++)
                                 {
                                     // Evaluation ids and texts from all of a student's answers are
                                     // merged into one flat list and one space-joined string.
@@ -451,7 +450,7 @@ namespace TeacherAssistant.Services
                                     evaluationTxt += StudentsItems[i].Answers[j].EvaluationList[k].EvaluationContent + " ";
                                 }
 
-                                for (int k = 0; k < StudentsItems[i].Answers[j].ResourceList.Count; k++)
+                                for (int k = 0; StudentsItems[i].Answers[j].ResourceList != null && k < StudentsItems[i].Answers[j].ResourceList.Count; k++)
                                 {
                                     tempResourceList.Add(StudentsItems[i].Answers[j].ResourceList[k]);
                                 }
@@ -466,10 +465,10 @@ namespace TeacherAssistant.Services
 
                             temp.ResourceList = tempResourceList;
 
-                            // A student whose Answers list is non-null but empty makes Answers[0]
-                            // throw here, and the catch below then turns the whole call into null
-                            // instead of a partial list.
-                            temp.AnswerTime = StudentsItems[i].Answers[0].AnswerTime;
+                            // A student whose Answers list is non-null but empty keeps the
+                            // default answer time.
+                            if (StudentsItems[i].Answers.Count > 0)
+                                temp.AnswerTime = StudentsItems[i].Answers[0].AnswerTime;
 
                             tempStudentsItems.Add(temp);
                         }
@@ -580,9 +579,9 @@ namespace TeacherAssistant.Services
                             // The student's answer time is taken from the first answer as the
                             // server orders them.
                             tempT.AnswerList = tempAnswerList.ToList();
-                            // An empty answer list makes index 0 throw, and the catch below then
-                            // makes the whole call return null, not just skip this student.
-                            tempT.AnswerTime = tempAnswerList[0].AnswerTime;
+                            // An empty answer list leaves the default answer time.
+                            if (tempAnswerList.Count > 0)
+                                tempT.AnswerTime = tempAnswerList[0].AnswerTime;
                             StudentsItems2.Add(tempT);
                         }
                     }
