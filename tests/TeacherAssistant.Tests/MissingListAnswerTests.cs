@@ -59,5 +59,15 @@ namespace TeacherAssistant.Tests
                 Assert.Empty(detail[1].AnswerList);
             }
         }
+
+        [Fact]
+        public void AnswerWithoutDownloadAddressesGivesAnEmptyMap()
+        {
+            SignIn();
+            using (var server = ServeAtConfiguredPlatform(path => "{\"result\":\"000000\",\"data\":{}}"))
+            {
+                Assert.Empty(ResourceInfoManager.Instance.GetResourceInfoDicByFids(new[] { "f1" }));
+            }
+        }
     }
 }

@@ -31,7 +31,7 @@ namespace TeacherAssistant.Services
                 Dictionary<string, ResourceInfo> dic = new Dictionary<string, ResourceInfo>();
 
                 ResourceInfo info;
-                var downList = GetDownloadUrl(fids);
+                var downList = GetDownloadUrl(fids) ?? new List<ResourceDownInfo>();
                 // Ids the server does not return get no entry, so callers must not assume every
                 // requested fid is a key.
                 foreach (var i in downList)
