@@ -6,6 +6,8 @@ using System.Text;
 using Newtonsoft.Json.Linq;
 using TeacherAssistant.Modules.Authorization;
 using TeacherAssistant.Modules.Login;
+using TeacherAssistant.Services;
+using TeacherAssistant.Models;
 using Xunit;
 
 namespace TeacherAssistant.Tests
@@ -88,6 +90,14 @@ namespace TeacherAssistant.Tests
             Assert.False(tasks[2].IsToDoTask);
             // An unknown status offers nothing to do or to claim.
             Assert.False(tasks[3].IsToDoTask || tasks[3].IsToGetScore || tasks[3].IsTaskCompleted);
+        }
+
+        [Fact]
+        public void WorkspaceUrlIsBuiltFromTheGivenAddress()
+        {
+            var user = new User { Personid = "U7", USessionId = "S7",
+                ClientCurrentInterfaceInfo = new ClientInterfaceInfo { WorkspaceUrl = "http://b/current?app=2&uid=" } };
+            Assert.Equal("http://a/ws?app=1&uid=U7&usid=S7", UserManager.Instance.GetWorkspaceUrl("http://a/ws?app=1&uid=old&usid=x", user));
         }
     }
 }

@@ -3233,9 +3233,9 @@ namespace TeacherAssistant.Services
                 string workspaceurl = null;
                 if (!string.IsNullOrWhiteSpace(sourceUrl) && user != null)
                 {
-                    var itemlength = user.ClientCurrentInterfaceInfo.WorkspaceUrl.Length;
-                    var index = user.ClientCurrentInterfaceInfo.WorkspaceUrl.IndexOf("&uid=");
-                    workspaceurl = user.ClientCurrentInterfaceInfo.WorkspaceUrl.Substring(0, index);
+                    var itemlength = sourceUrl.Length;
+                    var index = sourceUrl.IndexOf("&uid=");
+                    workspaceurl = index >= 0 ? sourceUrl.Substring(0, index) : sourceUrl;
                     workspaceurl += string.Format("&uid={0}&usid={1}", user.UserId, user.USessionId);
                 }
                 return workspaceurl;
