@@ -112,8 +112,8 @@ namespace teacherAssistant.Views
                 Controls.Children.Add(chromeBrowser);
 
                 BrowserSettings browserSettings = new BrowserSettings();
-                browserSettings.FileAccessFromFileUrls = CefState.Enabled;
-                browserSettings.UniversalAccessFromFileUrls = CefState.Enabled;
+                browserSettings.FileAccessFromFileUrls = CefState.Disabled;
+                browserSettings.UniversalAccessFromFileUrls = CefState.Disabled;
 
                 chromeBrowser.BrowserSettings = browserSettings;
 
