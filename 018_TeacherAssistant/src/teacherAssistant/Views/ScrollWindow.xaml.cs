@@ -44,7 +44,7 @@ namespace teacherAssistant.Views
 
             ScrollWindow win = sender as ScrollWindow;
 
-            if (win != null)
+            if (win != null && dt != null)
             {
                 win.UpdateLayout();
 
