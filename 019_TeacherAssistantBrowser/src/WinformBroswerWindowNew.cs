@@ -216,7 +216,7 @@ namespace TeacherAssistant.Browser
                 {
                     UrlLoadedAction();
                 }
-                this.TopMost = false;
+                this.BeginInvoke((Action)(() => { this.TopMost = false; }));
                   
 
 
@@ -478,7 +478,7 @@ namespace TeacherAssistant.Browser
             // refreshed.
             if (e.IsLoading == false)
             {
-                loading.Visible = false;
+                this.InvokeIfNeeded(() => { loading.Visible = false; });
                 RaiseData();
             }
         }
