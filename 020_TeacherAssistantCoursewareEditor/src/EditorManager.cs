@@ -60,7 +60,7 @@ namespace TeacherAssistant.CoursewareEditor.Editor
                 DirectorySecurity ds = dirInfo.GetAccessControl();
                 // InheritOnly makes the rule apply to subfolders created below, not to this folder
                 // itself.
-                ds.AddAccessRule(new FileSystemAccessRule("everyone", FileSystemRights.FullControl, InheritanceFlags.ContainerInherit, PropagationFlags.InheritOnly, AccessControlType.Allow));
+                ds.AddAccessRule(new FileSystemAccessRule(System.Security.Principal.WindowsIdentity.GetCurrent().Name, FileSystemRights.FullControl, InheritanceFlags.ContainerInherit, PropagationFlags.InheritOnly, AccessControlType.Allow));
                 dirInfo.SetAccessControl(ds);
                 // Sets Hidden as the only attribute, replacing any others on the folder.
                 File.SetAttributes(strDirPath, FileAttributes.Hidden);
