@@ -258,7 +258,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
             string filename = string.Empty;
             // The enum name picks the dialog filter. It is matched case-sensitively against "ppt",
             // "Image", "Media", "Flash" and "Audio", and any other name gets the all-files filter.
-            UIElement ui = GetFileControl(Course, ref ItemType, ref source, ref filename, RootPathConfig.GetResourcePath(), ItemType.ToString());
+            UIElement ui = GetFileControl(Course, ref ItemType, ref source, ref filename, RootPathConfig.GetResourcePath(), ItemType == DesignerItemType.PPT ? "ppt" : ItemType.ToString());
             // If the dialog is cancelled or creation fails, ui is null and the existing content is
             // left untouched.
             if (ui != null)
