@@ -402,9 +402,9 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
                 _timerVideoTime.Start();
             }
 
-            // Passes the current state back in. When playing, SwitchStatus(true) runs again; when
-            // stopped, the host is closed again.
-            SwitchStatus(!IsNotPlaying);
+            // When stopped, the host is closed again; when playing, the current player keeps
+            // running from the new position.
+            if (IsNotPlaying) SwitchStatus(false);
         }
 
         private void btnStop_Click(object sender, RoutedEventArgs e)
@@ -413,6 +413,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
             mainflashplayer.CurrentFrameNum = 0;
             timeSlider.Value = 0;
             SwitchStatus(false);
+            IsNotPlaying = true;
         }
 
         private void btnRePlay_Click(object sender, RoutedEventArgs e)
@@ -437,6 +438,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
             Size newsize = e.NewSize;
             // The movie is zoomed by the smaller of the two size ratios, so it keeps its aspect.
             // Shrinking 400x300 to 200x200 gives 0.5 and 0.67, so ZoomOut receives 50.
+            if (oldsize.Width == 0 || oldsize.Height == 0) return;
             double x = newsize.Width / oldsize.Width;
             double y = newsize.Height / oldsize.Height;
             double rate = 100 * (x < y ? x : y);
