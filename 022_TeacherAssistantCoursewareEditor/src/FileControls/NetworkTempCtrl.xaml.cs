@@ -114,11 +114,14 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
             this.Course = course;
             InitializeComponent();
             IsDownloadDone = false;
-            if (!ResourceDownloadList.Keys.Contains(course))
+            lock (ResourceDownloadList)
             {
-                ResourceDownloadList.Add(course, new List<NetworkTempCtrl>());
+                if (!ResourceDownloadList.Keys.Contains(course))
+                {
+                    ResourceDownloadList.Add(course, new List<NetworkTempCtrl>());
+                }
+                ResourceDownloadList[course].Add(this);
             }
-            ResourceDownloadList[course].Add(this);
             // Subscribes to a static event, so the handler runs for every connection change until
             // the process ends.
             IsNetWorking.NetConectChanged += new Action<bool, string>(IsNetWorking_NetConectChanged);
@@ -127,12 +130,12 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
         /// <summary>
         /// Only a reconnect is handled; a disconnect does nothing here. On reconnect, the download
         /// resumes only if the parent item is still a child of the canvas, and is paused otherwise.
-        /// This needs the download set up by the uri setter, since _timer and downloader are used
-        /// without checks.
+        /// Nothing is done before the download is set up by the uri setter or after it has
+        /// finished.
         /// </summary>
         private void IsNetWorking_NetConectChanged(bool connet, string msg)
         {
-            if (connet)
+            if (connet && !IsDownloadDone && _timer != null && downloader != null)
             {
                 if (ParentDesignerItem != null && ParentDesignerItem is DesignerItem
                     && ParentDesignerCanvas != null && ParentDesignerCanvas is DesignerCanvas)
@@ -755,18 +758,24 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
             {
                 ThreadStart ts = new ThreadStart(() =>
                     {
-                        foreach (var control in ResourceDownloadList[Course])
+                        lock (ResourceDownloadList)
                         {
-                            if (!control.IsDownloadDone)
+                            foreach (var control in ResourceDownloadList[Course])
                             {
-                                DownloadManager.Instance
-                                   .RemoveDownload(control.downloader);
-                                control._timer.Stop();
-                                control._timer.Drop();
+                                if (!control.IsDownloadDone)
+                                {
+                                    DownloadManager.Instance
+                                       .RemoveDownload(control.downloader);
+                                    if (control._timer != null)
+                                    {
+                                        control._timer.Stop();
+                                        control._timer.Drop();
+                                    }
+                                }
                             }
+                            ResourceDownloadList[Course].Clear();
+                            ResourceDownloadList.Remove(Course);
                         }
-                        ResourceDownloadList[Course].Clear();
-                        ResourceDownloadList.Remove(Course);
                     });
                 Thread thread = new Thread(ts);
                 thread.Start();
@@ -796,8 +805,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
         #region IDisLoad 成员
 
         /// <summary>
-        /// Pauses rather than removes, so LoadResource can resume the same download. Both need the
-        /// download set up by the uri setter.
+        /// Pauses rather than removes, so LoadResource can resume the same download. Both skip
+        /// whatever the uri setter has not set up.
         /// </summary>
         public void ReleaseObject()
         {
@@ -805,7 +814,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
             {
                 this._timer.Stop();
             }
-            this.downloader.Pause();
+            if (this.downloader != null)
+            {
+                this.downloader.Pause();
+            }
         }
 
         #endregion
@@ -815,8 +827,14 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
         public void LoadResource()
         {
 
-            this._timer.Start();
-            this.downloader.Start();
+            if (this._timer != null)
+            {
+                this._timer.Start();
+            }
+            if (this.downloader != null)
+            {
+                this.downloader.Start();
+            }
         }
 
         #endregion
