@@ -147,7 +147,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
 
         private void UserControl_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            filename.Width = e.NewSize.Width - 20;
+            filename.Width = Math.Max(0, e.NewSize.Width - 20);
         }
 
         public System.Xml.Linq.XElement Save(System.Xml.Linq.XElement rawitem)
