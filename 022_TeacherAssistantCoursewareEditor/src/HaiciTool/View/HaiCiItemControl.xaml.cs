@@ -90,7 +90,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.HaiCiTool.View
             XElement urlNode = item.FirstNode as XElement;
             string url = urlNode.Value;
             string fullFilePath = System.IO.Path.Combine(RootPathConfig.GetResourcePath(), url);
-            LoadUrl(fullFilePath);
+            LoadUrl(new Uri(fullFilePath).AbsoluteUri);
             return this;
         }
 
