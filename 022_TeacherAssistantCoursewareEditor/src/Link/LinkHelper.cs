@@ -235,6 +235,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Link
             this.GetRichTextBox();
             if (SelectRange == null)
             {
+                Rich.IsUndoEnabled = true;
                 return;
             }
             TextPointer spanStart = SelectRange.Start;
@@ -600,6 +601,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Link
                         {
                             TextRange linkTmp = new TextRange(tx, end);
                             links.Add(linkTmp);
+                            tx = null;
                         }
                         break;
                     }
@@ -616,10 +618,13 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Link
                         {
                             le = end;
                         }
-                        if (run.Tag != null && tx != null)
+                        if (run.Tag != null)
                         {
-                            TextRange linkTmp = new TextRange(tx, inline.ContentStart);
-                            links.Add(linkTmp);
+                            if (tx != null)
+                            {
+                                TextRange linkTmp = new TextRange(tx, inline.ContentStart);
+                                links.Add(linkTmp);
+                            }
                             tx = null;
                             continue;
                         }
@@ -634,6 +639,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Link
                         {
                             TextRange linkTmp = new TextRange(tx, end);
                             links.Add(linkTmp);
+                            tx = null;
                             break;
                         }
                     }
