@@ -896,7 +896,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PageLayoutControl
 
                 TextRange rtext = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd);
                 TextRange ttext = new TextRange(textRichTextBox.Document.ContentStart, textRichTextBox.Document.ContentEnd);
-                if (!itemInfo.IsFontFamilyChanged && !RichTextBoxUtils.IsChangeProperty(richTextBox, "Foreground", oldItemInfo.TextFont.FontForeground.ToString()))
+                if (!itemInfo.IsFontColorChanged && !RichTextBoxUtils.IsChangeProperty(richTextBox, "Foreground", oldItemInfo.TextFont.FontForeground.ToString()))
                 {
                     plateControlViewModel.PlateControlModel.TextFontModel.FontForeground = itemInfo.TextFont.FontForeground;
                     rtext.ApplyPropertyValue(TextBlock.ForegroundProperty, itemInfo.TextFont.FontForeground);
