@@ -134,14 +134,14 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
                         richTextBox.HorizontalAlignment = horizontalAlignment;
                         richTextBox.VerticalContentAlignment = verticalAlignment;
                         richTextBox.SetValue(Block.TextAlignmentProperty, textHorizontalAlignment);
-                        richTextBox.Document = (FlowDocument)System.Windows.Markup.XamlReader.Load(System.Xml.XmlReader.Create(new System.IO.StringReader(xeProperty.Element("Content").Value)));
+                        richTextBox.Document = XamlContentReader.ParseFlowDocument(xeProperty.Element("Content").Value) ?? new FlowDocument();
                         if (xeProperty.Element("FontModels") != null)
                         {
                             plateControlViewModel.PlateControlModel.TextFontModel = Utils.LoadFontModel(xeProperty.Element("FontModels"));
                         }
                         else
                         {
-                            plateControlViewModel.PlateControlModel.TextFontModel = (FontModel)System.Windows.Markup.XamlReader.Load(System.Xml.XmlReader.Create(new System.IO.StringReader(xeProperty.Element("FontModel").Value)));
+                            plateControlViewModel.PlateControlModel.TextFontModel = XamlContentReader.Load(xeProperty.Element("FontModel").Value) as FontModel ?? plateControlViewModel.PlateControlModel.TextFontModel;
                         }
                         if (xeProperty.Element("StylesItemModels") != null)
                         {
@@ -149,7 +149,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
                         }
                         else
                         {
-                            plateControlViewModel.PlateControlModel.StylesItemModel = (StylesItemModel)System.Windows.Markup.XamlReader.Load(System.Xml.XmlReader.Create(new System.IO.StringReader(xeProperty.Element("StylesItemModel").Value)));
+                            plateControlViewModel.PlateControlModel.StylesItemModel = XamlContentReader.Load(xeProperty.Element("StylesItemModel").Value) as StylesItemModel ?? plateControlViewModel.PlateControlModel.StylesItemModel;
                         }
                         if (item.Attribute("IsPlateControlCopy").Value == "false" && item.Attribute("IsPresent") != null && item.Attribute("IsPresent").Value == "false")
                         {
@@ -210,7 +210,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
                             }
                             else
                             {
-                                plateControlViewModel.PlateControlModel.TextFontModel = (FontModel)System.Windows.Markup.XamlReader.Load(System.Xml.XmlReader.Create(new System.IO.StringReader(xeProperty.Element("FontModel").Value)));
+                                plateControlViewModel.PlateControlModel.TextFontModel = XamlContentReader.Load(xeProperty.Element("FontModel").Value) as FontModel ?? plateControlViewModel.PlateControlModel.TextFontModel;
                             }
                             testItem.Content = plateFileControl;
                         }
