@@ -104,7 +104,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.Vie
                 return;
             }
             this.IsNoNetwork = IsNetWorking.IsConectNet ? Visibility.Collapsed : Visibility.Visible;
-            if (this.IsNoNetwork != Visibility.Visible) this.IsBusy = Visibility.Visible;
+            if (this.IsNoNetwork != Visibility.Visible && this.IsReTry != Visibility.Visible) this.IsBusy = Visibility.Visible;
         }
 
         public void StartCheckNetwork()
@@ -158,7 +158,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.Vie
                     this.MainImage = null;
                     this.MainImage = CreateBitmapImageFromFile
                         (Path.Combine(path, this.PageNo + ".jpg"));
-                    this.IsReTry = this.MainImage == null ? Visibility.Visible : Visibility.Collapsed;
+                    this.IsReTry = !File.Exists(Path.Combine(path, this.PageNo + ".jpg")) ? Visibility.Visible : Visibility.Collapsed;
 
                     GoPageChange();
                     if (this.NotifySetAutoSize != null) this.NotifySetAutoSize();
@@ -367,7 +367,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.Vie
                         this.MainImage = null;
                         this.MainImage = CreateBitmapImageFromFile
                             (Path.Combine(basePath, this.PageNo + ".jpg"));
-                        this.IsReTry = this.MainImage == null ? Visibility.Visible : Visibility.Collapsed;
+                        this.IsReTry = !File.Exists(Path.Combine(basePath, this.PageNo + ".jpg")) ? Visibility.Visible : Visibility.Collapsed;
                         this.IsBusy = Visibility.Collapsed;
                         this.IsLoaded = true;
                         
@@ -552,6 +552,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.Vie
                 // Finishes the last block and removes padding, so a wrong key or corrupt file
                 // throws here.
                 cryptoStream.FlushFinalBlock();
+                ms.Position = 0;
                 // GDI+ decodes the image from the decrypted bytes, so a non-image payload fails
                 // here as well.
                 var resbitmap = new System.Drawing.Bitmap(ms);
@@ -976,7 +977,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.Vie
                         IsBeginNextAnimation = false;
                         PageNo += 1;
                         GoPageChange();
-                        this.IsReTry = this.MainImage == null ? Visibility.Visible : Visibility.Collapsed;
+                        this.IsReTry = !File.Exists(Path.Combine(basePath, this.PageNo + ".jpg")) ? Visibility.Visible : Visibility.Collapsed;
 
                     }
 
@@ -998,7 +999,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.Vie
                         IsBeginPreAnimation = false;
                         PageNo -= 1;
                         GoPageChange();
-                        this.IsReTry = this.MainImage == null ? Visibility.Visible : Visibility.Collapsed;
+                        this.IsReTry = !File.Exists(Path.Combine(basePath, this.PageNo + ".jpg")) ? Visibility.Visible : Visibility.Collapsed;
                     }
 
                 });
