@@ -271,13 +271,13 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.RichEditorBox.View
             double width = double.Parse(rTBTextModel.Attribute("Width").Value, System.Globalization.CultureInfo.InvariantCulture);
             double height = double.Parse(rTBTextModel.Attribute("Height").Value, System.Globalization.CultureInfo.InvariantCulture);
              
-            HorizontalAlignment horizontalAlignment = (HorizontalAlignment)XamlReader.Load(XmlReader.Create(new StringReader(rTBTextModel.Attribute("RTBTextHorizontalAlignment").Value)));
+            HorizontalAlignment horizontalAlignment = XamlContentReader.Load(rTBTextModel.Attribute("RTBTextHorizontalAlignment").Value) as HorizontalAlignment? ?? HorizontalAlignment.Left;
             
             RTBText rTBText = new RTBText(width, height, horizontalAlignment);
             RTBTextDataModel textDataModel = new RTBTextDataModel();
 
             RichTextBox richTextBox = (rTBText.Content as Grid).Children[1] as RichTextBox;
-            richTextBox.Document = (FlowDocument)XamlReader.Load(XmlReader.Create(new StringReader(rTBTextModel.Element("Content").Value)));
+            richTextBox.Document = XamlContentReader.ParseFlowDocument(rTBTextModel.Element("Content").Value) ?? new FlowDocument();
 
             if (rTBTextModel.Element("FontModels") != null)
             {
@@ -285,7 +285,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.RichEditorBox.View
             }
             else
             {
-                textDataModel.TextFontModel = (FontModel)XamlReader.Load(XmlReader.Create(new StringReader(rTBTextModel.Element("FontModel").Value)));
+                textDataModel.TextFontModel = XamlContentReader.Load(rTBTextModel.Element("FontModel").Value) as FontModel ?? textDataModel.TextFontModel;
             }
 
             textDataModel.TextFontModel.AutoChangeFamily = false;
@@ -297,7 +297,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.RichEditorBox.View
             }
             else
             {
-                textDataModel.StylesItemModel = (StylesItemModel)XamlReader.Load(XmlReader.Create(new StringReader(rTBTextModel.Element("StylesItemModel").Value)));
+                textDataModel.StylesItemModel = XamlContentReader.Load(rTBTextModel.Element("StylesItemModel").Value) as StylesItemModel ?? textDataModel.StylesItemModel;
             }
             rTBText.DataContext = textDataModel;
 
