@@ -8,6 +8,7 @@ using System.Xml.Linq;
 using System.Windows.Markup;
 using System.IO;
 using System.Xml;
+using System.Globalization;
 
 using TeacherAssistant.CoursewareEditor.Interface;
 using TeacherAssistant.CoursewareEditor.BasicElements.Shapes.ViewModel;
@@ -137,31 +138,31 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Shapes.View
             newShape.Data = new CommonShapeViewModel();
 
             //形状的文字和属性
-            ((newShape.Content as Grid).Children[1] as RichTextBox).Document = (FlowDocument)XamlReader.Load(XmlReader.Create(new StringReader(itemProperty.Element("TextContent").Value)));
+            ((newShape.Content as Grid).Children[1] as RichTextBox).Document = XamlContentReader.ParseFlowDocument(itemProperty.Element("TextContent").Value) ?? new FlowDocument();
 
             if (itemProperty.Element("FontModels") != null)
                 newShape.Data.ShapeModel.ShapeFont = Utils.LoadFontModel(itemProperty.Element("FontModels"));
             else
             {
                 newShape.Data.ShapeModel.ShapeFont = new FontModel();
-                newShape.Data.ShapeModel.ShapeFont = (FontModel)XamlReader.Load(XmlReader.Create(new StringReader(itemProperty.Element("ShapeFont").Value)));
+                newShape.Data.ShapeModel.ShapeFont = XamlContentReader.Load(itemProperty.Element("ShapeFont").Value) as FontModel ?? newShape.Data.ShapeModel.ShapeFont;
             }
-            newShape.Data.ShapeModel.ShapeOpacity = double.Parse((string)itemProperty.Element("ShapeOpacity"));
+            newShape.Data.ShapeModel.ShapeOpacity = double.Parse((string)itemProperty.Element("ShapeOpacity"), CultureInfo.InvariantCulture);
             
             BrushConverter converter = new BrushConverter();
             newShape.Data.ShapeModel.ShapeFill = (Brush)converter.ConvertFromString((string)itemProperty.Element("ShapeFill"));
             newShape.Data.ShapeModel.ShapeStroke = (Brush)converter.ConvertFromString((string)itemProperty.Element("ShapeStroke"));
             newShape.Data.ShapeModel.ShapeGraph = Geometry.Parse((string)itemProperty.Element("ShapeGraph"));
 
-            newShape.Data.ShapeModel.TextMaxWidth = double.Parse((string)itemProperty.Element("TextMaxWidth"));
-            newShape.Data.ShapeModel.WritingWidth = double.Parse((string)itemProperty.Element("WritingWidth"));
-            newShape.Data.ShapeModel.TextWidth = double.Parse((string)itemProperty.Element("TextWidth"));
-            newShape.Data.ShapeModel.TextMaxHeight = double.Parse((string)itemProperty.Element("TextMaxHeight"));
+            newShape.Data.ShapeModel.TextMaxWidth = double.Parse((string)itemProperty.Element("TextMaxWidth"), CultureInfo.InvariantCulture);
+            newShape.Data.ShapeModel.WritingWidth = double.Parse((string)itemProperty.Element("WritingWidth"), CultureInfo.InvariantCulture);
+            newShape.Data.ShapeModel.TextWidth = double.Parse((string)itemProperty.Element("TextWidth"), CultureInfo.InvariantCulture);
+            newShape.Data.ShapeModel.TextMaxHeight = double.Parse((string)itemProperty.Element("TextMaxHeight"), CultureInfo.InvariantCulture);
 
-            newShape.Data.WidthCoefficient = double.Parse((string)itemProperty.Element("WidthCoefficient"));
-            newShape.Data.HeightCoefficient = double.Parse((string)itemProperty.Element("HeightCoefficient"));
-            newShape.Data.LeftCoefficient = double.Parse((string)itemProperty.Element("LeftCoefficient"));
-            newShape.Data.TopCoefficient = double.Parse((string)itemProperty.Element("TopCoefficient"));
+            newShape.Data.WidthCoefficient = double.Parse((string)itemProperty.Element("WidthCoefficient"), CultureInfo.InvariantCulture);
+            newShape.Data.HeightCoefficient = double.Parse((string)itemProperty.Element("HeightCoefficient"), CultureInfo.InvariantCulture);
+            newShape.Data.LeftCoefficient = double.Parse((string)itemProperty.Element("LeftCoefficient"), CultureInfo.InvariantCulture);
+            newShape.Data.TopCoefficient = double.Parse((string)itemProperty.Element("TopCoefficient"), CultureInfo.InvariantCulture);
             if (itemProperty.Element("ShapeStrokeDashCap") != null)
             {
                 newShape.Data.ShapeModel.ShapeStrokeDashCap = (System.Windows.Media.PenLineCap)Enum.Parse(typeof(System.Windows.Media.PenLineCap), (string)itemProperty.Element("ShapeStrokeDashCap"));
@@ -170,10 +171,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Shapes.View
             {
                 newShape.Data.ShapeModel.ShapeStrokeDashCap = System.Windows.Media.PenLineCap.Flat;
             }
-            newShape.Data.ShapeModel.TextMargn = (Thickness)XamlReader.Load(XmlReader.Create(new StringReader(itemProperty.Element("TextMargn").Value)));
+            newShape.Data.ShapeModel.TextMargn = XamlContentReader.Load(itemProperty.Element("TextMargn").Value) as Thickness? ?? newShape.Data.ShapeModel.TextMargn;
 
-            newShape.Data.ShapeModel.ShapeStrokeDashArray = (DoubleCollection)XamlReader.Load(XmlReader.Create(new StringReader(itemProperty.Element("ShapeStrokeDashArray").Value)));
-            newShape.Data.ShapeModel.ShapeStrokeThickness = double.Parse((string)itemProperty.Element("ShapeStrokeThickness"));
+            newShape.Data.ShapeModel.ShapeStrokeDashArray = XamlContentReader.Load(itemProperty.Element("ShapeStrokeDashArray").Value) as DoubleCollection ?? newShape.Data.ShapeModel.ShapeStrokeDashArray;
+            newShape.Data.ShapeModel.ShapeStrokeThickness = double.Parse((string)itemProperty.Element("ShapeStrokeThickness"), CultureInfo.InvariantCulture);
             newShape.DataContext = newShape.Data;
             string isTextVisibility = (string)itemProperty.Element("IsTextVisitble");
             if (isTextVisibility == "1")
