@@ -472,7 +472,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Shapes.View
             //几何实体
             line.Data.LineModel.LineGraph = Geometry.Parse((string)lineProperty.Element("LineGraph"));
             //透明度
-            line.Data.LineModel.LineOpacity = double.Parse((string)lineProperty.Element("LineOpacity"));
+            line.Data.LineModel.LineOpacity = double.Parse((string)lineProperty.Element("LineOpacity"), CultureInfo.InvariantCulture);
             string hasArrowOne = (string)lineProperty.Element("HasArrowOne");
             string hasArrowTwo = (string)lineProperty.Element("HasArrowTwo");
             if (hasArrowOne == "1")
@@ -485,10 +485,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Shapes.View
             }
             // Apart from the dash cap and the arrows, every element read here must be present; a
             // missing one makes the parse throw.
-            line.Data.LineModel.Point1_X = double.Parse((string)lineProperty.Element("Point1_X"));
-            line.Data.LineModel.Point1_Y = double.Parse((string)lineProperty.Element("Point1_Y"));
-            line.Data.LineModel.Point2_X = double.Parse((string)lineProperty.Element("Point2_X"));
-            line.Data.LineModel.Point2_Y = double.Parse((string)lineProperty.Element("Point2_Y"));
+            line.Data.LineModel.Point1_X = double.Parse((string)lineProperty.Element("Point1_X"), CultureInfo.InvariantCulture);
+            line.Data.LineModel.Point1_Y = double.Parse((string)lineProperty.Element("Point1_Y"), CultureInfo.InvariantCulture);
+            line.Data.LineModel.Point2_X = double.Parse((string)lineProperty.Element("Point2_X"), CultureInfo.InvariantCulture);
+            line.Data.LineModel.Point2_Y = double.Parse((string)lineProperty.Element("Point2_Y"), CultureInfo.InvariantCulture);
             // A file without a dash cap loads with Flat.
             if (lineProperty.Element("LineStrokeDashCap") != null)
             {
@@ -499,7 +499,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Shapes.View
                 line.Data.LineModel.LineStrokeDashCap = PenLineCap.Flat;
             }
             line.Data.LineModel.LineStrokeDashArray = ParseDashArray(lineProperty.Element("LineStrokeDashArray").Value);
-            line.Data.LineModel.LineStrokeThickness = double.Parse((string)lineProperty.Element("LineStrokeThickness"));
+            line.Data.LineModel.LineStrokeThickness = double.Parse((string)lineProperty.Element("LineStrokeThickness"), CultureInfo.InvariantCulture);
             line.DataContext = line.Data;
 
             return line;
