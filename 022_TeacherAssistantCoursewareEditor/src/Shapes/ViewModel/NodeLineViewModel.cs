@@ -179,7 +179,9 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Shapes.ViewModel
             // level with one of them. For points (5,5) and (105,105): d² = 20000, |dx| = 100,
             // radius 100. Since |dx| ≤ d, the radius is never below half the chord, so the arc can
             // span both points at this size.
-            size.Height = ((point1.Y - point2.Y) * (point1.Y - point2.Y) + (point1.X - point2.X) * (point1.X - point2.X)) / Math.Abs(point1.X - point2.X) / 2;
+            // When both points share an X coordinate, the radius is half the chord instead.
+            double chordSquared = (point1.Y - point2.Y) * (point1.Y - point2.Y) + (point1.X - point2.X) * (point1.X - point2.X);
+            size.Height = point1.X != point2.X ? chordSquared / Math.Abs(point1.X - point2.X) / 2 : Math.Sqrt(chordSquared) / 2;
             size.Width = size.Height;
             // The small-arc flag and the clockwise sweep pick which of the possible arcs through
             // the two points is drawn. This shape gets no arrowhead.
