@@ -103,8 +103,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Table.View
 
         #region 设置Size
         /// <summary>
-        /// This sizes the adorned element itself, not the adorner. Show and Hide also act on the
-        /// adorned element, and Hidden keeps its layout space.
+        /// This sizes the adorned element itself, not the adorner. Show and Hide act on the
+        /// adorner only, and Hidden keeps its layout space.
         /// </summary>
         public void SetImageSize(double width, double height)
         {
@@ -116,13 +116,13 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Table.View
 
         public void ShowAdorner()
         {
-            _adornedElement.Visibility = Visibility.Visible;
+            this.Visibility = Visibility.Visible;
         }
 
         public void HideAdorner()
         {
 
-            _adornedElement.Visibility = Visibility.Hidden;
+            this.Visibility = Visibility.Hidden;
         }
 
 

@@ -106,7 +106,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Table.View
 
         #region 设置Size
         /// <summary>
-        /// Like CellAdorner, this changes the adorned element's own size and visibility.
+        /// Unlike CellAdorner, this changes the adorned element's own visibility as well as its size.
         /// </summary>
         public void SetImageSize(double width, double height)
         {
