@@ -47,7 +47,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Table.View
 
         private void ImageAdorner_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            var obj = (ImageAdornerHelper._allElement[0] as Grid).Children[0];
+            var firstGrid = ImageAdornerHelper._allElement.Count > 0 ? ImageAdornerHelper._allElement[0] as Grid : null;
+            var obj = (firstGrid != null && firstGrid.Children.Count > 0) ? firstGrid.Children[0] : null;
             // Go backwards because each SetHasAdorner(false) removes that entry from _allElement
             // through the change callback. A forward loop would skip entries.
             for (var i = (ImageAdornerHelper._allElement.Count - 1); i >= 0; i--)
