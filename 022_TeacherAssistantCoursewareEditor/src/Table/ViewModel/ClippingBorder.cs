@@ -68,8 +68,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Table.ViewModel
                 _clipRect.RadiusX = _clipRect.RadiusY = Math.Max(0.0, CornerRadius.TopLeft - (BorderThickness.Left * 0.5));
                 // A 100×50 render with a 2 px border on each side gives a 96×46 clip at 0,0.
                 var r = new Rect(RenderSize);
-                r.Height -= BorderThickness.Top + BorderThickness.Bottom;
-                r.Width -= BorderThickness.Left + BorderThickness.Right;
+                r.Height = Math.Max(0.0, r.Height - (BorderThickness.Top + BorderThickness.Bottom));
+                r.Width = Math.Max(0.0, r.Width - (BorderThickness.Left + BorderThickness.Right));
                 _clipRect.Rect = r;
                 // The same geometry instance is reused and updated in place on every pass.
                 child.Clip = _clipRect;
