@@ -329,11 +329,13 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
 
         public IElementControl Load(XElement item, bool isEdited = false)
         {
-            ClassificationCtrlViewModel model = ClassificationCtrlViewModel.DeserializeDataContractFromXml(item.Value);
-            return new ClassificationBasketControl(null)
+            ClassificationCtrlViewModel model = ClassificationCtrlViewModel.DeserializeDataContractFromXml(item.ToString());
+            ClassificationBasketControl ctrl = new ClassificationBasketControl(null)
             {
                 VM = model
             };
+            ctrl.DataBinding();
+            return ctrl;
         }
 
         public static IElementControl Load(XElement item, Courseware course, bool isEdited = false)
