@@ -195,7 +195,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             if (contentBox != null)
             {
                 var docStr = item.Element("ClozeTestDocumentString");
-                if (docStr != null) vm.TitleDocument = (MyFlowDocument)XamlReader.Load(XmlReader.Create(new StringReader(docStr.Value)));
+                if (docStr != null) vm.TitleDocument = Common.XamlContentReader.Load(docStr.Value) as MyFlowDocument ?? vm.TitleDocument;
             }
             vm.ClozeTestControl = new List<ClozeTestControl>();
             for (int i = 0; i < vm.TitleDocument.Blocks.Count; i++)
@@ -245,7 +245,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             {
                 if (vm.AnalyseDocumentString != "")
                 {
-                    analyseBox.Document = (FlowDocument)XamlReader.Load(XmlReader.Create(new StringReader(vm.AnalyseDocumentString)));
+                    analyseBox.Document = Common.XamlContentReader.ParseFlowDocument(vm.AnalyseDocumentString) ?? analyseBox.Document;
                 }
             }
             if (isEdited)
@@ -376,7 +376,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
                         ctrl.DataContext = resourceVm;
                         RefreashClozeControlBinding(ctrl, resourceVm);
                         inlineObj.Unloaded += clozeTestVm.inlineUiContainer_Unloaded;
-                        if (resourceVm.ChoiceIndex >= clozeTestVm.ClozeTestControl.Count)
+                        if (resourceVm.ChoiceIndex + baseIndex >= clozeTestVm.ClozeTestControl.Count)
                         {
                             clozeTestVm.ClozeTestControl.Add(ctrl);
                             clozeTestVm.ClozeTestResource.Add(resourceVm);
