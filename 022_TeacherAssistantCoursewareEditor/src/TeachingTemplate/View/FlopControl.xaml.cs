@@ -201,10 +201,9 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
 
         public IElementControl Load(XElement item, bool isEdited = false)
         {
-            return new FlopControl(null)
-            {
-                VM = TeachingTemplateBaseViewModel.DeserializeFromXml(item.Value) as FlopCtrlViewModel
-            };
+            FlopCtrlViewModel dc = FlopCtrlViewModel.DeserializeDataContractFromXml(item.ToString());
+            dc.IsEditedMode = isEdited;
+            return new FlopControl(this.VM.Course, dc);
         }
 
 
