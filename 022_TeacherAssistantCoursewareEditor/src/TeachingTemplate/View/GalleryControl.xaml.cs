@@ -213,10 +213,9 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
 
         public IElementControl Load(XElement item, bool isEdited = false)
         {
-            return new GalleryControl(null)
-            {
-                VM = TeachingTemplateBaseViewModel.DeserializeFromXml(item.Value) as GalleryCtrlViewModel
-            };
+            GalleryCtrlViewModel model = GalleryCtrlViewModel.DeserializeDataContractFromXml(item.ToString());
+            model.IsEditedMode = isEdited;
+            return new GalleryControl(Course, model);
         }
 
         public static IElementControl Load(XElement item, Courseware course, bool isEdited = false)
