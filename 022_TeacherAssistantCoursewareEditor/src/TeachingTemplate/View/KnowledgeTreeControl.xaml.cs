@@ -286,9 +286,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
 
         public IElementControl Load(XElement item, bool isEdited = false)
         {
-            // Deserializes the element's text content. The static Load below passes the whole
-            // element markup instead.
-            VM = TeachingTemplateBaseViewModel.DeserializeFromXml(item.Value) as KnowledgeTreeCtrlViewModel;
+            // Deserializes the whole element markup, as the static Load below does.
+            VM = TeachingTemplateBaseViewModel.DeserializeFromXml(item.ToString()) as KnowledgeTreeCtrlViewModel;
             return this;
         }
         public static IElementControl Load(XElement item, Courseware course, bool isEdited = false)
