@@ -95,9 +95,9 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
         {
 
             MakeSentenceControl ctl;
-            // This overload deserializes the element's text content and has no courseware. The
-            // static overload below uses the full element markup.
-            ctl = new MakeSentenceControl(null) { VM = MakeSentenceCtrlViewMode.DeserializeDataContractFromXml(item.Value) };
+            // This overload deserializes the full element markup and has no courseware. The
+            // static overload below does the same with a courseware.
+            ctl = new MakeSentenceControl(null) { VM = MakeSentenceCtrlViewMode.DeserializeDataContractFromXml(item.ToString()) };
             return ctl;
         }
         public static IElementControl Load(XElement item, Courseware course, bool isEdited = false)
