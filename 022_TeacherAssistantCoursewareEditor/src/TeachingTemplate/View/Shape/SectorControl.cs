@@ -206,6 +206,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View.
             // At Angle 0 both end points coincide, so the arc has zero length and the slice is
             // empty.
             this._arcSeg.Point = new Point(x, y);
+            // The slice spans Angle counterclockwise, or 360 - Angle when the arc runs clockwise.
+            this._arcSeg.IsLargeArc = this._arcSeg.SweepDirection == System.Windows.Media.SweepDirection.Counterclockwise ? Angle > 180 : Angle < 180;
             this._firstLine.Point = new Point(StartPoint.X + Radius, StartPoint.Y);
         }
         #endregion
