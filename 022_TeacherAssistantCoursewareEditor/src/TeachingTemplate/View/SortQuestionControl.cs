@@ -102,9 +102,9 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
         public IElementControl Load(XElement item,bool isEdited=false)
         {
             SortQuestionControl rc = new SortQuestionControl((Courseware)null);
-            // Deserializes the element's text content (item.Value), whereas the static Load passes
-            // the whole element markup; this control gets no courseware.
-            rc.VM = SortQuestionCtrlViewModel.DeserializeDataContractFromXml(item.Value);           
+            // Deserializes the whole element markup, as the static Load does; this control gets
+            // no courseware.
+            rc.VM = SortQuestionCtrlViewModel.DeserializeDataContractFromXml(item.ToString());           
             return rc;
         }
 
