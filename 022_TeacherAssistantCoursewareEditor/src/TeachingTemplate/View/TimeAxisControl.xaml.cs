@@ -310,11 +310,7 @@ model.DefaultNum=4;
         /// <returns></returns>
         public IElementControl Load(XElement item, bool isEdited = false)
         {
-            return new TimeAxisControl(null)
-            {
-
-                VM = TeachingTemplateBaseViewModel.DeserializeFromXml(item.Value) as TimeAxisCtrlViewModel
-            };
+            return Load(item, Course, isEdited);
         }
         public static IElementControl Load(XElement item, Courseware course, bool isEdited = false)
         {
