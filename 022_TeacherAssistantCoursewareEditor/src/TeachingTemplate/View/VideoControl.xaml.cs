@@ -155,6 +155,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
                     // here. An earlier setting only reached the previous player.
                     SetIsEnabled(IsEnabledEx);
                 }
+                else
+                    videoDisplayer.Content = null;
             }
             else
                 videoDisplayer.Content = null;
