@@ -127,12 +127,12 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
 
         internal void Backup()
         {
-            // Backup holds the same item instances, not copies. It records which items are in the
-            // list.
+            // Backup holds a Clone of each item, not the live instances. It records the items in
+            // the list and their content.
             ImgContentListBackup = new ObservableCollection<ClassificationItemModel>();
             foreach (var item in _imgContentList)
             {
-                ImgContentListBackup.Add(item);
+                ImgContentListBackup.Add(item.Clone() as ClassificationItemModel);
             }
         }
         /// <summary>
