@@ -53,7 +53,7 @@ namespace TeacherAssistant.CoursewareEditor.FormulaEditor
             {
                 try
                 {
-                    Editor.Document = (FlowDocument)XamlReader.Parse(formulaXml.Value);
+                    Editor.Document = BasicElements.Common.XamlContentReader.ParseFlowDocument(formulaXml.Value) ?? Editor.Document;
                 }
                 catch (XamlParseException ex)
                 {

@@ -278,7 +278,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
                 XElement titleXElemet = item.Element("FillTestDocumentString");
                 if (titleXElemet != null)
                 {
-                    FlowDocument loaded = (FlowDocument)XamlReader.Load(XmlReader.Create(new StringReader(titleXElemet.Value)));
+                    FlowDocument loaded = Common.XamlContentReader.ParseFlowDocument(titleXElemet.Value) ?? new FlowDocument();
                     MyFlowDocument title = new MyFlowDocument();
                     foreach (Block block in loaded.Blocks.ToList())
                     {
@@ -354,9 +354,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             {
                 XElement titleXElemet = item.Element("AnalyseDocumentString");
                 if (titleXElemet != null)
-                    fillAnalyseBox.Document =
-                       (FlowDocument)
-                          XamlReader.Load(XmlReader.Create(new StringReader(titleXElemet.Value)));
+                    fillAnalyseBox.Document = Common.XamlContentReader.ParseFlowDocument(titleXElemet.Value) ?? fillAnalyseBox.Document;
             }
             //添加Course引用
             foreach (FillTestControlViewModel t in clozeVm.FillTestResource)

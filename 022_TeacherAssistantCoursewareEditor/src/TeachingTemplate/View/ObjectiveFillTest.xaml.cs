@@ -304,9 +304,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             {
                 XElement titleXElemet = item.Element("FillTestDocumentString");
                 if (titleXElemet != null)
-                    clozeVm.TitleDocument =
-                        (FlowDocument)
-                            XamlReader.Load(XmlReader.Create(new StringReader(titleXElemet.Value)));
+                    clozeVm.TitleDocument = Common.XamlContentReader.ParseFlowDocument(titleXElemet.Value) ?? clozeVm.TitleDocument;
             }
             clozeVm.FillTestControl = new List<ObjectiveFillTestControl>();
             int kk = (int)fillTestBox.FontSize;
@@ -374,9 +372,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             {
                 XElement titleXElemet = item.Element("AnalyseDocumentString");
                 if (titleXElemet != null)
-                    fillAnalyseBox.Document =
-                       (FlowDocument)
-                          XamlReader.Load(XmlReader.Create(new StringReader(titleXElemet.Value)));
+                    fillAnalyseBox.Document = Common.XamlContentReader.ParseFlowDocument(titleXElemet.Value) ?? fillAnalyseBox.Document;
             }
             //添加Course引用
             foreach (ObjectiveFillTestControlViewModel t in clozeVm.FillTestResource)

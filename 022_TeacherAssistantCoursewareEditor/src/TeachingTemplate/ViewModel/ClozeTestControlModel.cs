@@ -62,7 +62,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    this._choiceDocument = XamlReader.Parse(value) as FlowDocument;
+                    this._choiceDocument = Common.XamlContentReader.ParseFlowDocument(value) ?? this._choiceDocument;
                 }
                 Notify("TitleDocument");
             }

@@ -1141,7 +1141,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    TitleDocument1 = XamlReader.Parse(value) as FlowDocument;
+                    TitleDocument1 = Common.XamlContentReader.ParseFlowDocument(value) ?? TitleDocument1;
                 }
                 Notify("TitleDocument1");
             }

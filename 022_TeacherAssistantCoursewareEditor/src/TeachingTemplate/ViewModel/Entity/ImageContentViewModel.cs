@@ -486,7 +486,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    this._contentDocument = XamlReader.Parse(value) as FlowDocument;
+                    this._contentDocument = Common.XamlContentReader.ParseFlowDocument(value) ?? this._contentDocument;
                 }
                 this.Notify("ContentDocument");
             }
@@ -611,7 +611,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    this._descriptionDocument = XamlReader.Parse(value) as FlowDocument;
+                    this._descriptionDocument = Common.XamlContentReader.ParseFlowDocument(value) ?? this._descriptionDocument;
                 }
                 this.Notify("DescriptionDocument");
             }
@@ -701,7 +701,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    this._titleDocument = XamlReader.Parse(value) as FlowDocument;
+                    this._titleDocument = Common.XamlContentReader.ParseFlowDocument(value) ?? this._titleDocument;
                 }
                 this.Notify("TitleDocument");
             }
