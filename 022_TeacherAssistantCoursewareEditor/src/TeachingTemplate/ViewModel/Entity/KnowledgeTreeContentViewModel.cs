@@ -56,7 +56,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    _nodeDocument = XamlReader.Parse(value) as FlowDocument;
+                    _nodeDocument = Common.XamlContentReader.ParseFlowDocument(value) ?? _nodeDocument;
                 }
                 Notify("NodeDocument");
             }
