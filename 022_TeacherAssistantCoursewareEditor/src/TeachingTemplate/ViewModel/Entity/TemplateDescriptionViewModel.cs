@@ -95,7 +95,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    _document = XamlReader.Parse(value) as FlowDocument;
+                    _document = Common.XamlContentReader.ParseFlowDocument(value) ?? _document;
                 }
                 Notify("Document");
             }
