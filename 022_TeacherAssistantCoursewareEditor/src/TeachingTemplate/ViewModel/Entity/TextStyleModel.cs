@@ -69,7 +69,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
                             return kv.Value;
                         }
                     }
-                    return "微软雅黑";
+                    return _textFontModel.FontFamily.Source ?? "微软雅黑";
                 }
                 else
                 {
