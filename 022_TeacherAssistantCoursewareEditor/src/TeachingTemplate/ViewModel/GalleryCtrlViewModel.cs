@@ -192,7 +192,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
 
         public virtual ImageContentViewModel GetSelectModel()
         {
-            return this._imgContentList[this.SelectIndex];
+            return this._imgContentList[this.SelectIndexAll];
         }
         
         /// <summary>
@@ -502,7 +502,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
                     Notify("AutoPlay");
                     if (!_autoPlay)
                     {
-                        StopAutoPlay();
+                        timerPlay.Stop();
                     }
                 }
             }
@@ -1097,6 +1097,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
                 {
                     SelectedImgContent = _imgContentListShow.Last();
                 }
+                SelectIndex = _imgContentListShow.IndexOf(_selectedImgContent);
                 LoadImage();
             }
 
