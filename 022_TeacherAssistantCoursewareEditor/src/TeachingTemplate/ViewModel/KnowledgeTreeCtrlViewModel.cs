@@ -777,7 +777,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
                         _imgContentListShow.Clear();
                         _imgContentList.ToList().ForEach(m =>
                         {
-                            m.Show = true;
+                            m.Show = false;
                         });
                         IndexBegin = num - ShowCount;
                         for (int i = IndexBegin; i < _imgContentList.Count; i++)
