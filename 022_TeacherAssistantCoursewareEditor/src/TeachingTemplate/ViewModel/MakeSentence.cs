@@ -1037,7 +1037,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
                         }
                         else
                         {
-                            tempStr += (inline as Run).Text;
+                            tempStr += new TextRange(inline.ContentStart, inline.ContentEnd).Text;
                         }
                     }
                 }
