@@ -712,7 +712,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
         }
 
         /// <summary>
-        /// The getter adds a trailing dot; the setter stores its value as Id unchanged.
+        /// The getter adds a trailing dot; the setter stores its value as Id without that trailing dot.
         /// </summary>
         [XmlElement]
         public string IdWithPoint
@@ -723,7 +723,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
             }
             set
             {
-                _id = value;
+                _id = value != null && value.EndsWith(".") ? value.Substring(0, value.Length - 1) : value;
             }
         }
 
