@@ -174,7 +174,12 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
             // An empty window is rebuilt from IndexBegin before the selection's slot is looked up.
             if (_imgContentListShow.Count == 0)
             {
-                RestoreSelect(SelectIndex, IndexBegin, true);
+                _imgContentList.ToList().ForEach(m => m.Show = false);
+                for (int i = IndexBegin; i < _imgContentList.Count && _imgContentListShow.Count < ShowCount; i++)
+                {
+                    _imgContentListShow.Add(_imgContentList[i]);
+                    _imgContentList[i].Show = true;
+                }
             }
 
             // -1 when the item lies outside the window.
@@ -250,7 +255,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
                     if (lastIndex > num - 1)
                     {
                         _imgContentListShow.Clear();
-                        _imgContentList.ToList().ForEach(m => m.Show = true);
+                        _imgContentList.ToList().ForEach(m => m.Show = false);
                         IndexBegin = num - ShowCount;
                         for (int i = IndexBegin; i < _imgContentList.Count; i++)
                         {
@@ -265,6 +270,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
                 if (!_imgContentListShow.Contains(SelectedImgContent))
                 {
                     SelectedImgContent = _imgContentListShow.Last();
+                }
+                else
+                {
+                    SelectIndex = _imgContentListShow.IndexOf(SelectedImgContent);
                 }
             }
             CanAddNum = num < MaxCount;
@@ -318,6 +327,11 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
         protected override void Next()
         {
             SelectIndex++;
+            if (SelectIndex >= _imgContentListShow.Count)
+            {
+                SelectIndex = _imgContentListShow.Count - 1;
+                return;
+            }
             if (SelectIndex < ShowCount-1)
             {
                 SelectContent(_imgContentListShow[SelectIndex], true);
