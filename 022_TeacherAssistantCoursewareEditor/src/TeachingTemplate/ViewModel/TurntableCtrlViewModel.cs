@@ -274,11 +274,11 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
                 }
                 else
                 {
-                    // On a rebuild the last selected item is kept, dropping by one if it is past
-                    // the last sector, and the wheel snaps to it without animation.
+                    // On a rebuild the last selected item is kept, moving to the last item if it is
+                    // past the last sector, and the wheel snaps to it without animation.
                     if (_selectedItemIndex >= sectorCount)
                     {
-                        _selectedItemIndex--;
+                        _selectedItemIndex = sectorCount - 1;
                     }
                     RotateSector(_transparentSectorGrid.Children[_selectedItemIndex == 0 ? 0 : sectorCount - _selectedItemIndex] as SectorControl,false);
                 }
@@ -409,8 +409,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
                     }
                     else
                     {
-                        // Start equals target: returns without changing the selected sector or
-                        // item.
+                        // Start equals target: updates the selected sector and item without
+                        // turning.
+                        _selectedSectorControl = sectorCtrl;
+                        _ctrl.SelectedItem = _ctrl.TurntableListBox.Items.GetItemAt(sectorCtrl.Index == 0 ? 0 : _ctrl.SectorCount - sectorCtrl.Index);
                         return;
                     }
 
