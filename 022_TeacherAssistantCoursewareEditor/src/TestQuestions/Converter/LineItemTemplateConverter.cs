@@ -137,14 +137,12 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.Converte
                         cc.MinWidth = minWidth;
                         cc.MinHeight = minHeight;
 
-                        // The reset size is 800 x 600 even when the minimum is larger, for example
-                        // 980 x 680 in vertical three-row modes. WPF lets MinWidth and MinHeight
-                        // override Width and Height, so the inner control still lays out at least
-                        // at its minimum.
+                        // The reset size is 800 x 600, or the minimum where that is larger, for
+                        // example 980 x 680 in vertical three-row modes.
                         if (cc.Width < minWidth || cc.Height < minHeight)
                         {
-                            (ui as ContentControl).Width = cc.Width = 800;
-                            (ui as ContentControl).Height = cc.Height = 600;
+                            (ui as ContentControl).Width = cc.Width = Math.Max(800, minWidth);
+                            (ui as ContentControl).Height = cc.Height = Math.Max(600, minHeight);
                         }
                     }
                 }

@@ -86,11 +86,12 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.Converte
                         cc.MinHeight = minHeight;
 
                         // If the inner control is below the minimum in either direction, both
-                        // controls are reset to 800 x 600. An unset, NaN size never triggers this.
+                        // controls are reset to a width of 800 and a height of 600 or the minimum
+                        // height, whichever is larger. An unset, NaN size never triggers this.
                         if (cc.Width < minWidth || cc.Height < minHeight)
                         {
                             (ui as ContentControl).Width = cc.Width = 800;
-                            (ui as ContentControl).Height = cc.Height = 600;
+                            (ui as ContentControl).Height = cc.Height = Math.Max(600, minHeight);
                         }
                     }
                 }

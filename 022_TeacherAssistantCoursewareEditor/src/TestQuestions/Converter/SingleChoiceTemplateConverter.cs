@@ -84,12 +84,13 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.Converte
                         cc.MinWidth = minWidth;
                         cc.MinHeight = minHeight;
 
-                        // Either dimension below the minimum resets both controls to 800 x 600;
+                        // Either dimension below the minimum resets both controls to a width of 800
+                        // and a height of 600 or the minimum height, whichever is larger;
                         // NaN (unset) sizes compare false and are kept.
                         if (cc.Width < minWidth || cc.Height < minHeight)
                         {
                             (ui as ContentControl).Width = cc.Width = 800;
-                            (ui as ContentControl).Height = cc.Height = 600;
+                            (ui as ContentControl).Height = cc.Height = Math.Max(600, minHeight);
                         }
                     }
                 }
