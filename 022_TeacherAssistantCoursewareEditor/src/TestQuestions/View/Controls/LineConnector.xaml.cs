@@ -292,6 +292,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.View.Con
                         if (this.manager.StartConnector != null)
                         {
                             this.manager.StartConnector.IsConnected = false;
+                            if (this.manager.StartConnector != lc && this.manager.StartConnector.MatchedConnectorIndex == this.ConnectorIndex)
+                            {
+                                this.manager.StartConnector.MatchedConnectorIndex = -1;
+                            }
                         }
                     }                    
                     lc.IsConnected = true;
