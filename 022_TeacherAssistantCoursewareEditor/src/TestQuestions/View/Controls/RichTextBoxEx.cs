@@ -120,7 +120,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.View.Con
             string[] sArray = this.Text.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < sArray.Count();i++ )
             {
-                str +=  sArray[i];
+                str += (i > 0 ? "\n" : "") + sArray[i];
                 if (position <= str.Length)
                 {
                     result = i;
