@@ -888,7 +888,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                         {
                             l3.Margin = new Thickness(0, 0, Mid2LabPictureMargin, 0);
                         }
-                        if ( i+12 < connectorGrid.Children.Count)
+                        if ( j+3 < connectorGrid.Children.Count)
                         {
                             LineConnector l4 = connectorGrid.Children[j + 3] as LineConnector;
                             if (data.DisplayMode == LineItemDisplayMode.HTextToTextToText || data.DisplayMode == LineItemDisplayMode.HTextToMediaToText)
@@ -1379,7 +1379,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                 {
                     // Unlinking one side only blanks First or Third. The answer item is removed
                     // once both outer ends are empty.
-                    if (s1.Contains("M"))
+                    if (s1.Contains("M") && FindAnswerItem(s1.Substring(1)) != null)
                     {
                         AnswerItem obj = FindAnswerItem(s1.Substring(1));
                         if (obj.First == s2)
@@ -1395,7 +1395,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                             this.Model.RightAnswer.Remove(obj);
                         }
                     }
-                    if (s2.Contains("M"))
+                    if (s2.Contains("M") && FindAnswerItem(s2.Substring(1)) != null)
                     {
                         AnswerItem obj = FindAnswerItem(s2.Substring(1));
                         if (obj.First == s1)
