@@ -197,8 +197,11 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                     break;
                 case QuestionsType.FillBlanks:
                     FillBlanksViewModel fillBlanksViewModel = (e.DataContext as FillBlanksViewModel);
-                    FillBlanks fillBlanks = fillBlanksViewModel.Model;
-                    xml = XmlHelper.Serialize(fillBlanks);
+                    if (fillBlanksViewModel != null)
+                    {
+                        FillBlanks fillBlanks = fillBlanksViewModel.Model;
+                        xml = XmlHelper.Serialize(fillBlanks);
+                    }
                     break;
                 case QuestionsType.Judgement:
                     ContentControl judgementControl = e as ContentControl;
