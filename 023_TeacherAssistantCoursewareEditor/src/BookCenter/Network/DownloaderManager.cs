@@ -344,8 +344,12 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
         /// <param name="state"></param>
         private void Frequency(Object state)
         {
-            // Reads the list without taking either lock.
-            List<SimpleDownloader> workList = _simpleList.Where(x => x.IsWork).ToList();
+            // Takes a snapshot of the working items under the read lock.
+            List<SimpleDownloader> workList;
+            using (LockSimpleDownloadList(false))
+            {
+                workList = _simpleList.Where(x => x.IsWork).ToList();
+            }
             int count = workList.Count;
             // When nothing is working, no event is raised, and subscribers keep the last values
             // they received.
@@ -366,6 +370,7 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
         /// </summary>
         private void StartLoading()
         {
+            using (LockSimpleDownloadList(false))
             using (LockSegments())
             {
                 int workCount = _simpleList.Count(x => x.IsWork);
