@@ -131,9 +131,14 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
             get
             {
                 DateTime now = DateTime.Now;
-                long trancfered = Segments.Sum(x => x.Transfered);
+                long trancfered;
+                long toSec;
+                lock (_segments)
+                {
+                    trancfered = Segments.Sum(x => x.Transfered);
+                    toSec = Segments.Sum(x => x.MissingTransfer);
+                }
                 long segm = trancfered - _completeSize;
-                long toSec = Segments.Sum(x => x.MissingTransfer);
                 // Reading Speed has side effects: it measures bytes moved since the previous read,
                 // moves the baseline to now, and updates Rate and LeftTime. For example, 300,000
                 // bytes moved in 2 s gives 150,000 bytes/s. The first read measures from
@@ -164,11 +169,14 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
             get
             {
                 // Progress is 0 when there are no parts yet or the total size is 0.
-                if (_segments.Count > 0)
+                lock (_segments)
                 {
-                    long total = Segments.Sum(x => x.TotalTransfer);
-                    if (total > 0)
-                        return Segments.Sum(x => x.Transfered) / (double)total;
+                    if (_segments.Count > 0)
+                    {
+                        long total = Segments.Sum(x => x.TotalTransfer);
+                        if (total > 0)
+                            return Segments.Sum(x => x.Transfered) / (double)total;
+                    }
                 }
                 return 0d;
             }
@@ -337,8 +345,9 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
             {
                 _mainThread = new Thread(new ThreadStart(StartLoader));
                 _mainThread.Start();
-                _checknetThread = new Thread(new ThreadStart(CheckNetDo));
+                _checknetThread = new Thread(new ThreadStart(CheckNetDo)) { IsBackground = true };
                 _isChecknetThreadStop = false;
+                _checknetThread.Start();
             }
         }
         //启动分段线程
@@ -434,7 +443,7 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
                     seg.OutputStream = stream;
                     StartSubtitleThread(seg);
                 }
-                while (!AllWorkersStopped(1000)) ;
+                while (!AllWorkersStopped(1000) || HasWorkers()) ;
             }
             // When some parts are neither all finished nor in error, for example after a pause,
             // the status is left as it is.
@@ -450,6 +459,14 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
         {
             if (obj is Segment)
                 ((Segment)obj).LoaderFile();
+        }
+
+        private bool HasWorkers()
+        {
+            lock (_threads)
+            {
+                return _threads.Count > 0;
+            }
         }
 
         private bool AllWorkersStopped(int timeOut)

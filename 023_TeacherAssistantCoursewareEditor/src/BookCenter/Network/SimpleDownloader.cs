@@ -497,6 +497,7 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
             if (RFI != null)
             {
                 lock (loglock)
+                lock (Segments)
                 {
                     new XElement("Segments", (from x in Segments
                                               select new XElement("Segment", new XAttribute("i", x.Index), new XAttribute("isp", x.StartPosition), new XAttribute("sp", x.Position), new XAttribute("ep", x.EndPosition))).ToList()).Save(LogFile);
