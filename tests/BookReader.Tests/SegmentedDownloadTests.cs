@@ -44,6 +44,7 @@ namespace BookReader.Tests
         private static bool _initialized;
 
         private readonly byte[] _book = new byte[900000];
+        private int _shortSent;
         private readonly HttpListener _listener = new HttpListener();
         private readonly string _baseUrl;
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "BookReaderTests_" + Guid.NewGuid().ToString("N"));
@@ -89,7 +90,8 @@ namespace BookReader.Tests
                 {
                     try
                     {
-                        if (ctx.Request.Url.AbsolutePath != "/book.pdf")
+                        string path = ctx.Request.Url.AbsolutePath;
+                        if (path != "/book.pdf" && path != "/short.pdf" && path != "/split.pdf")
                         {
                             ctx.Response.StatusCode = 404;
                             ctx.Response.Close();
@@ -107,7 +109,28 @@ namespace BookReader.Tests
                         }
                         ctx.Response.AddHeader("Accept-Ranges", "bytes");
                         ctx.Response.ContentType = "application/pdf";
+                        if (path == "/short.pdf" && from == 300000 && Interlocked.Exchange(ref _shortSent, 1) == 0)
+                        {
+                            // The first answer for the second part ends after 100,000 of its bytes.
+                            ctx.Response.SendChunked = true;
+                            ctx.Response.OutputStream.Write(_book, (int)from, 100000);
+                            ctx.Response.Close();
+                            return;
+                        }
                         ctx.Response.ContentLength64 = to - from + 1;
+                        if (path == "/split.pdf" && from == 450000)
+                        {
+                            // The second part starts slowly, so the first one ends while most of it is missing.
+                            ctx.Response.OutputStream.Write(_book, (int)from, 8192);
+                            ctx.Response.OutputStream.Flush();
+                            Thread.Sleep(700);
+                            from += 8192;
+                        }
+                        else if (path == "/split.pdf" && from > 450000)
+                        {
+                            // The part split off the second one answers after the second one has ended.
+                            Thread.Sleep(2000);
+                        }
                         ctx.Response.OutputStream.Write(_book, (int)from, (int)(to - from + 1));
                         ctx.Response.Close();
                     }
@@ -171,6 +194,38 @@ namespace BookReader.Tests
             Assert.Equal(TaskState.Error, loader.State);
             Assert.False(File.Exists(Path.Combine(_dir, "missing.pdf")));
             Assert.NotNull(SavedRecord("book404"));
+        }
+
+        private static bool WaitForFinish(SimpleDownloader loader, int seconds)
+        {
+            for (int i = 0; i < seconds * 10 && loader.Status != Status.Finish; i++)
+            {
+                Thread.Sleep(100);
+            }
+            return loader.Status == Status.Finish;
+        }
+
+        [Fact]
+        public void PartWhoseStreamEndsEarlyIsRequestedAgain()
+        {
+            string local = Path.Combine(_dir, "short.pdf");
+            var loader = new SimpleDownloader("short1", _baseUrl + "short.pdf", local, 3, "u1", null);
+            loader.InnerStart();
+
+            Assert.True(WaitForFinish(loader, 30));
+            Assert.Equal(_book, File.ReadAllBytes(local));
+        }
+
+        [Fact]
+        public void PartSplitOffAfterTheOthersEndIsWaitedFor()
+        {
+            string local = Path.Combine(_dir, "split.pdf");
+            var loader = new SimpleDownloader("split1", _baseUrl + "split.pdf", local, 2, "u1", null);
+            loader.InnerStart();
+
+            Assert.True(WaitForFinish(loader, 20));
+            Assert.True(System.Xml.Linq.XDocument.Load(local + ".dlg").Root.Elements("Segment").Count() >= 3);
+            Assert.Equal(_book, File.ReadAllBytes(local));
         }
 
         public void Dispose()

@@ -204,6 +204,10 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
                                             // Set end position  
                                             StartPosition = EndPosition;
                                         }
+                                        else
+                                        {
+                                            throw new IOException("Stream ended before the range was complete.");
+                                        }
                                     }
                                 }
                                 // Completion also needs the centre to be in Loading state;
