@@ -992,7 +992,7 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.VideModel
 
         private void NextPageCmd(object obj)
         {
-            if (PageNo != _pagesize)
+            if (GoComboxItems != null && PageNo + 1 < GoComboxItems.Count)
             {
                 ShowBookPageFromNetwork(bookid, PageNo + 1, true);
                 PageNo++;
@@ -1371,7 +1371,7 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.VideModel
                     InitCombox();
                     if (_reader.CurPageNo == 1)
                     {
-                        ShowFirstPage(ComboxItems.First().No);
+                        ShowFirstPage(0);
                     }
                     else
                     {
@@ -1525,6 +1525,7 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.VideModel
                 cryptoStream = new CryptoStream(memoryStream, desc.CreateDecryptor(), CryptoStreamMode.Write);
                 cryptoStream.Write(buffer, 0, buffer.Length);
                 cryptoStream.FlushFinalBlock();
+                memoryStream.Position = 0;
 
                 Bitmap Image = new Bitmap(memoryStream);
 
@@ -1834,7 +1835,7 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.VideModel
                                {
                                    Directory.CreateDirectory(fileDir);
                                }
-                               fileStream = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.Write);
+                               fileStream = new FileStream(filePath, FileMode.Create, FileAccess.Write);
                                string jsonStr = JsonConvert.SerializeObject(m);
                                byte[] data = Encoding.Default.GetBytes(jsonStr);
                                fileStream.Write(data, 0, data.Length);
