@@ -347,6 +347,8 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.ImgReader
         }
 
         private BitmapFetch btFetch;
+        private int btFetchFrom;
+        private int btFetchTo;
 
         #endregion
 
@@ -376,7 +378,7 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.ImgReader
                             {
                                 cs.Write(bytes, 0, bytes.Length);
                                 cs.FlushFinalBlock();
-                                return new Bitmap(ms);
+                                return new Bitmap(new MemoryStream(ms.ToArray()));
                             }
                         }
                     }
@@ -393,9 +395,11 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.ImgReader
 
         internal BitmapFetch GetBitmapFetch(int fpg, int tpg)
         {
-            if (btFetch == null)
+            if (btFetch == null || btFetchFrom != fpg || btFetchTo != tpg)
             {
                 btFetch = new BitmapFetch(this, fpg, tpg);
+                btFetchFrom = fpg;
+                btFetchTo = tpg;
             }
             return btFetch;
         }
@@ -421,7 +425,7 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.ImgReader
 
         public int GetPageNo(string pgs)
         {
-            var p = Pages.FirstOrDefault(x => x.PageShow == pgs);
+            var p = Pages == null ? null : Pages.FirstOrDefault(x => x.PageShow == pgs);
             if (p != null)
             {
                 return p.PageNo;
