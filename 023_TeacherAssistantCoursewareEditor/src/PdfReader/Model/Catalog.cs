@@ -91,10 +91,9 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.PdfReader.Model
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             //将选中的目录转化
-            if (values[0] != null && values[1] != null)
+            if (values[0] is PageComboxItem && values[1] is PageComboxItem)
             {
-                // Both values must be PageComboxItem; a non-null value of another type makes the
-                // cast null and No throws.
+                // Both values must be PageComboxItem; any other value falls through to null.
                 PageComboxItem from = values[0] as PageComboxItem;
                 PageComboxItem to = values[1] as PageComboxItem;
                 return string.Format("{0}-{1}", from.No, to.No);
