@@ -562,11 +562,10 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.PdfReader.ViewModel
                 foreach (var item in cvs)
                 {
                     var encoder = new JpegBitmapEncoder();
-                    if (item.Image == null) return;
+                    if (item.Image == null) continue;
                     encoder.Frames.Add(BitmapFrame.Create(item.Image)); encoder.QualityLevel = 100; var bit = new byte[0];
                     using (MemoryStream ms = new MemoryStream())
                     {
-                        encoder.Frames.Add(BitmapFrame.Create(item.Image));
                         encoder.Save(ms);
                         bit = ms.ToArray();
                         ms.Close();
