@@ -114,12 +114,14 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.ScreenShot
             Rectangle refrec = new Rectangle(0, 0, srec.Width * Scale, srec.Height * Scale);
             if (bit != null)
             {
-                Bitmap bitmap = new Bitmap(refrec.Width, refrec.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bitmap))
+                using (Bitmap bitmap = new Bitmap(refrec.Width, refrec.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
                 {
-                    g.DrawImage(bit, refrec, srec, GraphicsUnit.Pixel);
+                    using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bitmap))
+                    {
+                        g.DrawImage(bit, refrec, srec, GraphicsUnit.Pixel);
+                    }
+                    return bitmap.ToBitmapSource();
                 }
-                return bitmap.ToBitmapSource();
             }
             return null;
         }
