@@ -446,13 +446,16 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.ScreenShot
                     encoder.Frames.Add(BitmapFrame.Create(renderBitmap));
                     Bitmap rf = null;
                     // Encoding to PNG and decoding turns the WPF render into a GDI+ Bitmap. The
-                    // Bitmap is created from the stream and then used after the stream is
+                    // Bitmap is decoded from the stream and copied before the stream is
                     // disposed.
                     using (var stream = new MemoryStream())
                     {
                         encoder.Save(stream);
                         stream.Seek(0, SeekOrigin.Begin);
-                        rf = new Bitmap(stream);
+                        using (var decoded = new Bitmap(stream))
+                        {
+                            rf = new Bitmap(decoded);
+                        }
                     }
                     // The window's key handler is attached only on the first capture, while no
                     // snapshot exists yet, so it is not added again on later captures.
@@ -460,6 +463,10 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.ScreenShot
                     {
                         win.KeyDown += (s, e) =>
                                            {
+                                               if (Visibility != Visibility.Visible)
+                                               {
+                                                   return;
+                                               }
                                                if (e.Key== Key.Escape)
                                                {
                                                    Cancle();
