@@ -118,8 +118,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
             return null;
         }
         /// <summary>
-        /// Holds only the most recently created question, so every deleted handler stops media on
-        /// that one control.
+        /// Holds only the most recently created question; the deleted handler stops media on the
+        /// deleted item's own control.
         /// </summary>
         UserControl control;
 
@@ -163,7 +163,16 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
 
         void item_Deleted(object sender, EventArgs e)
         {
-            StopAllMediaPlayer();
+            DesignerItem deletedItem = sender as DesignerItem;
+            if (deletedItem == null)
+            {
+                StopAllMediaPlayer();
+                return;
+            }
+            if (deletedItem.Content is IQuestionsMedia)
+            {
+                (deletedItem.Content as IQuestionsMedia).StopAllMedia();
+            }
         }
 
         private void StopAllMediaPlayer()
