@@ -33,7 +33,15 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
              timer.Tick += new EventHandler(timer_Tick);
              // Restores the unfinished tasks written by Persistence.Serializer. A GLID already in
              // the list is skipped, so its first occurrence in the file wins.
-             List<DownLoader> loads = Persistence.Deserialization();
+             List<DownLoader> loads;
+             try
+             {
+                 loads = Persistence.Deserialization();
+             }
+             catch (Exception)
+             {
+                 loads = new List<DownLoader>();
+             }
              for (int i = 0, j = loads.Count; i < j; i++)
              {
                  DownLoader downLoader = loads[i];
@@ -128,10 +136,15 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
              }
              set
              {
-                 // Every task is paused before the queue is re-run. PauseAll sets each LoadType to
-                 // Pause, and StartLoading starts only WaitLoading items.
+                 // Every task is paused before the queue is re-run. Tasks that were loading or
+                 // waiting are set back to WaitLoading so that StartLoading can start them again.
                  maxLoadingNumber = value;
+                 List<DownLoader> resume = downloaders.FindAll(d => d.LoadType == DownEnum.Loading || d.LoadType == DownEnum.WaitLoading);
                  PauseAll();
+                 foreach (DownLoader loader in resume)
+                 {
+                     loader.LoadType = DownEnum.WaitLoading;
+                 }
                  StartLoading();
              }
          }
@@ -397,9 +410,10 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
              // A read lock is enough because only the items change, not the list.
              using (LockDownloadList(false))
              {
-                 for (int i = 0, j = Count; i < j; i++)
+                 DownLoader[] snapshot = downloaders.ToArray();
+                 for (int i = 0, j = snapshot.Length; i < j; i++)
                  {
-                     DownLoader loader = downloaders[i];
+                     DownLoader loader = snapshot[i];
                      loader.Pause();
                      loader.LoadType = DownEnum.Pause;
                  }
@@ -442,8 +456,8 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
 
          #region 私有方法
          /// <summary>
-         /// A lower LoadType sorts first; otherwise the earlier Timestamp sorts first. This
-         /// comparer never returns 0.
+         /// A lower LoadType sorts first; otherwise the earlier Timestamp sorts first. Equal
+         /// LoadType and Timestamp compare as 0.
          /// </summary>
          private class TimeSort : IComparer<DownLoader>
          {
@@ -451,10 +465,14 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
              {
                  if (x.LoadType < y.LoadType)
                      return -1;
+                 else if (x.LoadType > y.LoadType)
+                     return 1;
                  else if (x.Timestamp < y.Timestamp)
                      return -1;
-                 else
+                 else if (x.Timestamp > y.Timestamp)
                      return 1;
+                 else
+                     return 0;
              }
          }
 
@@ -725,12 +743,11 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
                  var segments = from segmant in ex.Elements("Segment")
                                 select new Segment()
                                 {
-                                    // Positions are read as Int32, so an offset above
-                                    // Int32.MaxValue throws OverflowException.
+                                    // Positions are read as Int64.
                                     Index = Convert.ToInt16(segmant.Attribute("i").Value),
-                                    InitialStartPosition = Convert.ToInt32(segmant.Attribute("isp").Value),
-                                    StartPosition = Convert.ToInt32(segmant.Attribute("sp").Value),
-                                    EndPosition = Convert.ToInt32(segmant.Attribute("ep").Value)
+                                    InitialStartPosition = Convert.ToInt64(segmant.Attribute("isp").Value),
+                                    StartPosition = Convert.ToInt64(segmant.Attribute("sp").Value),
+                                    EndPosition = Convert.ToInt64(segmant.Attribute("ep").Value)
                                 };
                  return segments.ToList();
              }
@@ -750,7 +767,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
                      {
                          MimeType = xe.Attribute("mt").Value,
                          AcceptRanges = Convert.ToBoolean(xe.Attribute("ar").Value),
-                         FileSize = Convert.ToInt32(xe.Attribute("fs").Value),
+                         FileSize = Convert.ToInt64(xe.Attribute("fs").Value),
                          LastModified = Convert.ToDateTime(xe.Attribute("lm").Value)
                      };
                  }
