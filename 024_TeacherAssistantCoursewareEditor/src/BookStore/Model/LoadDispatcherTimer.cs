@@ -34,7 +34,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
         {
             // Only the Stop that takes the count from 1 to 0 turns it off, so three Starts need
             // three Stops.
-            if (Interval-- == 1)
+            if (Interval > 0 && Interval-- == 1)
             {
                 timer.Stop();
             }
