@@ -124,9 +124,14 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model.NetDownloader
                 // Speed is stateful: each read measures bytes since the previous read and resets
                 // the baseline, so two readers polling it will each see part of the traffic. Rate
                 // returns the last value without resetting.
-                long cursize = _segments.Sum(x => x.Transfered);
+                long cursize;
+                long left;
+                lock (_segments)
+                {
+                    cursize = _segments.Sum(x => x.Transfered);
+                    left = _segments.Sum(x => x.MissingTransfer);
+                }
                 long segment = cursize - _completeSize;
-                long left = _segments.Sum(x => x.MissingTransfer);
                 // On the first read _tickTime is DateTime.MinValue, so the interval is huge and
                 // the rate comes out near zero.
                 rate = segment / (now - _tickTime).TotalSeconds;
@@ -151,12 +156,15 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model.NetDownloader
         {
             get
             {
-                if (_segments.Count > 0)
+                lock (_segments)
                 {
-                    long total = _segments.Sum(x => x.TotalTransfer);
-                    if (total > 0)
+                    if (_segments.Count > 0)
                     {
-                        return (double)_segments.Sum(x => x.Transfered) / total;
+                        long total = _segments.Sum(x => x.TotalTransfer);
+                        if (total > 0)
+                        {
+                            return (double)_segments.Sum(x => x.Transfered) / total;
+                        }
                     }
                 }
                 return 0;
