@@ -313,6 +313,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model.NetDownloader
             // new one.
             var  simple=GetSimpleDownloader(glid)??new SimpleDownloader(glid, url, filePath, segments);
              
+            if (!Contain(simple))
               AddSimpleDownloader(simple, true, from);
 
             if (autoStart)
