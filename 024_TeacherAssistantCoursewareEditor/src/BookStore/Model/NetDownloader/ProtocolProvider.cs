@@ -98,8 +98,8 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model.NetDownloader
         public static RemoteFileInfo GetFileInfo(string url)
         {
             HttpWebRequest request = (HttpWebRequest)GetRequest(url);
-            // Uses a plain GET, and the response is not closed here.
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            // Uses a plain GET, and the response is closed once its headers are read.
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             return new RemoteFileInfo
             {
                 Url = url,
