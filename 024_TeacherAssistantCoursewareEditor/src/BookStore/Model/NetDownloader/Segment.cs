@@ -197,9 +197,13 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model.NetDownloader
                                 }
                                 else if(MissingTransfer == 0)
                                 {
-                                    // A zero-byte read does not end the loop, which keeps going
-                                    // until the bytes are all read or loading is stopped.
+                                    // A zero-byte read with bytes still missing fails the
+                                    // segment through the branch below.
                                     StartPosition = EndPosition;
+                                }
+                                else
+                                {
+                                    throw new EndOfStreamException("The stream ended before the segment was complete.");
                                 }
                             }
                         }
