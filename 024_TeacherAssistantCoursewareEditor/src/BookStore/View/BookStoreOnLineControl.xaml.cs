@@ -117,6 +117,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.View
             DownloaderManager.Instance.AddDownLoader -= new Action<SimpleDownloader>(AddDownLoader);
             DownloaderManager.Instance.AddDownLoader += new Action<SimpleDownloader>(AddDownLoader);
             offineControl.Retry += new RoutedEventHandler(ReTry);
+            Loaded += new RoutedEventHandler(OnControlLoaded);
             DataContext = new BookStoreOnlineViewModel(this);
         }
 
@@ -137,6 +138,24 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.View
                     }
                 }
             }
+        }
+
+        private void OnControlLoaded(object sender, RoutedEventArgs e)
+        {
+            // The handlers stay while another tab of the window is shown and are removed when the
+            // host window closes.
+            Window win = Window.GetWindow(this);
+            if (win != null)
+            {
+                win.Closed -= new EventHandler(OnHostClosed);
+                win.Closed += new EventHandler(OnHostClosed);
+            }
+        }
+
+        private void OnHostClosed(object sender, EventArgs e)
+        {
+            IsNetWorking.NetConectChanged -= new Action<bool, string>(IsNetWorking_NetConectChanged);
+            DownloaderManager.Instance.AddDownLoader -= new Action<SimpleDownloader>(AddDownLoader);
         }
 
         /// <summary>
