@@ -417,8 +417,8 @@ namespace TeacherAssistant.CoursewareEditor.CallResource
                     className = this.CurrentCatalogIndex.ToString(),
                     queryString = this.QueryString,
                     queryType = "1",
-                    currPage = currentPage,
-                    pageSize = crvm.ResourceCount,
+                    curPage = currentPage,
+                    numPerPage = crvm.ResourceCount,
                     userSessionId = CoursewareEditorApp.ShowUser.UserSessionId,
                     userId = CoursewareEditorApp.ShowUser.UserID,
                     platformCode = CoursewareEditorApp.ShowUser.Platform.PlatformID,
@@ -846,18 +846,19 @@ namespace TeacherAssistant.CoursewareEditor.CallResource
                         cur = res + processedKeywords[i].Length;
                     }
                 }
-                // Sorting by start index is required for the backward merge pass and for the
+                // Sorting by start index is required for the forward merge pass and for the
                 // left-to-right rebuild below.
                 sections = sections.OrderBy<KeyValuePair<int, int>, int>(info => info.Key).ToDictionary(o => o.Key, p => p.Value);
                 int[] cPreHead = sections.Keys.ToArray();
-                // The loop walks from the last span to the first and folds each span into its
-                // predecessor when it starts inside it or exactly at its end. Example: "abcab"
-                // with keywords "ab" and "bc" gives spans {0:2, 1:2, 3:2}. Span 3 merges into 1
-                // (length 4), then 1 merges into 0 (length 5), so the result is "@abcab#".
-                for (int j = cPreHead.Length - 1; j > 0; j--)
+                // The loop walks from the first span to the last and folds each span into the
+                // last kept span when it starts inside it or exactly at its end. Example: "abcab"
+                // with keywords "ab" and "bc" gives spans {0:2, 1:2, 3:2}. Span 1 merges into 0
+                // (length 3), then 3 merges into 0 (length 5), so the result is "@abcab#".
+                int last = 0;
+                for (int j = 1; j < cPreHead.Length; j++)
                 {
-                    int pHead = cPreHead[j - 1];
-                    int pTail = cPreHead[j - 1] + sections[cPreHead[j - 1]];
+                    int pHead = cPreHead[last];
+                    int pTail = cPreHead[last] + sections[cPreHead[last]];
                     int cHead = cPreHead[j];
                     int cTail = cPreHead[j] + sections[cPreHead[j]];
                     // Touching spans (cHead == pTail) are merged too. Adjacent matches therefore
@@ -866,9 +867,13 @@ namespace TeacherAssistant.CoursewareEditor.CallResource
                     {
                         if (cTail > pTail)
                         {
-                            sections[cPreHead[j - 1]] = cTail - pHead;
+                            sections[cPreHead[last]] = cTail - pHead;
                         }
                         sections.Remove(cPreHead[j]);
+                    }
+                    else
+                    {
+                        last = j;
                     }
                 }
                 int CurFoot = 0;
