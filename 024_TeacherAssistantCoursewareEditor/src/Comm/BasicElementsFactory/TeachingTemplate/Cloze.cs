@@ -316,10 +316,13 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                FontModel _FontModel = richTextBox.Tag as FontModel;
                 AnaFontControl.designerItem = designerItem;
                 AnaFontControl.IsAutoCalInfo = false;
-                AnaFontControl.FontModelValueModel.AutoChangeFamily = false;
                 AnaFontControl.richTextBox = richTextBox;
 
                 AnaFontControl.FontModelValueModel = _FontModel; 
+                if (_FontModel != null)
+                {
+                    _FontModel.AutoChangeFamily = false;
+                }
             }
         }
 
