@@ -382,8 +382,6 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
             {
                 vm.designerItem = designer;
                 vm.IsAutoCalInfo = false;
-                //改变判断字体类型，默认为从程序内加载。避免安装别的系统上无法加载原字体
-                vm.FontModelValueModel.AutoChangeFamily = false;
                 vm.richTextBox = box;
                 vm.designerItem = designer;
                 // The box's Tag holds its TextStyleModel; if the Tag is not one, the view model
@@ -392,6 +390,11 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                 if (obj != null)
                 {
                     vm.FontModelValueModel = obj.TextFontModel;
+                }
+                //改变判断字体类型，默认为从程序内加载。避免安装别的系统上无法加载原字体
+                if (vm.FontModelValueModel != null)
+                {
+                    vm.FontModelValueModel.AutoChangeFamily = false;
                 }
             }
         }
