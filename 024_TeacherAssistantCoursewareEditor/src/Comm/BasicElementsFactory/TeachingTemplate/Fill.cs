@@ -315,9 +315,12 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
 
                 multipleViewModel.designerItem = parentItem;
                 multipleViewModel.IsAutoCalInfo = false;
-                // This writes AutoChangeFamily on the font model the view model already holds; the
-                // next line then replaces that model with the one stored in the text box's Tag.
-                multipleViewModel.FontModelValueModel.AutoChangeFamily = false;
+                // AutoChangeFamily is turned off on the font model stored in the text box's Tag
+                // before that model is handed to the view model.
+                if (null != fontModel)
+                {
+                    fontModel.AutoChangeFamily = false;
+                }
                 multipleViewModel.richTextBox = richTextBox;
                 multipleViewModel.FontModelValueModel = fontModel;
             }
