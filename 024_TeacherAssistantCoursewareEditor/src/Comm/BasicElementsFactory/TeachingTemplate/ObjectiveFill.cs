@@ -302,9 +302,10 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                 FontModel fontModel = richTextBox.Tag as FontModel;
                 textFontViewModel.designerItem = item;
                 textFontViewModel.IsAutoCalInfo = false;
-                // This is set on the FontModel the view model holds before the box's own
-                // FontModel, taken from the Tag, is assigned to it.
-                textFontViewModel.FontModelValueModel.AutoChangeFamily = false;
+                // This is set on the box's own FontModel, taken from the Tag, before it is
+                // assigned to the view model.
+                if (fontModel != null)
+                    fontModel.AutoChangeFamily = false;
                 textFontViewModel.richTextBox = richTextBox;
                 textFontViewModel.FontModelValueModel = fontModel;
             }
