@@ -190,6 +190,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
             // Everything is deselected first, so the new template ends up as the only selected
             // item.
             designerCanvas.SelectionService.CurrentSelection.ForEach(s => s.IsSelected = false);
+            designerCanvas.SelectionService.CurrentSelection.Clear();
 
             SortQuestionControl plotTitleControl = new SortQuestionControl(Course);
             // The template is placed at a fixed 984 x 728 size. InitProperty turns off resizing
