@@ -262,14 +262,19 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                     ((tabCtrlPro.Items[1] as TabItem).Content as ScrollViewer).Content is TeachingTemplateTextFontControl)
                 {
                     TeachingTemplateTextFontControl FontCtrl = ((tabCtrlPro.Items[1] as TabItem).Content as ScrollViewer).Content as TeachingTemplateTextFontControl;
-                    // Only the node entry is re-pointed when the selected timeline entry changes.
-                    // The title, content and description entries keep their earlier boxes and
-                    // styles until InitProperty rebuilds the panel.
+                    // The node, title, content and description entries are re-pointed to the
+                    // newly selected timeline entry when it changes.
                     TeachingTemplateFontViewModel teachVm = FontCtrl.VM.FontVmList.FirstOrDefault(t => (t.richTextBox != null && t.richTextBox.Name == "NodeTextBox"));
                     if (teachVm != null && timeAxisControl != null)
                     {
                         teachVm.richTextBox = timeAxisControl.SelectedNodeTextBox;
                         teachVm.FontModelValueModel = timeAxisCtrlVM.SelectedTimeAxisContent.NodeTextStyle.TextFontModel;
+                        FontCtrl.VM.FontVmList[1].richTextBox = timeAxisControl.SelectedTitleTextBox;
+                        FontCtrl.VM.FontVmList[1].FontModelValueModel = timeAxisCtrlVM.SelectedTimeAxisContent.TitleTextStyle.TextFontModel;
+                        FontCtrl.VM.FontVmList[2].richTextBox = timeAxisControl.SelectedContentTextBox;
+                        FontCtrl.VM.FontVmList[2].FontModelValueModel = timeAxisCtrlVM.SelectedTimeAxisContent.ContentTextStyle.TextFontModel;
+                        FontCtrl.VM.FontVmList[3].richTextBox = timeAxisControl.SelectedDescriptionTextBox;
+                        FontCtrl.VM.FontVmList[3].FontModelValueModel = timeAxisCtrlVM.SelectedTimeAxisContent.DescriptionTextStyle.TextFontModel;
                     }
                 }
             }
@@ -332,11 +337,10 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                         TextStyleModel textStyleSel = ctrl.Tag as TextStyleModel;
                         teachVm.designerItem = curDesigner;
                         teachVm.IsAutoCalInfo = false;
-                        // This flag is set on the font model attached before the switch on the
-                        // next lines, not on the newly focused style.
-                        teachVm.FontModelValueModel.AutoChangeFamily = false;
                         teachVm.richTextBox = ctrl;
                         teachVm.FontModelValueModel = textStyleSel.TextFontModel;
+                        // This flag is set on the newly focused style's font model.
+                        teachVm.FontModelValueModel.AutoChangeFamily = false;
                     }
                 }
             }
