@@ -271,8 +271,14 @@ namespace TeacherAssistant.CoursewareEditor.Comm.ViewModel.SubjectTools
                             return;
                         }
                         CurrentControl.ForbidenForDownload(tag, true);
-                        AddTool(tag);
-                        CurrentControl.ForbidenForDownload(tag, false);
+                        try
+                        {
+                            AddTool(tag);
+                        }
+                        finally
+                        {
+                            CurrentControl.ForbidenForDownload(tag, false);
+                        }
                     }
                     catch (Exception exc)
                     {
