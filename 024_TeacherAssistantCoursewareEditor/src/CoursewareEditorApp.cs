@@ -341,9 +341,8 @@ namespace TeacherAssistant.CoursewareEditor
             Application.Current.Dispatcher.Invoke(new Action(() =>
             {
 
-                // SingleOrDefault throws if more than one editor window is open.
-                Window win = Application.Current.Windows.Cast<Window>().SingleOrDefault(w => w is EditorWindow);
-                if (win != null)
+                // Every open editor window is saved in turn.
+                foreach (Window win in Application.Current.Windows.Cast<Window>().Where(w => w is EditorWindow).ToList())
                 {
                     win.Activate();
                     if (win is EditorWindow)
