@@ -25,9 +25,9 @@ namespace TeacherAssistant.CoursewareEditor.DAL.NetModel
         public override void Init(string result)
         {
             System.Func<JToken, MediaResourcesModel> func = null;
-            // Clearing first means a zero totalCount leaves an empty list while counts keeps its
-            // previous value.
+            // Clearing first means a zero totalCount leaves an empty list and a zero count.
             this.models.Clear();
+            this.counts = 0;
             JObject json = JObject.Parse(result);
             this.ReturnCode = (string)json["result"];
             // totalCount must be present and numeric, or the cast throws; nothing here catches it.
