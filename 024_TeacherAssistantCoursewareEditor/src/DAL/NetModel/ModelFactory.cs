@@ -240,13 +240,13 @@ namespace TeacherAssistant.CoursewareEditor.DAL.NetModel
             };
             if (string.Equals("post", method, StringComparison.CurrentCultureIgnoreCase))
             {
-                // The background path never attaches the global fields: isAll is accepted but
-                // GetData is called with false.
-                HttpHelperEx.HttpForAsy(GetUrl(model.NameSpace, IsNeedPort), GetData(para, false), callback, timeout, "post");
+                // The background path attaches the global fields when isAll is set, as the
+                // synchronous path does.
+                HttpHelperEx.HttpForAsy(GetUrl(model.NameSpace, IsNeedPort), GetData(para, isAll), callback, timeout, "post");
             }
             else
             {
-                HttpHelperEx.HttpForAsy(GetUrl(model.NameSpace, IsNeedPort), GetData(para, false), callback, timeout, "get");
+                HttpHelperEx.HttpForAsy(GetUrl(model.NameSpace, IsNeedPort), GetData(para, isAll), callback, timeout, "get");
             }
         }
 
