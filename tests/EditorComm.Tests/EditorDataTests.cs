@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using EditorServer;
 using TeacherAssistant.CoursewareEditor.BookStore.Model;
+using OrmSynchronize = TeacherAssistant.CoursewareEditor.DAL.OrmSynchronize;
 using TeacherAssistant.CoursewareEditor.DAL.NetModel;
 using TeacherAssistant.CoursewareEditor.Model.ShowUserInfo;
 using TeacherAssistant.CoursewareEditor.ViewModel;
@@ -97,6 +98,16 @@ namespace EditorComm.Tests
                     Assert.Equal(0L, (long)cmd.ExecuteScalar());
                 }
             }
+        }
+
+        [Fact]
+        public void FailedReaderQueryLeavesTheConnectionUsable()
+        {
+            Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DB"));
+            var orm = new OrmSynchronize();
+            Assert.Null(orm.ExecuteDataReader("SELECT * FROM NoSuchTable"));
+            // the next call on the same instance opens the connection again
+            Assert.Equal(0, orm.ExecuteNonQuery("CREATE TABLE IF NOT EXISTS OrmProbe (Id int)"));
         }
     }
 }

@@ -65,6 +65,7 @@ namespace TeacherAssistant.CoursewareEditor.DAL
             }
             catch (Exception)
             {
+                CloseConnection();
                 return null;
             }
         }
