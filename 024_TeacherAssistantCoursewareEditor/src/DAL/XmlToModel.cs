@@ -83,17 +83,18 @@ namespace TeacherAssistant.CoursewareEditor.DAL
                     break;
                 case CallbackResultEnum.示例课件预览:
                     list1 = GetPreviewDemoOrShareCourse(result);
-                    // Only the first parsed preview is counted. If the parse failed, list1 is null
-                    // and the cast and FirstOrDefault().CoursewareId throw here. An empty list
-                    // also throws, because FirstOrDefault returns null.
-                    netProxy.AddDownloadCollectInfo(CallbackResultEnum.统计校本管理预览课件数量, ((List<PreviewCoursewareModel>) list1).FirstOrDefault().CoursewareId, CoursewareEditorApp.ShowUser.UserAccount, "1", "1");
+                    // Only the first parsed preview is counted. A failed parse or an empty list
+                    // sends no count.
+                    if (list1 != null && ((List<PreviewCoursewareModel>) list1).Count > 0)
+                        netProxy.AddDownloadCollectInfo(CallbackResultEnum.统计校本管理预览课件数量, ((List<PreviewCoursewareModel>) list1).FirstOrDefault().CoursewareId, CoursewareEditorApp.ShowUser.UserAccount, "1", "1");
                     break;
                 case CallbackResultEnum.分享课件预览:
                     // The share preview goes through the same parser as the demo preview. The two
                     // are told apart only by the last argument of the count call ("2" here, "1"
                     // for demo).
                     list1 = GetPreviewDemoOrShareCourse(result);
-                    netProxy.AddDownloadCollectInfo(CallbackResultEnum.统计校本管理预览课件数量, ((List<PreviewCoursewareModel>)list1).FirstOrDefault().CoursewareId, CoursewareEditorApp.ShowUser.UserAccount, "1", "2");
+                    if (list1 != null && ((List<PreviewCoursewareModel>)list1).Count > 0)
+                        netProxy.AddDownloadCollectInfo(CallbackResultEnum.统计校本管理预览课件数量, ((List<PreviewCoursewareModel>)list1).FirstOrDefault().CoursewareId, CoursewareEditorApp.ShowUser.UserAccount, "1", "2");
                     break;
                 case CallbackResultEnum.学科工具预览:
                     list1 = GetPreviewSubjectToolMedia(result);
@@ -125,8 +126,9 @@ namespace TeacherAssistant.CoursewareEditor.DAL
                 case CallbackResultEnum.媒体资源预览:
                     list1 = GetPreMediaResourcesInfo(result);
                     // The media preview count uses "4" as its kind argument. As with the other
-                    // previews, a null or empty list1 throws before any listener is raised.
-                    netProxy.AddDownloadCollectInfo(CallbackResultEnum.统计校本管理预览课件数量, ((List<PreviewMediaResourcesModel>)list1).FirstOrDefault().Course_ware_id, CoursewareEditorApp.ShowUser.UserAccount, "1", "4");
+                    // previews, a null or empty list1 sends no count.
+                    if (list1 != null && ((List<PreviewMediaResourcesModel>)list1).Count > 0)
+                        netProxy.AddDownloadCollectInfo(CallbackResultEnum.统计校本管理预览课件数量, ((List<PreviewMediaResourcesModel>)list1).FirstOrDefault().Course_ware_id, CoursewareEditorApp.ShowUser.UserAccount, "1", "4");
                     break;
                 // For this key type no parsing is done, so listeners receive a null object with an
                 // empty result code.
@@ -879,10 +881,9 @@ namespace TeacherAssistant.CoursewareEditor.DAL
                         demo.CoursewareId = GetXElementValue(couresseware.Element("course_ware_id"));
                         demo.ViewNumber = GetXElementValue(couresseware.Element("view_number"));
 
-                        // Every courseware must contain a preview_images element. Without it,
-                        // FirstOrDefault returns null, Elements() throws, and the whole list
-                        // becomes null.
-                        var items = couresseware.Descendants(XName.Get("preview_images")).FirstOrDefault().Elements();
+                        // Only the first preview_images element is read. Without it, ImageUrl
+                        // stays empty.
+                        var items = couresseware.Descendants(XName.Get("preview_images")).Take(1).Elements();
 
                         foreach (XElement item in items)
                         {
@@ -1102,7 +1103,7 @@ namespace TeacherAssistant.CoursewareEditor.DAL
                     }
                 }
                 // Materials from all bodies are merged. The caller reads the first item's id, so
-                // an answer with no material throws there.
+                // an answer with no material sends no count there.
                 return list;
             }
             catch (Exception e)
