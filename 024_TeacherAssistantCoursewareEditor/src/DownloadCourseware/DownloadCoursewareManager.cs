@@ -27,7 +27,7 @@ namespace TeacherAssistant.CoursewareEditor.DownloadCourseware
         public UpdatePercentDelegate UpdatePercent;
         public DownloadCoursewareManager()
         {
-       
+            InitTimer();
         }
         private void InitTimer()
         {
