@@ -478,6 +478,8 @@ namespace TeacherAssistant.CoursewareEditor
                 //这片会卡，由于复制大文件引起.解决，使用线程处理，播放期间基本不会触发自动保存.
                 var thread = new Thread(() =>
                 {
+                    try
+                    {
                     // The auto-save folder is emptied first. Otherwise pages deleted since the
                     // last auto-save would linger, and AppendAllText would add to an old manifest
                     // instead of starting a new file.
@@ -590,6 +592,12 @@ namespace TeacherAssistant.CoursewareEditor
                     // The indicator belongs to the UI thread, so hiding it has to be marshalled
                     // through the dispatcher.
                     Application.Current.Dispatcher.BeginInvoke(new Action(() => { AutoSaveLogo.Visibility = Visibility.Hidden; }));
+                    }
+                    catch (Exception threadEx)
+                    {
+                        Logger.Log.Error(threadEx);
+                        Application.Current.Dispatcher.BeginInvoke(new Action(() => { AutoSaveLogo.Visibility = Visibility.Hidden; }));
+                    }
                 });
                 thread.Start();
             }
@@ -1084,7 +1092,7 @@ namespace TeacherAssistant.CoursewareEditor
                     if (item.DesingerCanvas.Background is ImageBrush)
                     {
                         var bFile = Path.GetFileName(item.BackgroundImagePath);
-                        if (File.Exists(item.BackgroundImagePath))
+                        if (File.Exists(item.BackgroundImagePath) && !String.Equals(Path.GetFullPath(item.BackgroundImagePath), Path.GetFullPath(RootPathConfig.GetResourcePath() + "\\" + bFile), StringComparison.OrdinalIgnoreCase))
                             File.Copy(item.BackgroundImagePath, RootPathConfig.GetResourcePath() + "\\" + bFile, true);
                         var dic = new Dictionary<string, string>();
                         dic[bFile] = "backgroundImage";
@@ -1234,6 +1242,8 @@ namespace TeacherAssistant.CoursewareEditor
 
             foreach (string file in filesInDirectory)
             {
+                if (String.Equals(Path.GetExtension(file), ".edux", StringComparison.OrdinalIgnoreCase))
+                    continue;
                 FileHelper.ChangeReadOnlyState(file);
                 File.Delete(file);
             }
@@ -2084,7 +2094,7 @@ namespace TeacherAssistant.CoursewareEditor
                 if (isChanged == false)
                 {
                     //自动保存新建的课件
-                    if (IsCreateNewEdux)
+                    if (IsCreateNewEdux && !IsHasSave)
                         resultCreate = true;
                     //自动保存过打开课件，自动保存未立即进行基础课件保存
                     else
@@ -2168,7 +2178,7 @@ namespace TeacherAssistant.CoursewareEditor
                         SaveButtonClick_ForBusy(null, null);//保存文件操作,执行该操作会关闭自动保存线程
                         // IsChooseFilePath being false means no save path was chosen. The close is
                         // then cancelled and the flag re-armed for the next attempt.
-                        if (IsChooseFilePath)
+                        if (IsChooseFilePath && !IsEditorWindowCloseing)
                         {
                             if (windowClose.IsUploadCheck == true)
                             {
@@ -2460,7 +2470,7 @@ namespace TeacherAssistant.CoursewareEditor
         /// </summary>
         private void SaveCoursewareDo(bool IsSaveForTeaching = false)
         {
-            if (!CheckCoursewareChanged())
+            if (!CheckCoursewareChanged() && !IsSaveForTeaching)
                 return;
             //判断是否为系统存储路径
             if (fileStream == null && VM.Course.IsNewCourseware)
@@ -2528,6 +2538,8 @@ namespace TeacherAssistant.CoursewareEditor
             catch (Exception ex)
             {
                 Logger.Log.Error(ex);
+                CloseBusyLayer();
+                LocalMessageBoxShow.Show("提示", "课件保存失败，请重试");
             }
         }
 
