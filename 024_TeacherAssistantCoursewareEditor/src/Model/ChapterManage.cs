@@ -43,8 +43,10 @@ namespace TeacherAssistant.CoursewareEditor.Model
                 {
                     if (ctx.Chapters != null && ctx.Chapters.Count() > 0)
                     {
-                        // This check uses the app's current subject, not the subjectid argument.
-                        var chapters = ctx.Chapters.Where(c => c.Subjectid.Equals(CoursewareEditorApp.SubjectID) && c.Gridid == gradeid && c.Versiontype == versiontype);
+                        // This check uses the given subject, with null matched as "", as the rows
+                        // are saved.
+                        string subject = subjectid ?? "";
+                        var chapters = ctx.Chapters.Where(c => c.Subjectid.Equals(subject) && c.Gridid == gradeid && c.Versiontype == versiontype);
                         if (chapters != null && chapters.Count() > 1)
                         {
                             return;
@@ -77,9 +79,9 @@ namespace TeacherAssistant.CoursewareEditor.Model
 
                         foreach (Chapter c in list)
                         {
-                            // Rows are saved under the app's current subject, so they match a
-                            // later query only when subjectid equals it.
-                            c.Subjectid = CoursewareEditorApp.SubjectID;
+                            // Rows are saved under the given subject, with null stored as "", so
+                            // they match a later query by the same subjectid.
+                            c.Subjectid = subjectid ?? "";
                             ctx.Chapters.AddObject(c);
                         }
                         ctx.SaveChanges();
