@@ -67,5 +67,21 @@ namespace Quanevel.Common.ManageMyResource
                 Log.Error("改变只读属性报错", ex);
             }
         }
+
+        /// <summary>
+        /// Deletes a folder with everything in it. A failure, such as a locked file, is logged and
+        /// the folder is left in place.
+        /// </summary>
+        public static void DeleteFolder(string path)
+        {
+            try
+            {
+                Directory.Delete(path, true);
+            }
+            catch (Exception ex)
+            {
+                Log.Error("资源文件夹删除出错", ex);
+            }
+        }
     }
 }

@@ -252,14 +252,7 @@ namespace Quanevel.Common.ManageMyResource
                     {
                         // Recursive delete of the whole course folder, including any other files
                         // in it.
-                        try
-                        {
-                            Directory.Delete(path, true);
-                        }
-                        catch (Exception ex)
-                        {
-                            Log.Error("资源文件夹删除出错", ex);
-                        }
+                        FileHelperLocal.DeleteFolder(path);
                     }
                     OrmSys.Delete(mr);
                 }
@@ -296,14 +289,7 @@ namespace Quanevel.Common.ManageMyResource
                     var dir = new DirectoryInfo(path);//资源文件夹信息
                     if (dir.Exists)
                     {
-                        try
-                        {
-                            Directory.Delete(path, true);
-                        }
-                        catch (Exception ex)
-                        {
-                            Log.Error("资源文件夹删除出错", ex);
-                        }
+                        FileHelperLocal.DeleteFolder(path);
                     }
                     OrmSys.Delete(mr);
                 }
@@ -340,14 +326,7 @@ namespace Quanevel.Common.ManageMyResource
                     var dir = new DirectoryInfo(path);//资源文件夹信息
                     if (dir.Exists)
                     {
-                        try
-                        {
-                            Directory.Delete(path, true);
-                        }
-                        catch (Exception ex)
-                        {
-                            Log.Error("资源文件夹删除出错", ex);
-                        }
+                        FileHelperLocal.DeleteFolder(path);
                     }
                     OrmSys.Delete(mr);
                 }
@@ -384,14 +363,7 @@ namespace Quanevel.Common.ManageMyResource
                     var dir = new DirectoryInfo(path);//资源文件夹信息
                     if (dir.Exists)
                     {
-                        try
-                        {
-                            Directory.Delete(path, true);
-                        }
-                        catch (Exception ex)
-                        {
-                            Log.Error("资源文件夹删除出错", ex);
-                        }
+                        FileHelperLocal.DeleteFolder(path);
                     }
                     OrmSys.Delete(mr);
                 }
