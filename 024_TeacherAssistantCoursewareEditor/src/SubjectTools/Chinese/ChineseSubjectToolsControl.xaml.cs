@@ -134,7 +134,11 @@ namespace TeacherAssistant.CoursewareEditor.SubjectTools.Chinese
                     }
                     catch (Exception ex)
                     {
-
+                        ctvm.CurrentPageIndex--;
+                        this.Dispatcher.BeginInvoke(new Action(() =>
+                            {
+                                this.ctvm.RefreshVisible = Visibility.Collapsed;
+                            }));
                     }
                 }
                 else
@@ -185,7 +189,11 @@ namespace TeacherAssistant.CoursewareEditor.SubjectTools.Chinese
                         }
                         catch (Exception ex)
                         {
-
+                            ctvm.CurrentPageIndex--;
+                            this.Dispatcher.BeginInvoke(new Action(() =>
+                                {
+                                    this.ctvm.RefreshVisible = Visibility.Collapsed;
+                                }));
                         }
                     }
                     else
