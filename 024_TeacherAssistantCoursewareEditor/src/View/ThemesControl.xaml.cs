@@ -286,7 +286,7 @@ namespace TeacherAssistant.CoursewareEditor.View
                                 //获取背景名字
                                 if (name.Contains("BS_All_Common_"))
                                 {
-                                    zip_index = name.Replace("BS_All_Common_", "");
+                                    zip_index = Path.GetFileName(name).Replace("BS_All_Common_", "");
                                     zip_index = zip_index.ToLower().Replace(".png", "");
                                 }
                                 // The entry is re-rooted at its earliest '/' or '\', which drops
@@ -366,6 +366,7 @@ namespace TeacherAssistant.CoursewareEditor.View
                                     // FileMode.Create overwrites earlier files. Data is copied in
                                     // 2048-byte chunks until Read returns 0 at the end of the
                                     // current entry.
+                                    Directory.CreateDirectory(Path.GetDirectoryName(fileOrFulderName));
                                     using (FileStream streamWriter = new FileStream(fileOrFulderName, FileMode.Create))
                                     {
                                         int size = 2048;

@@ -637,7 +637,7 @@ namespace TeacherAssistant.Modules.Beike
                                     // index into ThemeTextPositions. Entry "BS_All_Common_12.png"
                                     // gives "12". If several entries match, the last one wins. If
                                     // none matches, "-1" is returned.
-                                    targetIndex = sourceName.Replace("BS_All_Common_", "");
+                                    targetIndex = Path.GetFileName(sourceName).Replace("BS_All_Common_", "");
                                     targetIndex = targetIndex.ToLower().Replace(".png", "");
                                 }
                                 if (sourceName.IndexOf('\\') != -1)
@@ -709,6 +709,7 @@ namespace TeacherAssistant.Modules.Beike
                                     // CheckThemeIsDownloaded and the thumbnail loader find
                                     // BigShow.png, Child.png, Main.png and SmallShow.png.
                                     targetFolder = targetFolder.Replace(fileName, targetName);
+                                    Directory.CreateDirectory(Path.GetDirectoryName(targetFolder));
                                     using (FileStream fileStreamOut = new FileStream(targetFolder, FileMode.Create))
                                     {
                                         int size = 2048;
