@@ -517,6 +517,17 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
         public static BitmapImage ImageCopy(BitmapImage image)
         {
             byte[] bytes = BitmapImageToByteArray(image);
+            if (bytes == null)
+            {
+                // Images without a readable stream source are encoded from their decoded pixels.
+                PngBitmapEncoder encoder = new PngBitmapEncoder();
+                encoder.Frames.Add(BitmapFrame.Create(image));
+                using (MemoryStream encoded = new MemoryStream())
+                {
+                    encoder.Save(encoded);
+                    bytes = encoded.ToArray();
+                }
+            }
             BitmapImage bi = new BitmapImage();
             // OnLoad copies the pixels at EndInit, so the new image no longer depends on the
             // disposed stream.
