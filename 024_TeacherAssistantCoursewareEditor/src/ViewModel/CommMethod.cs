@@ -121,6 +121,8 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
             }
             var db = new CourseEntities();
              //判断同一个年级同一个版本相同标题是否存在,存在则修改
+            if (!string.IsNullOrEmpty(courseid) && courseoldName.Equals(exname))
+                return courseoldName;
             if (string.IsNullOrEmpty(courseid) || !courseoldName.Equals(exname))//如果原有名称和新名称相同，则不需要验证
             {
                 // Names are unique per user, grade and volume; if the exact name is free, it is
