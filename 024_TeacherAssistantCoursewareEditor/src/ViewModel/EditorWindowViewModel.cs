@@ -875,7 +875,7 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
 
                 // The data, with its substituted file paths, is written back so that the next
                 // paste reuses these files.
-                System.Windows.Clipboard.SetData(DataFormats.Xaml, root);
+                System.Windows.Clipboard.SetData(DataFormats.Xaml, root.ToString());
             }
         }
 
