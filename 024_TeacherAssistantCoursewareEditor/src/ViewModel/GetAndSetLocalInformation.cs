@@ -75,7 +75,15 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
                 // An empty string is returned whenever the file was just created or the element is
                 // missing. The refresh then runs in the background, so the value only appears on a
                 // later call.
-                var doc = XDocument.Load(ADDRESS);
+                XDocument doc;
+                try
+                {
+                    doc = XDocument.Load(ADDRESS);
+                }
+                catch (Exception ex)
+                {
+                    return address;
+                }
                 if (doc.Root.Element(str) != null)
                 {
                     address = doc.Root.Element(str).Value;
