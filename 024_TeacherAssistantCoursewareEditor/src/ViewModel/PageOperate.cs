@@ -987,6 +987,11 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
                     CoursePage page = iconList.SelectedItems[0] as CoursePage;
                     if (page != null)
                     {
+                        if (page.IsLoaded == false && Course.PageSerializeXml.Keys.Contains(page))
+                        {
+                            SaveAndLoadInstance.GetInstance(Course).CoursewareLoadInstance.LoadPage(Course.PageSerializeXml[page].FirstNode as XElement, page, 1, 1, false);
+                            page.IsLoaded = true;
+                        }
                         Course.RemoveSerializeXml(page);
                         Course.PageList.Remove(page);
                         model.PageList.Add(page);
@@ -1257,9 +1262,9 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
             }
 
             // Pages are put back in order of their old thumbnail number, so each insert goes into
-            // its original one-based position. Note that the sort is by string, so "10" comes
-            // before "2".
-            List<CoursePage> tempPageList = pageList.OrderBy(w => w.ThumbnailsNumber).ToList();
+            // its original one-based position. The numbers are compared as integers, so "2" comes
+            // before "10".
+            List<CoursePage> tempPageList = pageList.OrderBy(w => { int n; Int32.TryParse(w.ThumbnailsNumber, out n); return n; }).ToList();
             foreach (CoursePage page in tempPageList)
             {
                 int pageIndex = 0;
@@ -1380,37 +1385,44 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
             // The selected page is captured before the moves, so PageIndex can follow it to its
             // new number afterwards.
             CoursePage currentPage = iconList.SelectedItem as CoursePage;
-            if (isUndo)
-            {
-                foreach (MovePageModel item in movePageRecordList)
-                {
-                    // Records whose indices are out of range or unchanged are skipped. Undo moves
-                    // each page back from NewIndex to OldIndex, and redo does the opposite.
-                    if (item.OldIndex > -1 && item.OldIndex < Course.PageList.Count &&
-                        item.NewIndex > - 1 && item.NewIndex < Course.PageList.Count && 
-                        item.OldIndex != item.NewIndex)
-                    {
-                        Course.PageList.Move(item.NewIndex, item.OldIndex);
-                    }
-                }
-            }
-            else
-            {
-                foreach (MovePageModel item in movePageRecordList)
-                {
-                    if (item.OldIndex > -1 && item.OldIndex < Course.PageList.Count &&
-                        item.NewIndex > -1 && item.NewIndex < Course.PageList.Count &&
-                        item.OldIndex != item.NewIndex)
-                    {
-                        Course.PageList.Move(item.OldIndex, item.NewIndex);
-                    }
-                }
-            }
+            // Records whose indices are out of range are skipped. Undo puts each page back at its
+            // OldIndex, and redo puts each page at its NewIndex; the other pages keep their order.
+            MovePages(movePageRecordList, isUndo);
             SetThumNumber();
 
             int a = 0;
             Int32.TryParse(currentPage.ThumbnailsNumber, out a);
             Course.PageIndex = a;
+        }
+
+        private void MovePages(List<MovePageModel> movePageRecordList, bool isUndo)
+        {
+            int total = Course.PageList.Count;
+            CoursePage[] order = new CoursePage[total];
+            foreach (MovePageModel item in movePageRecordList)
+            {
+                if (item.OldIndex > -1 && item.OldIndex < total && item.NewIndex > -1 && item.NewIndex < total)
+                {
+                    if (isUndo)
+                    {
+                        order[item.OldIndex] = Course.PageList[item.NewIndex];
+                    }
+                    else
+                    {
+                        order[item.NewIndex] = Course.PageList[item.OldIndex];
+                    }
+                }
+            }
+            Queue<CoursePage> rest = new Queue<CoursePage>(Course.PageList.Where(p => !order.Contains(p)));
+            for (int i = 0; i < total; i++)
+            {
+                CoursePage page = order[i] ?? rest.Dequeue();
+                int current = Course.PageList.IndexOf(page);
+                if (current != i)
+                {
+                    Course.PageList.Move(current, i);
+                }
+            }
         }
 
         #endregion
