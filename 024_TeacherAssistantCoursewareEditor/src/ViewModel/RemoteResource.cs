@@ -11,8 +11,8 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
     public class RemoteResource
     {
         /// <summary>
-        /// Never assigned in this class, so Pause and Continue do nothing and Delete passes null to
-        /// the manager unless something else sets it.
+        /// Assigned in the constructor from the manager's Add call; used by Pause, Continue and
+        /// Delete for this file.
         /// </summary>
         private Downloader downloader = null;
 
@@ -31,7 +31,7 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
             //copyright: 文件版权
             //fileId: 文件编号
             #endregion
-            DownloadManager.Instance.Add(ResourceLocation.FromURL(url),
+            downloader = DownloadManager.Instance.Add(ResourceLocation.FromURL(url),
                 null, filename, 5, false, "-1", "", 0);
         }
 
