@@ -372,9 +372,10 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
             if (parm is ListView)
             {
                 var list = parm as ListView;
-                // list.Items is enumerated on a background thread while the dispatcher may be
-                // changing Source.
-                foreach (object themeOb in list.Items)
+                // A snapshot of list.Items is taken on the dispatcher, so changes to Source do not
+                // disturb the enumeration on this background thread.
+                var items = (object[])list.Dispatcher.Invoke(new Func<object[]>(() => list.Items.Cast<object>().ToArray()));
+                foreach (object themeOb in items)
                 {
                     if (themeOb is ThemesModel)
                     {
@@ -405,7 +406,7 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
                 BitmapImage bImage = null;
                 try
                 {
-                    using (FileStream fs = new FileStream(tm.ShowImage, FileMode.Open))
+                    using (FileStream fs = new FileStream(tm.ShowImage, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         bImage = new BitmapImage();
                         bImage.BeginInit();
@@ -475,11 +476,19 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
                     if (error == null)
                     {
                         // The parse and the casts of "count" and "data" run on the UI thread; a
-                        // malformed body or a missing field throws there. When result is not
+                        // malformed body is logged and treated as a failed reply. When result is not
                         // "000000" nothing is added and the load tip stays on.
-                        var jsonObj = JObject.Parse(str);
-                        string result = (string)jsonObj["result"];
-                        int count = (int)jsonObj["count"];
+                        JObject jsonObj = null;
+                        try
+                        {
+                            jsonObj = JObject.Parse(str);
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.Error("获取在线主题列表解析失败" + ex.Message);
+                        }
+                        string result = jsonObj == null ? null : (string)jsonObj["result"];
+                        int count = jsonObj == null ? 0 : ((int?)jsonObj["count"] ?? 0);
                         if (result == "000000")
                         {
 
