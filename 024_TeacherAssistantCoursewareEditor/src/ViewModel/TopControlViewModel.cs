@@ -250,6 +250,10 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
 
             // Set to true first so that only the default branch needs to turn it off.
             this.HasAssistantTool = true;
+            this.IsMath = false;
+            this.IsEn = false;
+            this.IsPhy = false;
+            this.IsChe = false;
 
             // Subject IDs "1", "3", "4" and "5" turn on the math, English, physics and chemistry
             // tool groups. Any other ID, including null, falls to default and hides the assistant
