@@ -201,15 +201,16 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
         /// <returns>返回最大字号</returns>
         public static int CalMaxFontSize(string documentXml, int fontSize)
         {
-            // The loop keeps overwriting newFontSize, so the result is the last FontSize attribute
-            // in the XAML, not the largest. The fontSize argument is returned only when no value
-            // parses. An empty attribute value is skipped by the IndexOf check.
+            // The loop keeps the largest FontSize attribute found in the XAML. The fontSize
+            // argument is returned only when no value parses. An empty attribute value is skipped
+            // by the IndexOf check.
             string[] strSizes = documentXml.Split(new string[] { "FontSize=\"" }, StringSplitOptions.RemoveEmptyEntries);
             string strSize = string.Empty;
             int newFontSize = fontSize;
             if (strSizes.Count() > 1)
             {
                 int tempNum = 0;
+                bool found = false;
                 for (int i = 1; i < strSizes.Count(); i++)
                 {
                     strSize = strSizes[i];
@@ -217,7 +218,8 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
                     {
                         if (int.TryParse(strSize.Substring(0, strSize.IndexOf('"')).Split('.')[0], out tempNum))
                         {
-                            newFontSize = tempNum;
+                            newFontSize = found ? Math.Max(newFontSize, tempNum) : tempNum;
+                            found = true;
                         }
                     }
                 }
@@ -337,10 +339,14 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
             }
             
             // The last block's LineHeight is scaled by 0.7 and at least 2 is added. For a temp of
-            // 100 and a LineHeight of 20, this gives 100 + 14 = 114. A LineHeight of NaN formats
-            // as "NaN", which double.Parse accepts, and Math.Max(2, NaN) yields NaN, so the int
-            // cast then gives an undefined value.
-            return (int)(temp + Math.Max(2, double.Parse(lastLineSpacing) *0.7));
+            // 100 and a LineHeight of 20, this gives 100 + 14 = 114. A LineHeight of NaN is
+            // treated as 0, so only the minimum of 2 is added.
+            double lineSpacingValue = double.Parse(lastLineSpacing);
+            if (double.IsNaN(lineSpacingValue))
+            {
+                lineSpacingValue = 0;
+            }
+            return (int)(temp + Math.Max(2, lineSpacingValue *0.7));
 
         }
         
