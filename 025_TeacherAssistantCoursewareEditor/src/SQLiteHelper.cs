@@ -32,7 +32,6 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
         {
             DataSet ds = new DataSet();
             SQLiteCommand cmd = new SQLiteCommand();
-            SQLiteConnection conn = connection;
             try
             {
                 PrepareCommand(cmd, connection, cmdText, commandParameters, CommandType.Text);
@@ -41,9 +40,9 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
             }
             finally
             {
-                // This overload disposes the caller's connection even on success, so the caller
-                // cannot reuse it afterwards.
-                if (conn != null) conn.Dispose();
+                // The caller owns the connection and it is left open; only the parameters are
+                // detached so they can be passed to another call.
+                cmd.Parameters.Clear();
             }
             return ds;
         }

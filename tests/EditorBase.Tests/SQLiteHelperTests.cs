@@ -58,5 +58,24 @@ namespace EditorBase.Tests
             }));
             Assert.Equal(2L, SQLiteHelper.ExecuteScalar(Conn, "SELECT COUNT(*) FROM Book"));
         }
+
+        [Fact]
+        public void DatasetOnTheCallersConnectionLeavesItOpenForItsTransaction()
+        {
+            using (var connection = new SQLiteConnection(Conn))
+            {
+                connection.Open();
+                using (var transaction = connection.BeginTransaction())
+                {
+                    SQLiteHelper.ExecuteNonQuery(connection, "INSERT INTO Book (Name) VALUES ('a')");
+                    var ds = SQLiteHelper.ExecuteDataset(connection, "SELECT Name FROM Book");
+                    Assert.Single(ds.Tables[0].Rows);
+
+                    SQLiteHelper.ExecuteNonQuery(connection, "INSERT INTO Book (Name) VALUES ('b')");
+                    transaction.Commit();
+                }
+            }
+            Assert.Equal(2L, SQLiteHelper.ExecuteScalar(Conn, "SELECT COUNT(*) FROM Book"));
+        }
     }
 }
