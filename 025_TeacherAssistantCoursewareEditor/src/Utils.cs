@@ -86,7 +86,7 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
 
       // OnLoad is what allows the stream to be disposed on return. Without it the image would have
       // no data left to read.
-      using(MemoryStream stream = new MemoryStream(File.ReadAllBytes(filePath)))
+      using(Stream stream = filePath.StartsWith("pack://application:", true, null) ? Application.GetResourceStream(new Uri(filePath)).Stream : new MemoryStream(File.ReadAllBytes(filePath)))
       {
         BitmapImage image = new BitmapImage();
         image.BeginInit();
