@@ -136,7 +136,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation
         public virtual TimeSpan Duration
         {
             get { return _duration; }
-            set { _duration = value; }
+            set { _duration = value; Notify("Duration"); Notify("KeyFramesDuration"); }
         }
         /// <summary>
         /// Duration and Delay are stored as tick counts under the element names "Duration" and
