@@ -273,9 +273,10 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Enter
             _isActive = false;
             if (_uiControl != null)
             {            
-                // Only the opacity clock is cleared, so the opacity of 1 set by
-                // RestoreControlState shows.
+                // The opacity and Canvas.Top clocks are cleared, so the opacity of 1 set by
+                // RestoreControlState shows and later position changes take effect.
                 _uiControl.BeginAnimation(UIElement.OpacityProperty, null);
+                _uiControl.BeginAnimation(Canvas.TopProperty, null);
                 RestoreControlState();
             }
         }
