@@ -108,7 +108,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Enter
             _animationStartType = AnimatioanEnum.StartType.Click;
             // Declares OpacityMask as the property this effect takes over on the element.
             _conflictProp = AnimatioanEnum.ConflictPropertyEnum.OpacityMask;
-            _winShadesOption = new WindowShadesEffectOption();
+            WinShadesOption = new WindowShadesEffectOption();
             // The brush is registered in the container's namescope under this name. A per-instance
             // GUID keeps two shades animations in one container from colliding. Hyphens are
             // removed because a registered name must be a valid identifier.
@@ -312,7 +312,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Enter
                         }
                         if (_windowShadesGeoBrush != null)
                         {
-                            _windowShadesGeoBrush.Transform = new RotateTransform() { Angle = 0, CenterX = 0.5, CenterY = 0.5 };
+                            _windowShadesGeoBrush.RelativeTransform = new RotateTransform() { Angle = 0, CenterX = 0.5, CenterY = 0.5 };
                         }
                         break;
                     case HorVerEnum.Vertical:

@@ -33,7 +33,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Quit
             _aniType = AnimationLib.Enum.AnimatioanEnum.AnimationType.Quit;
             _animationStartType = AnimationLib.Enum.AnimatioanEnum.StartType.Click;
             _conflictProp = AnimationLib.Enum.AnimatioanEnum.ConflictPropertyEnum.OpacityMask;
-            _winShadesOption = new AnimationLib.EffectOptions.WindowShadesEffectOption();
+            WinShadesOption = new AnimationLib.EffectOptions.WindowShadesEffectOption();
 
             // The GUID suffix (dashes removed) gives each instance its own registered name, so two
             // blinds effects in one container never share a name.
