@@ -135,7 +135,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Page
 
             this._typeName = typeof(PageZoomAnimation).ToString();
 
-            this._fadeZoomOption = new FadeZoomEffectOption();
+            this.FadeZoomOption = new FadeZoomEffectOption();
         }
 
         /// <summary>
@@ -231,11 +231,11 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Page
                     // they have no common ancestor.
                     Point currentMiddlePoint = containerControl.TransformToVisual(uiControl).Transform(originMiddlePoint);
 
-                    // The result is measured from the element's middle. For example, the container
-                    // middle at element X 300 with width 200 gives 200. That offset matches the
-                    // scale centre when RenderTransformOrigin is (0.5, 0.5).
-                    this.ZoomCenterX = double.IsNaN(uiControl.Width) ? currentMiddlePoint.X - uiControl.ActualWidth * 0.5 : currentMiddlePoint.X - uiControl.Width * 0.5;
-                    this.ZoomCenterY = double.IsNaN(uiControl.Height) ? currentMiddlePoint.Y - uiControl.ActualHeight * 0.5 : currentMiddlePoint.Y - uiControl.Height * 0.5;
+                    // The result is measured from RenderTransformOrigin, like the scale centre.
+                    // For example, the container middle at element X 300 with width 200 gives 200
+                    // for origin X 0.5, and 300 for origin X 0.
+                    this.ZoomCenterX = double.IsNaN(uiControl.Width) ? currentMiddlePoint.X - uiControl.ActualWidth * uiControl.RenderTransformOrigin.X : currentMiddlePoint.X - uiControl.Width * uiControl.RenderTransformOrigin.X;
+                    this.ZoomCenterY = double.IsNaN(uiControl.Height) ? currentMiddlePoint.Y - uiControl.ActualHeight * uiControl.RenderTransformOrigin.Y : currentMiddlePoint.Y - uiControl.Height * uiControl.RenderTransformOrigin.Y;
 
                     break;
                 default:
