@@ -177,7 +177,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Quit
             _typeName = typeof(FadeOutZoomOutAnimation).ToString();
 
             //初始化效果参数
-            _fadeZoomOption = new FadeZoomEffectOption();
+            FadeZoomOption = new FadeZoomEffectOption();
         }
 
         /// <summary>
@@ -281,11 +281,11 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Quit
                         Point newPoi = containerElement.TransformToVisual(uiElement).Transform(centerPoi);
 
                         //设置动画对象中心点
-                        ZoomCenterX = double.IsNaN(uiElement.Width) ? newPoi.X - uiElement.ActualWidth * 0.5 : newPoi.X - uiElement.Width * 0.5;
+                        ZoomCenterX = double.IsNaN(uiElement.Width) ? newPoi.X - uiElement.ActualWidth * uiElement.RenderTransformOrigin.X : newPoi.X - uiElement.Width * uiElement.RenderTransformOrigin.X;
                         // Example: if the container centre maps to (250, 80) inside a 100x60
-                        // element, the centre becomes (200, 50), measured from the element's
-                        // middle.
-                        ZoomCenterY = double.IsNaN(uiElement.Height) ? newPoi.Y - uiElement.ActualHeight * 0.5 : newPoi.Y - uiElement.Height * 0.5;
+                        // element with origin (0.5, 0.5), the centre becomes (200, 50), measured
+                        // from the element's RenderTransformOrigin.
+                        ZoomCenterY = double.IsNaN(uiElement.Height) ? newPoi.Y - uiElement.ActualHeight * uiElement.RenderTransformOrigin.Y : newPoi.Y - uiElement.Height * uiElement.RenderTransformOrigin.Y;
                         break;
                     }
             }
