@@ -306,6 +306,12 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Stress
                 string brushName = item.Key;
                 Brush resBrush = item.Value;
 
+                // Frozen or sealed brushes cannot be animated by the storyboard.
+                if (resBrush.IsFrozen || resBrush.IsSealed)
+                {
+                    continue;
+                }
+
                 ColorAnimationUsingKeyFrames colorAnimationUsingKeyFrames = AnimatioanResourceManager.GetResource(_fontColorKeyFramesKeyName) as ColorAnimationUsingKeyFrames;
                 if (colorAnimationUsingKeyFrames != null)
                 {
