@@ -337,22 +337,23 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib
 
                                 if (_animationList[i].AnimationStartType == AnimatioanEnum.StartType.AtSameTimeLast)
                                 {
-                                    // A same-time animation shares the previous item's start time.
-                                    // The list index i-1 is used, so the previous item in
-                                    // _animationList is assumed to be the one it runs with. The
-                                    // total grows only when this one is longer. For example, a
-                                    // previous item of 500 ms and this one of 800 ms add 300 ms.
+                                    // A same-time animation shares the start time of the item
+                                    // added just before it to the same series. The total grows
+                                    // only when this one ends after the current total. For example,
+                                    // a group ending at 500 ms and this one of 800 ms add 300 ms.
                                     if (_serAnimationsList.Count > 0 && _serAnimationsList[_serAnimationsList.Count - 1].AnimationList.Count > 1)
                                     {
-                                        if (_animationList[i].Duration + _animationList[i].Delay > _animationList[i - 1].Duration + _animationList[i - 1].Delay)
+                                        var curSerList = _serAnimationsList[_serAnimationsList.Count - 1].AnimationList;
+                                        AnimationBase preAni = curSerList[curSerList.Count - 2];
+                                        if (preAni.StartTime + _animationList[i].Duration.TotalMilliseconds + _animationList[i].Delay.TotalMilliseconds > _totalTime)
                                         {
-                                            _animationList[i].StartTime = _animationList[i - 1].StartTime;
-                                            _totalTime += _animationList[i].Duration.TotalMilliseconds + _animationList[i].Delay.TotalMilliseconds - _animationList[i - 1].Duration.TotalMilliseconds - _animationList[i - 1].Delay.TotalMilliseconds;
+                                            _animationList[i].StartTime = preAni.StartTime;
+                                            _totalTime = _animationList[i].StartTime + _animationList[i].Duration.TotalMilliseconds + _animationList[i].Delay.TotalMilliseconds;
                                             _animationList[i].EndTime = _totalTime;
                                         }
                                         else//动画时间设置为相同的时间
                                         {
-                                            _animationList[i].StartTime = _animationList[i - 1].StartTime;
+                                            _animationList[i].StartTime = preAni.StartTime;
                                             _animationList[i].EndTime = _animationList[i].StartTime + (_animationList[i].Duration.TotalMilliseconds + _animationList[i].Delay.TotalMilliseconds);
                                         }
                                     }
