@@ -57,8 +57,10 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib
         public void SetTime()
         {
             // The start time comes from the first animation, not the smallest start time. The end
-            // time only grows, because _endTime is not reset here. For example, spans 0–2 and 1–5
-            // give start 0 and end 5. An empty list leaves both values unchanged.
+            // time is the largest end time in the list. For example, spans 0–2 and 1–5
+            // give start 0 and end 5. An empty list sets both values to 0.
+            _startTime = 0;
+            _endTime = 0;
             for (int index = 0; index < _animationList.Count; index++)
             {
                 //取起始时间
