@@ -123,7 +123,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 // Only models whose element is currently selected are previewed. Models that share
                 // an AnimationIndex form one group and start together.
                 var lstama = ListAnimationModel.Where(q => q.AnimationItem.IsSelected)
-                    .GroupBy(q => q.AnimationIndex);
+                    .OrderBy(q => q.AnimationIndex).GroupBy(q => q.AnimationIndex);
                 // The handler is removed before it is added so that it is attached only once. Its
                 // Completed event re-enables the play button.
                 boradAll.Completed -= sb_Completed;
@@ -169,6 +169,10 @@ namespace TeacherAssistant.CoursewareEditor.Core
             catch (Exception ex)
             {
                 Log.Error("PreviewItemsAnimation Error[{0}].", ex.Message);
+                if (NotifyButtonEnable != null)
+                {
+                    NotifyButtonEnable(true);
+                }
             }
         }
 
@@ -194,6 +198,12 @@ namespace TeacherAssistant.CoursewareEditor.Core
             // from the result. ListAnimationModel itself is not shortened.
             listam = listam.Distinct(new List_User_DistinctBy_AnimationIndex()).ToList();
             listam = listam.OrderBy(t => t.AnimationIndex).ToList();
+            // Every stored model takes the new number of its group.
+            var oldIndexes = listam.Select(t => t.AnimationIndex).ToList();
+            foreach (var am in this.ListAnimationModel)
+            {
+                am.AnimationIndex = oldIndexes.IndexOf(am.AnimationIndex) + 1;
+            }
             // ChangedIndex renumbers the models from 1 with no gaps and writes the new index back
             // onto the shared model objects. The stored list therefore sees the new numbers too.
             // Example: indices 2, 5, 5, 9 reduce to 2, 5, 9, which then become 1, 2, 3.
@@ -285,18 +295,19 @@ namespace TeacherAssistant.CoursewareEditor.Core
                         if (lstam.ToList().Count > 0)
                         {
                             number = lstam.ToList().Count;
-                            // Only models after the highest index held by this element are
-                            // shifted, and they move down by the number of models the element
-                            // owned. Example: if the element has two models at indices 2 and 3,
-                            // the model at 5 becomes 3.
-                            var query = ListAnimationModel.Where(q => q.AnimationIndex > lstam.ToList().Max(n => n.AnimationIndex));
+                            // Every other model moves down by the number of this element's indices
+                            // below it that no other element shares. Example: if the element has
+                            // two models at indices 2 and 3, the model at 5 becomes 3.
+                            var emptied = lstam.Select(n => n.AnimationIndex).Distinct()
+                                .Where(idx => !ListAnimationModel.Any(o => o.AnimationIndex == idx && !o.AnimationItem.Equals(item))).ToList();
+                            var query = ListAnimationModel.Where(q => !q.AnimationItem.Equals(item));
                             foreach (var qq in query.ToList())
                             {
-                                qq.AnimationIndex = qq.AnimationIndex - number;
+                                qq.AnimationIndex = qq.AnimationIndex - emptied.Count(idx => idx < qq.AnimationIndex);
                             }
                             // The running AnimationIndex counter is lowered by the same amount, so
                             // the next new animation follows on from the list that remains.
-                            AnimationIndex -= number;
+                            AnimationIndex -= emptied.Count;
                         }
                         // The element's models are removed after the shift. Until this line, the
                         // query at 265 still finds them.
@@ -452,9 +463,9 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 }
                 else if (currentItemBeginIndex == 0)
                 {
-                    // Stepping back from index 0 jumps to the count of models minus 2. This count
-                    // is of individual models, not of groups.
-                    currentItemBeginIndex = ListAnimationModel.Count - 2;
+                    // Stepping back from index 0 jumps to the count of groups minus 2, and not
+                    // below 0.
+                    currentItemBeginIndex = Math.Max(ListAnimationModel.GroupBy(q => q.AnimationIndex).Count() - 2, 0);
                 }
 
                 if (IsComplete)
@@ -464,12 +475,16 @@ namespace TeacherAssistant.CoursewareEditor.Core
 
                 var lstam = ListAnimationModel.OrderBy(s => s.AnimationIndex).ToList();
                 var lstamGroup = lstam.GroupBy(q => q.AnimationIndex);
+                if (currentItemBeginIndex >= lstamGroup.Count())
+                {
+                    return;
+                }
                 // The group at the new index is undone. A fly-in or fade-in target is hidden
                 // again, and a fly-out or fade-out target is made visible and reset by its own
                 // storyboard.
                 foreach (var item in lstamGroup.ToList()[currentItemBeginIndex])
                 {
-                    if (lstHiddenItem.Contains(item.AnimationItem))
+                    if (lstHiddenItem.Contains(item.AnimationItem) || (item.AnimationName == "飞出") || (item.AnimationName == "淡出"))
                     {
                         if ((item.AnimationName == "飞入") || (item.AnimationName == "淡入"))
                         {
@@ -583,11 +598,12 @@ namespace TeacherAssistant.CoursewareEditor.Core
             //组合动画重新赋值
             if (isremoveFlag)
             {
-                // The remaining models are renumbered 1, 2, 3 … in list order. This breaks up any
-                // earlier groups, because no two models keep the same index.
+                // The remaining groups are renumbered 1, 2, 3 … in index order, and models that
+                // shared an index keep sharing one.
+                var remainingIndexes = ListAnimationModel.Select(q => q.AnimationIndex).Distinct().OrderBy(n => n).ToList();
                 for (int i = 0; i < ListAnimationModel.Count; i++)
                 {
-                    ListAnimationModel[i].AnimationIndex = i + 1;
+                    ListAnimationModel[i].AnimationIndex = remainingIndexes.IndexOf(ListAnimationModel[i].AnimationIndex) + 1;
                 }
             }
         }
