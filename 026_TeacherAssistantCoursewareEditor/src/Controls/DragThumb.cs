@@ -121,7 +121,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.Controls
         {
             this.designerItem = DataContext as DesignerItem;
 
-            DesignerCanvas designer = VisualTreeHelper.GetParent(designerItem) as DesignerCanvas;
+            DesignerCanvas designer = designerItem == null ? null : VisualTreeHelper.GetParent(designerItem) as DesignerCanvas;
 
             if (designer != null)
             {
