@@ -125,8 +125,8 @@ namespace TeacherAssistant.CoursewareEditor.Core.Controls
 
                     foreach (DesignerItem di in designerItems)
                     {
-                        oldLeft = Canvas.GetLeft(di) - 5;
-                        oldTop = Canvas.GetTop(di) - 5;
+                        oldLeft = Canvas.GetLeft(di);
+                        oldTop = Canvas.GetTop(di);
                         
                         left =   oldLeft + _x;
                         top = oldTop + _y;
@@ -170,6 +170,15 @@ namespace TeacherAssistant.CoursewareEditor.Core.Controls
                 // position resets that minimum to 0.
                 radioX = double.IsNaN(left) ? 0 : System.Math.Min(left, radioX);
                 radioY = double.IsNaN(top) ? 0 : System.Math.Min(top, radioY);
+                if (deltaHorizontal > 0 && di.ActualWidth + (double.IsNaN(left) ? 0 : left + 5) + deltaHorizontal > designer.ActualWidth)
+                {
+                    deltaHorizontal = 0;
+                }
+
+                if (deltaVertical > 0 && di.ActualHeight + (double.IsNaN(top) ? 0 : top + 5) + deltaVertical > designer.ActualHeight)
+                {
+                    deltaVertical = 0;
+                }
             }
             foreach (DesignerItem di in designerItems)
             {
@@ -190,9 +199,9 @@ namespace TeacherAssistant.CoursewareEditor.Core.Controls
                     top = 0;
                 }
 
-                // A positive delta that would push this item past the canvas right or bottom edge
-                // becomes 0. Because the delta is shared, it stays 0 for the remaining items in
-                // this pass.
+                // A positive delta that would push any item past the canvas right or bottom edge
+                // becomes 0. It is checked for every item before any item moves, so the shared
+                // delta is the same for the whole selection.
                 if (deltaHorizontal > 0 && di.ActualWidth + left + deltaHorizontal > designer.ActualWidth)
                 {
                     deltaHorizontal = 0;
