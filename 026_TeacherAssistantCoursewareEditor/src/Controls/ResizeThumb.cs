@@ -175,6 +175,10 @@ namespace TeacherAssistant.CoursewareEditor.Core.Controls
         {
             // designerCanvas can still be null here if DragStarted returned early, because no
             // parent canvas was found.
+            if (designerCanvas == null)
+            {
+                return;
+            }
             designerCanvas.mouseState = MouseState.Normal;
 
             List<DesignerItemType> typeList = new List<DesignerItemType>();
@@ -283,10 +287,10 @@ namespace TeacherAssistant.CoursewareEditor.Core.Controls
                                         }
                                         if (HorizontalAlignment == HorizontalAlignment.Right)
                                         {
-                                            // Both right-hand corners use the same sign here, so a
-                                            // top-right handle is not flipped the way bottom-left
-                                            // is.
-                                            verticalChange = horizontalChange / groupScale;
+                                            // A top-right handle moves the edges in opposite
+                                            // directions, so the sign is flipped; a bottom-right
+                                            // handle keeps it.
+                                            verticalChange = VerticalAlignment == VerticalAlignment.Top ? -horizontalChange / groupScale : horizontalChange / groupScale;
                                         }
                                         isFirstChange = false;
                                     }
