@@ -145,11 +145,11 @@ namespace TeacherAssistant.CoursewareEditor.Core.Controls
                 angle = initialAngle + Math.Round(angle, 0);
             }
 
-            // Example: a start angle of 40 plus 330 gives 370, which becomes 0. Any result above
-            // 359 snaps back to zero.
+            // Example: a start angle of 40 plus 330 gives 370, which becomes 10. Any result above
+            // 359 wraps around by 360.
             if (angle > 359)
             {
-                angle = 0;
+                angle = angle % 360;
             }
 
             // Converts the absolute target into the step since the last event. Every selected item
