@@ -666,6 +666,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
             // separately from the canvas.
             FocusManager.SetIsFocusScope(this, true);
             this.id = id;
+            this.SetValue(DesignerItem.ItemAniNameModelProperty, new AnimationNameModel());
             Loaded += DesignerItem_Loaded;
             SizeChanged += DesignerItem_SizeChanged;
             this.KeyDown += new KeyEventHandler(DesignerItem_KeyDown);
@@ -1426,8 +1427,8 @@ namespace TeacherAssistant.CoursewareEditor.Core
             foreach (DesignerItem designerItem in designerItems)
             {
                 //未变换坐标
-                double left = Canvas.GetLeft(designerItem) - 5;
-                double top = Canvas.GetTop(designerItem) - 5;
+                double left = Canvas.GetLeft(designerItem);
+                double top = Canvas.GetTop(designerItem);
 
                 //当前左上角坐标计算
                 double locationX = left + x;
