@@ -377,9 +377,9 @@ namespace TeacherAssistant.CoursewareEditor.Core
                         // canvas left edge minus the group's left edge.
                         rectList.Add((Canvas.GetLeft(designerItem) + (designerItem.Width - designerItem.Width) / 2 - Canvas.GetLeft(group)) / group.Width);
                         rectList.Add((Canvas.GetTop(designerItem) + (designerItem.Height - designerItem.Height) / 2 - Canvas.GetTop(group)) / group.Height);
-                        // Add throws if the member is already in the dictionary, so running this
-                        // twice on one group fails.
-                        group.OrgGroupScaleList.Add(designerItem, rectList);
+                        // An existing entry for the member is replaced, so running this twice on
+                        // one group does not throw.
+                        group.OrgGroupScaleList[designerItem] = rectList;
                         designerItem.RootItem = group;
                     }
                     if (designerItem != null && designerItem.IsGroup && designerItem.ParentID != Guid.Empty)
@@ -405,7 +405,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
             }
             // Runs after every group is marked, since it relies on IsGroup being set by
             // DoGroupItems.
-            foreach (DesignerItem groupItem in designer.Children.OfType<DesignerItem>().Where(x => x.IsGroup))
+            foreach (DesignerItem groupItem in designer.Children.OfType<DesignerItem>().Where(x => x.IsGroup && x.ParentID == Guid.Empty))
             {
                 // This list includes groupItem itself, so the group also gets an entry in its own
                 // scale list.
@@ -413,8 +413,8 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 foreach (var node in members)
                 {
                     DesignerItem designerItem = node as DesignerItem;
-                    // Nested groups are visited one after another, so a leaf's RootItem ends up as
-                    // the last group that holds it in the visit order.
+                    // Only top-level groups are visited, so a leaf's RootItem is its top-level
+                    // group.
                     if (designerItem != groupItem && !designerItem.IsGroup && designerItem.ParentID != Guid.Empty)
                     {
                         designerItem.RootItem = groupItem;
