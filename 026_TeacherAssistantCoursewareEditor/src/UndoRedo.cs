@@ -729,7 +729,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
                         if (!Container.Children.Contains(obj2.UiElement))
                             continue;
 
-                        objArr.Add(PushInUndoForChangeStyle(obj2.UiElement, obj2.StyleName, obj2.StyleValue));
+                        objArr.Add(PushInUndoForChangeStyle(obj2.UiElement, obj2.StyleName, this.GetCurrentStyleValue(item, obj2.StyleName, obj2.StyleValue)));
 
                         UserControl itemUserControl = (obj2.UiElement as DesignerItem).Content as UserControl;
 
@@ -1416,7 +1416,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
                         if (!Container.Children.Contains(obj2.UiElement))
                             continue;
 
-                         objArr.Add(this.RedoUndoForChangeStyle(obj2.UiElement, obj2.StyleName, obj2.StyleValue));
+                         objArr.Add(this.RedoUndoForChangeStyle(obj2.UiElement, obj2.StyleName, this.GetCurrentStyleValue(item, obj2.StyleName, obj2.StyleValue)));
 
                         UserControl itemUserControl = (obj2.UiElement as DesignerItem).Content as UserControl;
 
@@ -1516,6 +1516,18 @@ namespace TeacherAssistant.CoursewareEditor.Core
                     break;
             }
             return stylesModel;
+        }
+
+        /// <summary>
+        /// Reads the style value currently shown on the item, so the inverse record holds the value
+        /// that is about to be replaced.
+        /// </summary>
+        private string GetCurrentStyleValue(DesignerItem designerItem, string styleName, string styleValue)
+        {
+            if (styleName != "Background")
+                return styleValue;
+            SolidColorBrush brush = this.GetStylesItemModel(designerItem, designerItem.Content as UserControl).BorderBrush as SolidColorBrush;
+            return brush == null ? "" : brush.Color.ToString();
         }
         #endregion
 
