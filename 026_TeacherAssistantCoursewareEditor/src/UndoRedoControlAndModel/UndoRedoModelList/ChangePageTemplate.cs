@@ -135,13 +135,19 @@ namespace TeacherAssistant.CoursewareEditor.Core.UndoRedoControlAndModel.UndoRed
 		}
 
 		/// <summary>
-		/// Both item lists must be non-null here, or this throws.
+		/// Either item list may be null here; only lists that were set are cleared.
 		/// </summary>
 		public override void Destroy()
 		{
 			ChangePageTemplateMethod = null;
-			OldPlateItemList.Clear();
-			NewPlateItemList.Clear();
+			if (OldPlateItemList != null)
+			{
+				OldPlateItemList.Clear();
+			}
+			if (NewPlateItemList != null)
+			{
+				NewPlateItemList.Clear();
+			}
 			CurrentPage = null;
 		}
 	}
