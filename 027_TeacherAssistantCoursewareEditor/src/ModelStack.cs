@@ -31,10 +31,12 @@ namespace TeacherAssistant.CoursewareEditor.Model
             {
                 return;
             }
+            ModelRedoList.Clear();
             if (ModelUndoList != null && ModelUndoList.Count > 0)
             {
                 //如果操作的还是一个数据 并且上个操作的时间  与现在的时间的毫秒 小于200 修改上个
-                if (ModelUndoList[ModelUndoList.Count - 1].Obj.Equals(modelValue.Obj))
+                if (ModelUndoList[ModelUndoList.Count - 1].Obj.Equals(modelValue.Obj)
+                    && ModelUndoList[ModelUndoList.Count - 1].PropertyName == modelValue.PropertyName)
                 {
                     //如果是上一个操作
                     if (modelValue.PushTime < ModelUndoList[ModelUndoList.Count - 1].PushTime.AddSeconds(0.2))
@@ -59,8 +61,8 @@ namespace TeacherAssistant.CoursewareEditor.Model
         /// </summary>
         public void Undo()
         {
-            // Pushing a new entry does not clear the redo list, so redo can still reapply entries
-            // after a fresh change.
+            // Pushing a new entry clears the redo list, so redo cannot reapply entries after a
+            // fresh change.
             if (ModelUndoList != null && ModelUndoList.Count > 0)
             {
                 ModelValue modelVailue = ModelUndoList[ModelUndoList.Count - 1];
