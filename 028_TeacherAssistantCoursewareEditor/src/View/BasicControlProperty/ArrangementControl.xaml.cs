@@ -184,15 +184,18 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProper
         {
             // Only polygon items whose content is a TwoNodeLine are redrawn; other selected items
             // are left to the group refit.
-            var items = currentCanvas.SelectionService.CurrentSelection.OfType<DesignerItem>().Where(item => item.ChildTypeExtend.Equals(DesignerItemType.polygon) && item.IsSelected).ToList();
-            foreach (var itemm in items)
+            if (currentCanvas != null && currentCanvas.SelectionService.CurrentSelection != null)
             {
-                if (itemm.Content is TwoNodeLine)
+                var items = currentCanvas.SelectionService.CurrentSelection.OfType<DesignerItem>().Where(item => item.ChildTypeExtend.Equals(DesignerItemType.polygon) && item.IsSelected).ToList();
+                foreach (var itemm in items)
                 {
-                    itemm.ShowDecorator = true;
-                    var sss = itemm.Content as TwoNodeLine;
-                    sss.IsPropertyChange = true;
-                    sss.SetPropertyChange();
+                    if (itemm.Content is TwoNodeLine)
+                    {
+                        itemm.ShowDecorator = true;
+                        var sss = itemm.Content as TwoNodeLine;
+                        sss.IsPropertyChange = true;
+                        sss.SetPropertyChange();
+                    }
                 }
             }
             // Runs after the lines are redrawn so the group bounds take in their new size.
@@ -271,6 +274,10 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProper
         /// </summary>
         private void RefreashGroupItem()
         {
+            if (currentCanvas == null || currentCanvas.SelectionService.CurrentSelection == null)
+            {
+                return;
+            }
             var items = currentCanvas.SelectionService.CurrentSelection.OfType<DesignerItem>().Where(item => item.IsSelected && item.ParentID != Guid.Empty && item.RootItem != null).ToList();
             if (items.Any())
             {
