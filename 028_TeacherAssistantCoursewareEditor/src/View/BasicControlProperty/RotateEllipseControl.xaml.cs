@@ -9,8 +9,9 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProper
     public partial class RotateEllipseControl : System.Windows.Controls.UserControl
     {
         //元素的旋转角度
+        // The knob is turned to every new Angle, so a drag measures from the angle it shows.
         public static readonly DependencyProperty AngleDependencyProperty =
-           DependencyProperty.Register("Angle", typeof(double), typeof(RotateEllipseControl), new PropertyMetadata(0.0d));
+           DependencyProperty.Register("Angle", typeof(double), typeof(RotateEllipseControl), new PropertyMetadata(0.0d, (d, e) => ((RotateEllipseControl)d).rotateTransform.Angle = (double)e.NewValue));
 
         public double Angle {
             get { return (double)GetValue(AngleDependencyProperty); }
@@ -70,6 +71,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProper
         private void inEllipse_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             ValueInStartOperate = Angle;
+            rotate = Angle;
             ps = e.GetPosition(canvas);
             IsMove = true;
             // Capture keeps move and up events coming once the pointer leaves the 8-pixel knob.
