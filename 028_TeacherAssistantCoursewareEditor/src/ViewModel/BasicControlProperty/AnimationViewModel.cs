@@ -860,12 +860,14 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
             // stays contiguous.
             for (int i = 0; i < temp.Count; i++)
             {
-                if (temp[i].Equals(item))
+                if (temp[i].AnimationItem.Equals(item))
                 {
-                    temp.Remove(temp[i]);
                     IsRemove = true;
                     RemoveIndex = temp[i].AnimationIndex;
                     RemoveCount++;
+                    temp.Remove(temp[i]);
+                    i--;
+                    continue;
                 }
                 if (IsRemove && temp[i].AnimationIndex > RemoveIndex)
                 {
@@ -873,7 +875,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                 }
             }
 
-            _designerCanvas.AnimationService.AnimationIndex = temp[temp.Count - 1].AnimationIndex + 1;
+            _designerCanvas.AnimationService.AnimationIndex = temp.Count > 0 ? temp[temp.Count - 1].AnimationIndex + 1 : 1;
         }
         #endregion
 
