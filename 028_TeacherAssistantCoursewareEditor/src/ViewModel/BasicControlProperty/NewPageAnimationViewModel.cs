@@ -369,6 +369,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                 // lists are emptied. The Is...Enable properties then report false.
                 SpeedTypeList.Clear();
                 _effectOptionVmList.Clear();
+                SelectAnimationButton("AnimationPageStyleTemplate", false);
             }
             //触发切换动画的延时时间
             _isEnableDelay = DesignerCanvas.AniManager.IsEnablePageDelay;
@@ -416,7 +417,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
         /// <param name="styleTemplateName">控件名</param>
         private void SelectAnimationButton(string styleTemplateName, bool canExecuteCommand = true)
         {
-            if (DesignerCanvas.AniManager.PageAnimation != null)
+            if (DesignerCanvas != null)
             {
                 StyleTemplateControl sysDefTemplates = _bindingControl.FindName(styleTemplateName) as StyleTemplateControl;
                 if (sysDefTemplates != null)
@@ -436,7 +437,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                             AnimationButtonBaseViewModel vm = radioButton.DataContext as AnimationButtonBaseViewModel;
                             if (vm.Text == "无")
                                 noneAniVm = vm;
-                            if (vm.Text == DesignerCanvas.AniManager.PageAnimation.Name)
+                            if (DesignerCanvas.AniManager.PageAnimation != null && vm.Text == DesignerCanvas.AniManager.PageAnimation.Name)
                             {
                                 // The create command is disabled while IsSelected changes, so that
                                 // selecting the button to reflect the page does not build a new
@@ -585,14 +586,6 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                         // The undo entry covers only the other pages.
                         if (page != _course.CurrentPage)
                         {
-                        currentPageModel.CurrentPage=page.DesingerCanvas;
-                        // The old values are captured before anything on this page is changed, so
-                        // undo can put them back.
-                        currentPageModel.OldPageAnimation=page.DesingerCanvas.AniManager.PageAnimation;
-                        currentPageModel.OldPageDelay=page.DesingerCanvas.AniManager.PageDelay;
-                        currentPageModel.OldIsEnablePageDelay=page.DesingerCanvas.AniManager.IsEnablePageDelay;
-                        currentPageModel.OldIsEnableMouseClick=page.DesingerCanvas.AniManager.IsEnableMouseClick;
-
                         // A page that is not loaded yet is built from its stored XML first, so
                         // that its DesingerCanvas has an AniManager to change. It is marked
                         // changed so the new transition is saved.
@@ -604,6 +597,13 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                             page.IsLoaded = true;
                             page.DesingerCanvas.IsChanged = true;
                         }
+                        currentPageModel.CurrentPage=page.DesingerCanvas;
+                        // The old values are captured after the page is loaded and before its
+                        // transition is changed, so undo can put them back.
+                        currentPageModel.OldPageAnimation=page.DesingerCanvas.AniManager.PageAnimation;
+                        currentPageModel.OldPageDelay=page.DesingerCanvas.AniManager.PageDelay;
+                        currentPageModel.OldIsEnablePageDelay=page.DesingerCanvas.AniManager.IsEnablePageDelay;
+                        currentPageModel.OldIsEnableMouseClick=page.DesingerCanvas.AniManager.IsEnableMouseClick;
                         //更每页样式按钮
                         StyleTemplateControl sysDefTemplates = (_bindingControl.FindName("AnimationPageStyleTemplate") as StyleTemplateControl);
                         
@@ -629,8 +629,12 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                                                 page.DesingerCanvas.AniManager.PageAnimation = vm.GetAnimation(page.DesingerCanvas);
                                                 // The speed and direction come from the current
                                                 // combo box selections, in the same seconds-to-ticks
-                                                // form used by SelectedSpeedTypeIndex.
-                                                page.DesingerCanvas.AniManager.PageAnimation.Duration = new TimeSpan((long)(SpeedTypeList[SelectedSpeedTypeIndex].Time * 10000000));
+                                                // form used by SelectedSpeedTypeIndex. With no speed
+                                                // selected, the current page's duration is used.
+                                                if (SelectedSpeedTypeIndex >= 0 && SelectedSpeedTypeIndex < SpeedTypeList.Count)
+                                                    page.DesingerCanvas.AniManager.PageAnimation.Duration = new TimeSpan((long)(SpeedTypeList[SelectedSpeedTypeIndex].Time * 10000000));
+                                                else if (DesignerCanvas.AniManager.PageAnimation != null)
+                                                    page.DesingerCanvas.AniManager.PageAnimation.Duration = DesignerCanvas.AniManager.PageAnimation.Duration;
                                                 if (page.DesingerCanvas.AniManager.PageAnimation is PagePushOnAnimation)
                                                 {
                                                     PagePushOnAnimation pageAni = page.DesingerCanvas.AniManager.PageAnimation as PagePushOnAnimation;
