@@ -381,6 +381,11 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                                 {
                                     model.ItemStylesFontModel.TextBackgroundBrush = csd.StylesItemModel.BackgroundBrush;
                                 }
+                                if (model.ItemStylesFontModel.TextBackgroundBrush == null &&
+                                    model.ItemStylesFontModel.TextBorderBrush == null)
+                                {
+                                    model.ItemStylesFontModel.TextBackgroundBrush = Brushes.Transparent;
+                                }
                             }
                             else if (modelDataContext.ItemStylesFontModel.FontFamily != null)
                             {
@@ -413,6 +418,11 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                                 if (pcm.StylesItemModel.BackgroundBrush != null)
                                 {
                                     model.ItemStylesFontModel.TextBackgroundBrush = pcm.StylesItemModel.BackgroundBrush;
+                                }
+                                if (model.ItemStylesFontModel.TextBackgroundBrush == null &&
+                                    model.ItemStylesFontModel.TextBorderBrush == null)
+                                {
+                                    model.ItemStylesFontModel.TextBackgroundBrush = Brushes.Transparent;
                                 }
                             }
                             else if (modelDataContext.ItemStylesFontModel.FontFamily != null)
