@@ -631,7 +631,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                 // empty collection.
                 if (SelectRange != null && SelectRange.Text != null && SelectRange.Text.ToString() != "")
                 {
-                    TextDecorationCollection allTextDecoration = (TextDecorationCollection)SelectRange.GetPropertyValue(Inline.TextDecorationsProperty);
+                    TextDecorationCollection allTextDecoration = SelectRange.GetPropertyValue(Inline.TextDecorationsProperty) as TextDecorationCollection;
                     if (allTextDecoration == null || !allTextDecoration.Equals(wavyDecorationCollection))
                     {
                         SelectRange.ApplyPropertyValue(Inline.TextDecorationsProperty, wavyDecorationCollection);

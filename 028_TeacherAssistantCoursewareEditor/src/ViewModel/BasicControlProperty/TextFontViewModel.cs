@@ -141,7 +141,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                             if ((block as System.Windows.Documents.List).ListItems.Count > 0 && (block as System.Windows.Documents.List).ListItems.FirstListItem != null)
                             {
                                 Paragraph para = (block as System.Windows.Documents.List).ListItems.FirstListItem.Blocks.FirstBlock as Paragraph;
-                                if (para != null)
+                                if (para != null && para.Inlines.LastInline != null)
                                 {
                                     SetLastInlineProperty(basicTextBox, para);
                                 }
@@ -1003,7 +1003,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
             GetRichTextBox();
             if (!SelectRange.IsEmpty)
             {
-                TextDecorationCollection value = (TextDecorationCollection)SelectRange.GetPropertyValue(Inline.TextDecorationsProperty);
+                TextDecorationCollection value = SelectRange.GetPropertyValue(Inline.TextDecorationsProperty) as TextDecorationCollection;
                 // Equals on a TextDecorationCollection is not overridden, so only this exact
                 // shared instance counts as wavy. Any other decoration is replaced by wavy.
                 if (value == null || !value.Equals(wavyDecorationCollection))
@@ -1787,6 +1787,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                 int minFontSize = GetSelectionMinimumFontSize(SelectRange, startPointer, endPointer);
                 oldSize = minFontSize.ToString();
                 newValue = BaselineAlignment.Top;
+                SelectRange.Select(startPointer, endPointer);
                 SelectRange.ApplyPropertyValue(Inline.BaselineAlignmentProperty, newValue);
                 SelectRange.ApplyPropertyValue(TextElement.FontSizeProperty, minFontSize.ToString());
                 FontModelValueModel.CanSuperior = true;
