@@ -247,7 +247,8 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.PageLayout
                 }
                 catch (Exception dsd)
                 {
-                    ;
+                    UIBaseLib.LocalMessageBoxShow.Show("", dsd.Message);
+                    return;
                 }
                 // Created before the page fields change so it can capture the old background for
                 // undo.
