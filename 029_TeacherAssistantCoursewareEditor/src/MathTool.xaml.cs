@@ -462,13 +462,13 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGridMath
             
             //bold
             TextEquation.InputBold = false;
-            TextEquation_InputPropertyChanged(this, new PropertyChangedEventArgs("bold"));
+            TextEquation_InputPropertyChanged(this, new PropertyChangedEventArgs("InputBold"));
             //italic
             TextEquation.InputItalic = false;
-            TextEquation_InputPropertyChanged(this, new PropertyChangedEventArgs("italic"));
+            TextEquation_InputPropertyChanged(this, new PropertyChangedEventArgs("InputItalic"));
             //underline
             TextEquation.InputUnderline = false;
-            TextEquation_InputPropertyChanged(this, new PropertyChangedEventArgs("underline"));
+            TextEquation_InputPropertyChanged(this, new PropertyChangedEventArgs("InputUnderline"));
         }
 
         private SolidColorBrush _currentSelectedBrush;
