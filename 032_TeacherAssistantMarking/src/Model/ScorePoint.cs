@@ -23,6 +23,11 @@ namespace TeacherAssistant.Marking.Model
         private double? previousScore;
 
         /// <summary>
+        /// True between BeginEdit and the following EndEdit or CancelEdit.
+        /// </summary>
+        private bool isEditing;
+
+        /// <summary>
         /// These fields back read-only properties that Json.NET fills through their private
         /// setters, using the JsonProperty names. Each setter raises PropertyChanged only when the
         /// value actually differs.
@@ -159,6 +164,7 @@ namespace TeacherAssistant.Marking.Model
             // Calling this again overwrites the snapshot, so nested edits keep only the most
             // recent starting value.
             previousScore = Current;
+            isEditing = true;
         }
 
         /// <summary>
@@ -169,9 +175,11 @@ namespace TeacherAssistant.Marking.Model
         /// </remarks>
         public void CancelEdit()
         {
-            // Without a prior BeginEdit, or after EndEdit, the snapshot is null, so this clears
-            // the score instead of keeping it. The assignment raises Current change, which makes
+            // Without a prior BeginEdit, or after EndEdit, the call is ignored and the score is
+            // kept. The assignment raises Current change, which makes
             // the owning collection recompute its total.
+            if (!isEditing) return;
+            isEditing = false;
             Current = previousScore;
         }
 
@@ -186,6 +194,7 @@ namespace TeacherAssistant.Marking.Model
             // Clearing the snapshot marks the edit as committed. Current keeps whatever value the
             // marker set.
             previousScore = null;
+            isEditing = false;
         }
 
         #endregion
