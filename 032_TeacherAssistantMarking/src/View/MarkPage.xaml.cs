@@ -323,10 +323,12 @@ namespace TeacherAssistant.Marking.View
         }
         private async void OnNext()
         {
-            // A prefetched NextID is reused. A search runs only when none is cached.
+            // A prefetched NextID is used once. A search runs only when none is cached.
             if (string.IsNullOrEmpty(NextID))
                 await GetNext();
-            GetPaperAsync(NextID);
+            var id = NextID;
+            NextID = "";
+            GetPaperAsync(id);
         }
 
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
