@@ -67,7 +67,8 @@ namespace TeacherAssistant.Marking.Windows.Behaviors
 
 		private void AssociatedObject_Unloaded(object sender, RoutedEventArgs e)
 		{
-			base.OnDetaching();
+			base.AssociatedObject.SizeChanged -= new SizeChangedEventHandler(this.AssociatedObject_SizeChanged);
+			DependencyPropertyDescriptor.FromProperty(TextBlock.TextProperty, typeof(TextBlock)).RemoveValueChanged(base.AssociatedObject, new EventHandler(this.OnTextChange));
 		}
 
 		private void AssociatedObject_SizeChanged(object sender, SizeChangedEventArgs e)
