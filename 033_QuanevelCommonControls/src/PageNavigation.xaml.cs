@@ -40,7 +40,9 @@ namespace Quanevel.Common.Controls
         public static readonly DependencyProperty PageSizeProperty = DependencyProperty.Register("PageSize", typeof(int),
            typeof(PageNavigation), new UIPropertyMetadata(10, (sender, e) =>
            {
-               return;
+               var pager = sender as PageNavigation;
+               if (pager == null) return;
+               pager.InitData();
            }));
 
         /// <summary>
@@ -245,11 +247,10 @@ namespace Quanevel.Common.Controls
             }
 
             // With a PageClicking subscriber, the control leaves PageIndex unchanged and passes
-            // the page on through BeginInvoke, which runs it asynchronously on a thread-pool
-            // thread. Without one, it navigates itself.
+            // the page on to it directly on the UI thread. Without one, it navigates itself.
             if (this.PageClicking != null)
             {
-                this.PageClicking.BeginInvoke(index, null, null);
+                this.PageClicking(index);
             }
             else
             {
@@ -436,7 +437,8 @@ namespace Quanevel.Common.Controls
         /// </summary>
         private void tbNumber_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (!IsNumber(this.tbNumber.Text.Trim()))
+            int typedNumber;
+            if (!IsNumber(this.tbNumber.Text.Trim()) || !int.TryParse(this.tbNumber.Text.Trim(), out typedNumber))
             {
                 this.tbNumber.Text = PageIndex.ToString();
                 return;
