@@ -288,6 +288,11 @@ namespace Quanevel.Common.Controls.ResourceIcon
 
         private void AddIcon(List<string> iconList)
         {
+            this.rootGrid.Children.Clear();
+            this.rootGrid.ColumnDefinitions.Clear();
+            this.rootGrid.RowDefinitions.Clear();
+            this.rootGrid.ClearValue(FrameworkElement.WidthProperty);
+            this.rootGrid.ClearValue(FrameworkElement.HeightProperty);
             // One icon: a single centered image from the Size folder.
             if (iconList.Count == 1)
             {
