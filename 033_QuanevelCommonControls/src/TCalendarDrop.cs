@@ -247,19 +247,19 @@ namespace Quanevel.Common.Controls
             if (this.PART_Popup != null)
             {
                 // Builds text such as "... 9:5:00" for hour 9 and minute 5, which
-                // Convert.ToDateTime parses with the current culture. SelectedDate must hold a
-                // value, or .Value throws.
+                // Convert.ToDateTime parses with the current culture. An empty SelectedDate
+                // keeps the committed date.
                 if (this.TimeType == TTimeType.HourMinute)
                 {
-                    this.SelectTimeHM = Convert.ToDateTime(PART_Calendar.SelectedDate.Value.ToString("yyyy-MM-dd ") + PART_Calendar.OriginalHour + ":" + PART_Calendar.OriginalMinute + ":00");
+                    this.SelectTimeHM = Convert.ToDateTime(PART_Calendar.SelectedDate.GetValueOrDefault(this.SelectTimeHM.Date).ToString("yyyy-MM-dd ") + PART_Calendar.OriginalHour + ":" + PART_Calendar.OriginalMinute + ":00");
                 }
                 else if (this.TimeType == TTimeType.Hour)
                 {
-                    this.SelectTimeHM = Convert.ToDateTime(PART_Calendar.SelectedDate.Value.ToString("yyyy-MM-dd ") + PART_Calendar.OriginalHour + ":00:00");
+                    this.SelectTimeHM = Convert.ToDateTime(PART_Calendar.SelectedDate.GetValueOrDefault(this.SelectTimeHM.Date).ToString("yyyy-MM-dd ") + PART_Calendar.OriginalHour + ":00:00");
                 }
                 else
                 {
-                    this.SelectTimeHM = Convert.ToDateTime(PART_Calendar.SelectedDate.Value.ToString("yyyy-MM-dd ") + "00:00:00");
+                    this.SelectTimeHM = Convert.ToDateTime(PART_Calendar.SelectedDate.GetValueOrDefault(this.SelectTimeHM.Date).ToString("yyyy-MM-dd ") + "00:00:00");
                 }
                 // Opening and then closing makes the popup raise Closed. That runs
                 // PART_Popup_Closed, which refreshes the text and SelectTimeString.
