@@ -133,7 +133,8 @@ namespace Quanevel.Common.ManageUserBehavior
         }
 
         /// <summary>
-        /// Builds the statement for a resource action on a thread-pool thread and returns at once.
+        /// Builds the statement for a resource action on a thread-pool thread, where it is sent
+        /// with SaveStatement, and returns at once.
         /// An unknown mverbName or a missing login space or name produces nothing.
         /// </summary>
         public static void ResourcexAPI(string mverbName, string downloadUrl, string resName, string resType, JObject mycontext = null)
@@ -226,6 +227,7 @@ namespace Quanevel.Common.ManageUserBehavior
                         statement.verb = verb1;
                         statement.target = target;
                         statement.context = mycontext1;
+                        lrs.SaveStatement(statement);
                     }
                     catch (Exception ex)
                     {
@@ -237,8 +239,8 @@ namespace Quanevel.Common.ManageUserBehavior
         }
 
         /// <summary>
-        /// Works like ResourcexAPI, with two differences. resType is appended to ActivityPort as
-        /// given, with no extension mapping. The statement is also sent with SaveStatement.
+        /// Works like ResourcexAPI, with one difference. resType is appended to ActivityPort as
+        /// given, with no extension mapping.
         /// </summary>
         public static void TeacherAssistantAPI(string mverbName, string portPath, string resName, string resType, JObject mycontext = null)
         {

@@ -156,6 +156,20 @@ namespace CommonLibs.Tests
         }
 
         [Fact]
+        public void ResourceApiPostsStatementToConfiguredLrs()
+        {
+            ManagexAPI.InitXAPIList();
+            ManagexAPI.LoginUserSpace = "http://127.0.0.1/space";
+            ManagexAPI.LoginUserName = "t1";
+            ManagexAPI.ResourcexAPI("预览资源", "http://127.0.0.1/res/1", "课件1", "mp4");
+
+            var statement = JObject.Parse(server.Next("/xAPI/statements").Value);
+            Assert.Equal("http://xapi.eduplatform.example/expapi/verbs/launched", (string)statement["verb"]["id"]);
+            Assert.Equal("http://127.0.0.1/res/1", (string)statement["object"]["id"]);
+            Assert.Equal(ManagexAPI.XAPIDomain + "/expapi/activities/media", (string)statement["object"]["definition"]["type"]);
+        }
+
+        [Fact]
         public void SensorEventIsWrittenWithMappedFormatAndPlaceholderId()
         {
             SensorAnalyHelper.SensorAnalysizeDataUpload(new SensorAnalyModel { eventEnum = SensorAnalyEventEnum.EnterTA, resFormat = "MP4" });
