@@ -146,7 +146,7 @@ namespace Quanevel.Common.Office
                 catch { }
                 return null;
             };
-            // The index only counts pictures that pass the hyperlink filter, so the numbers stay
+            // The index only counts pictures that pass the hyperlink and media filters, so the numbers stay
             // contiguous from 1 and ignore plain pictures. The query is deferred, so index++ runs
             // during the foreach, and a second enumeration would continue from the last value.
             int index = 1;
@@ -154,6 +154,7 @@ namespace Quanevel.Common.Office
             var embedRelations = from picture in xml.Descendants(pic)
                                  //必须是有链接的
                                  where picture.Element(pNvPicPr).Element(pCNvPr).Element(aHlinkClick) != null
+                                 where picture.Element(pNvPicPr).Element(pNvPr).Element(aVideoFile) != null || picture.Element(pNvPicPr).Element(pNvPr).Element(aAudioFile) != null
                                  select new
                                  {
                                      Index = index++,
