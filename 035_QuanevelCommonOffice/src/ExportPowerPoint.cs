@@ -363,8 +363,7 @@ namespace Quanevel.Common.Office
 
                             // This is reached only when a branch ran to completion. If a call
                             // throws after its shape was already added, the catch below skips this
-                            // line, and index then falls behind the real shape count for the rest
-                            // of the slide.
+                            // line and sets index from the slide's real shape count instead.
                             index += 1;
                         }
                         catch (Exception ex)
@@ -372,6 +371,7 @@ namespace Quanevel.Common.Office
                             // A failing item is logged with its page index and skipped, so one bad
                             // item does not stop the export.
                             Log.Error("插入PPT元素失败，页码索引为" + i.ToString(), ex);
+                            index = slide.Shapes.Count + 1;
                         }
                     }
                 }
@@ -809,9 +809,11 @@ namespace Quanevel.Common.Office
             }
 
             var document = new Document(new Rectangle(iPageWidth, iPageHeight), 0, 0, 0, 0);
+            FileStream stream = null;
             try
             {
-                iTextSharp.text.pdf.PdfWriter.GetInstance(document, new FileStream(ExportPdfPath, FileMode.Create, FileAccess.ReadWrite));
+                stream = new FileStream(ExportPdfPath, FileMode.Create, FileAccess.ReadWrite);
+                iTextSharp.text.pdf.PdfWriter.GetInstance(document, stream);
                 document.Open();
 
                 document.SetPageSize(new Rectangle(iPageWidth, iPageHeight));
@@ -835,8 +837,17 @@ namespace Quanevel.Common.Office
             {
                 Log.Error("课件转换PDF失败：" + ex.Message);
                 // Closing the document first releases the file, so that the part-written PDF can
-                // then be deleted.
-                document.Close();
+                // then be deleted. A document without pages cannot be closed, so the stream is
+                // closed directly as well.
+                try
+                {
+                    document.Close();
+                }
+                catch (Exception closeEx)
+                {
+                    Log.Error("关闭PDF文档失败", closeEx);
+                }
+                stream?.Close();
 
                 if (File.Exists(ExportPdfPath))
                 {
@@ -942,7 +953,7 @@ namespace Quanevel.Common.Office
                             // Find can return null when the text is not found; SetStyleForText
                             // skips a null range.
                             TextRange trrunitem = tr.Find(trText, CurrentPosition, MsoTriState.msoFalse, MsoTriState.msoFalse);
-                            CurrentPosition = CurrentPosition + trText.Length;
+                            CurrentPosition = trrunitem != null ? trrunitem.Start - 1 + trrunitem.Length : CurrentPosition + trText.Length;
                             SetStyleForText(run, trrunitem);
                         }
 
@@ -956,7 +967,7 @@ namespace Quanevel.Common.Office
                                     var run = (Run)inlines1[k1];
                                     var trText = run.Text.Replace("\t", "");
                                     TextRange trrunitem = tr.Find(trText, CurrentPosition, MsoTriState.msoFalse, MsoTriState.msoFalse);
-                                    CurrentPosition = CurrentPosition + trText.Length;
+                                    CurrentPosition = trrunitem != null ? trrunitem.Start - 1 + trrunitem.Length : CurrentPosition + trText.Length;
                                     SetStyleForText(run, trrunitem);
                                 }
                             }
@@ -1005,7 +1016,7 @@ namespace Quanevel.Common.Office
                                         var run = (Run)firstinline;
                                         var trText = run.Text.Replace("\t", "");
                                         TextRange trrunitem = tr.Find(trText, CurrentPosition, MsoTriState.msoFalse, MsoTriState.msoFalse);
-                                        CurrentPosition = CurrentPosition + trText.Length;
+                                        CurrentPosition = trrunitem != null ? trrunitem.Start - 1 + trrunitem.Length : CurrentPosition + trText.Length;
                                         SetStyleForText(run, trrunitem);
                                     }
 
@@ -1020,7 +1031,7 @@ namespace Quanevel.Common.Office
 
                                                 var trText = run.Text.Replace("\t", "");
                                                 TextRange trrunitem = tr.Find(trText, CurrentPosition, MsoTriState.msoFalse, MsoTriState.msoFalse);
-                                                CurrentPosition = CurrentPosition + trText.Length;
+                                                CurrentPosition = trrunitem != null ? trrunitem.Start - 1 + trrunitem.Length : CurrentPosition + trText.Length;
                                                 SetStyleForText(run, trrunitem);
                                             }
                                         }

@@ -237,6 +237,8 @@ namespace Microsoft.Office.Interop.PowerPoint
     {
         string Text { get; set; }
         int Count { get; }
+        int Start { get; }
+        int Length { get; }
         float BoundLeft { get; }
         float BoundTop { get; }
         float BoundWidth { get; }

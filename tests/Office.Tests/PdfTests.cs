@@ -30,5 +30,16 @@ namespace Office.Tests
             Assert.False(new ExportPowerPoint().ExportCoursewareToPDF(new List<string> { picture, Path.Combine(dir, "missing.png") }, broken, false));
             Assert.False(File.Exists(broken));
         }
+
+        [Fact]
+        public void MissingFirstPictureLeavesNoPdfAndDoesNotThrow()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "OfficeTests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string pdf = Path.Combine(dir, "empty.pdf");
+
+            Assert.False(new ExportPowerPoint().ExportCoursewareToPDF(new List<string> { Path.Combine(dir, "missing.png") }, pdf, true));
+            Assert.False(File.Exists(pdf));
+        }
     }
 }
