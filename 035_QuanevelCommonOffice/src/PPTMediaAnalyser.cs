@@ -29,10 +29,15 @@ namespace Quanevel.Common.Office
         private Dictionary<string, string> mediaUrlInfos = new Dictionary<string, string>();
 
         /// <summary>
-        /// Counts calls, not slides: the first call loads that slide's tables and later calls take
-        /// the next index from them, even when slideNumber changes.
+        /// Counts calls for the current slide: the first call for a slide loads that slide's tables
+        /// and later calls take the next index from them until slideNumber changes.
         /// </summary>
         private int mediaIndex;
+
+        /// <summary>
+        /// Slide whose tables are currently loaded.
+        /// </summary>
+        private int? loadedSlideNumber;
 
         private readonly string mediaPath;
 
@@ -64,11 +69,16 @@ namespace Quanevel.Common.Office
                 string slideRelsPath = Path.Combine(this.slideRelsPath, $"slide{slideNumber}.xml.rels");
                 // The index starts at 1, so the first call reads the key 1 entry of
                 // mediaRelationInfos.
+                if (loadedSlideNumber != slideNumber)
+                {
+                    mediaIndex = 0;
+                }
                 mediaIndex++;
                 if (mediaIndex == 1)
                 {
                     mediaRelationInfos = AnalysisSlideXml.ReadSlideMedias(slidePath);
                     mediaUrlInfos = AnalysisSlideXml.ReadSlideRels(slideRelsPath, "/media/");
+                    loadedSlideNumber = slideNumber;
                 }
                 // Each entry is "kind*p14MediaId*linkId*name*pictureId" (AnalysisSlideXml.ReadSlideMedias),
                 // so part 2 is the media link, part 3 the original name and part 1 the p14:media
