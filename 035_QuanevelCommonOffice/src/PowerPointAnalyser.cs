@@ -47,6 +47,8 @@ namespace Quanevel.Common.Office
         private object objLock = new object();
         private int RetryTimes = 1;
         private List<int> PageList = new List<int>();
+        private int rangeStart = 1;
+        private int rangeEnd;
         /// <summary>
         /// 临时工作目录
         /// </summary>
@@ -290,6 +292,8 @@ namespace Quanevel.Common.Office
             }
 
             Scale = xScale;
+            rangeStart = startIndex;
+            rangeEnd = endIndex;
             shapePropertyFormat = new ShapePropertyFormat(xScale, yScale, dx, dy);
             // Runs at most once per instance. Media lookup in DealMediaShape uses the unpacked
             // package only when this succeeded.
@@ -322,7 +326,7 @@ namespace Quanevel.Common.Office
         /// <param name="reTry">重试</param>
         private void OpenPowerPointFile(bool reTry = false)
         {
-            // Retry pass. It reopens the working copy and walks every slide with indices counted
+            // Retry pass. It reopens the working copy and walks the imported slides with indices counted
             // from 0. Pages already recorded in PageList are skipped inside the thread, so only
             // pages that failed are parsed again.
             pageSucc = 0;
@@ -330,7 +334,10 @@ namespace Quanevel.Common.Office
             int index = 0;
             foreach (Slide item in powerPointInfo.Presentation.Slides)
             {
-                AnalysisPowerPoint(item, index++, CurrentID);
+                if (item.SlideIndex >= rangeStart && item.SlideIndex <= rangeEnd)
+                {
+                    AnalysisPowerPoint(item, index++, CurrentID);
+                }
             }
         }
         /// <summary>
@@ -348,11 +355,22 @@ namespace Quanevel.Common.Office
                 try
                 {
                     //重试情况下已解析过的页不再解析
-                    if (!PageList.Contains(index))
+                    bool parsed;
+                    lock (PageList)
                     {
-                        PageInfoArray[index] = new PageInfo();
+                        parsed = PageList.Contains(index);
+                    }
+                    if (!parsed)
+                    {
+                        if (PageInfoArray[index] == null)
+                        {
+                            PageInfoArray[index] = new PageInfo();
+                        }
                         AnalysisSlide(slide, index);
-                        PageList.Add(index);
+                        lock (PageList)
+                        {
+                            PageList.Add(index);
+                        }
                     }
                 }
                 catch (COMException)
@@ -602,6 +620,7 @@ namespace Quanevel.Common.Office
                 ShapeInfo info = new ShapeInfo() { ShapeID = Guid.NewGuid().ToString("N") };
                 // Animations are looked up per shape only when the slide has any. When effectlist
                 // is empty, GroupParasAnimation stays null for every shape.
+                GroupParasAnimation = null;
                 if (effectlist.Count > 0)
                 {
                     try
@@ -634,9 +653,11 @@ namespace Quanevel.Common.Office
                     case MsoShapeType.msoPlaceholder:
                     case MsoShapeType.msoTextEffect:
                     case MsoShapeType.msoTextBox:
-                        // This reads TextFrame before HasTextFrame is checked. A shape without a
-                        // text frame can throw here, which ends this slide's parse.
-                        Quanevel.Common.Utility.Logger.Log.Info("----------------当前解析的文本框对象：" + shape.TextFrame.Orientation.ToString());
+                        // The orientation is logged only for shapes that have a text frame.
+                        if (shape.HasTextFrame == MsoTriState.msoTrue)
+                        {
+                            Quanevel.Common.Utility.Logger.Log.Info("----------------当前解析的文本框对象：" + shape.TextFrame.Orientation.ToString());
+                        }
                         if (shape.HasTextFrame != MsoTriState.msoTrue)
                         {
                             DealDefaultShape(shape, propertys, info, textInfo);
@@ -1774,7 +1795,7 @@ namespace Quanevel.Common.Office
                         // A missing second field, a non-number, or a slide outside the imported
                         // range throws. It is logged, and the run stays plain text.
                         int index = int.Parse(subAdd.Split(',')[1]);
-                        lInfo.Url = PageInfoArray[index - 1].PageGuid;
+                        lInfo.Url = PageInfoArray[index - rangeStart].PageGuid;
                         lInfo.IsPage = true;
                         LinkHelper.SetUrl(run, lInfo);
                         isLink = true;
