@@ -3,6 +3,7 @@ using Microsoft.Office.Interop.PowerPoint;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using Quanevel.Common.User32Helper;
 using Quanevel.Common.Utility.Logger;
@@ -38,9 +39,9 @@ namespace Quanevel.Common.Office
             application = (Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("91493441-5A91-11CF-8700-00AA0060263B")));
             // Opens read-only, with no untitled copy and no window.
             Presentation = application.Presentations.Open(fileName, MsoTriState.msoFalse, MsoTriState.msoFalse, MsoTriState.msoFalse);
-            // The version string must parse as a number under the current culture, or the
+            // The version string must parse as a number under the invariant culture, or the
             // constructor throws after the application has already started.
-            Version = double.Parse(application.Version);
+            Version = double.Parse(application.Version, CultureInfo.InvariantCulture);
             PowerPointVersion = GetPowerPointVersion(application.Version);
 
             SlideWidth = Presentation.PageSetup.SlideWidth;
@@ -117,16 +118,16 @@ namespace Quanevel.Common.Office
                 }
                 if (application != null)
                 {
-                    // The window handle is read before Quit, while the application can still
-                    // answer. It is used afterwards to find and kill the process in case Quit
+                    // The window handle and its process are read before Quit, while the application
+                    // can still answer. The process is killed afterwards in case Quit
                     // leaves it running.
                     var pptHwnd = application.HWND;
-                    application.Quit();
                     int processId;
                     User32Manage.GetWindowThreadProcessId(new IntPtr(pptHwnd), out processId);
-                    if (processId > 0)
+                    var process = processId > 0 ? Process.GetProcessById(processId) : null;
+                    application.Quit();
+                    if (process != null && !process.HasExited)
                     {
-                        var process = Process.GetProcessById(processId);
                         process.Kill();
                     }
 
