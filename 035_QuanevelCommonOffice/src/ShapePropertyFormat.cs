@@ -63,13 +63,12 @@ namespace Quanevel.Common.Office
             {
                 newPro.Width = pro.Width;
             }
-            // Height and Top use xScale, not yScale, so they match the shape only when both scales
-            // are equal.
-            newPro.Height = range.BoundHeight * xScale + TextPadding * 2;
+            // Height and Top use yScale, matching the shape's vertical scaling.
+            newPro.Height = range.BoundHeight * yScale + TextPadding * 2;
             // Shifts left by 8 slide units before scaling, then subtracts the padding. For
             // example, with BoundLeft 108, xScale 2 and offset 0, Left is 100*2 - 5 = 195.
             newPro.Left = (range.BoundLeft - 8) * xScale + OffsetX - TextPadding;
-            newPro.Top = (range.BoundTop) * xScale + OffsetY - TextPadding;
+            newPro.Top = (range.BoundTop) * yScale + OffsetY - TextPadding;
             return newPro;
         }
     }
