@@ -383,8 +383,8 @@ namespace Quanevel.Common.Tool.Preview
             else
             {
                 isInFullPreivew = false;
-                WebViewer.Width = int.Parse(webGrid.ActualWidth.ToString());
-                WebViewer.Height = int.Parse(webGrid.ActualHeight.ToString());
+                WebViewer.Width = (int)webGrid.ActualWidth;
+                WebViewer.Height = (int)webGrid.ActualHeight;
                 // Pending UI work runs before the window closes, so the browser is already at the
                 // panel size when it returns.
                 WpfApplication.DoEvents();
@@ -778,6 +778,15 @@ namespace Quanevel.Common.Tool.Preview
                     tbusy.IsBusy = false;
                     // The finished ".tmp" is turned into the cache file by FillImage.
                     FillImage(ImageDir + resIdValue + ".tmp");
+                }
+                else
+                {
+                    ShowNoticeTip();
+                    Logger.Log.Error("预览图片失败", e.Error);
+                    if (File.Exists(ImageDir + resIdValue + ".tmp"))
+                    {
+                        File.Delete(ImageDir + resIdValue + ".tmp");
+                    }
                 }
             }
             catch (Exception ex)
