@@ -217,11 +217,10 @@ namespace Quanevel.Common.Controls.VideoPlayer
         {
             if (videoTime != null)
             {
-                // Only a playing player is stopped and closed; after a pause the media stays open.
+                // Only a playing player is stopped; the media stays open so Play can restart it.
                 if (!IsNotPlaying)
                 {
                     player.Stop();
-                    player.Close();
                 }
 
                 videoTime.Stop();
@@ -306,6 +305,8 @@ namespace Quanevel.Common.Controls.VideoPlayer
                 player.Close();
                 player = null;
             }
+            if (videoTime != null)
+                videoTime.Stop();
             videoTime = null;
             CurrentTimeNotify = null;
             OpenedNotify = null;
