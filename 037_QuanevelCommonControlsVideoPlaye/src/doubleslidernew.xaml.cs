@@ -402,6 +402,18 @@ namespace Quanevel.Common.Controls.VideoPlayer
                 {
                     Mouse.Capture(null);
                     EndValue = StartValue + minCutValue;
+                    TempValue = EndValue;
+                    SetSliderStyle();
+                    ClipSilder();
+                    int tEnd = (int)Math.Round(EndValue / (double)Maximum * TotalDuration.TotalMilliseconds, 0);
+                    if (tEnd > 0)
+                    {
+                        if (tEnd < 5000)
+                        {
+                            tEnd = 5000;
+                        }
+                        SL_Bat2.Tag = new TimeSpan(0, 0, 0, 0, tEnd).ToString("hh\\:mm\\:ss\\.ff");
+                    }
                     if (CutErroHandle != null)
                     {
                         CutErroHandle(true, null);
