@@ -598,6 +598,7 @@ namespace Quanevel.Common.Controls.VideoPlayer
                     // If the playhead is at or before the range start, it snaps back to the start.
                     cutTool.doubleSliderControl.DstValue = cutTool.doubleSliderControl.StartValue;
                     dstSlider.Value = cutTool.doubleSliderControl.StartValue;
+                    sPlayer.Seek(currentS);
                     // Play followed by a queued Pause shows the frame at the new position and then
                     // stops. The Pause runs only after the current dispatcher work, so playback
                     // briefly begins.
