@@ -7,7 +7,7 @@ namespace Quanevel.Common.ToolCenter.Download
 {
     /// <summary>
     /// Wraps the shared segmented downloader for one tool, adding a tool-level state,
-    /// progress/speed events and a 180-second timer that fails the download.
+    /// progress/speed events and a 180-second timer that fails a download that stops moving.
     /// </summary>
     class DownLoader_ToolCenter : Quanevel.Common.NetTaskCore.Downloader
     {
@@ -25,6 +25,11 @@ namespace Quanevel.Common.ToolCenter.Download
                 if (_downEnum != value)
                 {
                     _downEnum = value;
+                    // The stall timer runs only while loading; any other state stops it.
+                    if (value != DownEnum_ToolCenter.Loading)
+                    {
+                        Lsm.IsEnable = false;
+                    }
 
                     // Timestamp is refreshed only when entering WaitLoading, so it records when
                     // the download was queued.
@@ -182,6 +187,9 @@ namespace Quanevel.Common.ToolCenter.Download
             // seconds; no progress gives MaxValue. Example: 200 bytes left and 50 moved gives 4.
             LeftTime = sizeSub > 0 ? TimeSpan.FromSeconds(leftSize / (double)sizeSub) : TimeSpan.MaxValue;
             completeSize = sum;
+            // A reading without progress arms the 180 s timer and any progress stops it, so only
+            // a download that moves no bytes for 180 s fails.
+            Lsm.IsEnable = sizeSub == 0;
             return rate;
         }
     }
