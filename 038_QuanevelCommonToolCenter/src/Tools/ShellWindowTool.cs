@@ -43,7 +43,7 @@ namespace Quanevel.Common.ToolCenter.Tools
             }
             catch (Exception ex)
             {
-                return null;
+                throw;
             }
         }
 
