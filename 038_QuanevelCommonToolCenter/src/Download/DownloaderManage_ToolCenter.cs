@@ -715,9 +715,9 @@ namespace Quanevel.Common.ToolCenter.Download
                                   select new Segment
                                   {
                                       Index = Convert.ToInt16(segmant.Attribute("i").Value),
-                                      InitialStartPosition = Convert.ToInt32(segmant.Attribute("isp").Value),
-                                      StartPosition = Convert.ToInt32(segmant.Attribute("sp").Value),
-                                      EndPosition = Convert.ToInt32(segmant.Attribute("ep").Value),
+                                      InitialStartPosition = Convert.ToInt64(segmant.Attribute("isp").Value),
+                                      StartPosition = Convert.ToInt64(segmant.Attribute("sp").Value),
+                                      EndPosition = Convert.ToInt64(segmant.Attribute("ep").Value),
                                   };
 
                 return segmentList.ToList();
@@ -732,7 +732,7 @@ namespace Quanevel.Common.ToolCenter.Download
                     {
                         MimeType = xe.Attribute("mt").Value,
                         AcceptRanges = Convert.ToBoolean(xe.Attribute("ar").Value),
-                        FileSize = Convert.ToInt32(xe.Attribute("fs").Value),
+                        FileSize = Convert.ToInt64(xe.Attribute("fs").Value),
                         LastModified = Convert.ToDateTime(xe.Attribute("lm").Value)
                     };
                 }

@@ -313,6 +313,7 @@ namespace   Quanevel.Common.NetTask
                                 this.iskillThread = true;
                                 mainThread.Abort();
                                 mainThread = null;
+                                IsCloseThread = false;
                                 mainThread = new Thread(() =>
                                 {
                                     this.Download();
@@ -703,7 +704,7 @@ namespace   Quanevel.Common.NetTask
                     webRequest.Proxy = null;
                     if (InnerInfo.DownloadFileInfo.LastFileLength > 0)
                     {
-                        webRequest.AddRange((int)InnerInfo.DownloadFileInfo.LastFileLength);
+                        webRequest.AddRange((long)InnerInfo.DownloadFileInfo.LastFileLength);
                     }
                     try
                     {
@@ -738,11 +739,14 @@ namespace   Quanevel.Common.NetTask
                                 }
                                 if (response.ContentLength > 0)
                                 {
+                                    long totalLength = response.StatusCode == HttpStatusCode.PartialContent
+                                        ? response.ContentLength + InnerInfo.DownloadFileInfo.LastFileLength
+                                        : response.ContentLength;
                                     if (InnerInfo.DownloadFileInfo.FileSize == 0 ||
-                                        response.ContentLength < InnerInfo.DownloadFileInfo.FileSize)
+                                        totalLength < InnerInfo.DownloadFileInfo.FileSize)
                                     {
                                         long addLength;
-                                        InnerInfo.DownloadFileInfo.FileSize = InnerInfo.FileSize = addLength = response.ContentLength;
+                                        InnerInfo.DownloadFileInfo.FileSize = InnerInfo.FileSize = addLength = totalLength;
                                         InnerInfo.FileSize = addLength;
                                     }
                                 }
@@ -822,6 +826,10 @@ namespace   Quanevel.Common.NetTask
                                         stream.Close();
                                         response.Close();
                                         return true;
+                                    }
+                                    else
+                                    {
+                                        break;
                                     }
                                 }
                                 stream.Close();
