@@ -98,7 +98,7 @@ namespace WindowsServiceHost.SilentUpdate
                 if (!Directory.Exists(mainPath))
                 {
                     message = "没有需要更新的文件";
-                    // A missing update folder, an empty list pair or an incomplete package all
+                    // A missing update folder or an empty list pair
                     // return true, so UpdateCompleted(true) fires and the caller records the new
                     // version even though nothing was copied.
                     return true;
@@ -113,7 +113,7 @@ namespace WindowsServiceHost.SilentUpdate
                 if (!FileCheck.CheckFileExist(mainPath, this.fileAddList))
                 {
                     message = "更新文件不完整，无法更新";
-                    return true;
+                    return false;
                 }
                 //复制文件到暂存区
                 FileCheck.DeleteDirectory(backPath);
