@@ -89,6 +89,18 @@ namespace ServiceHost.Tests
         }
 
         [Fact]
+        public void Package_with_folder_entries_is_unzipped()
+        {
+            // Ordinary archivers write an entry for each folder as well.
+            MakePackage("1.0.1", ("Plugins/", ""), ("Plugins/New.dll", "plug-in"), ("TeacherAssistant.exe", "new build"));
+            StartUpdateServer();
+
+            Assert.True(Runner().CheckForUpdate());
+            WaitFor(() => File.Exists(Path.Combine(install, "silentUpdate", "Zip", "UnZipOK1.0.1.txt")));
+            Assert.Equal("plug-in", File.ReadAllText(Path.Combine(install, "silentUpdate", "update", "1.0.1", "Plugins", "New.dll")));
+        }
+
+        [Fact]
         public void Equal_version_is_not_updated()
         {
             MakePackage("1.0.0", ("TeacherAssistant.exe", "same build"));

@@ -141,6 +141,7 @@ namespace WindowsServiceHost.SilentUpdate
             if (isFileUpdateing)
             {
                 Log1.Error("文件覆盖操作正在进行中。");
+                isCopying = false;
                 return;
             }
             isFileUpdateing = true;
@@ -159,6 +160,7 @@ namespace WindowsServiceHost.SilentUpdate
                     }
                     else
                     {
+                        isCopying = false;
                         Log1.Error("文件下载已完成，文件覆盖出现异常。");
                     }
                     isFileUpdateing = false;
@@ -173,12 +175,14 @@ namespace WindowsServiceHost.SilentUpdate
                 catch (Exception ex)
                 {
                     isFileUpdateing = false;
+                    isCopying = false;
                     Log1.Error(ex, "文件下载已完成，文件覆盖出现异常。");
                 }
             }
             catch (Exception ex)
             {
                 isFileUpdateing = false;
+                isCopying = false;
                 Log1.Error(ex.ToString());
             }
         }
@@ -311,6 +315,7 @@ namespace WindowsServiceHost.SilentUpdate
             }
             catch (Exception ex)
             {
+                isDownloading = false;
                 Log1.Error("初始化静默下载信息出错", ex);
             }
         }
@@ -414,7 +419,7 @@ namespace WindowsServiceHost.SilentUpdate
                         }
                         while ((zipEnt = zips.GetNextEntry()) != null)
                         {
-                            if (zipEnt.Name != string.Empty)
+                            if (zipEnt.Name != string.Empty && !zipEnt.IsDirectory)
                             {
                                 string fileName = Path.GetFullPath(Path.Combine(savePath, zipEnt.Name));
                                 if (!fileName.StartsWith(basePath, StringComparison.OrdinalIgnoreCase))
