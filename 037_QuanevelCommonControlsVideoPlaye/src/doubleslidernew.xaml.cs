@@ -402,18 +402,7 @@ namespace Quanevel.Common.Controls.VideoPlayer
                 {
                     Mouse.Capture(null);
                     EndValue = StartValue + minCutValue;
-                    TempValue = EndValue;
-                    SetSliderStyle();
-                    ClipSilder();
-                    int tEnd = (int)Math.Round(EndValue / (double)Maximum * TotalDuration.TotalMilliseconds, 0);
-                    if (tEnd > 0)
-                    {
-                        if (tEnd < 5000)
-                        {
-                            tEnd = 5000;
-                        }
-                        SL_Bat2.Tag = new TimeSpan(0, 0, 0, 0, tEnd).ToString("hh\\:mm\\:ss\\.ff");
-                    }
+                    ShowEndValue();
                     if (CutErroHandle != null)
                     {
                         CutErroHandle(true, null);
@@ -431,20 +420,28 @@ namespace Quanevel.Common.Controls.VideoPlayer
                 }
 
                 //判断样式
-                SetSliderStyle();
-                ClipSilder();
-                TempValue = EndValue;
-                // Rounded rather than truncated, unlike the start time.
-                int t = (int)Math.Round(EndValue / (double)Maximum * TotalDuration.TotalMilliseconds, 0);
-                if (t > 0)
+                ShowEndValue();
+            }
+        }
+
+        /// <summary>
+        /// Refreshes the style, the clip and the end handle's time after EndValue changed.
+        /// </summary>
+        private void ShowEndValue()
+        {
+            SetSliderStyle();
+            ClipSilder();
+            TempValue = EndValue;
+            // Rounded rather than truncated, unlike the start time.
+            int t = (int)Math.Round(EndValue / (double)Maximum * TotalDuration.TotalMilliseconds, 0);
+            if (t > 0)
+            {
+                // The displayed end time is never shown below five seconds.
+                if (t < 5000)
                 {
-                    // The displayed end time is never shown below five seconds.
-                    if (t < 5000)
-                    {
-                        t = 5000;
-                    }
-                    SL_Bat2.Tag = new TimeSpan(0, 0, 0, 0, t).ToString("hh\\:mm\\:ss\\.ff");
+                    t = 5000;
                 }
+                SL_Bat2.Tag = new TimeSpan(0, 0, 0, 0, t).ToString("hh\\:mm\\:ss\\.ff");
             }
         }
 
