@@ -112,11 +112,11 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
                         //增加音频控件判断选中文件是否是音频，赋值给其父类
                         if (Ctrl is VideoDisplayer)
                         {
-                            VideoDisplayer temp1 = Ctrl as VideoDisplayer;
-                            if (temp1.mediaType == MediaType.Audio)
+                            VideoDisplayer videoDisplayer = Ctrl as VideoDisplayer;
+                            if (videoDisplayer.mediaType == MediaType.Audio)
                             {
                                 // This flag is set only for audio added through the file picker.
-                                temp1.IsAddAudioByAddFile = true;
+                                videoDisplayer.IsAddAudioByAddFile = true;
                             }
                         }
                         returnctrl = Ctrl;
@@ -135,10 +135,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
                     //增加音频控件判断选中文件是否是音频，赋值给其父类
                     if (Ctrl is VideoDisplayer)
                     {
-                        VideoDisplayer temp1 = Ctrl as VideoDisplayer;
-                        if (temp1.mediaType == MediaType.Audio)
+                        VideoDisplayer videoDisplayer = Ctrl as VideoDisplayer;
+                        if (videoDisplayer.mediaType == MediaType.Audio)
                         {
-                            temp1.IsAddAudioByAddFile = true;
+                            videoDisplayer.IsAddAudioByAddFile = true;
                         }
                     }
                     returnctrl = Ctrl;

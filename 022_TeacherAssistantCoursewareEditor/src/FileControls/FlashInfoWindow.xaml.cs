@@ -32,10 +32,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
         /// </summary>
         public static void Show(bool isNeedDownload)
         {
-            var temp = new FlashInfoWindow();
-            temp.VM.State = isNeedDownload;
-            temp.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-            temp.ShowDialog();
+            var window = new FlashInfoWindow();
+            window.VM.State = isNeedDownload;
+            window.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            window.ShowDialog();
         }
         private void Grid_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {

@@ -701,8 +701,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Link
                         {
                             continue;
                         }
-                        TextRange ss = new TextRange(run.ContentStart, run.ContentEnd);
-                        if (ss.Contains(Rich.Selection.Start) && run.Tag != null)
+                        TextRange runRange = new TextRange(run.ContentStart, run.ContentEnd);
+                        if (runRange.Contains(Rich.Selection.Start) && run.Tag != null)
                         {
                             url = run.Tag.ToString();
                             TextPointer linkStart = GetLinkTextPointer(run, false);     //往前寻找该文本一起的

@@ -601,18 +601,18 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PageLayoutControl
             item.PlateControlIndex = themePlateInfo.PlateIndex;
             /*****创建图片或视频页面控件**********/
             DesignerItemType itemTypeExtend = DesignerItemType.None;
-            UserControl cc = FileControlFactory.SelectDisplayer(Course, fileSource, ref itemTypeExtend,null,false);
-            cc.Width = item.Width;
-            cc.Height = item.Height;
-            item.Content = cc;
+            UserControl displayer = FileControlFactory.SelectDisplayer(Course, fileSource, ref itemTypeExtend,null,false);
+            displayer.Width = item.Width;
+            displayer.Height = item.Height;
+            item.Content = displayer;
             SetFileProerty(item);
-            FileControlFactory.SetFileParent(cc, item, itemTypeExtend);
-            KeyValuePair<string, UserControl> fileKeyValue = new KeyValuePair<string, UserControl>(fileSource, cc);
+            FileControlFactory.SetFileParent(displayer, item, itemTypeExtend);
+            KeyValuePair<string, UserControl> fileKeyValue = new KeyValuePair<string, UserControl>(fileSource, displayer);
             Course.CoursewareStaticList.FileList.Add(fileKeyValue, fileSource.Split('\\')[fileSource.Split('\\').Length - 1]);
             /*****创建图片或视频页面控件**********/
             newList.Add(item);
             _currentDesignerCavs.Children.Add(item);
-            (cc.DataContext as IFileModel).SourcePath = fileSource;
+            (displayer.DataContext as IFileModel).SourcePath = fileSource;
             if (themePlateInfo.PlateType == PlateControlType.Image)
             {
                 item.ChildTypeExtend = DesignerItemType.ImagePlateControl;
@@ -717,10 +717,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PageLayoutControl
             DesignerItem designerItem = sender as DesignerItem;
             if (designerItem != null && designerItem.Content is PlateControl)
             {
-                PlateControl filecc = (sender as DesignerItem).Content as PlateControl;
-                if (filecc != null)
+                PlateControl plateControl = (sender as DesignerItem).Content as PlateControl;
+                if (plateControl != null)
                 {
-                    PlateFileControl fileControl = filecc.Content as PlateFileControl;
+                    PlateFileControl fileControl = plateControl.Content as PlateFileControl;
                     if (fileControl != null)
                     {
                         Grid contentGrid = fileControl.Content as Grid;
@@ -735,22 +735,22 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PageLayoutControl
                             string sourcePath = string.Empty;
                             string extendType = string.Empty;
                             /***************创建文件资源控件**********************/
-                            UIElement cc = FileControlFactory.GetFileControl(Course, ref typeExtend, ref sourcePath, ref extendType, RootPathConfig.GetResourcePath(), plateControlType.ToString(), true, "");
-                            if (cc is VideoDisplayer)
+                            UIElement resourceControl = FileControlFactory.GetFileControl(Course, ref typeExtend, ref sourcePath, ref extendType, RootPathConfig.GetResourcePath(), plateControlType.ToString(), true, "");
+                            if (resourceControl is VideoDisplayer)
                             {
-                                VideoDisplayer player = cc as VideoDisplayer;
+                                VideoDisplayer player = resourceControl as VideoDisplayer;
                                 player.OnVideoFullScreen -= player_OnVideoFullScreen;
                                 player.OnVideoFullScreen += player_OnVideoFullScreen;
                                 player.OnExitVideoFullScreen += player_OnExitVideoFullScreen;
                                 player.OnResetFileForVideoFullScreen += player_OnResetFileForVideoFullScreen;
                             }
                             /***************创建文件资源控件**********************/
-                            if (cc != null)
+                            if (resourceControl != null)
                             {
                                 _canvas.designerItemType = typeExtend;
-                                (cc as UserControl).Width = designerItem.Width;
-                                (cc as UserControl).Height = designerItem.Height;
-                                designerItem.Content = cc;
+                                (resourceControl as UserControl).Width = designerItem.Width;
+                                (resourceControl as UserControl).Height = designerItem.Height;
+                                designerItem.Content = resourceControl;
                                 if (designerItem.ChildTypeExtend == DesignerItemType.Movie)
                                 {
                                     designerItem.AllowedRotate = false;
@@ -765,7 +765,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PageLayoutControl
                                     fileIcon.DataContext = _fileModel;
                                 }
 
-                                FileControlFactory.SetFileParent(cc, designerItem, typeExtend);
+                                FileControlFactory.SetFileParent(resourceControl, designerItem, typeExtend);
                                 _currentDesignerCavs.SelectionService.AddToSelection(designerItem, true);
                                 _currentDesignerCavs.ResetWrapper(wrapper, designerItem);
 

@@ -343,7 +343,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PPT.View
         private void ButtonBase_OnClick(object sender, RoutedEventArgs e)
         {
             btnRun.IsEnabled = false;
-            Thread tt = new Thread(new ThreadStart(() =>
+            Thread worker = new Thread(new ThreadStart(() =>
             {
                 // flag says whether presentation program processes may still be open. It is
                 // cleared once a count of zero is seen or after one kill attempt, so the user is
@@ -409,7 +409,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PPT.View
                     this.btnRun.IsEnabled = true;
                 }));
             }));
-            tt.Start();
+            worker.Start();
 
         }
 
