@@ -242,10 +242,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
                 }
                 if ((imgContent as FlopContentViewModel).BackImgContent != null)
                 {
-                    string name2 = (imgContent as FlopContentViewModel).BackImgContent.ContentImageName;
-                    if (!string.IsNullOrEmpty(name2))
+                    string backImageName = (imgContent as FlopContentViewModel).BackImgContent.ContentImageName;
+                    if (!string.IsNullOrEmpty(backImageName))
                     {
-                        list.Add(System.IO.Path.GetFileName(name2));
+                        list.Add(System.IO.Path.GetFileName(backImageName));
                     }
                 }
             }

@@ -212,10 +212,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
                 {
                     // Keyed by type name plus this instance. Registered once, and only in edit
                     // mode.
-                    var tmp = new KeyValuePair<string, UserControl>(this.GetType().ToString(), this as UserControl);
-                    if (!Course.CoursewareStaticList.FileList.ContainsKey(tmp))
+                    var fileKey = new KeyValuePair<string, UserControl>(this.GetType().ToString(), this as UserControl);
+                    if (!Course.CoursewareStaticList.FileList.ContainsKey(fileKey))
                     {
-                        Course.CoursewareStaticList.FileList.Add(tmp, this.GetType().ToString());
+                        Course.CoursewareStaticList.FileList.Add(fileKey, this.GetType().ToString());
                     }
                     
                 }

@@ -173,8 +173,8 @@ model.DefaultNum=4;
 
             // Layout is applied after Init so it uses the location stored in the deserialized view
             // model.
-            var temp = VM.GLocation;
-            initUi(temp);
+            var location = VM.GLocation;
+            initUi(location);
 
             this.Loaded += (sender, e) =>
             {
@@ -318,9 +318,9 @@ model.DefaultNum=4;
             // deserializing so resource paths resolve against this courseware.
             ImageContentViewModel.SetRootPath(Path.Combine(course.RootPath, "Resources"));
 
-            var temp = TeachingTemplateBaseViewModel.DeserializeFromXml(item.ToString()) as TimeAxisCtrlViewModel;
-            temp.IsEditedMode = isEdited;
-            var instance = new TimeAxisControl(course, temp);
+            var viewModel = TeachingTemplateBaseViewModel.DeserializeFromXml(item.ToString()) as TimeAxisCtrlViewModel;
+            viewModel.IsEditedMode = isEdited;
+            var instance = new TimeAxisControl(course, viewModel);
             return instance;
         }
 
@@ -406,18 +406,18 @@ model.DefaultNum=4;
 
             c.SetAllCollapsed();
 
-            string temp = e.NewValue.ToString();
-            c.initUi(temp);
+            string location = e.NewValue.ToString();
+            c.initUi(location);
         }
         /// <summary>
         /// Any value other than "Top", "Left" or "Right" falls back to the bottom layout.
         /// Everything is collapsed first so exactly one decoration image ends up visible.
         /// </summary>
-        private void initUi(string temp = "Left")
+        private void initUi(string location = "Left")
         {
             SetAllCollapsed();
 
-            switch (temp)
+            switch (location)
             {
                 case "Top":
                     initTop();

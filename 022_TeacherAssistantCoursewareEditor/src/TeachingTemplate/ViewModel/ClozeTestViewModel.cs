@@ -938,40 +938,40 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
 
             if (ParentItem != null && !IsSwitchPage)
             {
-                var temp = ParentItem.Content as ClozeTest;
+                var clozeTest = ParentItem.Content as ClozeTest;
 
-                if (temp != null)
+                if (clozeTest != null)
                 {
-                    var richbox2 = temp.FindName("ClozeTestBox") as BasicRichTextBox;
-                    var two = temp.FindName("InsetChoicBox") as ListBox;
+                    var clozeTestBox = clozeTest.FindName("ClozeTestBox") as BasicRichTextBox;
+                    var insetChoiceBox = clozeTest.FindName("InsetChoicBox") as ListBox;
                     var control = sender as InlineUIContainer;
 
                     // A container whose end still has valid layout is still in the laid-out
                     // document, so the unload is not treated as a deletion.
-                    if (control != null && richbox2 != null && !control.ElementEnd.HasValidLayout)
+                    if (control != null && clozeTestBox != null && !control.ElementEnd.HasValidLayout)
                     {
-                        var tt = control.Child as ClozeTestControl;
+                        var blankControl = control.Child as ClozeTestControl;
 
                         // The child may already be detached from the container, so the control is
                         // looked up in the container map instead.
-                        if (tt == null)
+                        if (blankControl == null)
                         {
                             if (ClozeTestInlineContainer.ContainsKey(control))
                             {
-                                ClozeTestInlineContainer.TryGetValue(control, out tt);
+                                ClozeTestInlineContainer.TryGetValue(control, out blankControl);
                             }
                         }
 
-                        if (tt != null)
+                        if (blankControl != null)
                         {
-                            var datacontext = tt.DataContext as ClozeTestControlViewModel;
+                            var datacontext = blankControl.DataContext as ClozeTestControlViewModel;
 
                             if (datacontext != null)
                             {
-                                tt.IsSelected = false;
+                                blankControl.IsSelected = false;
                                 ClozeTestInlineContainer.Remove(control);
                                 ClozeTestResource.Remove(datacontext);
-                                ClozeTestControl.Remove(tt);
+                                ClozeTestControl.Remove(blankControl);
 
                                 // Removal leaves gaps in the numbering, so every blank is
                                 // renumbered from its list position.
@@ -982,7 +982,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
 
                                 ClozeTestCount = ClozeTestResource.Count;
 
-                                if (two != null)
+                                if (insetChoiceBox != null)
                                 {
                                     // After a deletion the last blank becomes current. When none
                                     // are left, the selection is not changed.

@@ -1075,11 +1075,11 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
                 }
                 else
                 {
-                    int temp = IndexBegin + _imgContentListShow.Count - 1;
+                    int lastShownIndex = IndexBegin + _imgContentListShow.Count - 1;
                     // When the window ran past the new last frame, it is moved so that it ends on
                     // that frame. Example: 10 frames with window 6..9, cut to 8, give IndexBegin 4
                     // and window 4..7.
-                    if (temp > num - 1)
+                    if (lastShownIndex > num - 1)
                     {
                         _imgContentListShow.Clear();
                         IndexBegin = num - ShowCount;

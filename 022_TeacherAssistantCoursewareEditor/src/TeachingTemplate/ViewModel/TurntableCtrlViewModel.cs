@@ -315,12 +315,12 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
             if (_ctrl != null && _selectedSectorControl != null)
             {
                 // Takes a list item index and turns to its sector.
-                var temp = index == 0?0:_ctrl.SectorCount - index;
+                var sectorIndex = index == 0?0:_ctrl.SectorCount - index;
                 foreach (var item in _transparentSectorGrid.Children)
                 {
                     if (item is SectorControl)
                     {
-                        if ((item as SectorControl).Index == temp)
+                        if ((item as SectorControl).Index == sectorIndex)
                         {
                             RotateSector(item as SectorControl);
                             break;

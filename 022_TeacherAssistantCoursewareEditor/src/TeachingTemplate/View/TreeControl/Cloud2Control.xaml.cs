@@ -10,7 +10,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View.
     /// </summary>
     public partial class Cloud2Control : UserControl
     {
-        private Storyboard temp = new Storyboard();
+        private Storyboard loadedStoryboard = new Storyboard();
         public Cloud2Control()
         {
             InitializeComponent();
@@ -24,16 +24,16 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View.
             // shown again.
             if ((bool)e.NewValue)//根据Visible的Bool值来判断是显示元素还是隐藏元素，这里是第一次启动程序显示元素
             {
-                temp = this.FindResource("OnLoaded1") as Storyboard;
-                temp.Completed += temp_Completed;
-                temp.Begin();
+                loadedStoryboard = this.FindResource("OnLoaded1") as Storyboard;
+                loadedStoryboard.Completed += loadedStoryboard_Completed;
+                loadedStoryboard.Begin();
             }
             #endregion
            
         }
-        private void temp_Completed(object sender, EventArgs e)
+        private void loadedStoryboard_Completed(object sender, EventArgs e)
         {
-            temp.Stop();
+            loadedStoryboard.Stop();
             // Hidden keeps the layout slot; the resulting IsVisibleChanged with false starts
             // nothing.
             this.Visibility = Visibility.Hidden;

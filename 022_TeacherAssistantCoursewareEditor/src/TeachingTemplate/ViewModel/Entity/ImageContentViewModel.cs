@@ -332,19 +332,19 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
                 if ((nullable.GetValueOrDefault() == true) && nullable.HasValue)
                 {
                     string fileName = dialog.FileName;
-                    string str2 = $"{Path.Combine(this.Course.RootPath, "Resources")}\\{Guid.NewGuid().ToString()}{Path.GetExtension(dialog.FileName)}";
-                    File.Copy(fileName, str2);
+                    string destFileName = $"{Path.Combine(this.Course.RootPath, "Resources")}\\{Guid.NewGuid().ToString()}{Path.GetExtension(dialog.FileName)}";
+                    File.Copy(fileName, destFileName);
                     if (mediaType == "Image")
                     {
-                        this.ContentImageName = str2;
+                        this.ContentImageName = destFileName;
                     }
                     else if (mediaType == "Audio")
                     {
-                        this.ContentAudioName = str2;
+                        this.ContentAudioName = destFileName;
                     }
                     else if (mediaType == "Video")
                     {
-                        this.ContentVideoName = str2;
+                        this.ContentVideoName = destFileName;
                     }
                     return true;
                 }
