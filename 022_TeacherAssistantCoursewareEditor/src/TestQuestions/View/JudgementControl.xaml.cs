@@ -261,24 +261,24 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.View
         /// </summary>
         List<string> IGetResourceXml.GetResourceXml()
         {
-            List<string> ss = new List<string>();
+            List<string> mediaFiles = new List<string>();
             if (DataContext is JudgementViewModel)
             {
                 var model = (DataContext as JudgementViewModel).Model;
                 if (!string.IsNullOrEmpty(model.Media))
                 {
-                    ss.Add("TestQuestions\\" + Path.GetFileName(model.Media));
+                    mediaFiles.Add("TestQuestions\\" + Path.GetFileName(model.Media));
                 }
 
                 foreach (var item in model.Options)
                 {
                     if (!string.IsNullOrEmpty(item.Media))
                     {
-                        ss.Add("TestQuestions\\" + Path.GetFileName(item.Media));
+                        mediaFiles.Add("TestQuestions\\" + Path.GetFileName(item.Media));
                     }
                 }
             }
-            return ss;
+            return mediaFiles;
         }
         #endregion
         #region IParentControl 成员

@@ -282,7 +282,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.View
         /// </summary>
         List<string> IGetResourceXml.GetResourceXml()
         {
-            List<string> ss = new List<string>();
+            List<string> mediaFiles = new List<string>();
             if (DataContext is LineItemViewModel)
             {
                 var model = (DataContext as LineItemViewModel).Model;
@@ -291,21 +291,21 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.View
                 {
                     if (!string.IsNullOrEmpty(item.FirstMedia))
                     {
-                        ss.Add("TestQuestions\\" + Path.GetFileName(item.FirstMedia));
+                        mediaFiles.Add("TestQuestions\\" + Path.GetFileName(item.FirstMedia));
                     }
 
                     if (!string.IsNullOrEmpty(item.SecondMedia))
                     {
-                        ss.Add("TestQuestions\\" + Path.GetFileName(item.SecondMedia));
+                        mediaFiles.Add("TestQuestions\\" + Path.GetFileName(item.SecondMedia));
                     }
 
                     if (!string.IsNullOrEmpty(item.ThirdMedia))
                     {
-                        ss.Add("TestQuestions\\" + Path.GetFileName(item.ThirdMedia));
+                        mediaFiles.Add("TestQuestions\\" + Path.GetFileName(item.ThirdMedia));
                     }
                 }
             }
-            return ss;
+            return mediaFiles;
         }
         #endregion
         #region IParentControl 成员

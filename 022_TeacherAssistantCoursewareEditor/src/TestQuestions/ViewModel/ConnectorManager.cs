@@ -196,11 +196,11 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                 //横排题只能进行左右连线
                 if (Columns == 2)
                 {
-                    string tmp = item.Tag.ToString();
+                    string itemTag = item.Tag.ToString();
                     // In two columns, other connectors whose tag shares the clicked tag's first
                     // character are in the same column and are skipped. The clicked connector
                     // itself is still tested.
-                    if (!tmp.Equals(ctx) && (ctx.Substring(0, 1) == tmp.Substring(0, 1)))
+                    if (!itemTag.Equals(ctx) && (ctx.Substring(0, 1) == itemTag.Substring(0, 1)))
                     {
                         continue;
                     }
@@ -208,10 +208,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewMode
                 //竖排题只需确定单击的连接器是最后一级，就进行相对关系的连线
                 if (Columns == 3)
                 {
-                    string tmp = item.Tag.ToString();
+                    string itemTag = item.Tag.ToString();
                     // In three columns, the candidates are the clicked connector itself and tags
                     // of a different length with the same first character.
-                    if ((ctx.Length == tmp.Length && ctx != tmp) || (ctx.Length != tmp.Length && ctx.Substring(0, 1) != tmp.Substring(0, 1)))
+                    if ((ctx.Length == itemTag.Length && ctx != itemTag) || (ctx.Length != itemTag.Length && ctx.Substring(0, 1) != itemTag.Substring(0, 1)))
                     {
                         continue;
                     }

@@ -46,10 +46,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.View.Con
                 // paired with another displayer gets its own entry.
                 if (!_course.IsPreviewModel)
                 {
-                    KeyValuePair<string, UserControl> bb = new KeyValuePair<string, UserControl>(this.Source, vp);
-                    if (!_course.CoursewareStaticList.FileList.ContainsKey(bb))
+                    KeyValuePair<string, UserControl> fileKey = new KeyValuePair<string, UserControl>(this.Source, vp);
+                    if (!_course.CoursewareStaticList.FileList.ContainsKey(fileKey))
                     {
-                        _course.CoursewareStaticList.FileList.Add(bb, System.IO.Path.GetFileName(this.Source));//资源
+                        _course.CoursewareStaticList.FileList.Add(fileKey, System.IO.Path.GetFileName(this.Source));//资源
                     }
                 }
                 
