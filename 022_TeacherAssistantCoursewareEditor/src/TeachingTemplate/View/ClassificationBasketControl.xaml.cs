@@ -348,8 +348,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             // The edit flag is set before the control is built because the constructor derives
             // IsPlayMode from it.
             model.IsEditedMode = isEdited;
-            ClassificationBasketControl ctrl = new ClassificationBasketControl(course, model);
-            return ctrl;
+            return new ClassificationBasketControl(course, model);
 
         }
 

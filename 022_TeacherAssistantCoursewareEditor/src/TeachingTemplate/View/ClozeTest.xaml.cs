@@ -171,8 +171,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
         }
         public IElementControl Load(XElement item, bool isEdited = false)
         {
-          var ccode=new ClozeTest();
-           return ccode;
+           return new ClozeTest();
         }
         public static IElementControl Loads(XElement item, Courseware course, bool isEdited = false)
         {

@@ -288,8 +288,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
                     vm.CurrentItem.Refresh();
                 }
             }
-            DialControl control = new DialControl(vm) { DataContext = vm };
-            return control;
+            return new DialControl(vm) { DataContext = vm };
         }
 
         public string ResourceName

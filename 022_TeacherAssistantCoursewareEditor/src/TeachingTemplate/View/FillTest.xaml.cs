@@ -243,8 +243,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
         /// <returns></returns>
         public IElementControl Load(XElement item, bool isEdited = false)
         {
-            FillTest result = new FillTest();
-            return result;
+            return new FillTest();
         }
 
         /// <summary>

@@ -216,8 +216,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             // Must be set before construction, because the constructor derives play mode from this
             // flag.
             dc.IsEditedMode = isEdited;
-            FlopControl fillControl = new FlopControl(course, dc);
-            return fillControl;
+            return new FlopControl(course, dc);
         }
         #endregion
 

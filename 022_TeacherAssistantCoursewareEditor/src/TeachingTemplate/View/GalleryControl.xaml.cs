@@ -224,8 +224,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             ImageContentViewModel.SetRootPath(Path.Combine(course.RootPath, "Resources"));
             GalleryCtrlViewModel model = GalleryCtrlViewModel.DeserializeDataContractFromXml(item.ToString());
             model.IsEditedMode = isEdited;
-            var control = new GalleryControl(course, model);
-            return control;
+            return new GalleryControl(course, model);
         }
 
         #region IGetResourceXml 成员 Begin

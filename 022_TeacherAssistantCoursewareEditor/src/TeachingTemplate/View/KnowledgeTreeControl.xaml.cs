@@ -299,8 +299,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             // then throw.
             KnowledgeTreeCtrlViewModel model = TeachingTemplateBaseViewModel.DeserializeFromXml(item.ToString()) as KnowledgeTreeCtrlViewModel;
             model.IsEditedMode = isEdited;
-            KnowledgeTreeControl knowledgeTreeControl = new KnowledgeTreeControl(course, model);
-            return knowledgeTreeControl;
+            return new KnowledgeTreeControl(course, model);
         }
 
         public string ResourceName

@@ -104,8 +104,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
         {
             var model = MakeSentenceCtrlViewMode.DeserializeDataContractFromXml(item.ToString());
             model.Model.IsEditedMode = isEdited;
-            MakeSentenceControl ctl = new MakeSentenceControl(course, model);
-            return ctl;
+            return new MakeSentenceControl(course, model);
         }
 
         #endregion

@@ -270,8 +270,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
         /// <returns></returns>
         public IElementControl Load(XElement item, bool isEdited = false)
         {
-            ClozeTest result = new ClozeTest();
-            return result;
+            return new ClozeTest();
         }
 
         /// <summary>

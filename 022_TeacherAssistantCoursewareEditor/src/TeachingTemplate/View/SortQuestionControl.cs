@@ -115,8 +115,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             ImageContentViewModel.SetRootPath(Path.Combine(course.RootPath, "Resources"));
             var model = SortQuestionCtrlViewModel.DeserializeDataContractFromXml(item.ToString());
             model.Model.IsEditedMode = isEdited;
-            SortQuestionControl rc = new SortQuestionControl(course, model);
-           return rc;
+           return new SortQuestionControl(course, model);
         }
         #region IGetResourceXml 成员
         /// <summary>

@@ -173,8 +173,7 @@ model.DefaultNum=4;
 
             // Layout is applied after Init so it uses the location stored in the deserialized view
             // model.
-            var location = VM.GLocation;
-            initUi(location);
+            initUi(VM.GLocation);
 
             this.Loaded += (sender, e) =>
             {
@@ -320,8 +319,7 @@ model.DefaultNum=4;
 
             var viewModel = TeachingTemplateBaseViewModel.DeserializeFromXml(item.ToString()) as TimeAxisCtrlViewModel;
             viewModel.IsEditedMode = isEdited;
-            var instance = new TimeAxisControl(course, viewModel);
-            return instance;
+            return new TimeAxisControl(course, viewModel);
         }
 
         /// <summary>
@@ -406,8 +404,7 @@ model.DefaultNum=4;
 
             c.SetAllCollapsed();
 
-            string location = e.NewValue.ToString();
-            c.initUi(location);
+            c.initUi(e.NewValue.ToString());
         }
         /// <summary>
         /// Any value other than "Top", "Left" or "Right" falls back to the bottom layout.

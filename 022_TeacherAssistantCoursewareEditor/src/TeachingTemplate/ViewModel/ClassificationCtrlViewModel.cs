@@ -789,8 +789,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
         /// </summary>
         public string SerializeToXml()
         {
-            string xml = TeachingTemplateSerializeHelper.SerializeDataContractToXml(this, typeof(ClassificationCtrlViewModel));
-            return xml;
+            return TeachingTemplateSerializeHelper.SerializeDataContractToXml(this, typeof(ClassificationCtrlViewModel));
         }
 
         /// <summary>
@@ -798,8 +797,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
         /// </summary>
         public static ClassificationCtrlViewModel DeserializeDataContractFromXml(string xml)
         {
-            ClassificationCtrlViewModel eviewModel = TeachingTemplateSerializeHelper.DeserializeDataContractFromXml(xml, typeof(ClassificationCtrlViewModel)) as ClassificationCtrlViewModel;
-            return eviewModel;
+            return TeachingTemplateSerializeHelper.DeserializeDataContractFromXml(xml, typeof(ClassificationCtrlViewModel)) as ClassificationCtrlViewModel;
         }
         #endregion
 

@@ -82,9 +82,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
             get
             {
                 TextRange range = new TextRange(_choiceDocument.ContentStart, _choiceDocument.ContentEnd);
-                var tempText = range.Text;
-                var text = RichTextBoxUtils.ReplaceFirstStr(tempText, "\r\n");
-                return text;
+                return RichTextBoxUtils.ReplaceFirstStr(range.Text, "\r\n");
             }
         }
 

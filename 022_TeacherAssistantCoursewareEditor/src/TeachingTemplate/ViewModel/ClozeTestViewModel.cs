@@ -1099,8 +1099,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
                             // The snapshot is saved before the answer marks are cleared below, so
                             // it still holds the answers. Preview requires ParentItem.Content to
                             // be a ClozeTest.
-                            ClozeTest temp = ParentItem.Content as ClozeTest;
-                            XML = temp.Save(null).ToString();
+                            XML = (ParentItem.Content as ClozeTest).Save(null).ToString();
 
                             IsShowAnalyse = Visibility.Visible;
                             CheckHasInterpretation();

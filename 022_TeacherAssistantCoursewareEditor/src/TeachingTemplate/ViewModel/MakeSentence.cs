@@ -265,8 +265,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
         {
             var newModel = TeachingTemplateSerializeHelper.DeserializeDataContractFromXml(xml, typeof(MakeSentenceModel)) as MakeSentenceModel;
             //反序列化播放模式应该为 播放模式
-            MakeSentenceCtrlViewMode ctrViewModel = new MakeSentenceCtrlViewMode(newModel);
-            return ctrViewModel;
+            return new MakeSentenceCtrlViewMode(newModel);
         }
     }
     #endregion

@@ -305,9 +305,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
         {
             SortQuestionModel viewModel = TeachingTemplateSerializeHelper.DeserializeDataContractFromXml(xml, typeof(SortQuestionModel)) as SortQuestionModel;
 
-            SortQuestionCtrlViewModel ctrlViewModel = new SortQuestionCtrlViewModel(viewModel);
 
-            return ctrlViewModel;
+            return new SortQuestionCtrlViewModel(viewModel);
         }
         #endregion
     }
