@@ -78,8 +78,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
             string name = System.IO.Path.GetFileName(path);
             if(name.LastIndexOf("@")>0)
             {
-                string str = name.Substring(0, name.LastIndexOf("@")) + System.IO.Path.GetExtension(path);
-                return str;
+                return name.Substring(0, name.LastIndexOf("@")) + System.IO.Path.GetExtension(path);
             }
             return name;
         }

@@ -660,8 +660,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Link
         {
             string url = "";
             Paragraph paragraph = Rich.Selection.Start.Paragraph;
-            TextRange range = GetCurrentLink(paragraph,ref url);
-            return range;
+            return GetCurrentLink(paragraph,ref url);
         }
 
         public string GetCurrentLinkUrl()

@@ -42,8 +42,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Link
                 FontBursh = new SolidColorBrush();
             }
             string font = FontBursh.ToString();
-            string tag = string.Format("{1}{0}{2}{0}{3}{0}{4}", LinkHelper.SepString, isPage, font, Underline, Url);
-            return tag;
+            return string.Format("{1}{0}{2}{0}{3}{0}{4}", LinkHelper.SepString, isPage, font, Underline, Url);
         }
     }
 }

@@ -187,8 +187,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls
         {
             // Pack URI into the resources of the TeacherAssistant.CoursewareEditor.BasicElements
             // assembly, so the images must be built as Resource there.
-            string  path = "pack://application:,,,/TeacherAssistant.CoursewareEditor.BasicElements;component/" + imgPath;
-            return path;
+            return "pack://application:,,,/TeacherAssistant.CoursewareEditor.BasicElements;component/" + imgPath;
         }
 
     }

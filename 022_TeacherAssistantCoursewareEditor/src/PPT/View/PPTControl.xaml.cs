@@ -104,8 +104,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PPT.View
             //去除重复课件文件名后面添加的@数字
             if (name.LastIndexOf("@") > 0)
             {
-                string str = name.Substring(0, name.LastIndexOf("@")) + Path.GetExtension(path);
-                return str;
+                return name.Substring(0, name.LastIndexOf("@")) + Path.GetExtension(path);
             }
             else
             {
@@ -130,9 +129,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PPT.View
             var file = item.Attribute("FileName").Value;
 
 
-            var ppt = new PPTControl();
 
-            return ppt;
+            return new PPTControl();
         }
 
         public IElementControl LoadNew(XElement item, bool isPresent, Courseware course, string[] args)

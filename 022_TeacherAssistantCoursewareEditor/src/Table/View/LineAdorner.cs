@@ -74,8 +74,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Table.View
             // The base arrange gets a height of double.MaxValue whatever was offered. The
             // assignment inside the expression also overwrites finalSize.Height.
             var size = new Size(finalSize.Width, finalSize.Height = double.MaxValue);
-            var value = base.ArrangeOverride(size);
-            return value;
+            return base.ArrangeOverride(size);
         }
         protected override void OnRender(DrawingContext drawingContext)
         {
