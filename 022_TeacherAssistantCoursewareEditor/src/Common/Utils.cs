@@ -201,19 +201,19 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Common
         public static FontModel LoadFontModel(XElement fontXml)
         {
             FontModel result = new FontModel();
-            result.CanBold = bool.Parse(fontXml.Element("CanBold").Value.ToString());
-            result.CanItalic = bool.Parse(fontXml.Element("CanItalic").Value.ToString());
-            result.CanUnderLine = bool.Parse(fontXml.Element("CanUnderLine").Value.ToString());
+            result.CanBold = bool.Parse(fontXml.Element("CanBold").Value);
+            result.CanItalic = bool.Parse(fontXml.Element("CanItalic").Value);
+            result.CanUnderLine = bool.Parse(fontXml.Element("CanUnderLine").Value);
             if (fontXml.Element("CanSuperior") != null && !string.IsNullOrEmpty(fontXml.Element("CanSuperior").Value))
             {
-                result.CanSuperior = bool.Parse(fontXml.Element("CanSuperior").Value.ToString());
+                result.CanSuperior = bool.Parse(fontXml.Element("CanSuperior").Value);
             }
             if (fontXml.Element("CanSubscript") != null && !string.IsNullOrEmpty(fontXml.Element("CanSubscript").Value))
             {
-                result.CanSubscript = bool.Parse(fontXml.Element("CanSubscript").Value.ToString());
+                result.CanSubscript = bool.Parse(fontXml.Element("CanSubscript").Value);
             }
             //FontModel的FontSize即基础字体的大小
-            int fontSizeValue = int.Parse(fontXml.Element("FontSize").Value.ToString());
+            int fontSizeValue = int.Parse(fontXml.Element("FontSize").Value);
             // FontSize and BaseFontSize both get the stored size. The text must be a whole number,
             // because int.Parse rejects "12.5".
             result.FontSize = result.BaseFontSize = fontSizeValue;
@@ -223,7 +223,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Common
             {
                 result.BaseFontFamily = result.FontFamily = new FontFamily(fontXml.Element("FontFamily").Value);
             }
-            result.MaxFontSize = int.Parse(fontXml.Element("MaxFontSize").Value.ToString());
+            result.MaxFontSize = int.Parse(fontXml.Element("MaxFontSize").Value);
 
             if (fontXml.Element("LineHeightType") != null && !string.IsNullOrEmpty(fontXml.Element("LineHeightType").Value))
             {
@@ -235,7 +235,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Common
                 }
                 else
                 {
-                    result.LineHeightType = fontXml.Element("LineHeightType").Value.ToString();
+                    result.LineHeightType = fontXml.Element("LineHeightType").Value;
                 }
             }
             else
@@ -244,17 +244,17 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Common
             }
             if (fontXml.Element("LineHeight") != null && !string.IsNullOrEmpty(fontXml.Element("LineHeight").Value))
             {
-                result.LineHeight = int.Parse(fontXml.Element("LineHeight").Value.ToString());
+                result.LineHeight = int.Parse(fontXml.Element("LineHeight").Value);
             }
 
             if (fontXml.Element("ParagraphHeightType") != null && !string.IsNullOrEmpty(fontXml.Element("ParagraphHeightType").Value))
             {
-                result.ParagraphHeightType = fontXml.Element("ParagraphHeightType").Value.ToString();
+                result.ParagraphHeightType = fontXml.Element("ParagraphHeightType").Value;
             }
 
             if (fontXml.Element("ParagraphHeightText") != null && !string.IsNullOrEmpty(fontXml.Element("ParagraphHeightText").Value))
             {
-                result.ParagraphHeightText = int.Parse(fontXml.Element("ParagraphHeightText").Value.ToString());
+                result.ParagraphHeightText = int.Parse(fontXml.Element("ParagraphHeightText").Value);
             }
             // The top margin is taken from ParagraphHeightText. When that element was absent, the
             // FontModel's own ParagraphHeightText value is used. For example, 10 gives
@@ -314,7 +314,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Common
                 default:
                     break;
             }
-            result.FontAligns = fontXml.Element("FontAligns").Value.ToString();
+            result.FontAligns = fontXml.Element("FontAligns").Value;
             
             switch (fontXml.Element("TextVerticalAlignment").Value)
             {
@@ -342,43 +342,43 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Common
 
             if (!string.IsNullOrEmpty(stylesXml.Element("DOpacity").Value))
             {
-                result.DOpacity = double.Parse(stylesXml.Element("DOpacity").Value.ToString());
+                result.DOpacity = double.Parse(stylesXml.Element("DOpacity").Value);
             }
             if (!string.IsNullOrEmpty(stylesXml.Element("GridWidth").Value))
             {
-                result.GridWidth = double.Parse(stylesXml.Element("GridWidth").Value.ToString());
+                result.GridWidth = double.Parse(stylesXml.Element("GridWidth").Value);
             }
             if (!string.IsNullOrEmpty(stylesXml.Element("GridHeight").Value))
             {
-                result.GridHeight = double.Parse(stylesXml.Element("GridHeight").Value.ToString());
+                result.GridHeight = double.Parse(stylesXml.Element("GridHeight").Value);
             }
             if (!string.IsNullOrEmpty(stylesXml.Element("BorderWidth").Value))
             {
-                result.BorderWidth = double.Parse(stylesXml.Element("BorderWidth").Value.ToString());
+                result.BorderWidth = double.Parse(stylesXml.Element("BorderWidth").Value);
             }
             if (!string.IsNullOrEmpty(stylesXml.Element("BorderHeight").Value))
             {
-                result.BorderHeight = double.Parse(stylesXml.Element("BorderHeight").Value.ToString());
+                result.BorderHeight = double.Parse(stylesXml.Element("BorderHeight").Value);
             }
             if (!string.IsNullOrEmpty(stylesXml.Element("BorderBrush").Value))
             {
-                result.BorderBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(stylesXml.Element("BorderBrush").Value.ToString()));
+                result.BorderBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(stylesXml.Element("BorderBrush").Value));
             }
             if (!string.IsNullOrEmpty(stylesXml.Element("BackgroundBrush").Value))
             {
-                result.BackgroundBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(stylesXml.Element("BackgroundBrush").Value.ToString()));
+                result.BackgroundBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(stylesXml.Element("BackgroundBrush").Value));
             }
             if (!string.IsNullOrEmpty(stylesXml.Element("TextBrush").Value))
             {
-                result.TextBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(stylesXml.Element("TextBrush").Value.ToString()));
+                result.TextBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(stylesXml.Element("TextBrush").Value));
             }
             if (!string.IsNullOrEmpty(stylesXml.Element("BorderThickness").Value))
             {
-                result.BorderThickness = double.Parse(stylesXml.Element("BorderThickness").Value.ToString());
+                result.BorderThickness = double.Parse(stylesXml.Element("BorderThickness").Value);
             }
             if (!string.IsNullOrEmpty(stylesXml.Element("ItemText").Value))
             {
-                result.ItemText = stylesXml.Element("ItemText").Value.ToString();
+                result.ItemText = stylesXml.Element("ItemText").Value;
             }
             if (!string.IsNullOrEmpty(stylesXml.Element("StyleFontFamily").Value))
             {

@@ -484,7 +484,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
         {
             foreach (object x in xn.ChildNodes)
             {
-                if ((x as XmlElement).GetAttribute("source").ToString() == source)
+                if ((x as XmlElement).GetAttribute("source") == source)
                 {
                     return false;
                 }

@@ -91,7 +91,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.RichEditorBox.View
 
                 (this.ParentDesignerItem as DesignerItem).RtbTextWriteWidth = richTextBox.Width;
 
-                if (RichTextBoxUtils.ReplaceFirstStr(range.Text.ToString(), "\r\n").ToString().Length > 0)
+                if (RichTextBoxUtils.ReplaceFirstStr(range.Text, "\r\n").Length > 0)
                 {
                     (this.ParentDesignerItem as DesignerItem).IsTextEditorWrite = true;
                 }
@@ -335,7 +335,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.RichEditorBox.View
         /// </summary>
         public void ControlSizeChanged()
         {
-            UserControl control = this as UserControl;
+            UserControl control = this;
             if (control != null)
             {
                 RichTextBox richTextBox = textEditTextBox;

@@ -212,7 +212,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
                 {
                     // Keyed by type name plus this instance. Registered once, and only in edit
                     // mode.
-                    var fileKey = new KeyValuePair<string, UserControl>(this.GetType().ToString(), this as UserControl);
+                    var fileKey = new KeyValuePair<string, UserControl>(this.GetType().ToString(), this);
                     if (!Course.CoursewareStaticList.FileList.ContainsKey(fileKey))
                     {
                         Course.CoursewareStaticList.FileList.Add(fileKey, this.GetType().ToString());
