@@ -343,7 +343,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
                             item.ItemArrangementModel.LocationX = 0;
                             item.ItemArrangementModel.LocationY = 0;
                             item.Width = 1024;
-                            item.Height = 768;
+                            item.Height = GlobalConfig.DESIGNERCANVASHEIGHT;
                             item.AllowedRotate = false;
                         }
                         else if (type == DesignerItemType.Picture)
