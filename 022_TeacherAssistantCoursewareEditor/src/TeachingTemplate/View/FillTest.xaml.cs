@@ -288,11 +288,11 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
                 }
             }
             clozeVm.FillTestControl = new List<FillTestControl>();
-            int kk = (int)fillTestBox.FontSize;
+            int maxFontSize = (int)fillTestBox.FontSize;
             for (int i = 0; i < clozeVm.TitleDocument.Blocks.Count; i++)
             {
                 Block block = clozeVm.TitleDocument.Blocks.ToList()[i];
-                kk = (int)fillTestBox.FontSize;
+                maxFontSize = (int)fillTestBox.FontSize;
                 switch (block.GetType().Name)
                 {
                     case "List":
@@ -311,38 +311,38 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
                                         InlineUIContainer inlineUi = inlines.ToList()[k] as InlineUIContainer;
                                         LoadInlineUiContainer(inlineUi, clozeVm);
                                     }
-                                    if (inlines.ToList()[k].FontSize > kk)
+                                    if (inlines.ToList()[k].FontSize > maxFontSize)
                                     {
-                                        kk = (int)inlines.ToList()[k].FontSize;
+                                        maxFontSize = (int)inlines.ToList()[k].FontSize;
                                     }
                                 }
                                 if (isEdited)
                                 {
-                                    list.LineHeight = pc.LineHeight = (int)Math.Round((kk + kk / 5) * 1.0);
+                                    list.LineHeight = pc.LineHeight = (int)Math.Round((maxFontSize + maxFontSize / 5) * 1.0);
                                 }
                             }
                         }
                         break;
                     default:
-                        Paragraph item1 = block as Paragraph;
-                        if (item1 != null)
+                        Paragraph paragraph = block as Paragraph;
+                        if (paragraph != null)
                         {
-                            for (int m = 0; m < item1.Inlines.Count; m++)
+                            for (int m = 0; m < paragraph.Inlines.Count; m++)
                             {
-                                Inline inline = item1.Inlines.ToList()[m];
+                                Inline inline = paragraph.Inlines.ToList()[m];
                                 if (inline is InlineUIContainer)
                                 {
                                     InlineUIContainer inlineUi = inline as InlineUIContainer;
                                     LoadInlineUiContainer(inlineUi, clozeVm);
                                 }
-                                if (item1.Inlines.ToList()[m].FontSize > kk)
+                                if (paragraph.Inlines.ToList()[m].FontSize > maxFontSize)
                                 {
-                                    kk = (int)item1.Inlines.ToList()[m].FontSize;
+                                    maxFontSize = (int)paragraph.Inlines.ToList()[m].FontSize;
                                 }
                             }
                             if (isEdited)
                             {
-                                item1.LineHeight = (int)Math.Round((kk + kk / 5) * 1.0);
+                                paragraph.LineHeight = (int)Math.Round((maxFontSize + maxFontSize / 5) * 1.0);
                             }
                         }
                         break;
@@ -713,8 +713,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
                 return;
             vm.FillTestResource.ToList().ForEach(item => item.IsSelect = false);
             vc.IsSelect = true;
-            ListBoxItem item1 = InsetBlankBox.ItemContainerGenerator.ContainerFromItem(vc) as ListBoxItem;
-            ContentPresenter presenter = Utils.FindVisualChild<ContentPresenter>(item1);
+            ListBoxItem listBoxItem = InsetBlankBox.ItemContainerGenerator.ContainerFromItem(vc) as ListBoxItem;
+            ContentPresenter presenter = Utils.FindVisualChild<ContentPresenter>(listBoxItem);
             BasicRichTextBox choiceBox =
                 ((DataTemplate)presenter.ContentTemplate).FindName("ChoiceBox", presenter) as BasicRichTextBox;
 
