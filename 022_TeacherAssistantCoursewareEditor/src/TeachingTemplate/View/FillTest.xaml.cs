@@ -411,10 +411,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             List<string> result = new List<string>();
             if (DataContext is FillTestViewMoel)
             {
-                FillTestViewMoel t = DataContext as FillTestViewMoel;
-                if (!string.IsNullOrEmpty(t.Media))
+                FillTestViewMoel viewModel = DataContext as FillTestViewMoel;
+                if (!string.IsNullOrEmpty(viewModel.Media))
                 {
-                    result.Add(@"TestQuestions\" + Path.GetFileName(t.Media));
+                    result.Add(@"TestQuestions\" + Path.GetFileName(viewModel.Media));
                 }
             }
             return result;

@@ -429,10 +429,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             List<string> result = new List<string>();
             if (DataContext is ObjectiveFillTestViewMoel)
             {
-                ObjectiveFillTestViewMoel t = DataContext as ObjectiveFillTestViewMoel;
-                if (!string.IsNullOrEmpty(t.Media))
+                ObjectiveFillTestViewMoel viewModel = DataContext as ObjectiveFillTestViewMoel;
+                if (!string.IsNullOrEmpty(viewModel.Media))
                 {
-                    result.Add(@"TestQuestions\" + Path.GetFileName(t.Media));
+                    result.Add(@"TestQuestions\" + Path.GetFileName(viewModel.Media));
                 }
             }
             return result;

@@ -89,14 +89,14 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
             if (i == 0)
                 return;
 
-            var a = xe.Elements().OrderBy(x => x.Name.LocalName).ToList();
-            var s = xe.Attributes().OrderBy(x => x.Name.LocalName).ToList();
+            var sortedElements = xe.Elements().OrderBy(x => x.Name.LocalName).ToList();
+            var sortedAttributes = xe.Attributes().OrderBy(x => x.Name.LocalName).ToList();
             xe.RemoveAll();
-            foreach (var xn in a)
+            foreach (var xn in sortedElements)
             {
                 xe.Add(xn);
             }
-            foreach (XAttribute attr in s)
+            foreach (XAttribute attr in sortedAttributes)
             {
                 xe.SetAttributeValue(attr.Name, attr.Value);
             }
