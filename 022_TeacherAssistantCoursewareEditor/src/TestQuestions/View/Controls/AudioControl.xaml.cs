@@ -95,10 +95,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.View.Con
         /// </summary>
         private void playPauseButton_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            var a = this.videoDisplayer.Content as VideoDisplayer;
-            if (a != null)
+            var displayer = this.videoDisplayer.Content as VideoDisplayer;
+            if (displayer != null)
             {
-                a.btnPlay_ClickDo();
+                displayer.btnPlay_ClickDo();
             }
         }
         private VideoDisplayer vp;

@@ -114,14 +114,14 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.View.Con
         /// </summary>
         private void playPauseButton_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            var a = this.videoDisplayer;
-            if (a != null)
+            var displayer = this.videoDisplayer;
+            if (displayer != null)
             {
-                if (a.playerStatus != PlayerStatus.Playing)
+                if (displayer.playerStatus != PlayerStatus.Playing)
                 {
-                    a.btnPlay_ClickDo();
+                    displayer.btnPlay_ClickDo();
                 }
-                a.FullScreen();
+                displayer.FullScreen();
             }
         }
 
