@@ -8,7 +8,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Link
         /// This is the backing delegate for ChangePageByGuid. ChangePage passes it the guid of the
         /// target page and does nothing when no handler is attached.
         /// </summary>
-        private static Action<string> bt;
+        private static Action<string> changePageByGuid;
         /// <summary>
         /// 切换当前播放页页事件（通知播放器）
         /// </summary>
@@ -16,12 +16,12 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Link
         {
             add
             {
-                bt += value;
+                changePageByGuid += value;
             }
 
             remove
             {
-                bt -= value;
+                changePageByGuid -= value;
             }
         }
 
@@ -31,9 +31,9 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Link
         /// <param name="guid"></param>
         public static void ChangePage(string guid)
         {
-            if (bt != null)
+            if (changePageByGuid != null)
             {
-                bt(guid);
+                changePageByGuid(guid);
             }
         }
     }
