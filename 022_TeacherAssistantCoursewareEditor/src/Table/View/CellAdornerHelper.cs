@@ -97,8 +97,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Table.View
                     // CellAdorner. Otherwise the change is ignored.
                     if (cellAdorners != null && cellAdorners.Count() != 0)
                     {
-                        var ddd = cellAdorners.FirstOrDefault();
-                        if (ddd is CellAdorner)
+                        var firstAdorner = cellAdorners.FirstOrDefault();
+                        if (firstAdorner is CellAdorner)
                         {
                             var imageAdorner = cellAdorners.FirstOrDefault() as CellAdorner;
                             if (imageAdorner == null)
