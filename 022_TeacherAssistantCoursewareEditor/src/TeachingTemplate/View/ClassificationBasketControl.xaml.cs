@@ -318,8 +318,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
 
             if (this.VM.IsEditedMode || string.IsNullOrEmpty(this.VM.XML))
             {
-                XDocument doc = XDocument.Parse(VM.SerializeToXml());
-                return doc.Root;
+                return XDocument.Parse(VM.SerializeToXml()).Root;
             }
             else
             {

@@ -112,15 +112,13 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             {
                 if (!string.IsNullOrEmpty(vm.XML))
                 {
-                    XDocument xdoc = XDocument.Parse(vm.XML);
-                    return xdoc.Root;
+                    return XDocument.Parse(vm.XML).Root;
                 }
             }
           var document = ClearInlineUI();
             vm.ClozeTestDocumentString = ImageContentViewModel.SaveFlowDocument(document);
             vm.AnalyseDocumentString = ImageContentViewModel.SaveFlowDocument(ClozeAnalyseBox.Document);
-            XDocument doc = XDocument.Parse(vm.SerializeToXml());
-            return doc.Root;
+            return XDocument.Parse(vm.SerializeToXml()).Root;
         }
         private FlowDocument ClearInlineUI()
         {

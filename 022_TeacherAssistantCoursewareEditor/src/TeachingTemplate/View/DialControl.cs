@@ -255,8 +255,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
         {
             // rawitem is ignored. The whole view model is serialized by data contract, and its
             // root element is returned.
-            XDocument doc = XDocument.Parse(TeachingTemplateSerializeHelper.SerializeDataContractToXml(VM, typeof(DialContentViewModel)));
-            return doc.Root;
+            return XDocument.Parse(TeachingTemplateSerializeHelper.SerializeDataContractToXml(VM, typeof(DialContentViewModel))).Root;
         }
 
         public IElementControl Load(XElement item, bool isEdited = false)

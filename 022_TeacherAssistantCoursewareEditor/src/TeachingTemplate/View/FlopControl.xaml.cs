@@ -195,8 +195,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
         {
             // rawitem is ignored. The saved element is the root parsed from the view model's own
             // XML.
-            XDocument xdoc = XDocument.Parse(this.VM.SerializeToXml());
-            return xdoc.Root;
+            return XDocument.Parse(this.VM.SerializeToXml()).Root;
         }
 
         public IElementControl Load(XElement item, bool isEdited = false)

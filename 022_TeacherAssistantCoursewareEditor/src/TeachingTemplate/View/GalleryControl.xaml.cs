@@ -207,8 +207,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             {
                 return XDocument.Parse(XML).Root;
             }
-            XDocument doc = XDocument.Parse(VM.SerializeToXml());
-            return doc.Root;
+            return XDocument.Parse(VM.SerializeToXml()).Root;
         }
 
         public IElementControl Load(XElement item, bool isEdited = false)

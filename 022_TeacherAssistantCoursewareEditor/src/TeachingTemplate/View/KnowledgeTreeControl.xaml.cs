@@ -279,8 +279,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             }
             else
             {
-                XDocument doc = XDocument.Parse(VM.SerializeToXml());
-                return doc.Root;
+                return XDocument.Parse(VM.SerializeToXml()).Root;
             }
         }
 

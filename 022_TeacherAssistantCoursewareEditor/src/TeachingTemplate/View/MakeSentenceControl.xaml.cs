@@ -87,8 +87,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
                     return XDocument.Parse(VM.XML).Root;
             }
             //解析模型生产XML
-            XDocument item = XDocument.Parse(VM.SerializeToXml());
-            return item.Root;
+            return XDocument.Parse(VM.SerializeToXml()).Root;
         }
         //加载控件
         public IElementControl Load(XElement item, bool isEdited = false)

@@ -201,11 +201,9 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
                 return XDocument.Parse(vm.XML).Root;
 
             vm.GetListBoxItems(InsetBlankBox, true, -1);
-            FlowDocument tempDoc = ClearInlineUI();
-            vm.FillTestDocumentString = ImageContentViewModel.SaveFlowDocument(tempDoc);
+            vm.FillTestDocumentString = ImageContentViewModel.SaveFlowDocument(ClearInlineUI());
             vm.AnalyseDocumentString = ImageContentViewModel.SaveFlowDocument(FillAnalyseBox.Document);
-            XDocument xDocument = XDocument.Parse(vm.SerializeToXml());
-            return xDocument.Root;
+            return XDocument.Parse(vm.SerializeToXml()).Root;
         }
 
         /// <summary>

@@ -89,11 +89,9 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             {
                 // Outside edit mode the stored XML is returned as it is, so loaded data is saved
                 // without reserialising; XDocument.Parse throws if that text is not well-formed.
-                XDocument d1 = XDocument.Parse(VM.XML);
-                return d1.Root;
+                return XDocument.Parse(VM.XML).Root;
             }
-            XDocument d = XDocument.Parse(VM.SerializeToXml());
-            return d.Root;
+            return XDocument.Parse(VM.SerializeToXml()).Root;
         }
 
         /// <summary>

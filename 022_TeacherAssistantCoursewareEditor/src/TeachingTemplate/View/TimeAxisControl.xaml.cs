@@ -294,13 +294,11 @@ model.DefaultNum=4;
             // never reach the saved XML.
             if ( !VM.IsEditedMode&& !string.IsNullOrEmpty(XML))
             {
-                XDocument doc = XDocument.Parse(XML);
-                return doc.Root;
+                return XDocument.Parse(XML).Root;
             }
             var Xml = VM.SerializeToXml();
 
-            XDocument d = XDocument.Parse(Xml);
-            return d.Root;
+            return XDocument.Parse(Xml).Root;
         }
         /// <summary>
         /// 反序列化接口方法

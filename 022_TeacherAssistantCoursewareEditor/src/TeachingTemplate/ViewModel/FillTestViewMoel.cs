@@ -683,8 +683,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
             {
                 // Saves a snapshot of the exercise into XML on entering preview.
                 // FillEditModeBtnCommand clears it on return to edit.
-                FillTest ft = this.ParentItem.Content as FillTest;
-                XML = ft.Save(null).ToString();
+                XML = (this.ParentItem.Content as FillTest).Save(null).ToString();
 
                 IsShowAnalyse = System.Windows.Visibility.Visible;
 

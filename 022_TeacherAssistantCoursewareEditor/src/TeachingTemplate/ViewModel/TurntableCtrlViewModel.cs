@@ -362,8 +362,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
             {
                 _ctrl.IsAutoPlayEnable = false;
             }
-            var tempControl = obj as SectorControl;
-            RotateSector(tempControl);
+            RotateSector(obj as SectorControl);
         }
 
         private void RotateSector(SectorControl sectorCtrl,bool isStoryboardEnable)
