@@ -217,8 +217,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.Link
                         {
                             url.Underline = true;
                         }
-                        string tag = url.ToString();
-                        inline.Tag = tag;
+                        inline.Tag = url.ToString();
                         inline.ToolTip = url.Url;
                     }
                 }
