@@ -579,7 +579,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.Vie
 
         private string _interstitialName = "全屏";
         private double _scaln = 1;
-        private double scaln = 1;
+        private double baseScalnInverse = 1;
         private double _scalnXy = 1;
         private Visibility _visible = Visibility.Collapsed;
         private Visibility isbusy = Visibility.Collapsed;
@@ -664,9 +664,9 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.Vie
                     Notify("Scaln");
 
                     // For vector pages ScalnXY is relative to the base captured by AutoShow or
-                    // ScalnPdf. Example: after AutoShow at Scaln 2, scaln is 0.5, so moving Scaln
+                    // ScalnPdf. Example: after AutoShow at Scaln 2, baseScalnInverse is 0.5, so moving Scaln
                     // to 3 gives ScalnXY 1.5.
-                    ScalnXY = _isVector ? scaln * _scaln : Scaln;
+                    ScalnXY = _isVector ? baseScalnInverse * _scaln : Scaln;
                 }
             }
         }
@@ -1154,7 +1154,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.Vie
             if (_isVector)
             {
                 ScalnXY = 1;
-                scaln = 1 / Scaln;
+                baseScalnInverse = 1 / Scaln;
             }
             SetViewBitmap();
         }
@@ -1229,7 +1229,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.Vie
                     () =>
                     {
                         SetViewBitmap(true);
-                        scaln = 1 / Scaln;
+                        baseScalnInverse = 1 / Scaln;
                         if (bindControl != null)
                         {
                             bindControl.IsAuto = false;
