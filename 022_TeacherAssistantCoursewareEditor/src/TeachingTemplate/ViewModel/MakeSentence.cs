@@ -954,22 +954,22 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
         /// </summary>
         public void Comment()
         {
-            bool flag = false;
+            bool isRight = false;
             if (WordListSelect.Count > 0 && WordList.Count == WordListSelect.Count)
             {
-                flag = true;
+                isRight = true;
                 for (int i = 0; i < WordListSelect.Count; i++)
                 {
                     if (WordListSelect[i].Word != WordListBackup[i].Word)
                     {
-                        flag = false;
+                        isRight = false;
                         break;
                     }
                 }
             }
 
             //设置当前子项的IsRight属性
-            IsRight = flag;
+            IsRight = isRight;
         }
 
         /// <summary>

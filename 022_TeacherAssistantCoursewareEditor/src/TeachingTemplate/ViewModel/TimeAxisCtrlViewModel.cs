@@ -154,7 +154,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
             }
         }
 
-        void SelectContent(ImageContentViewModel value, bool flag = true)
+        void SelectContent(ImageContentViewModel value, bool raiseNodeSelected = true)
         {
             if (value == null)
                 return;
@@ -187,7 +187,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
            
             Notify("SelectedImgContent"); 
             
-            if (flag)
+            if (raiseNodeSelected)
             {
                 NodeSelected();
             }
