@@ -231,25 +231,25 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.PlateControls.View
         private void JudgeVisibilty(RichTextBox richTextBox, RichTextBox textBlock, PlateControlType plateControlType)
         {
             TextRange textRange = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd);
-            bool flag = false;
+            bool hasText = false;
             switch (plateControlType)
             {
                 case PlateControlType.Content:
                 case PlateControlType.NoSeqContent:
                     if (textRange != null && RichTextBoxUtils.ReplaceFirstStr(textRange.Text, "\r\n") != "")
                     {
-                        flag = true;
+                        hasText = true;
                     }
                     break;
                 case PlateControlType.SeqContent:
                     if (textRange != null && RichTextBoxUtils.ReplaceFirstStr(textRange.Text, "\t\r\n") != "•"
                         && RichTextBoxUtils.ReplaceFirstStr(textRange.Text, "\r\n") != "")
                     {
-                        flag = true;
+                        hasText = true;
                     }
                     break;
             }
-            if (flag)
+            if (hasText)
             {
                 richTextBox.Visibility = Visibility.Visible;
                 textBlock.Visibility = Visibility.Hidden;
