@@ -2736,8 +2736,7 @@ namespace TeacherAssistant.CoursewareEditor
 
         private string GetThemeIndexByOldIndex(string p, string subject)
         {
-            string retString = string.Empty;
-            return retString;
+            return string.Empty;
         }
 
         /// <summary>

@@ -73,8 +73,7 @@ namespace TeacherAssistant.CoursewareEditor
                 }
                 // E.g. Math, section 2 and version 1.0 give math_2_1.0; the section is written as
                 // its numeric enum value.
-                string s = string.Format("{0}_{1}_{2}", subject, (int)Section, Version);
-                return s;
+                return string.Format("{0}_{1}_{2}", subject, (int)Section, Version);
             }
 
 

@@ -53,8 +53,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
                 {
                     // Activator needs a public parameterless constructor. A failure is logged and
                     // turned into a null result.
-                    ElementBase elementBase = (ElementBase)Activator.CreateInstance(con);
-                    return elementBase;
+                    return (ElementBase)Activator.CreateInstance(con);
                 }
                 catch (Exception ex)
                 {

@@ -165,8 +165,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
         public override UserControl InitPropertyCache(Courseware Course)
         {
 
-            ShapePropertyControl control = new ShapePropertyControl(Course);
-            return control;
+            return new ShapePropertyControl(Course);
         }
 
         public override void InitControl(Courseware Course, object para = null)

@@ -354,8 +354,7 @@ namespace TeacherAssistant.CoursewareEditor.SubjectTools
         {
             // A leading slash makes the path application-relative, so
             // "Images/SubjectTools/left.png" becomes "/Images/SubjectTools/left.png".
-            string pathPre = "/" + imgPath;
-            return pathPre;
+            return "/" + imgPath;
         }
 
         private void Button_Click_1(object sender, RoutedEventArgs e)

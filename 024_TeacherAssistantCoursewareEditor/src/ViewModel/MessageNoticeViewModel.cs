@@ -676,8 +676,7 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
                 // The page size is fixed at 8, so PageCount from the server is the total item
                 // count divided by 8, rounded up.
                 var url = new { Page = page, PageSize = 8, IsRead = unread ? 1 : 0, Key = key };
-                var result = ModelFactory<MessageListXmlModel>.GetModel(url, false, 10000, "post");
-                return result;
+                return ModelFactory<MessageListXmlModel>.GetModel(url, false, 10000, "post");
             }
             catch(Exception ex)
             {

@@ -330,8 +330,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.ViewModel.SubjectTools
         public static string GetAssemblyPath()
         {
             Assembly asm = Assembly.GetAssembly(typeof(ChePhySubjectToolViewModel));
-            string path = Path.GetDirectoryName(asm.Location);
-            return path;
+            return Path.GetDirectoryName(asm.Location);
         }
 
         private string ImageCacheDir
@@ -366,8 +365,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.ViewModel.SubjectTools
                 return cnString;
             }
             byte[] bytesOfCnString = System.Text.Encoding.UTF8.GetBytes(cnString);
-            var result = System.Text.Encoding.UTF8.GetString(bytesOfCnString);
-            return result;
+            return System.Text.Encoding.UTF8.GetString(bytesOfCnString);
         }
 
         private string GetImageUrl(string category, string imageName)
