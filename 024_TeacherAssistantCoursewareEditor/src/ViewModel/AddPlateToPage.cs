@@ -442,8 +442,8 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
             byte[] result = null;
             //RenderTargetBitmap目标位图的宽高比例应为4：3
             RenderTargetBitmap bmp = new RenderTargetBitmap(
-                (int)(88),
-                (int)(66),
+                88,
+                66,
                 96, 96, PixelFormats.Pbgra32);
             try
             {

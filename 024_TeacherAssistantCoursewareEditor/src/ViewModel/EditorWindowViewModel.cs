@@ -684,7 +684,7 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
                     }
                     else
                     {
-                        control.DataContext = (object)fileModel;
+                        control.DataContext = fileModel;
                     }
 
                 }
@@ -928,7 +928,7 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
                 newItem.ShowCornerResizer = bool.Parse(itemXML.Element("ShowCornerResizer").Value);
                 newItem.CanCopy = bool.Parse(itemXML.Element("CanCopy").Value);
                 newItem.CanResizeHeight= bool.Parse(itemXML.Element("CanResizeHeight").Value);
-                newItem.ChildTypeExtend = (DesignerItemType)Enum.Parse(typeof(DesignerItemType), itemXML.Element("ChildTypeExtend").Value.ToString());
+                newItem.ChildTypeExtend = (DesignerItemType)Enum.Parse(typeof(DesignerItemType), itemXML.Element("ChildTypeExtend").Value);
                 newItem.ItemArrangementModel = (ArrangementModel)LoadModelXaml(itemXML.Element("ItemArrangementModel").Value, typeof(ArrangementModel));
                 newItem.ItemAnimationNameModel = (AnimationNameModel)LoadModelXaml(itemXML.Element("ItemAnimationNameModel").Value, typeof(AnimationNameModel));
 
