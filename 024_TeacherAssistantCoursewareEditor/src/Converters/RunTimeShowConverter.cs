@@ -43,48 +43,48 @@ namespace TeacherAssistant.CoursewareEditor.Converters
         {
             // Examples: "7200" gives 2小时, "3660" gives 1小时1分, "125" gives 2分5秒, and "45" gives
             // 45秒.
-            int i = System.Convert.ToInt32(strTime);
+            int totalSeconds = System.Convert.ToInt32(strTime);
             strTime = "";
-            string str1 = "";
-            string str2 = "";
-            string str3 = "";
+            string hourText = "";
+            string minuteText = "";
+            string secondText = "";
             // Exact hours show only the hour part. So "0" gives 0小时, not an empty string.
-            if (i % 3600 == 0)
+            if (totalSeconds % 3600 == 0)
             {
-                int j = i / 3600;
-                str1 = j.ToString() + "小时";
-                strTime = str1;
+                int hours = totalSeconds / 3600;
+                hourText = hours.ToString() + "小时";
+                strTime = hourText;
             }
 
 
             else
             {
-                int a = i / 3600;
-                str1 = a.ToString() + "小时";
+                int hours = totalSeconds / 3600;
+                hourText = hours.ToString() + "小时";
                 // Zero hours are left out. Minutes are left out only when seconds are shown, so
                 // "60" gives 1分 and "3600"-free values like "5" give 5秒.
-                if (i / 3600 != 0)
+                if (totalSeconds / 3600 != 0)
                 {
-                    strTime = str1;
+                    strTime = hourText;
                 }
-                int rule = i % 3600;
+                int secondsPastHour = totalSeconds % 3600;
                 // With no leftover seconds, the minute part is always added, even when it is zero.
-                if (rule % 60 == 0)
+                if (secondsPastHour % 60 == 0)
                 {
-                    int b = rule / 60;
-                    str2 = b.ToString() + "分";
-                    strTime += str2;
+                    int minutes = secondsPastHour / 60;
+                    minuteText = minutes.ToString() + "分";
+                    strTime += minuteText;
                 }
                 else
                 {
-                    str2 = (rule / 60).ToString() + "分";
-                    int totalSeconds = rule % 60;
-                    str3 = totalSeconds.ToString() + "秒";
-                    if (rule / 60 != 0)
+                    minuteText = (secondsPastHour / 60).ToString() + "分";
+                    int seconds = secondsPastHour % 60;
+                    secondText = seconds.ToString() + "秒";
+                    if (secondsPastHour / 60 != 0)
                     {
-                        strTime += str2;
+                        strTime += minuteText;
                     }
-                    strTime += str3;
+                    strTime += secondText;
                 }
             }
             return strTime;
