@@ -1014,8 +1014,8 @@ namespace TeacherAssistant.CoursewareEditor
                 EduxFilePath = Path.Combine(RootPathConfig.PreparationBasePath, CoursewareEditorApp.ShowUser.UserName,
                                                              VM.Course.CoursewareName + ".edux");
             }
-            var m = Ziplib.ZipFileDictory(VM.Course.RootPath, EduxFilePath, "", true);
-            if (m)
+            var packed = Ziplib.ZipFileDictory(VM.Course.RootPath, EduxFilePath, "", true);
+            if (packed)
             {
                 // The course list is refreshed only when packing succeeded. A failed pack closes
                 // the editor instead.
@@ -1116,8 +1116,8 @@ namespace TeacherAssistant.CoursewareEditor
             #endregion 处理每一页的结构
 
             var coursesave = SaveAndLoadInstance.GetInstance(VM.Course, false).CoursewareSaveInstance;
-            var m = RootPathConfig.PreparationRootPath + "\\" + VM.Course.CoursewareID;
-            var trueManifest = m + "\\" + "imsmanifest.xml.manifest";
+            var coursewareDir = RootPathConfig.PreparationRootPath + "\\" + VM.Course.CoursewareID;
+            var trueManifest = coursewareDir + "\\" + "imsmanifest.xml.manifest";
             //创建目录XML
             File.AppendAllText(trueManifest, coursesave.CreateManifestXml(), Encoding.UTF8);
             var trueDoc = XDocument.Load(trueManifest);
@@ -1168,7 +1168,7 @@ namespace TeacherAssistant.CoursewareEditor
                 }
 
                 #region 生成页面结构文件
-                var fileUrl = m + "\\Pages\\" + "page_" + item.Key.ThumbnailsNumber
+                var fileUrl = coursewareDir + "\\Pages\\" + "page_" + item.Key.ThumbnailsNumber
                               + ".xml";
                 // The page XML is written with OpenOrCreate. The page file name has the same
                 // "page_"+ThumbnailsNumber form used in the manifest.
@@ -1436,10 +1436,10 @@ namespace TeacherAssistant.CoursewareEditor
 
         /// <summary>
         /// The maximized state is decided by comparing the height with the work area, not by
-        /// WindowState. A non-null temp means the user clicked, which updates the button tooltip
+        /// WindowState. A non-null maxButton means the user clicked, which updates the button tooltip
         /// and logs the action.
         /// </summary>
-        public void SetScreenMaxMin(object temp = null)
+        public void SetScreenMaxMin(object maxButton = null)
         {
             // The work area is read again on every call, because the taskbar or screen size may
             // have changed since construction.
@@ -1451,12 +1451,12 @@ namespace TeacherAssistant.CoursewareEditor
                 this.Width = WorkAreaWidth;
                 this.Top = 0;
                 this.Left = 0;
-                if (temp != null)
-                    (temp as Button).ToolTip = "向下还原";
+                if (maxButton != null)
+                    (maxButton as Button).ToolTip = "向下还原";
                 TitlePanelWindowedButtonImage.Source = WindowedImage;
                 IsMaxWindow = true;
                 DragVisiable = Visibility.Collapsed;
-                if (temp != null)
+                if (maxButton != null)
                 {
                     CommMethod.AddOperatorLog("KJBJ-BC049");
                 }
@@ -1469,12 +1469,12 @@ namespace TeacherAssistant.CoursewareEditor
                 this.Width = 900;
                 this.Left = (WorkAreaWidth - this.Width) / 2;
                 this.Top = (WorkAreaHeigth - this.Height) / 2;
-                if (temp != null)
-                    (temp as Button).ToolTip = "最大化";
+                if (maxButton != null)
+                    (maxButton as Button).ToolTip = "最大化";
                 TitlePanelWindowedButtonImage.Source = MaxImage;
                 IsMaxWindow = false;
                 DragVisiable = Visibility.Visible;
-                if (temp != null)
+                if (maxButton != null)
                 {
                     CommMethod.AddOperatorLog("KJBJ-BC048");
                 }
@@ -1487,14 +1487,14 @@ namespace TeacherAssistant.CoursewareEditor
         /// Puts back the size and position recorded before a full-screen playback and marks the
         /// window as not maximized.
         /// </summary>
-        public void SetScreenReduction(object temp, double oldHeight, double oldWidth, double oldLocationX, double oldLocationY)
+        public void SetScreenReduction(object maxButton, double oldHeight, double oldWidth, double oldLocationX, double oldLocationY)
         {
             this.Height = oldHeight;
             this.Width = oldWidth;
             this.Left = oldLocationX;
             this.Top = oldLocationY;
-            if (temp != null)
-                (temp as Button).ToolTip = "最大化";
+            if (maxButton != null)
+                (maxButton as Button).ToolTip = "最大化";
             TitlePanelWindowedButtonImage.Source = MaxImage;
             IsMaxWindow = false;
             DragVisiable = Visibility.Visible;
