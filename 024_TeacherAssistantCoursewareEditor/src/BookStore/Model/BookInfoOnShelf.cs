@@ -196,14 +196,14 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model
             }
         }
 
-        void _dl_FrequencyInfo(double arg1, string arg2)
+        void _dl_FrequencyInfo(double progress, string speed)
         {
-            Progress = (int)(arg1 * 100);
+            Progress = (int)(progress * 100);
         }
 
-        void _dl_StatusChanged(Loader arg1, Status arg2)
+        void _dl_StatusChanged(Loader loader, Status status)
         {
-            switch (arg2)
+            switch (status)
             {
                 // A paused download still counts as loading, so the progress view stays on screen
                 // with its resume state.

@@ -299,11 +299,11 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.View
             }
         }
 
-        void IsNetWorking_NetConectChanged(bool arg1, string arg2)
+        void IsNetWorking_NetConectChanged(bool connected, string message)
         {
             // Only a reconnect is handled. A lost connection leaves the current panel state as it
             // is.
-            if (arg1)
+            if (connected)
             {
                 offine.Status = NetServiceEnum.Normal;
                 // Passing null sender and args is fine because ReTry uses neither of them.

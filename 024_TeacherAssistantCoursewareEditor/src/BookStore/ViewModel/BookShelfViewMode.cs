@@ -221,13 +221,13 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.ViewModel
         /// Books not on the shelf are ignored; only existing shelf entries get the new downloader
         /// attached.
         /// </summary>
-        private void AddDownLoader(SimpleDownloader arg1)
+        private void AddDownLoader(SimpleDownloader downloader)
         {
-            LoaderFrom arg2 = arg1.GetLoaderFrom();
-            var bios = BookInfoOnShekfs.FirstOrDefault(x => x.CourseWareId == arg1.Pkid);
+            LoaderFrom loaderFrom = downloader.GetLoaderFrom();
+            var bios = BookInfoOnShekfs.FirstOrDefault(x => x.CourseWareId == downloader.Pkid);
             if (bios != null)
             {
-                bios.InitDownLoader(arg1);
+                bios.InitDownLoader(downloader);
             }
         }
 
