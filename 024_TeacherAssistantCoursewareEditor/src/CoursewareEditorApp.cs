@@ -517,8 +517,8 @@ namespace TeacherAssistant.CoursewareEditor
                 try
                 {
                     // OS and runtime versions go with the error report.
-                    var tmp3 = System.Environment.OSVersion.VersionString + ";" + System.Environment.Version.ToString();
-                    var task = new Quanevel.Common.Network.NetTask<int, Exception, string>(1, e.Exception, tmp3);
+                    var systemVersions = System.Environment.OSVersion.VersionString + ";" + System.Environment.Version.ToString();
+                    var task = new Quanevel.Common.Network.NetTask<int, Exception, string>(1, e.Exception, systemVersions);
                     DAL.NetModel.ModelFactory<DAL.NetModel.SystemErrorLogs>.GetModel(task);
                     Logger.Log.Error(e.Exception);
                 }

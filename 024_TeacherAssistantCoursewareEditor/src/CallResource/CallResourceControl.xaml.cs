@@ -811,10 +811,10 @@ namespace TeacherAssistant.CoursewareEditor.CallResource
             List<string> processedKeywords = new List<string>();
             foreach (string k in keywords)
             {
-                string m = k.Trim();
-                if (!string.IsNullOrEmpty(m))
+                string trimmed = k.Trim();
+                if (!string.IsNullOrEmpty(trimmed))
                 {
-                    processedKeywords.Add(m);
+                    processedKeywords.Add(trimmed);
                 }
             }
             foreach (NetworkResourceModel m in crvm.NetworkResources)

@@ -287,15 +287,15 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel.CallResource
             ListBox listbox = e.Source as ListBox;
             if (isMove)
             {
-                Point p2 = e.GetPosition(listbox);
-                HitTestResult result = VisualTreeHelper.HitTest(listbox, p2);
+                Point position = e.GetPosition(listbox);
+                HitTestResult result = VisualTreeHelper.HitTest(listbox, position);
 
                 //开始托拽controlRegions
                 if (result == null)
                     return;
-                ListBoxItem s1 = this.FindVisualParent<ListBoxItem>(result.VisualHit);
+                ListBoxItem hitItem = this.FindVisualParent<ListBoxItem>(result.VisualHit);
 
-                if (s1 == null || s1.DataContext == null)
+                if (hitItem == null || hitItem.DataContext == null)
                 {
                     return;
                 }
@@ -304,7 +304,7 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel.CallResource
                 // The payload is the NetworkResourceModel itself, which DropItem reads back by its
                 // type.
                 this.Course.CurrentPage.DesingerCanvas.SetHitTestVisible();
-                DragDrop.DoDragDrop(listbox, ((NetworkResourceModel)(s1.DataContext)), DragDropEffects.Copy);
+                DragDrop.DoDragDrop(listbox, ((NetworkResourceModel)(hitItem.DataContext)), DragDropEffects.Copy);
                 this.Course.CurrentPage.DesingerCanvas.ClearHitTestVisible();
             }
 

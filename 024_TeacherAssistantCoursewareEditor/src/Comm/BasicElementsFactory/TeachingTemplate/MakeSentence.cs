@@ -127,11 +127,11 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                 tfvm.FontModelValueModel = colsestyle.TextFontModel;
             }
 
-            var a1 = (((tabControl.Items[1] as TabItem).Content) as MakeSenTextFontControl).QuestionTextFontControl;
+            var questionTitleFontControl = (((tabControl.Items[1] as TabItem).Content) as MakeSenTextFontControl).QuestionTextFontControl;
 
             // The question title font binds to its own attribute object, separate from the
             // interpretation text style above.
-            a1.DataContext = mdel.TitleAttribute;
+            questionTitleFontControl.DataContext = mdel.TitleAttribute;
             #endregion
             return templateCon;
         }
