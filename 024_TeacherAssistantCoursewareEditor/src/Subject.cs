@@ -94,7 +94,7 @@ namespace TeacherAssistant.CoursewareEditor
                     {
                         mControl.DataContext = new ArrangementViewModel(Course);
                     }
-                    var vm = ((mControl as ArrangementControl).DataContext as ArrangementViewModel);
+                    var vm = mControl.DataContext as ArrangementViewModel;
                     vm.ArrangementModel = designerItem.ItemArrangementModel;
                     // These minimum sizes are the formula's limits. The atomic-structure panel
                     // uses 75 by 100.
@@ -110,7 +110,7 @@ namespace TeacherAssistant.CoursewareEditor
                     {
                         mControl.DataContext = new AnimationViewModel(Course);
                     }
-                    var vm = ((mControl as AnimationControl).DataContext as AnimationViewModel);
+                    var vm = mControl.DataContext as AnimationViewModel;
                     vm.NameModel = designerItem.ItemAnimationNameModel;
                     vm.ItemName = designerItem.ItemName;
                 }

@@ -37,7 +37,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
             // values bound earlier are not kept.
             var tabControl = PropertyControlCache.GetInstance(Course).GetControl(DesignerItemType.Default, Course) as PageLayoutControl;
             var PageLayoutVM = new PageLayoutViewModel(Course);
-            var pageConfigTabControl = (tabControl as PageLayoutControl).Content as TabControl; //选项卡控件
+            var pageConfigTabControl = tabControl.Content as TabControl; //选项卡控件
             var pageStyle = pageConfigTabControl.Items[1] as TabItem;               //装饰控件
 
             var pageStyleControl = pageStyle.Content as PageAnimation;

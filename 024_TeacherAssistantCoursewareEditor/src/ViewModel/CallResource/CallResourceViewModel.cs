@@ -349,7 +349,7 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel.CallResource
                     string result = "0";
                     if (data != null)
                     {
-                        NetworkResourceModel model = (NetworkResourceModel)data;
+                        NetworkResourceModel model = data;
                         result = Quanevel.Common.ManageMyResource.MyResourceManager.CheckRes(model.CourseId, CoursewareEditorApp.ShowUser.UserID);
                         if ("0" == result)
                         {

@@ -253,7 +253,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                     // The focused box's Tag is expected to hold its TextStyleModel.
                     var textStyleModel = (richBox.Tag as TextStyleModel);
 
-                    textDataContext.designerItem = (sortQuestionItem as ImageContentViewModel).CurDesItem;
+                    textDataContext.designerItem = sortQuestionItem.CurDesItem;
                     textDataContext.IsAutoCalInfo = false;
                     // This flag is set on the font model still attached, before the focused box's
                     // model replaces it.
