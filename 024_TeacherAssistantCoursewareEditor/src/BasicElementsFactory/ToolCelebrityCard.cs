@@ -26,9 +26,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
         {
             DesignerItemType type = (DesignerItemType)item;
             // Nothing is refreshed here; the panel keeps its state from when it was cached.
-            UserControl control = PropertyControlCache.GetInstance(Course).GetControl(type, Course);
-
-            return control;
+            return PropertyControlCache.GetInstance(Course).GetControl(type, Course);
         }
 
         /// <summary>

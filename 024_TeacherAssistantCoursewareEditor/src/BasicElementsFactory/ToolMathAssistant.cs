@@ -24,9 +24,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
 		{
 			// Here item must be a DesignerItemType value; anything else throws.
 			DesignerItemType type = (DesignerItemType)item;
-			UserControl control = PropertyControlCache.GetInstance(Course).GetControl(type, Course);
-			
-			return control;
+			return PropertyControlCache.GetInstance(Course).GetControl(type, Course);
 		}
 
 		/// <summary>

@@ -27,9 +27,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
         {
             DesignerItemType type = (DesignerItemType)item;
             // Here item must be a DesignerItemType value; anything else throws.
-            UserControl control = PropertyControlCache.GetInstance(Course).GetControl(type, Course);
-
-            return control;
+            return PropertyControlCache.GetInstance(Course).GetControl(type, Course);
         }
 
         /// <summary>

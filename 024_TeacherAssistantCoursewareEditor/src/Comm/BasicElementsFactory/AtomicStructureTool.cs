@@ -30,9 +30,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory
                 TeacherAssistant.CoursewareEditor.Core.Model.DesignerItemType designerItemType = (TeacherAssistant.CoursewareEditor.Core.Model.DesignerItemType)item;
                 // The panel comes from the per-courseware cache, so repeated calls for the same
                 // item type share one control.
-                System.Windows.Controls.UserControl toolControl = CoursewareEditor.Cache.PropertyControlCache.GetInstance(Course).GetControl(designerItemType, Course);
-
-                return toolControl;
+                return CoursewareEditor.Cache.PropertyControlCache.GetInstance(Course).GetControl(designerItemType, Course);
             }
 
             return null;
