@@ -102,8 +102,8 @@ namespace TeacherAssistant.CoursewareEditor
         private bool IsAdaptive;
         private bool IsMaxWindow;
         private bool IsCloseClick;
-        private bool isMenuMouseDown1;
-        private bool isMenuMouseDown2;
+        private bool skipTitleBarMaximize;
+        private bool skipTitleBarDrag;
         private bool IsByAutoSaveInit;
         private double remarkLastHeight;
         private bool isRemarkVisiable;
@@ -1387,9 +1387,9 @@ namespace TeacherAssistant.CoursewareEditor
         {
             // A mouse-down on the undo/redo buttons bubbles up to this title bar. Each handler
             // consumes its own flag once, so that click neither drags nor toggles maximize.
-            if (isMenuMouseDown2)
+            if (skipTitleBarDrag)
             {
-                isMenuMouseDown2 = false;
+                skipTitleBarDrag = false;
                 return;
             }
             // Dragging is allowed only in the restored size. A maximized window stays pinned to
@@ -1593,9 +1593,9 @@ namespace TeacherAssistant.CoursewareEditor
         /// </summary>
         private void Grid_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            if (isMenuMouseDown1)
+            if (skipTitleBarMaximize)
             {
-                isMenuMouseDown1 = false;
+                skipTitleBarMaximize = false;
                 return;
             }
             // Only a double-click toggles maximize. Single clicks are left for dragging.
@@ -1615,8 +1615,8 @@ namespace TeacherAssistant.CoursewareEditor
         {
             // Both flags are set because one click reaches both title-bar handlers, MouseDown and
             // MouseLeftButtonDown.
-            isMenuMouseDown1 = true;
-            isMenuMouseDown2 = true;
+            skipTitleBarMaximize = true;
+            skipTitleBarDrag = true;
         }
         /// <summary>
         /// 容器大小发生改变
