@@ -107,16 +107,16 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                 var dialControl = item.Content as DialControl;
                 if (dialControl != null)
                 {
-                    InitTab1(tab, dialControl.VM);
-                    InitTab2(tab, item, dialControl);
+                    InitStyleTab(tab, dialControl.VM);
+                    InitFontTab(tab, item, dialControl);
                 }
                 // Arrangement and animation do not depend on DialControl, so they are still set up
                 // when the item's content is some other control.
-                InitTab3(tab, item, course);
-                InitTab4(tab, course);
+                InitArrangementTab(tab, item, course);
+                InitAnimationTab(tab, course);
             }
         }
-        private void InitTab1(TabControl tab, Object context)
+        private void InitStyleTab(TabControl tab, Object context)
         {
             if (tab != null && tab.Items.Count > 0)
             {
@@ -131,17 +131,17 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                 }
             }
         }
-        private void InitTab2(TabControl tab,DesignerItem item, DialControl dialControl)
+        private void InitFontTab(TabControl tab,DesignerItem item, DialControl dialControl)
         {
             // Focus is given to the dial itself so that a title or item box focused earlier does
             // not fire GotFocusCommandExecute and swap in its own font panel.
             dialControl.Focus();
             if (tab != null && tab.Items.Count > 1)
             {
-                var item2 = tab.Items[1] as TabItem;
-                if (item2 != null)
+                var tabItem = tab.Items[1] as TabItem;
+                if (tabItem != null)
                 {
-                    var viewer = item2.Content as ScrollViewer;
+                    var viewer = tabItem.Content as ScrollViewer;
                     if (viewer != null)
                     {
                         var textFontControl = viewer.Content as TextFontControl;
@@ -163,14 +163,14 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                 }
             }
         }
-        private void InitTab3(TabControl tab, DesignerItem item, Courseware course)
+        private void InitArrangementTab(TabControl tab, DesignerItem item, Courseware course)
         {
             if (tab != null && tab.Items.Count > 2)
             {
-                var item2 = tab.Items[2] as TabItem;
-                if (item2 != null)
+                var tabItem = tab.Items[2] as TabItem;
+                if (tabItem != null)
                 {
-                    var viewer = item2.Content as ScrollViewer;
+                    var viewer = tabItem.Content as ScrollViewer;
                     if (viewer != null)
                     {
                         var content = viewer.Content as ArrangementControl;
@@ -193,14 +193,14 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                 }
             }
         }
-        private void InitTab4(TabControl tab, Courseware course)
+        private void InitAnimationTab(TabControl tab, Courseware course)
         {
             if (tab != null && tab.Items.Count > 3)
             {
-                var item2 = tab.Items[3] as TabItem;
-                if (item2 != null)
+                var tabItem = tab.Items[3] as TabItem;
+                if (tabItem != null)
                 {
-                    var control = item2.Content as NewAnimationControl;
+                    var control = tabItem.Content as NewAnimationControl;
                     if (control != null)
                     {
                         // The animation list is rebuilt for this courseware before UpdateProperty
@@ -246,10 +246,10 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
             var tab = cache.Content as TabControl;
             if (tab != null)
             {
-                var model1 = tab.Items[0] as TabItem;
-                if (model1 != null)
+                var styleTab = tab.Items[0] as TabItem;
+                if (styleTab != null)
                 {
-                    model1.Content = new DialStyleTemplateControl();
+                    styleTab.Content = new DialStyleTemplateControl();
                 }
             }
             return cache;
