@@ -133,37 +133,33 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
 
                         if (timeAxisCtrlVM.SelectedImgContent != null)
                         {
-                            List<TeachingTemplateFontViewModel> fontVmList0 = teachControl.VM.FontVmList;
                             TeachingTemplateFontViewModel modelVm0 = new TeachingTemplateFontViewModel();
                             modelVm0.designerItem = mItem;
                             modelVm0.IsAutoCalInfo = false;
                             modelVm0.richTextBox = timeAxisControl.SelectedTitleTextBox;
                             modelVm0.FontModelValueModel = timeAxisCtrlVM.SelectedTimeAxisContent.TitleTextStyle.TextFontModel;
-                            fontVmList0.Add(modelVm0);
+                            fontVmList.Add(modelVm0);
 
-                            List<TeachingTemplateFontViewModel> fontVmList1 = teachControl.VM.FontVmList;
                             TeachingTemplateFontViewModel modelVm1 = new TeachingTemplateFontViewModel();
                             modelVm1.designerItem = mItem;
                             modelVm1.IsAutoCalInfo = false;
                             modelVm1.richTextBox = timeAxisControl.SelectedContentTextBox;
                             modelVm1.FontModelValueModel = timeAxisCtrlVM.SelectedTimeAxisContent.ContentTextStyle.TextFontModel;
-                            fontVmList1.Add(modelVm1);
+                            fontVmList.Add(modelVm1);
 
-                            List<TeachingTemplateFontViewModel> fontVmList2 = teachControl.VM.FontVmList;
                             TeachingTemplateFontViewModel modelVm2 = new TeachingTemplateFontViewModel();
                             modelVm2.designerItem = mItem;
                             modelVm2.IsAutoCalInfo = false;
                             modelVm2.richTextBox = timeAxisControl.SelectedDescriptionTextBox;
                             modelVm2.FontModelValueModel = timeAxisCtrlVM.SelectedTimeAxisContent.DescriptionTextStyle.TextFontModel;
-                            fontVmList2.Add(modelVm2);
+                            fontVmList.Add(modelVm2);
 
-                            List<TeachingTemplateFontViewModel> fontVmList3 = teachControl.VM.FontVmList;
                             TeachingTemplateFontViewModel modelVm3 = new TeachingTemplateFontViewModel();
                             modelVm3.designerItem = mItem;
                             modelVm3.IsAutoCalInfo = false;
                             modelVm3.richTextBox = timeAxisControl.SelectedNodeTextBox;
                             modelVm3.FontModelValueModel = timeAxisCtrlVM.SelectedTimeAxisContent.NodeTextStyle.TextFontModel;
-                            fontVmList3.Add(modelVm3);
+                            fontVmList.Add(modelVm3);
                         }
                         ((tabCtrlPro.Items[1] as TabItem).Content as ScrollViewer).Content = teachControl;
                         #endregion
