@@ -133,33 +133,33 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
 
                         if (timeAxisCtrlVM.SelectedImgContent != null)
                         {
-                            TeachingTemplateFontViewModel modelVm0 = new TeachingTemplateFontViewModel();
-                            modelVm0.designerItem = mItem;
-                            modelVm0.IsAutoCalInfo = false;
-                            modelVm0.richTextBox = timeAxisControl.SelectedTitleTextBox;
-                            modelVm0.FontModelValueModel = timeAxisCtrlVM.SelectedTimeAxisContent.TitleTextStyle.TextFontModel;
-                            fontVmList.Add(modelVm0);
+                            TeachingTemplateFontViewModel titleFontVm = new TeachingTemplateFontViewModel();
+                            titleFontVm.designerItem = mItem;
+                            titleFontVm.IsAutoCalInfo = false;
+                            titleFontVm.richTextBox = timeAxisControl.SelectedTitleTextBox;
+                            titleFontVm.FontModelValueModel = timeAxisCtrlVM.SelectedTimeAxisContent.TitleTextStyle.TextFontModel;
+                            fontVmList.Add(titleFontVm);
 
-                            TeachingTemplateFontViewModel modelVm1 = new TeachingTemplateFontViewModel();
-                            modelVm1.designerItem = mItem;
-                            modelVm1.IsAutoCalInfo = false;
-                            modelVm1.richTextBox = timeAxisControl.SelectedContentTextBox;
-                            modelVm1.FontModelValueModel = timeAxisCtrlVM.SelectedTimeAxisContent.ContentTextStyle.TextFontModel;
-                            fontVmList.Add(modelVm1);
+                            TeachingTemplateFontViewModel contentFontVm = new TeachingTemplateFontViewModel();
+                            contentFontVm.designerItem = mItem;
+                            contentFontVm.IsAutoCalInfo = false;
+                            contentFontVm.richTextBox = timeAxisControl.SelectedContentTextBox;
+                            contentFontVm.FontModelValueModel = timeAxisCtrlVM.SelectedTimeAxisContent.ContentTextStyle.TextFontModel;
+                            fontVmList.Add(contentFontVm);
 
-                            TeachingTemplateFontViewModel modelVm2 = new TeachingTemplateFontViewModel();
-                            modelVm2.designerItem = mItem;
-                            modelVm2.IsAutoCalInfo = false;
-                            modelVm2.richTextBox = timeAxisControl.SelectedDescriptionTextBox;
-                            modelVm2.FontModelValueModel = timeAxisCtrlVM.SelectedTimeAxisContent.DescriptionTextStyle.TextFontModel;
-                            fontVmList.Add(modelVm2);
+                            TeachingTemplateFontViewModel descriptionFontVm = new TeachingTemplateFontViewModel();
+                            descriptionFontVm.designerItem = mItem;
+                            descriptionFontVm.IsAutoCalInfo = false;
+                            descriptionFontVm.richTextBox = timeAxisControl.SelectedDescriptionTextBox;
+                            descriptionFontVm.FontModelValueModel = timeAxisCtrlVM.SelectedTimeAxisContent.DescriptionTextStyle.TextFontModel;
+                            fontVmList.Add(descriptionFontVm);
 
-                            TeachingTemplateFontViewModel modelVm3 = new TeachingTemplateFontViewModel();
-                            modelVm3.designerItem = mItem;
-                            modelVm3.IsAutoCalInfo = false;
-                            modelVm3.richTextBox = timeAxisControl.SelectedNodeTextBox;
-                            modelVm3.FontModelValueModel = timeAxisCtrlVM.SelectedTimeAxisContent.NodeTextStyle.TextFontModel;
-                            fontVmList.Add(modelVm3);
+                            TeachingTemplateFontViewModel nodeFontVm = new TeachingTemplateFontViewModel();
+                            nodeFontVm.designerItem = mItem;
+                            nodeFontVm.IsAutoCalInfo = false;
+                            nodeFontVm.richTextBox = timeAxisControl.SelectedNodeTextBox;
+                            nodeFontVm.FontModelValueModel = timeAxisCtrlVM.SelectedTimeAxisContent.NodeTextStyle.TextFontModel;
+                            fontVmList.Add(nodeFontVm);
                         }
                         ((tabCtrlPro.Items[1] as TabItem).Content as ScrollViewer).Content = teachControl;
                         #endregion
