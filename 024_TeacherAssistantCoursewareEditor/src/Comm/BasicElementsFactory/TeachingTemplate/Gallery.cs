@@ -74,10 +74,10 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                         galleryControl.VM.TemplateDesVm.GotFocusCommand = new DelegateCommand<object>(GotFocusCommandExecute);
                         galleryControl.VM.TemplateDesVm.UpdateBinding();
 
-                        foreach (ImageContentViewModel item1 in galleryControl.VM.ImgContentList)
+                        foreach (ImageContentViewModel imgContent in galleryControl.VM.ImgContentList)
                         {
-                            item1.GotFocusCommand = new DelegateCommand<object>(GotFocusCommandExecute);
-                            item1.UpdateBinding();
+                            imgContent.GotFocusCommand = new DelegateCommand<object>(GotFocusCommandExecute);
+                            imgContent.UpdateBinding();
                         }
                         // Removing before adding keeps one subscription only, so filling the panel
                         // again never calls the handler twice for each image.
@@ -107,13 +107,13 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                             // are added only while an image is selected.
                             TeachingTemplateTextFontControl txtCtrl = new TeachingTemplateTextFontControl();
 
-                            List<TeachingTemplateFontViewModel> tempList = txtCtrl.VM.FontVmList;
-                            tempList.Add(new TeachingTemplateFontViewModel { designerItem = designerItem, IsAutoCalInfo = false, richTextBox = galleryControl.TemplateDescriptionTextBox, FontModelValueModel = _galleryFactoryVm.TemplateDesVm.TextStyle.TextFontModel });
+                            List<TeachingTemplateFontViewModel> fontVmList = txtCtrl.VM.FontVmList;
+                            fontVmList.Add(new TeachingTemplateFontViewModel { designerItem = designerItem, IsAutoCalInfo = false, richTextBox = galleryControl.TemplateDescriptionTextBox, FontModelValueModel = _galleryFactoryVm.TemplateDesVm.TextStyle.TextFontModel });
                             if (_galleryFactoryVm.SelectedImgContent != null)
                             {
-                                tempList.Add(new TeachingTemplateFontViewModel { designerItem = designerItem, IsAutoCalInfo = false, richTextBox = galleryControl.SelectedTitleTextBox, FontModelValueModel = _galleryFactoryVm.SelectedImgContent.TitleTextStyle.TextFontModel });
-                                tempList.Add(new TeachingTemplateFontViewModel { designerItem = designerItem, IsAutoCalInfo = false, richTextBox = galleryControl.SelectedContentTextBox, FontModelValueModel = _galleryFactoryVm.SelectedImgContent.ContentTextStyle.TextFontModel });
-                                tempList.Add(new TeachingTemplateFontViewModel { designerItem = designerItem, IsAutoCalInfo = false, richTextBox = galleryControl.SelectedDescriptionTextBox, FontModelValueModel = _galleryFactoryVm.SelectedImgContent.DescriptionTextStyle.TextFontModel });
+                                fontVmList.Add(new TeachingTemplateFontViewModel { designerItem = designerItem, IsAutoCalInfo = false, richTextBox = galleryControl.SelectedTitleTextBox, FontModelValueModel = _galleryFactoryVm.SelectedImgContent.TitleTextStyle.TextFontModel });
+                                fontVmList.Add(new TeachingTemplateFontViewModel { designerItem = designerItem, IsAutoCalInfo = false, richTextBox = galleryControl.SelectedContentTextBox, FontModelValueModel = _galleryFactoryVm.SelectedImgContent.ContentTextStyle.TextFontModel });
+                                fontVmList.Add(new TeachingTemplateFontViewModel { designerItem = designerItem, IsAutoCalInfo = false, richTextBox = galleryControl.SelectedDescriptionTextBox, FontModelValueModel = _galleryFactoryVm.SelectedImgContent.DescriptionTextStyle.TextFontModel });
                             }
                             ((tabcontrol.Items[1] as TabItem).Content as ScrollViewer).Content = txtCtrl;
                         }
@@ -193,8 +193,8 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
             // The canvas reads this type when it creates the item, so it must be set before
             // CreateDesignerItem.
             designerCanvas.designerItemType = CoursewareEditor.Core.Model.DesignerItemType.Gallery;
-            DesignerItem item1 = designerCanvas.CreateDesignerItem(ctrl);
-            designerCanvas.SelectionService.CurrentSelection.Add(item1);
+            DesignerItem galleryItem = designerCanvas.CreateDesignerItem(ctrl);
+            designerCanvas.SelectionService.CurrentSelection.Add(galleryItem);
         }
 
         /// <summary>
