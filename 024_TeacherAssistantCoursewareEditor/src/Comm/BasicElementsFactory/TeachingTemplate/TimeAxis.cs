@@ -86,10 +86,10 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                     {
                         timeAxisControl.VM.TemplateDesVm.GotFocusCommand = new DelegateCommand<object>(GotFocusCommandExecute);
                         timeAxisControl.VM.TemplateDesVm.UpdateBinding();
-                        foreach (TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Entity.ImageContentViewModel item1 in timeAxisControl.VM.ImgContentList)
+                        foreach (TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewModel.Entity.ImageContentViewModel imgContent in timeAxisControl.VM.ImgContentList)
                         {
-                            item1.GotFocusCommand = new DelegateCommand<object>(GotFocusCommandExecute);
-                            item1.UpdateBinding();
+                            imgContent.GotFocusCommand = new DelegateCommand<object>(GotFocusCommandExecute);
+                            imgContent.UpdateBinding();
                         }
                         // Removing before adding keeps exactly one subscription per view model,
                         // even when InitProperty runs again for the same item. Removal only
