@@ -91,13 +91,13 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                 #region 区块对齐tabItem
                 // Tab 2 holds the alignment control. Its view model is created only the first time
                 // and then reused, with only the arrangement model swapped for the current item's.
-                var cacheControl1 = (propertyBox.Items[2] as TabItem).Content as ScrollViewer;
-                if (!((cacheControl1.Content as ArrangementControl).DataContext is ArrangementViewModel))
+                var arrangementViewer = (propertyBox.Items[2] as TabItem).Content as ScrollViewer;
+                if (!((arrangementViewer.Content as ArrangementControl).DataContext is ArrangementViewModel))
                 {
-                    (cacheControl1.Content as ArrangementControl).DataContext = new ArrangementViewModel(Course);
+                    (arrangementViewer.Content as ArrangementControl).DataContext = new ArrangementViewModel(Course);
                 }
 
-                var arrangementVm = (cacheControl1.Content as ArrangementControl).DataContext as ArrangementViewModel;
+                var arrangementVm = (arrangementViewer.Content as ArrangementControl).DataContext as ArrangementViewModel;
                 arrangementVm.ArrangementModel = designerItem.ItemArrangementModel;                    
                 // The smallest item width and height are both set to 20.
                 arrangementVm.ArrangementModel.ItemMinWidth = arrangementVm.ArrangementModel.ItemMinHeight = 20;
@@ -133,20 +133,20 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
             viewModel.Course = Course;
 
             //判断是不是富文本编辑器属性tabItem，是的话释放controlCache，重赋值
-            var cacheControl1 = (propertyBox.Items[1] as TabItem).Content as ScrollViewer;
+            var fontViewer = (propertyBox.Items[1] as TabItem).Content as ScrollViewer;
             // The cached single-box font panel lets go of its rich text box and font model before
             // it is replaced, so it keeps no reference to a box from an earlier selection.
-            if (cacheControl1.Content is TextFontControl)
+            if (fontViewer.Content is TextFontControl)
             {
-                var textFontControl = cacheControl1.Content as TextFontControl;
+                var textFontControl = fontViewer.Content as TextFontControl;
                 (textFontControl.DataContext as TextFontViewModel).richTextBox = null;
                 (textFontControl.DataContext as TextFontViewModel).FontModelValueModel = null; 
             }
             // A new multi-box font control is built on every call. Its list order is fixed: the
             // top text box first, then one entry per basket title up to DefaultNum, then, in
             // Separation mode only, the content boxes basket by basket.
-            TeachingTemplateTextFontControl textFontControl1 = new TeachingTemplateTextFontControl();
-            List<TeachingTemplateFontViewModel> fontVmList = textFontControl1.VM.FontVmList;
+            TeachingTemplateTextFontControl templateFontControl = new TeachingTemplateTextFontControl();
+            List<TeachingTemplateFontViewModel> fontVmList = templateFontControl.VM.FontVmList;
             fontVmList.Add(new TeachingTemplateFontViewModel()
             {
                 designerItem = designerItem,
@@ -204,7 +204,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                 }
             }
             // The new control is put into the tab only after its list is complete.
-            cacheControl1.Content = textFontControl1;      
+            fontViewer.Content = templateFontControl;      
         }
         public override UserControl InitPropertyCache(Courseware Course)
         {

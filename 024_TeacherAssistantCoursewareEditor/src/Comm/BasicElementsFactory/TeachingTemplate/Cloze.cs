@@ -148,7 +148,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
         }
 
         bool haveFoucesCmmand=false;
-        bool haveFoucesCmmand1=false;
+        bool ignoreBlankFocus=false;
 
         /// <summary>
         /// Focus requests come from both the question and its blanks. The two flags decide which
@@ -170,9 +170,9 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                 // is not blocked, and the flag drops back to false after the sleep.
                 Action resetFocusFlag = () =>
                     {
-                        haveFoucesCmmand1 = true;
+                        ignoreBlankFocus = true;
                         System.Threading.Thread.Sleep(100);
-                        haveFoucesCmmand1 = false;
+                        ignoreBlankFocus = false;
                     };
 
                 resetFocusFlag.BeginInvoke(null, null);
@@ -182,7 +182,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
 
             // For about 100 ms after the question itself took focus, blank focus events are
             // dropped, so the whole-question panel just built stays in place.
-            if (haveFoucesCmmand1)
+            if (ignoreBlankFocus)
             {
                 return;
             }

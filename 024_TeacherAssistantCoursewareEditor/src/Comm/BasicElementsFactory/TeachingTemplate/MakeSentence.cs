@@ -98,11 +98,11 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
             #endregion
 
             #region 动画
-            TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProperty.NewAnimationControl animationcontrol1 = (tabControl.Items[3] as TabItem).Content as NewAnimationControl;
+            TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProperty.NewAnimationControl animationControl = (tabControl.Items[3] as TabItem).Content as NewAnimationControl;
             // The animation list is rebuilt for the current courseware before its properties are
             // refreshed for the selection.
-            animationcontrol1.VM.InitAnimationTemplate(Course);
-            animationcontrol1.VM.UpdateProperty();
+            animationControl.VM.InitAnimationTemplate(Course);
+            animationControl.VM.UpdateProperty();
             #endregion
 
             #region 文本样式
