@@ -40,15 +40,15 @@ namespace TeacherAssistant.CoursewareEditor.DAL.NetModel
                 Code = GetAttributeValue(elem, "code");
                 break;
             }
-            IEnumerable<XElement> nodes2 = doc.Descendants("chapter");
-            foreach (XElement elem2 in nodes2)
+            IEnumerable<XElement> chapterNodes = doc.Descendants("chapter");
+            foreach (XElement chapterElem in chapterNodes)
             {
                 var model = new NewUpdateCoursewareModel();
-                model.ID = GetAttributeValue(elem2, "id");
+                model.ID = GetAttributeValue(chapterElem, "id");
                 // A missing or non-numeric number becomes 0.
-                model.Number = GetAttributeIntValue(elem2, "number") ?? 0;
-                model.Courseware_ids = GetAttributeValue(elem2, "course_ware_ids");
-                model.UpdateTimes = GetAttributeValue(elem2, "update_times");
+                model.Number = GetAttributeIntValue(chapterElem, "number") ?? 0;
+                model.Courseware_ids = GetAttributeValue(chapterElem, "course_ware_ids");
+                model.UpdateTimes = GetAttributeValue(chapterElem, "update_times");
                 // Items are appended, so calling Init twice on one instance duplicates chapters.
                 models.Add(model);
             }

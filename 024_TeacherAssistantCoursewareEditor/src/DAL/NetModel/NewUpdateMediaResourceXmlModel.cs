@@ -46,15 +46,15 @@ namespace TeacherAssistant.CoursewareEditor.DAL.NetModel
                 ReturnCode = GetAttributeValue(elem, "code");
                 break;
             }
-            IEnumerable<XElement> nodes2 = doc.Descendants("chapter");
-            foreach (XElement elem2 in nodes2)
+            IEnumerable<XElement> chapterNodes = doc.Descendants("chapter");
+            foreach (XElement chapterElem in chapterNodes)
             {
                 NewUpdateMediaResourceModel model = new NewUpdateMediaResourceModel();
-                model.Id = GetAttributeValue(elem2, "id");
+                model.Id = GetAttributeValue(chapterElem, "id");
                 // A missing or non-numeric number counts as 0.
-                model.Count = GetAttributeIntValue(elem2, "number") ?? 0;
-                model.ResourceIds = GetAttributeValue(elem2, "course_ware_ids");
-                model.UpateTimes = GetAttributeValue(elem2, "update_times");
+                model.Count = GetAttributeIntValue(chapterElem, "number") ?? 0;
+                model.ResourceIds = GetAttributeValue(chapterElem, "course_ware_ids");
+                model.UpateTimes = GetAttributeValue(chapterElem, "update_times");
                 // The list is never cleared, so a second Init appends to earlier results.
                 models.Add(model);
             }
