@@ -153,67 +153,67 @@ namespace TeacherAssistant.Modules.DownloadHistory
                 }
                 else if (task.TaskInfo is CoursewareAddOrEditTaskInfo)
                 {
-                    CoursewareAddOrEditTaskInfo info2 = task.TaskInfo as CoursewareAddOrEditTaskInfo;
+                    CoursewareAddOrEditTaskInfo info = task.TaskInfo as CoursewareAddOrEditTaskInfo;
                     // Copies the live task's size and finish time onto the shared Res object
                     // before previewing, so the preview shows them.
-                    info2.Res.FileSize = task.FileSize;
-                    info2.Res.UploadTime = task.FinishDateTime;
-                    this.PreviewBeKe(info2.Res);
+                    info.Res.FileSize = task.FileSize;
+                    info.Res.UploadTime = task.FinishDateTime;
+                    this.PreviewBeKe(info.Res);
                 }
                 else if (task.TaskInfo is CoursewareDownloadTaskInfo)
                 {
-                    CoursewareDownloadTaskInfo info3 = task.TaskInfo as CoursewareDownloadTaskInfo;
-                    this.PreviewBeKe(info3.Res);
+                    CoursewareDownloadTaskInfo info = task.TaskInfo as CoursewareDownloadTaskInfo;
+                    this.PreviewBeKe(info.Res);
                 }
                 else if (task.TaskInfo is CoursewareUploadMatchResultTaskInfo)
                 {
-                    CoursewareUploadMatchResultTaskInfo info4 = task.TaskInfo as CoursewareUploadMatchResultTaskInfo;
-                    this.PreviewBeKe(info4.Res);
+                    CoursewareUploadMatchResultTaskInfo info = task.TaskInfo as CoursewareUploadMatchResultTaskInfo;
+                    this.PreviewBeKe(info.Res);
                 }
                 else if (task.TaskInfo is CoursewareUploadMatchResultTaskInfoNew)
                 {
-                    CoursewareUploadMatchResultTaskInfoNew info5 = task.TaskInfo as CoursewareUploadMatchResultTaskInfoNew;
-                    this.PreviewBeKe(info5.Res);
+                    CoursewareUploadMatchResultTaskInfoNew info = task.TaskInfo as CoursewareUploadMatchResultTaskInfoNew;
+                    this.PreviewBeKe(info.Res);
                 }
                 else if (task.TaskInfo is CoursewareDownloadTaskInfoDiff)
                 {
-                    CoursewareDownloadTaskInfoDiff info6 = task.TaskInfo as CoursewareDownloadTaskInfoDiff;
-                    this.PreviewBeKe(info6.Res);
+                    CoursewareDownloadTaskInfoDiff info = task.TaskInfo as CoursewareDownloadTaskInfoDiff;
+                    this.PreviewBeKe(info.Res);
                 }
                 else if (task.TaskInfo is GRZXCoursewareDownInfo)
                 {
-                    GRZXCoursewareDownInfo info7 = task.TaskInfo as GRZXCoursewareDownInfo;
-                    this.PreviewBeKe(info7.Res);
+                    GRZXCoursewareDownInfo info = task.TaskInfo as GRZXCoursewareDownInfo;
+                    this.PreviewBeKe(info.Res);
                 }
                 else if (task.TaskInfo is ResourceDownloadTaskInfo)
                 {
-                    ResourceDownloadTaskInfo info8 = task.TaskInfo as ResourceDownloadTaskInfo;
-                    this.PreviewResouse(info8.Res);
+                    ResourceDownloadTaskInfo info = task.TaskInfo as ResourceDownloadTaskInfo;
+                    this.PreviewResouse(info.Res);
                 }
                 else if (task.TaskInfo is ResourceAddTaskInfo)
                 {
-                    ResourceAddTaskInfo info9 = task.TaskInfo as ResourceAddTaskInfo;
-                    this.PreviewResouse(info9.Res);
+                    ResourceAddTaskInfo info = task.TaskInfo as ResourceAddTaskInfo;
+                    this.PreviewResouse(info.Res);
                 }
                 else if (task.TaskInfo is PPTCourseDownloadTask)
                 {
-                    PPTCourseDownloadTask info10 = task.TaskInfo as PPTCourseDownloadTask;
-                    this.PreviewResouse(info10.resfile);
+                    PPTCourseDownloadTask info = task.TaskInfo as PPTCourseDownloadTask;
+                    this.PreviewResouse(info.resfile);
                 }
                 else if (task.TaskInfo is PPTCourseAddTaskInfo)
                 {
-                    PPTCourseAddTaskInfo info11 = task.TaskInfo as PPTCourseAddTaskInfo;
-                    this.PreviewResouse(info11.ResFile);
+                    PPTCourseAddTaskInfo info = task.TaskInfo as PPTCourseAddTaskInfo;
+                    this.PreviewResouse(info.ResFile);
                 }
                 else if (task.TaskInfo is ResourceEditTaskInfo)
                 {
-                    ResourceEditTaskInfo info12 = task.TaskInfo as ResourceEditTaskInfo;
-                    this.PreviewResouse(info12.Res);
+                    ResourceEditTaskInfo info = task.TaskInfo as ResourceEditTaskInfo;
+                    this.PreviewResouse(info.Res);
                 }
                 else if (task.TaskInfo is GRZXResDownInfo)
                 {
-                    GRZXResDownInfo info13 = task.TaskInfo as GRZXResDownInfo;
-                    this.PreviewResouse(info13.Res);
+                    GRZXResDownInfo info = task.TaskInfo as GRZXResDownInfo;
+                    this.PreviewResouse(info.Res);
                 }
                 else if (task.TaskInfo is DownloadInfo)
                 {
@@ -221,8 +221,8 @@ namespace TeacherAssistant.Modules.DownloadHistory
                     // same cannot-view message.
                     try
                     {
-                        DownloadInfo info14 = task.TaskInfo as DownloadInfo;
-                        if ((info14 == null) || (info14.Id == null))
+                        DownloadInfo downloadInfo = task.TaskInfo as DownloadInfo;
+                        if ((downloadInfo == null) || (downloadInfo.Id == null))
                         {
                             Msg.ShowInfo("无法查看当前的记录！");
                         }
@@ -230,45 +230,45 @@ namespace TeacherAssistant.Modules.DownloadHistory
                         {
                             // An Id of 8 characters or fewer cannot carry the 8-character
                             // "homework" suffix, so it is previewed directly by Id and Ext.
-                            if (info14.Id.Length <= 8)
+                            if (downloadInfo.Id.Length <= 8)
                             {
-                                new PreviewView(info14.Id, info14.Ext).ShowDialog(null, true);
+                                new PreviewView(downloadInfo.Id, downloadInfo.Ext).ShowDialog(null, true);
                                 return;
                             }
                             // Splits off the last 8 characters. For example, "abc123homework"
                             // gives "homework" and "abc123".
-                            string str = info14.Id.Substring(info14.Id.Length - 8);
-                            string str2 = info14.Id.Substring(0, info14.Id.Length - 8);
-                            if (str != "homework")
+                            string suffix = downloadInfo.Id.Substring(downloadInfo.Id.Length - 8);
+                            string idWithoutSuffix = downloadInfo.Id.Substring(0, downloadInfo.Id.Length - 8);
+                            if (suffix != "homework")
                             {
-                                new PreviewView(info14.Id, info14.Url, false).ShowDialog(null, true);
+                                new PreviewView(downloadInfo.Id, downloadInfo.Url, false).ShowDialog(null, true);
                             }
-                            else if (str == "homework")
+                            else if (suffix == "homework")
                             {
                                 // For homework items, a non-empty Res.Fid takes precedence over
                                 // the Url.
-                                HomeWorkDownloadTaskInfo info15 = info14 as HomeWorkDownloadTaskInfo;
-                                if (((info15 != null) && (info15.Res != null)) && !string.IsNullOrEmpty(info15.Res.Fid))
+                                HomeWorkDownloadTaskInfo homeworkInfo = downloadInfo as HomeWorkDownloadTaskInfo;
+                                if (((homeworkInfo != null) && (homeworkInfo.Res != null)) && !string.IsNullOrEmpty(homeworkInfo.Res.Fid))
                                 {
-                                    new PreviewView(info15.Res.Fid, info14.Ext).ShowDialog(null, true);
+                                    new PreviewView(homeworkInfo.Res.Fid, downloadInfo.Ext).ShowDialog(null, true);
                                 }
-                                else if (!string.IsNullOrEmpty(info14.Url))
+                                else if (!string.IsNullOrEmpty(downloadInfo.Url))
                                 {
                                     // Strips every dot from Ext and writes the result back onto
                                     // the task info, so the change persists. For example, "mp4"
                                     // and ".mp4" both become "mp4", and "tar.gz" becomes "targz".
-                                    info14.Ext = ("." + info14.Ext).Replace("..", ".").Replace(".", "");
+                                    downloadInfo.Ext = ("." + downloadInfo.Ext).Replace("..", ".").Replace(".", "");
                                     // The test is a Contains check on the upper-cased extension.
                                     // MP3 and MP4 open with the false flag. Other video types
                                     // recognised by PreviewType open with the true flag, and
                                     // anything else shows the cannot-view message.
-                                    if (info14.Ext.ToUpper().Contains("MP3") || info14.Ext.ToUpper().Contains("MP4"))
+                                    if (downloadInfo.Ext.ToUpper().Contains("MP3") || downloadInfo.Ext.ToUpper().Contains("MP4"))
                                     {
-                                        new PreviewView(info14.Id, info14.Url, false).ShowDialog(null, true);
+                                        new PreviewView(downloadInfo.Id, downloadInfo.Url, false).ShowDialog(null, true);
                                     }
-                                    else if (PreviewType.CheckControlType(PreviewControlType.Video, info14.Ext))
+                                    else if (PreviewType.CheckControlType(PreviewControlType.Video, downloadInfo.Ext))
                                     {
-                                        new PreviewView(info14.Id, info14.Url, true).ShowDialog(null, true);
+                                        new PreviewView(downloadInfo.Id, downloadInfo.Url, true).ShowDialog(null, true);
                                     }
                                     else
                                     {
@@ -522,17 +522,17 @@ namespace TeacherAssistant.Modules.DownloadHistory
                 {
                     if (task.TaskInfo is CoursewareDownloadTaskInfo)
                     {
-                        CoursewareDownloadTaskInfo info3 = task.TaskInfo as CoursewareDownloadTaskInfo;
-                        info3.Title = info3.Res.Title + ".edux";
-                        info3.FileSize = info3.Res.FileSize;
-                        info3.Ext = "edux";
+                        CoursewareDownloadTaskInfo taskInfo = task.TaskInfo as CoursewareDownloadTaskInfo;
+                        taskInfo.Title = taskInfo.Res.Title + ".edux";
+                        taskInfo.FileSize = taskInfo.Res.FileSize;
+                        taskInfo.Ext = "edux";
                     }
                     else if (task.TaskInfo is CoursewareDownloadTaskInfoDiff)
                     {
-                        CoursewareDownloadTaskInfoDiff diff2 = task.TaskInfo as CoursewareDownloadTaskInfoDiff;
-                        diff2.Title = diff2.Res.Title + ".edux";
-                        diff2.FileSize = diff2.Res.FileSize;
-                        diff2.Ext = "edux";
+                        CoursewareDownloadTaskInfoDiff diff = task.TaskInfo as CoursewareDownloadTaskInfoDiff;
+                        diff.Title = diff.Res.Title + ".edux";
+                        diff.FileSize = diff.Res.FileSize;
+                        diff.Ext = "edux";
                     }
                 }
             }
@@ -548,10 +548,10 @@ namespace TeacherAssistant.Modules.DownloadHistory
                     // rewrite.
                     if (task.TaskInfo is CoursewareUploadMatchResultTaskInfo)
                     {
-                        CoursewareUploadMatchResultTaskInfo info4 = task.TaskInfo as CoursewareUploadMatchResultTaskInfo;
-                        info4.Title = info4.Res.Title + ".edux";
-                        info4.FileSize = info4.Res.FileSize;
-                        info4.Ext = "edux";
+                        CoursewareUploadMatchResultTaskInfo taskInfo = task.TaskInfo as CoursewareUploadMatchResultTaskInfo;
+                        taskInfo.Title = taskInfo.Res.Title + ".edux";
+                        taskInfo.FileSize = taskInfo.Res.FileSize;
+                        taskInfo.Ext = "edux";
                     }
                 }
             }
@@ -565,10 +565,10 @@ namespace TeacherAssistant.Modules.DownloadHistory
                 {
                     if (task.TaskInfo is CoursewareUploadMatchResultTaskInfo)
                     {
-                        CoursewareUploadMatchResultTaskInfo info5 = task.TaskInfo as CoursewareUploadMatchResultTaskInfo;
-                        info5.Title = info5.Res.Title + ".edux";
-                        info5.FileSize = info5.Res.FileSize;
-                        info5.Ext = "edux";
+                        CoursewareUploadMatchResultTaskInfo taskInfo = task.TaskInfo as CoursewareUploadMatchResultTaskInfo;
+                        taskInfo.Title = taskInfo.Res.Title + ".edux";
+                        taskInfo.FileSize = taskInfo.Res.FileSize;
+                        taskInfo.Ext = "edux";
                     }
                 }
             }
@@ -658,12 +658,12 @@ namespace TeacherAssistant.Modules.DownloadHistory
             // Any non-Uploader is treated as a Downloader. A task of neither type gives null here.
             Downloader downloader = task as Downloader;
             path = string.Format(@"Users\{0}\Task\Download\{1}.dat", downloader.UserId, downloader.Id);
-            string str2 = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), path);
-            if (File.Exists(str2))
+            string fullPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), path);
+            if (File.Exists(fullPath))
             {
                 try
                 {
-                    File.Delete(str2);
+                    File.Delete(fullPath);
                 }
                 catch (Exception exception2)
                 {
