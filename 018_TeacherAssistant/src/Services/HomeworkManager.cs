@@ -403,14 +403,14 @@ namespace TeacherAssistant.Services
                 if (StudentsItems != null && StudentsItems.Count > 0)
                 {
                     //循环student
-                    HMLookItem temp;
+                    HMLookItem lookItem;
 
                     for (int i = 0; i < StudentsItems.Count; i++)
                     {
                         // Students with a null Answers list are left out of the result entirely.
                         if (StudentsItems[i].Answers != null)
                         {
-                            temp = new HMLookItem()
+                            lookItem = new HMLookItem()
                             {
                                 Cid = StudentsItems[i].Cid,
                                 IsCommit = StudentsItems[i].IsCommit,
@@ -455,22 +455,22 @@ namespace TeacherAssistant.Services
                                     tempResourceList.Add(StudentsItems[i].Answers[j].ResourceList[k]);
                                 }
                             }
-                            temp.AnswerTxt = textTxt;
+                            lookItem.AnswerTxt = textTxt;
 
                             // The score comes from the student record, not from a single answer.
-                            temp.Score = StudentsItems[i].Score;
-                            temp.EIDList = tempEIDList;
-                            temp.EvaluationTxt = evaluationTxt;
-                            temp.AnswerIDList = tempAIDList;
+                            lookItem.Score = StudentsItems[i].Score;
+                            lookItem.EIDList = tempEIDList;
+                            lookItem.EvaluationTxt = evaluationTxt;
+                            lookItem.AnswerIDList = tempAIDList;
 
-                            temp.ResourceList = tempResourceList;
+                            lookItem.ResourceList = tempResourceList;
 
                             // A student whose Answers list is non-null but empty keeps the
                             // default answer time.
                             if (StudentsItems[i].Answers.Count > 0)
-                                temp.AnswerTime = StudentsItems[i].Answers[0].AnswerTime;
+                                lookItem.AnswerTime = StudentsItems[i].Answers[0].AnswerTime;
 
-                            tempStudentsItems.Add(temp);
+                            tempStudentsItems.Add(lookItem);
                         }
                     }
                 }

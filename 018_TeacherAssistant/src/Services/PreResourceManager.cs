@@ -87,17 +87,17 @@ namespace TeacherAssistant.Services
                     // Both config strings are split on the full-width comma '，'. An ASCII comma
                     // does not split them, so a list separated that way becomes a single entry.
                     // Names and ids pair by position: the i-th name goes with the i-th id.
-                    string[] temp1 = ResName.Split('，');
-                    string[] temp2 = ResCode.Split('，');
-                    int count = temp1.Count();
+                    string[] names = ResName.Split('，');
+                    string[] ids = ResCode.Split('，');
+                    int count = names.Count();
                     // The loop runs over the name count. If there are fewer ids than names,
-                    // temp2[i] throws, the empty catch swallows it, and the pairs added before
+                    // ids[i] throws, the empty catch swallows it, and the pairs added before
                     // that point stay in ResTypeDict. Ids beyond the name count are never read.
                     for (int i = 0; i < count; i++)
                     {
                         var rType = new ResType();
-                        rType.ResTypeName = temp1[i];
-                        rType.ResTypeId = temp2[i];
+                        rType.ResTypeName = names[i];
+                        rType.ResTypeId = ids[i];
                         // An id already present keeps its existing entry, including one loaded
                         // from the server, so the config cannot rename it. Repeat calls add
                         // nothing new.

@@ -1367,7 +1367,7 @@ namespace TeacherAssistant.Services
         {
             try
             {
-                Action aa = () =>
+                Action refreshInterfaceInfo = () =>
                 {
                     try
                     {
@@ -1398,7 +1398,7 @@ namespace TeacherAssistant.Services
                         Logger.Log.Error(e);
                     }
                 };
-                AsyncHelper.DoAsync(aa);
+                AsyncHelper.DoAsync(refreshInterfaceInfo);
             }
             catch (Exception ex)
             {
@@ -1495,14 +1495,14 @@ namespace TeacherAssistant.Services
         /// <returns></returns>
         public BitmapImage GetUserLogo(byte[] b)
         {
-            BitmapImage b2 = null;
+            BitmapImage logo = null;
             if (b != null && b.Length > 0)
             {
-                b2 = Utils.GetUserLogo(b);
+                logo = Utils.GetUserLogo(b);
             }
-            if (b2 == null)
-                b2 = new System.Windows.Media.Imaging.BitmapImage(new Uri("../../Images/Login/头像.png", System.UriKind.RelativeOrAbsolute));
-            return b2;
+            if (logo == null)
+                logo = new System.Windows.Media.Imaging.BitmapImage(new Uri("../../Images/Login/头像.png", System.UriKind.RelativeOrAbsolute));
+            return logo;
         }
 
         #endregion 登录控制
@@ -2007,22 +2007,22 @@ namespace TeacherAssistant.Services
             {
                 if (AppState.IsOnline)
                 {
-                    Action aa = () =>
+                    Action saveClassStudents = () =>
                     {
                         try
                         {
                             if (AppState.User != null && AppState.User.TeachingInfoList != null && AppState.User.TeachingInfoList.Count > 0)
                             {
-                                Class stum;
+                                Class teachingClass;
                                 foreach (var item in AppState.User.TeachingInfoList)
                                 {
-                                    stum = new Class();
-                                    stum.ClassId = item.ClassId;
-                                    stum.ClassName = item.ClassName;
-                                    var queryStudents = QueryClassMember(stum.ClassId, AppState.User.PlatformData.PlantFormUrl + AppConfig.queryClassStudentReq);
+                                    teachingClass = new Class();
+                                    teachingClass.ClassId = item.ClassId;
+                                    teachingClass.ClassName = item.ClassName;
+                                    var queryStudents = QueryClassMember(teachingClass.ClassId, AppState.User.PlatformData.PlantFormUrl + AppConfig.queryClassStudentReq);
                                     if (queryStudents != null && queryStudents.Count > 0)
                                     {
-                                        SaveStudentsInfo(new ObservableCollection<Student>(queryStudents), stum.ClassId);
+                                        SaveStudentsInfo(new ObservableCollection<Student>(queryStudents), teachingClass.ClassId);
                                     }
                                 }
                             }
@@ -2032,7 +2032,7 @@ namespace TeacherAssistant.Services
                             Logger.Log.Error(e);
                         }
                     };
-                    AsyncHelper.DoAsync(aa);
+                    AsyncHelper.DoAsync(saveClassStudents);
                 }
             }
             catch (Exception ex)
