@@ -992,12 +992,12 @@ namespace TeacherAssistant.Modules.Beike
         void tvChapterLevel_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
             MessageQueueManage.MessageQueue("TBBK-PC037");
-            TreeViewItem test = chapterUserControl.tvChapterLevel.SelectedItem as TreeViewItem;
-            if (test == null)
+            TreeViewItem selectedItem = chapterUserControl.tvChapterLevel.SelectedItem as TreeViewItem;
+            if (selectedItem == null)
             {
                 return;
             }
-            TeachingChapter chapter = test.DataContext as TeachingChapter;
+            TeachingChapter chapter = selectedItem.DataContext as TeachingChapter;
             if (chapter != null)
             {
                 MyCoursewareViewListModel model = DataContext as MyCoursewareViewListModel;

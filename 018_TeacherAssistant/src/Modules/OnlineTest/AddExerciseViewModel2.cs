@@ -310,14 +310,14 @@ namespace TeacherAssistant.Modules.OnlineTest
 
                     exercise.Options = options;
 
-                    List<int> temp = new List<int>();
+                    List<int> answerIndexes = new List<int>();
                     // Each answer letter minus 65 is an option index, so "AC" marks options 0 and
                     // 2 as right. A letter outside the option range throws, and the exercise
                     // becomes null.
                     for (int i = 0; i < quesAnswer.Length; i++)
                     {
                         int answer = quesAnswer[i]- 65;
-                        temp.Add(answer);
+                        answerIndexes.Add(answer);
                         exercise.Options[answer].IsRight = true;
                     }
                 }

@@ -307,11 +307,11 @@ namespace TeacherAssistant.Modules.OnlineTest
                         string optionList = "";
                         if (e.Options != null)
                         {
-                            foreach (var temp in e.Options)
+                            foreach (var option in e.Options)
                             {
-                                if (temp != null)
+                                if (option != null)
                                 {
-                                    optionList += "<div class=\"optItem\"><var class=\"optNum\">" + temp.Number + ". </var>" + temp.Content + "</div>";
+                                    optionList += "<div class=\"optItem\"><var class=\"optNum\">" + option.Number + ". </var>" + option.Content + "</div>";
                                 }
                             }
                         }

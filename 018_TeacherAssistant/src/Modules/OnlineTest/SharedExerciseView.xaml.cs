@@ -432,7 +432,7 @@ namespace TeacherAssistant.Modules.OnlineTest
                 if (exerciseList != null && exerciseList.Count > 0)
                 {
                     string mainItems = "";
-                    foreach (Exercise temp in exerciseList)
+                    foreach (Exercise exercise in exerciseList)
                     {
                         string itemString = exeTemplateString;
 
@@ -440,7 +440,7 @@ namespace TeacherAssistant.Modules.OnlineTest
 
 
                         //试题难度
-                        switch (temp.Level)
+                        switch (exercise.Level)
                         {
                             case 0:
                                 itemString = itemString.Replace("$HARD_LEVEL$", "<span class=\"exeHard l1\">容易</span>");
@@ -460,7 +460,7 @@ namespace TeacherAssistant.Modules.OnlineTest
 
                         }
                         /* 题目类型(0:单选;1:多选;2:判断;3:填空) */
-                        switch (temp.QuestionType)
+                        switch (exercise.QuestionType)
                         {
                             case 0: itemString = itemString.Replace("$QUESTION_TYPE$", @"单选"); break;
                             case 1: itemString = itemString.Replace("$QUESTION_TYPE$", @"多选"); break;
@@ -468,7 +468,7 @@ namespace TeacherAssistant.Modules.OnlineTest
                             case 3: itemString = itemString.Replace("$QUESTION_TYPE$", @"填空"); break;
                         }
                         //习题来源
-                        if (string.IsNullOrEmpty(temp.FromInfo))
+                        if (string.IsNullOrEmpty(exercise.FromInfo))
                         {
                             itemString = itemString.Replace("$SOURCE_VISIBILITY$", "none");
                         }
@@ -479,16 +479,16 @@ namespace TeacherAssistant.Modules.OnlineTest
 
 
 
-                        itemString = itemString.Replace("$ANSWER$", temp.GetShowAnswer());//习题答案
-                        itemString = itemString.Replace("$SOURCE$", temp.FromInfo);//习题来源
-                        itemString = itemString.Replace("$SCORE$", temp.Score.ToString("0.0"));
-                        itemString = itemString.Replace("$TITLE$", temp.Title);//习题题目
-                        itemString = itemString.Replace("$QUESTION_ID$", temp.QuestionId);
-                        itemString = itemString.Replace("$COLLECT_COUNT$", temp.CombineFavtimes);
+                        itemString = itemString.Replace("$ANSWER$", exercise.GetShowAnswer());//习题答案
+                        itemString = itemString.Replace("$SOURCE$", exercise.FromInfo);//习题来源
+                        itemString = itemString.Replace("$SCORE$", exercise.Score.ToString("0.0"));
+                        itemString = itemString.Replace("$TITLE$", exercise.Title);//习题题目
+                        itemString = itemString.Replace("$QUESTION_ID$", exercise.QuestionId);
+                        itemString = itemString.Replace("$COLLECT_COUNT$", exercise.CombineFavtimes);
                         string options = "";
-                        if (temp.Options != null)
+                        if (exercise.Options != null)
                         {
-                            foreach (var item in temp.Options)
+                            foreach (var item in exercise.Options)
                             {
                                 if (item != null)
                                     options += "<div class=\"optItem\"><var class=\"optNum\">"
