@@ -55,7 +55,7 @@ namespace TeacherAssistant.Controls
 
         public object ValueNow
         {
-            get { return (object)GetValue(ValueNowProperty); }
+            get { return GetValue(ValueNowProperty); }
             set { SetValue(ValueNowProperty, value); }
         }
 
@@ -82,7 +82,7 @@ namespace TeacherAssistant.Controls
 
         public object ValueTotal
         {
-            get { return (object)GetValue(ValueTotalProperty); }
+            get { return GetValue(ValueTotalProperty); }
             set { SetValue(ValueTotalProperty, value); }
         }
 
