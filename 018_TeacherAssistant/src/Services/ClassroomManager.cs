@@ -50,17 +50,17 @@ namespace TeacherAssistant.Services
         {
             // Each request is built from App.User, including App.User.PlatformData. Both must be
             // set before any call here, or building the request throws.
-            JObject paramer = new JObject(new JProperty("userId", App.User.UserId) as JToken,
-                                  new JProperty("userSessionId", App.User.USessionId) as JToken,
-                                  new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode) as JToken,
-                                  new JProperty("platformCode", App.User.PlatformCode) as JToken);
+            JObject paramer = new JObject(new JProperty("userId", App.User.UserId),
+                                  new JProperty("userSessionId", App.User.USessionId),
+                                  new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                                  new JProperty("platformCode", App.User.PlatformCode));
             // Each id becomes its own object, e.g. ids "a","b" give list
             // [{"classRoomId":"a"},{"classRoomId":"b"}]. An empty list sends an empty array; a
             // null list throws in the foreach.
             JArray jarray = new JArray();
             foreach (var item in classroomIdList)
             {
-                JObject contentItem = new JObject(new JProperty("classRoomId", item) as JToken);
+                JObject contentItem = new JObject(new JProperty("classRoomId", item));
                 jarray.Add(contentItem);
             }
             paramer.Add("list", jarray);
@@ -78,15 +78,15 @@ namespace TeacherAssistant.Services
         public bool BatchMoveClassroom(string chapterId, List<string> classroomIdList)
         {
             // chapterId is the destination chapter for every id in the list.
-            JObject paramer = new JObject(new JProperty("chapterId", chapterId) as JToken,
-                                  new JProperty("userSessionId", App.User.USessionId) as JToken,
-                                  new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode) as JToken,
-                                  new JProperty("platformCode", App.User.PlatformCode) as JToken,
-                                  new JProperty("userId", App.User.UserId) as JToken);
+            JObject paramer = new JObject(new JProperty("chapterId", chapterId),
+                                  new JProperty("userSessionId", App.User.USessionId),
+                                  new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                                  new JProperty("platformCode", App.User.PlatformCode),
+                                  new JProperty("userId", App.User.UserId));
             JArray jarray = new JArray();
             foreach (var item in classroomIdList)
             {
-                JObject contentItem = new JObject(new JProperty("classRoomId", item) as JToken);
+                JObject contentItem = new JObject(new JProperty("classRoomId", item));
                 jarray.Add(contentItem);
             }
             paramer.Add("list", jarray);
@@ -99,11 +99,11 @@ namespace TeacherAssistant.Services
         public bool UpdateClassroomTitle(string id, string newTitle)
         {
             // Unlike the batch calls, this request carries no userId.
-            JObject paramer = new JObject(new JProperty("id", id) as JToken,
-                        new JProperty("name", newTitle) as JToken,
-                        new JProperty("userSessionId", App.User.USessionId) as JToken,
-                        new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode) as JToken,
-                        new JProperty("platformCode", App.User.PlatformCode) as JToken);
+            JObject paramer = new JObject(new JProperty("id", id),
+                        new JProperty("name", newTitle),
+                        new JProperty("userSessionId", App.User.USessionId),
+                        new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                        new JProperty("platformCode", App.User.PlatformCode));
             var entity = HttpHelperEx.HttpPost(AppConfig.UpdateClassroomTitleUrl,
                 paramer.ToString(), 10 * 1000);
             return entity.CheckIsSucceed;
@@ -114,24 +114,24 @@ namespace TeacherAssistant.Services
         {
             string pushChatUserId = App.User.UserId;
             string pushChatUserName = App.User.RealName;
-            JObject paramer = new JObject(new JProperty("id", id) as JToken,
-                                        new JProperty("platformCode", App.User.PlatformCode) as JToken,
-                                        new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode) as JToken,
-                                        new JProperty("userSessionId", App.User.USessionId) as JToken
+            JObject paramer = new JObject(new JProperty("id", id),
+                                        new JProperty("platformCode", App.User.PlatformCode),
+                                        new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                                        new JProperty("userSessionId", App.User.USessionId)
                                         );
             JArray jarray = new JArray();
             foreach (var item in classList)
             {
                 // Each class is sent with its own nested student array. A class whose StudentList
                 // is null throws in the inner foreach.
-                JObject contentItem = new JObject(new JProperty("classId", item.ClassId) as JToken,
-                                                    new JProperty("className", item.ClassName) as JToken
+                JObject contentItem = new JObject(new JProperty("classId", item.ClassId),
+                                                    new JProperty("className", item.ClassName)
                                                     );
                 JArray studentJArray = new JArray();
                 foreach (var u in item.StudentList)
                 {
-                    JObject su = new JObject(new JProperty("studentId", u.UserId) as JToken,
-                                                new JProperty("studentName", u.RealName) as JToken
+                    JObject su = new JObject(new JProperty("studentId", u.UserId),
+                                                new JProperty("studentName", u.RealName)
                                                 );
                     studentJArray.Add(su);
                 }
@@ -153,10 +153,10 @@ namespace TeacherAssistant.Services
         //取消推送课堂
         public string CancelPushClassroom(string id)
         {
-            JObject paramer = new JObject(new JProperty("id", id) as JToken,
-                                        new JProperty("userSessionId", App.User.USessionId) as JToken,
-                                        new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode) as JToken,
-                                        new JProperty("platformCode", App.User.PlatformCode) as JToken
+            JObject paramer = new JObject(new JProperty("id", id),
+                                        new JProperty("userSessionId", App.User.USessionId),
+                                        new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                                        new JProperty("platformCode", App.User.PlatformCode)
                                         );
 
             var entity = HttpHelperEx.HttpPost(AppConfig.CancelPushClassroomUrl,
@@ -169,14 +169,14 @@ namespace TeacherAssistant.Services
         {
             // currentPage and pageSize are passed through unchanged inside a nested pageInfo
             // object. Whether pages count from 0 or 1 is up to the server.
-            JObject paramer = new JObject(new JProperty("chapterId", chapterId) as JToken,
-                                        new JProperty("userId", userId) as JToken,
-                                        new JProperty("userSessionId", App.User.USessionId) as JToken,
-                                        new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode) as JToken,
-                                        new JProperty("platformCode", App.User.PlatformCode) as JToken,
+            JObject paramer = new JObject(new JProperty("chapterId", chapterId),
+                                        new JProperty("userId", userId),
+                                        new JProperty("userSessionId", App.User.USessionId),
+                                        new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                                        new JProperty("platformCode", App.User.PlatformCode),
                                         new JProperty("pageInfo", new JObject(
-                                                          new JProperty("currPage", currentPage) as JToken,
-                                                          new JProperty("pageSize", pageSize) as JToken))
+                                                          new JProperty("currPage", currentPage),
+                                                          new JProperty("pageSize", pageSize)))
                                         );
             var entity = HttpHelperEx.HttpPost(AppConfig.QueryMyClassroomListUrl, paramer.ToString(), 10 * 1000);
             return entity.GetPageData<ClassRoomEntity>();
@@ -189,23 +189,23 @@ namespace TeacherAssistant.Services
             // The key spellings ("classname", "createUserid", "push") differ from those used
             // elsewhere in this class. They must match what the upload endpoint reads, so do not
             // normalise them.
-            JObject paramer = new JObject(new JProperty("classId", classroom.ClassId) as JToken,
-                                        new JProperty("classname", classroom.ClassName) as JToken,
-                                        new JProperty("textbookId", classroom.TextbookId) as JToken,
-                                        new JProperty("textbookName", classroom.TextbookName) as JToken,
-                                        new JProperty("subjectId", classroom.SubjectId) as JToken,
-                                        new JProperty("subjectName", classroom.SubjectName) as JToken,
-                                        new JProperty("chapterId", classroom.ChapterId) as JToken,
-                                        new JProperty("chapterName", classroom.ChapterName) as JToken,
-                                        new JProperty("title", classroom.Title) as JToken,
-                                        new JProperty("context", classroom.Context) as JToken, new JProperty("createUserid", App.User.UserId) as JToken,
-                                        new JProperty("creator", App.User.RealName) as JToken,
-                                        new JProperty("resourceId", classroom.ResourceId) as JToken,
-                                        new JProperty("classTime", classroom.ClassTime.ToString("yyyy-MM-dd HH:mm:ss")) as JToken,
-                                        new JProperty("userSessionId", App.User.USessionId) as JToken,
-                                        new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode) as JToken,
-                                        new JProperty("platformCode", App.User.PlatformCode) as JToken,
-                                        new JProperty("push", classroom.IsAutoPush) as JToken);
+            JObject paramer = new JObject(new JProperty("classId", classroom.ClassId),
+                                        new JProperty("classname", classroom.ClassName),
+                                        new JProperty("textbookId", classroom.TextbookId),
+                                        new JProperty("textbookName", classroom.TextbookName),
+                                        new JProperty("subjectId", classroom.SubjectId),
+                                        new JProperty("subjectName", classroom.SubjectName),
+                                        new JProperty("chapterId", classroom.ChapterId),
+                                        new JProperty("chapterName", classroom.ChapterName),
+                                        new JProperty("title", classroom.Title),
+                                        new JProperty("context", classroom.Context), new JProperty("createUserid", App.User.UserId),
+                                        new JProperty("creator", App.User.RealName),
+                                        new JProperty("resourceId", classroom.ResourceId),
+                                        new JProperty("classTime", classroom.ClassTime.ToString("yyyy-MM-dd HH:mm:ss")),
+                                        new JProperty("userSessionId", App.User.USessionId),
+                                        new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                                        new JProperty("platformCode", App.User.PlatformCode),
+                                        new JProperty("push", classroom.IsAutoPush));
             var entity = HttpHelperEx.HttpPost(AppConfig.UploadClassroomUrl,
                 paramer.ToString(), 10 * 1000);
 
@@ -230,10 +230,10 @@ namespace TeacherAssistant.Services
         //获取课堂详情
         public ClassRoomEntity GetClassroomDetail(string classroomId)
         {
-            JObject paramer = new JObject(new JProperty("id", classroomId) as JToken,
-                                        new JProperty("userSessionId", App.User.USessionId) as JToken,
-                                        new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode) as JToken,
-                                        new JProperty("platformCode", App.User.PlatformCode) as JToken
+            JObject paramer = new JObject(new JProperty("id", classroomId),
+                                        new JProperty("userSessionId", App.User.USessionId),
+                                        new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                                        new JProperty("platformCode", App.User.PlatformCode)
                                         );
             var entity = HttpHelperEx.HttpPost(AppConfig.QueryMyClassRoomDetailUrl, paramer.ToString(), 10 * 1000);
 
@@ -252,12 +252,12 @@ namespace TeacherAssistant.Services
         /// <returns></returns>
         public bool MoveClassroom(string chapterId, string classroomId, string userId)
         {
-            JObject paramer = new JObject(new JProperty("chapterId", chapterId) as JToken,
-                                        new JProperty("userSessionId", App.User.USessionId) as JToken,
-                                        new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode) as JToken,
-                                        new JProperty("platformCode", App.User.PlatformCode) as JToken,
-                                        new JProperty("id", classroomId) as JToken,
-                                        new JProperty("userId", userId) as JToken
+            JObject paramer = new JObject(new JProperty("chapterId", chapterId),
+                                        new JProperty("userSessionId", App.User.USessionId),
+                                        new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                                        new JProperty("platformCode", App.User.PlatformCode),
+                                        new JProperty("id", classroomId),
+                                        new JProperty("userId", userId)
                                         );
             var entity = HttpHelperEx.HttpPost(AppConfig.MoveClassroomUrl, paramer.ToString(), 10 * 1000);
             return entity.CheckIsSucceed;
@@ -272,12 +272,12 @@ namespace TeacherAssistant.Services
         /// <returns></returns>
         public bool DeleteClassroom(string chapterId, string classroomId, string userId)
         {
-            JObject paramer = new JObject(new JProperty("chapterId", chapterId) as JToken,
-                                        new JProperty("userSessionId", App.User.USessionId) as JToken,
-                                        new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode) as JToken,
-                                        new JProperty("platformCode", App.User.PlatformCode) as JToken,
-                                        new JProperty("id", classroomId) as JToken,
-                                        new JProperty("userId", userId) as JToken
+            JObject paramer = new JObject(new JProperty("chapterId", chapterId),
+                                        new JProperty("userSessionId", App.User.USessionId),
+                                        new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode),
+                                        new JProperty("platformCode", App.User.PlatformCode),
+                                        new JProperty("id", classroomId),
+                                        new JProperty("userId", userId)
                                         );
             var entity = HttpHelperEx.HttpPost(AppConfig.DeleteClassroomUrl, paramer.ToString(), 10 * 1000);
             return entity.CheckIsSucceed;

@@ -97,7 +97,7 @@ namespace TeacherAssistant.Services
         /// <returns>成功返回 <c>true</c>，否则返回 <c>false</c>。</returns>
         public bool CancelmyQuestion(List<string> idlist, string url)
         {
-            string userId = (string)AppState.User.UserId;
+            string userId = AppState.User.UserId;
             JObject json = new JObject(
                new JProperty("userId", userId),
                 new JProperty("platformCode", AppState.User.PlatformCode),
