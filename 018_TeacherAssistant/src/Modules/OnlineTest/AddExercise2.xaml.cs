@@ -261,7 +261,7 @@ namespace TeacherAssistant.Modules.OnlineTest
                         {
                             sb.Append("&quesChoices=");
                             string answer = "";
-                            if (_exercise.QuestionType != 2)
+                            if (_exercise.QuestionType != QuestionType.判断题)
                             {//选择题
                                 // Every option is followed by @CHOICE@, the last one too, giving
                                 // "A@CHOICE@B@CHOICE@". The answer lists the zero-based indexes of

@@ -276,38 +276,38 @@ namespace TeacherAssistant.Modules.OnlineTest
 
                         switch (current.Level)
                         {
-                            case 0:
+                            case ExerciseLevel.容易:
                                 itemTmp = itemTmp.Replace("$HARD_LEVEL$", "<span class=\"exeHard l1\">容易</span>");
                                 break;
-                            case 1:
+                            case ExerciseLevel.较易:
                                 itemTmp = itemTmp.Replace("$HARD_LEVEL$", "<span class=\"exeHard l2\">较易</span>");
                                 break;
-                            case 2:
+                            case ExerciseLevel.一般:
                                 itemTmp = itemTmp.Replace("$HARD_LEVEL$", "<span class=\"exeHard l3\">一般</span>");
                                 break;
-                            case 3:
+                            case ExerciseLevel.较难:
                                 itemTmp = itemTmp.Replace("$HARD_LEVEL$", "<span class=\"exeHard l4\">较难</span>");
                                 break;
-                            case 4:
+                            case ExerciseLevel.困难:
                                 itemTmp = itemTmp.Replace("$HARD_LEVEL$", "<span class=\"exeHard l5\">困难</span>");
                                 break;
                         }
 
                         switch (current.QuestionType)
                         {
-                            case 0:
+                            case QuestionType.单选题:
                                 //单选
                                 itemTmp = itemTmp.Replace("$QUESTION_TYPE$", "单选");
                                 break;
-                            case 1:
+                            case QuestionType.多选题:
                                 //多选
                                 itemTmp = itemTmp.Replace("$QUESTION_TYPE$", "多选");
                                 break;
-                            case 2:
+                            case QuestionType.判断题:
                                 //判断
                                 itemTmp = itemTmp.Replace("$QUESTION_TYPE$", "判断");
                                 break;
-                            case 3:
+                            case QuestionType.填空题:
                                 //填空
                                 itemTmp = itemTmp.Replace("$QUESTION_TYPE$", "填空");
                                 break;
@@ -488,7 +488,7 @@ namespace TeacherAssistant.Modules.OnlineTest
             get
             {
                 
-                return this.ExerciseList.Where(r => r.QuestionType == 0).Count();
+                return this.ExerciseList.Where(r => r.QuestionType == QuestionType.单选题).Count();
             }
         }
 
@@ -500,7 +500,7 @@ namespace TeacherAssistant.Modules.OnlineTest
             get
             {
                 
-                return this.ExerciseList.Where(r => r.QuestionType == 1).Count();
+                return this.ExerciseList.Where(r => r.QuestionType == QuestionType.多选题).Count();
             }
         }
 
@@ -512,7 +512,7 @@ namespace TeacherAssistant.Modules.OnlineTest
             get
             {
                 
-                return this.ExerciseList.Where(r => r.QuestionType == 2).Count();
+                return this.ExerciseList.Where(r => r.QuestionType == QuestionType.判断题).Count();
             }
         }
 
@@ -524,7 +524,7 @@ namespace TeacherAssistant.Modules.OnlineTest
             get
             {
                 
-                return this.ExerciseList.Where(r => r.QuestionType == 3).Count();
+                return this.ExerciseList.Where(r => r.QuestionType == QuestionType.填空题).Count();
             }
         }
 
@@ -536,7 +536,7 @@ namespace TeacherAssistant.Modules.OnlineTest
             get
             {
                 
-                return this.ExerciseList.Where(r => r.Level == 0).Count();
+                return this.ExerciseList.Where(r => r.Level == ExerciseLevel.容易).Count();
             }
         }
 
@@ -548,7 +548,7 @@ namespace TeacherAssistant.Modules.OnlineTest
             get
             {
                 
-                return this.ExerciseList.Where(r => r.Level == 1).Count();
+                return this.ExerciseList.Where(r => r.Level == ExerciseLevel.较易).Count();
             }
         }
 
@@ -557,7 +557,7 @@ namespace TeacherAssistant.Modules.OnlineTest
             get
             {
                 
-                return this.ExerciseList.Where(r => r.Level == 2).Count();
+                return this.ExerciseList.Where(r => r.Level == ExerciseLevel.一般).Count();
             }
         }
 
@@ -569,7 +569,7 @@ namespace TeacherAssistant.Modules.OnlineTest
             get
             {
                
-                return this.ExerciseList.Where(r => r.Level == 3).Count();
+                return this.ExerciseList.Where(r => r.Level == ExerciseLevel.较难).Count();
             }
         }
 
@@ -580,7 +580,7 @@ namespace TeacherAssistant.Modules.OnlineTest
         {
             get
             {
-                return this.ExerciseList.Where(r => r.Level == 4).Count();
+                return this.ExerciseList.Where(r => r.Level == ExerciseLevel.困难).Count();
             }
         }
 

@@ -1235,19 +1235,19 @@ namespace TeacherAssistant.Modules.OnlineTest
 
                         switch (ex.Level)
                         {
-                            case 0:
+                            case ExerciseLevel.容易:
                                 exTemplate = exTemplate.Replace("$HARD_LEVEL$", "<span class=\"exeHard l1\">容易</span>");
                                 break;
-                            case 1:
+                            case ExerciseLevel.较易:
                                 exTemplate = exTemplate.Replace("$HARD_LEVEL$", "<span class=\"exeHard l2\">较易</span>");
                                 break;
-                            case 2:
+                            case ExerciseLevel.一般:
                                 exTemplate = exTemplate.Replace("$HARD_LEVEL$", "<span class=\"exeHard l3\">一般</span>");
                                 break;
-                            case 3:
+                            case ExerciseLevel.较难:
                                 exTemplate = exTemplate.Replace("$HARD_LEVEL$", "<span class=\"exeHard l4\">较难</span>");
                                 break;
-                            case 4:
+                            case ExerciseLevel.困难:
                                 exTemplate = exTemplate.Replace("$HARD_LEVEL$", "<span class=\"exeHard l5\">困难</span>");
                                 break;
                             default:
@@ -1255,16 +1255,16 @@ namespace TeacherAssistant.Modules.OnlineTest
                         }
                         switch (ex.QuestionType)
                         {
-                            case 0:
+                            case QuestionType.单选题:
                                 exTemplate = exTemplate.Replace("$QUESTION_TYPE$", "单选");
                                 break;
-                            case 1:
+                            case QuestionType.多选题:
                                 exTemplate = exTemplate.Replace("$QUESTION_TYPE$", "多选");
                                 break;
-                            case 2:
+                            case QuestionType.判断题:
                                 exTemplate = exTemplate.Replace("$QUESTION_TYPE$", "判断");
                                 break;
-                            case 3:
+                            case QuestionType.填空题:
                                 exTemplate = exTemplate.Replace("$QUESTION_TYPE$", "填空");
                                 break;
                             default:

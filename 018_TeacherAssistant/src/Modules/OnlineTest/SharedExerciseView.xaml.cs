@@ -442,19 +442,19 @@ namespace TeacherAssistant.Modules.OnlineTest
                         //试题难度
                         switch (exercise.Level)
                         {
-                            case 0:
+                            case ExerciseLevel.容易:
                                 itemString = itemString.Replace("$HARD_LEVEL$", "<span class=\"exeHard l1\">容易</span>");
                                 break;
-                            case 1:
+                            case ExerciseLevel.较易:
                                 itemString = itemString.Replace("$HARD_LEVEL$", "<span class=\"exeHard l2\">较易</span>");
                                 break;
-                            case 2:
+                            case ExerciseLevel.一般:
                                 itemString = itemString.Replace("$HARD_LEVEL$", "<span class=\"exeHard l3\">一般</span>");
                                 break;
-                            case 3:
+                            case ExerciseLevel.较难:
                                 itemString = itemString.Replace("$HARD_LEVEL$", "<span class=\"exeHard l4\">较难</span>");
                                 break;
-                            case 4:
+                            case ExerciseLevel.困难:
                                 itemString = itemString.Replace("$HARD_LEVEL$", "<span class=\"exeHard l5\">困难</span>");
                                 break;
 
@@ -462,10 +462,10 @@ namespace TeacherAssistant.Modules.OnlineTest
                         /* 题目类型(0:单选;1:多选;2:判断;3:填空) */
                         switch (exercise.QuestionType)
                         {
-                            case 0: itemString = itemString.Replace("$QUESTION_TYPE$", @"单选"); break;
-                            case 1: itemString = itemString.Replace("$QUESTION_TYPE$", @"多选"); break;
-                            case 2: itemString = itemString.Replace("$QUESTION_TYPE$", @"判断"); break;
-                            case 3: itemString = itemString.Replace("$QUESTION_TYPE$", @"填空"); break;
+                            case QuestionType.单选题: itemString = itemString.Replace("$QUESTION_TYPE$", @"单选"); break;
+                            case QuestionType.多选题: itemString = itemString.Replace("$QUESTION_TYPE$", @"多选"); break;
+                            case QuestionType.判断题: itemString = itemString.Replace("$QUESTION_TYPE$", @"判断"); break;
+                            case QuestionType.填空题: itemString = itemString.Replace("$QUESTION_TYPE$", @"填空"); break;
                         }
                         //习题来源
                         if (string.IsNullOrEmpty(exercise.FromInfo))
