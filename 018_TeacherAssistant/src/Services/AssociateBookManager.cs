@@ -787,9 +787,7 @@ namespace TeacherAssistant.Services
 
                 // The list is read straight from the "data" property of the reply. If the property
                 // is missing, the call throws and the caller gets the ApplicationException below.
-                var list = ret.JObject.GetValue("data").ToObject<List<Period>>();
-
-                return list;
+                return ret.JObject.GetValue("data").ToObject<List<Period>>();
 
             }
             catch (Exception ex)
@@ -818,9 +816,7 @@ namespace TeacherAssistant.Services
 
                 JsonResultAgent ret = HttpHelperEx.HttpPost(AppConfig.QuerySubjectsUrl, jObject.ToString(), 10 * 1000, "application/json;charset=utf-8");
 
-                var list = ret.JObject.GetValue("data").ToObject<List<Subject>>();
-
-                return list;
+                return ret.JObject.GetValue("data").ToObject<List<Subject>>();
             }
             catch (Exception ex)
             {
@@ -848,9 +844,7 @@ namespace TeacherAssistant.Services
 
                 JsonResultAgent ret = HttpHelperEx.HttpPost(AppConfig.QueryEditionsUrl, jObject.ToString(), 10 * 1000, "application/json;charset=utf-8");
 
-                var list = ret.JObject.GetValue("data").ToObject<List<Edition>>();
-
-                return list;
+                return ret.JObject.GetValue("data").ToObject<List<Edition>>();
             }
             catch (Exception ex)
             {
@@ -877,9 +871,7 @@ namespace TeacherAssistant.Services
 
                 JsonResultAgent ret = HttpHelperEx.HttpPost(AppConfig.QueryVolumesUrl, jObject.ToString(), 10 * 1000, "application/json;charset=utf-8");
 
-                var list = ret.JObject.GetValue("data").ToObject<List<Volume>>();
-
-                return list;
+                return ret.JObject.GetValue("data").ToObject<List<Volume>>();
             }
             catch (Exception ex)
             {
@@ -909,9 +901,7 @@ namespace TeacherAssistant.Services
                 
                 // The book query is sent with the period, subject, edition and volume filters.
                 // GetTextBook2 sends none of them.
-                var list = ret.GetData<IList<Book>>();
-
-                return list;
+                return ret.GetData<IList<Book>>();
 
             }
             catch (Exception ex)
@@ -932,9 +922,7 @@ namespace TeacherAssistant.Services
 
                 JsonResultAgent ret = HttpHelperEx.HttpPost(AppConfig.QueryBookUrl, jObject.ToString(), 10 * 1000, "application/json;charset=utf-8");
                 
-                var list = ret.GetData<IList<Book>>();
-
-                return list;
+                return ret.GetData<IList<Book>>();
 
             }
             catch (Exception ex)

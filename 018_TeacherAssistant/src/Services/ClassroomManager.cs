@@ -214,8 +214,7 @@ namespace TeacherAssistant.Services
             try
             {
                 JToken jdata = entity.JObject.GetValue("data");
-                string cid = jdata.Value<string>("cid");
-                return cid;
+                return jdata.Value<string>("cid");
             }
             catch (Exception ex)
             {

@@ -124,8 +124,7 @@ namespace TeacherAssistant.Services
             var agent = HttpHelperEx.HttpPost(AppConfig.QueryScoreUrl, obj.ToString(), 10000, "application/json;charset=utf-8");
             // Whatever GetData yields is passed straight to the caller, with no default
             // substituted.
-            ScoreEntity score = agent.GetData<ScoreEntity>();
-            return score;
+            return agent.GetData<ScoreEntity>();
         }
 
         /// <summary>
@@ -198,8 +197,7 @@ namespace TeacherAssistant.Services
             var agent = HttpHelperEx.HttpPost(AppConfig.QueryLabelsUrl, obj.ToString(), 10000, "application/json;charset=utf-8");
             // The list comes straight from GetListData, and callers get it without a null or empty
             // check here.
-            List<LabelEntity> labels = agent.GetListData<LabelEntity>();
-            return labels;
+            return agent.GetListData<LabelEntity>();
         }
 
         /// <summary>

@@ -657,8 +657,7 @@ namespace TeacherAssistant.Services
             {
                 // Matches on Id alone, so rows with this id are removed for every user and
                 // platform. The value returned is whatever Delete reports.
-                int result = dbContext.Database.Delete("LocalCourseware", "Id",null, id);
-                return result;
+                return dbContext.Database.Delete("LocalCourseware", "Id",null, id);
             }
         }
         /// <summary>

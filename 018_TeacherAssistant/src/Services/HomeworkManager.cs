@@ -47,8 +47,7 @@ namespace TeacherAssistant.Services
                     new JProperty("platformCode",AppState.User.PlatformCode));
 
                 var jsonResultAgent = Quanevel.Common.Network.HttpHelperEx.HttpPost(AppConfig.HomeworkHWTime, Param.ToString());
-                var users = jsonResultAgent.GetData<IList<string>>();
-                return users;
+                return jsonResultAgent.GetData<IList<string>>();
             }
             catch (Exception)
             {
@@ -83,9 +82,7 @@ namespace TeacherAssistant.Services
             var jsonResultAgent = Quanevel.Common.Network.HttpHelperEx.HttpPost(AppConfig.HomeWorkListPageNoCmsUrl, Param.ToString());
             // This method has no try block, so network or parse errors reach the caller. A null
             // data object throws here when HomeWorkes is read.
-            var users = jsonResultAgent.GetData<Models.Homework.Homeworks>().HomeWorkes;
-
-            return users;
+            return jsonResultAgent.GetData<Models.Homework.Homeworks>().HomeWorkes;
         }
 
         /// <summary>
@@ -106,9 +103,7 @@ namespace TeacherAssistant.Services
             var jsonResultAgent = Quanevel.Common.Network.HttpHelperEx.HttpPost(AppConfig.HomeworkListUrl, Param.ToString());
             // Unlike the full list, this request sends no pageInfo, so paging is left to the
             // server's defaults.
-            var users = jsonResultAgent.GetData<IList<HomeworkEntity>>();
-
-            return users;
+            return jsonResultAgent.GetData<IList<HomeworkEntity>>();
         }
 
         /// <summary>
@@ -769,9 +764,7 @@ namespace TeacherAssistant.Services
                      );
 
             var jsonResultAgent = Quanevel.Common.Network.HttpHelperEx.HttpPost(AppConfig.HomeworkStudentCompleteUrl, Param.ToString());
-            var StudentsItems = jsonResultAgent.GetData<WorkStudentList>();
-
-            return StudentsItems;
+            return jsonResultAgent.GetData<WorkStudentList>();
         }
 
         /// <summary>

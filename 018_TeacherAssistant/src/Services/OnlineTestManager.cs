@@ -55,8 +55,7 @@ namespace TeacherAssistant.Services
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.GetMyQuestionList, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
             // List calls do not call PrintErrorLog, so a failed request is not logged here.
             // Handling it is left to the caller through the returned page.
-            PageListAgent<Exercise> pageAgent = agent.GetPageData<Exercise>();
-            return pageAgent;
+            return agent.GetPageData<Exercise>();
         }
 
         /// <summary>
@@ -85,8 +84,7 @@ namespace TeacherAssistant.Services
             queryCon.Add("pageInfo", pageInfo);
 
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.GetMyQuestionList, queryCon.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
-            PageListAgent<Exercise> pageAgent = agent.GetPageData<Exercise>();
-            return pageAgent;
+            return agent.GetPageData<Exercise>();
         }
 
         /// <summary>
@@ -157,8 +155,7 @@ namespace TeacherAssistant.Services
             JP1.Add("pageInfo", JP2);
             #endregion
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.GetShareQuestionList, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
-            PageListAgent<Exercise> pageAgent = agent.GetPageData<Exercise>();
-            return pageAgent;
+            return agent.GetPageData<Exercise>();
         }
 
         /// <summary>
@@ -187,8 +184,7 @@ namespace TeacherAssistant.Services
             JP1.Add("pageInfo", JP2);
             #endregion
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.GetShareQuestionList, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
-            PageListAgent<Exercise> pageAgent = agent.GetPageData<Exercise>();
-            return pageAgent;
+            return agent.GetPageData<Exercise>();
         }
 
 
@@ -232,8 +228,7 @@ namespace TeacherAssistant.Services
             #endregion
             // The third argument is 30000 here, against 10000 for most other calls.
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.GetClassicExerciseList, JP1.ToString(), 30000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
-            PageListAgent<ClassicExercise> pageAgent = agent.GetPageData<ClassicExercise>();
-            return pageAgent;
+            return agent.GetPageData<ClassicExercise>();
         }
 
         public Analysis GetAnalysisById(string questionId)
@@ -247,8 +242,7 @@ namespace TeacherAssistant.Services
 
 
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.GetQuestionDetailById, jobj.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
-            Analysis anly = agent.GetData<Analysis>();
-            return anly;
+            return agent.GetData<Analysis>();
         }
 
         /// <summary>
@@ -263,8 +257,7 @@ namespace TeacherAssistant.Services
                 new JProperty("questionId", questionId)
                 );
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.GetQuesAnaly, jobj.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
-            Analysis anly = agent.GetData<Analysis>();
-            return anly;
+            return agent.GetData<Analysis>();
         }
 
         //  老师已出题目列表
@@ -285,8 +278,7 @@ namespace TeacherAssistant.Services
                 );
             requery.Add("pageInfo", JsonPageInfo);
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.PublishedExam, requery.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
-            PageListAgent<PushedCheck> pageAgent = agent.GetPageData<PushedCheck>();
-            return pageAgent;
+            return agent.GetPageData<PushedCheck>();
         }
 
 
@@ -646,8 +638,7 @@ namespace TeacherAssistant.Services
                 );
             // The reply is read with GetData and nothing is logged on failure.
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.AnalyzeView, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
-            PushedCheck anly = agent.GetData<PushedCheck>();
-            return anly;
+            return agent.GetData<PushedCheck>();
         }
 
         /// <summary>
@@ -663,8 +654,7 @@ namespace TeacherAssistant.Services
                 );
             // Only memberId and the session fields are sent, with no userId.
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.AnalyzeDetail, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
-            Stu_AnalizeDetail anly = agent.GetData<Stu_AnalizeDetail>();
-            return anly;
+            return agent.GetData<Stu_AnalizeDetail>();
         }
         /// <summary>
         /// 删除试卷
@@ -730,8 +720,7 @@ namespace TeacherAssistant.Services
                 new JProperty("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode)
                 );
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.GetExampointByChapterId, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
-            PageListAgent<QuesPoint> pageAgent = agent.GetPageData<QuesPoint>();
-            return pageAgent;
+            return agent.GetPageData<QuesPoint>();
         }
 
         /// <summary>
@@ -793,8 +782,7 @@ namespace TeacherAssistant.Services
             }
             #endregion
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.RandomQuery, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
-            PageListAgent<ClassicExercise> pageAgent = agent.GetPageData<ClassicExercise>();
-            return pageAgent;
+            return agent.GetPageData<ClassicExercise>();
         }
 
         /// <summary>
@@ -837,8 +825,7 @@ namespace TeacherAssistant.Services
 
             #endregion
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.QueryCount, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
-            PageListAgent<Difficulty> pageAgent = agent.GetPageData<Difficulty>();
-            return pageAgent;
+            return agent.GetPageData<Difficulty>();
         }
 
         /// <summary>
@@ -862,8 +849,7 @@ namespace TeacherAssistant.Services
 
             #endregion
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.ChangeQues, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
-            PageListAgent<ClassicExercise> pageAgent = agent.GetPageData<ClassicExercise>();
-            return pageAgent;
+            return agent.GetPageData<ClassicExercise>();
         }
 
 
@@ -886,8 +872,7 @@ namespace TeacherAssistant.Services
 
             #endregion
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.RandomQuestion, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
-            PageListAgent<ClassicExercise> pageAgent = agent.GetPageData<ClassicExercise>();
-            return pageAgent;
+            return agent.GetPageData<ClassicExercise>();
         }
 
 
@@ -957,8 +942,7 @@ namespace TeacherAssistant.Services
 
             #endregion
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.ExamPapersList, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
-            PageListAgent<PushedCheck> pageAgent = agent.GetPageData<PushedCheck>();
-            return pageAgent;
+            return agent.GetPageData<PushedCheck>();
         }
 
 
@@ -1077,8 +1061,7 @@ namespace TeacherAssistant.Services
             // The file is sent under the field name "docFile", and progressAction is handed
             // straight to HttpUploadFile. The raw response string is returned unparsed, so the
             // caller has to read the JSON itself.
-            string jsonResult = HttpHelper.HttpUploadFile(AppConfig.ImportExercise, fileUrl, "docFile", nameValueCollection, progressAction);
-            return jsonResult;
+            return HttpHelper.HttpUploadFile(AppConfig.ImportExercise, fileUrl, "docFile", nameValueCollection, progressAction);
         }
 
         /// <summary>
@@ -1102,8 +1085,7 @@ namespace TeacherAssistant.Services
             JP1.Add("pageInfo", JP2);
             // The reply is read as a page of PushedCheck items, the same type the paper lists use.
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.ListExamPaperByOriginalId, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
-            PageListAgent<PushedCheck> pageAgent = agent.GetPageData<PushedCheck>();
-            return pageAgent;
+            return agent.GetPageData<PushedCheck>();
         }
 
         /// <summary>
@@ -1154,8 +1136,7 @@ namespace TeacherAssistant.Services
                 new JProperty("paperId", paperId)
                 );
             JsonResultAgent agent = HttpHelperEx.HttpPost(AppConfig.AnalyzeView, JP1.ToString(), 10000, HttpHelperEx.HTTP_CONTENTTYPE_JSON);
-            PushedCheck anly = agent.GetData<PushedCheck>();
-            return anly;
+            return agent.GetData<PushedCheck>();
         }
 
         /// <summary>

@@ -76,8 +76,7 @@ namespace TeacherAssistant.Services
             jobjectPara.Add("pageInfo", pageInfo);
             // The timeout is in milliseconds: 10 * 1000 is 10 seconds.
             var result = HttpHelperEx.HttpPost(AppConfig.QueryMyGuidance, jobjectPara.ToString(), 10 * 1000, "application/json;charset=utf-8");
-            PageListAgent<PLearning> pageInfoReturn = result.GetPageData<PLearning>();
-            return pageInfoReturn;
+            return result.GetPageData<PLearning>();
         }
 
         /// <summary>
@@ -100,8 +99,7 @@ namespace TeacherAssistant.Services
                 new JProperty("pageSize", pageSize));
             jobjectPara.Add("pageInfo", pageInfo);
             var result = HttpHelperEx.HttpPost(url, jobjectPara.ToString(), 10 * 1000, "application/json;charset=utf-8");
-            PageListAgent<PLearning> pageInfoReturn = result.GetPageData<PLearning>();
-            return pageInfoReturn;
+            return result.GetPageData<PLearning>();
         }
 
         /// <summary>
@@ -127,8 +125,7 @@ namespace TeacherAssistant.Services
                     new JProperty("pageSize", pageSize));
                 jobjectPara.Add("pageInfo", pageInfo);
                 var result = HttpHelperEx.HttpPost(url, jobjectPara.ToString(), 10 * 1000, "application/json;charset=utf-8");
-                PageListAgent<PLearning> pageInfoReturn = result.GetPageData<PLearning>();
-                return pageInfoReturn;
+                return result.GetPageData<PLearning>();
             }
             catch (Exception ex)
             {
@@ -163,8 +160,7 @@ namespace TeacherAssistant.Services
                 new JProperty("pageSize", pageSize));
             jobjectPara.Add("pageInfo", pageInfo);
             var result = HttpHelperEx.HttpPost(AppConfig.PublishedGuidance, jobjectPara.ToString(), 10 * 1000, "application/json;charset=utf-8");
-            PageListAgent<PLearning> pageInfoReturn = result.GetPageData<PLearning>();
-            return pageInfoReturn;
+            return result.GetPageData<PLearning>();
         }
 
         /// <summary>
@@ -194,8 +190,7 @@ namespace TeacherAssistant.Services
                 );
             jobjectPara.Add("pageInfo", pageInfo);
             var result = HttpHelperEx.HttpPost(AppConfig.QueryClassicGuidance, jobjectPara.ToString(), 10 * 1000, "application/json;charset=utf-8");
-            PageListAgent<PLearning> pageInfoReturn = result.GetPageData<PLearning>();
-            return pageInfoReturn;
+            return result.GetPageData<PLearning>();
         }
 
         /// <summary>
@@ -629,9 +624,7 @@ namespace TeacherAssistant.Services
             var result = HttpHelperEx.HttpPost(AppConfig.GetGuidance,
                 jobjectPara.ToString(), 10 * 1000, "application/json;charset=utf-8");
             // The body is read as a single PLearning through GetData.
-            var data = result.GetData<PLearning>();
-
-            return data;
+            return result.GetData<PLearning>();
         }
 
 
@@ -1028,9 +1021,7 @@ namespace TeacherAssistant.Services
             // Push history uses a 30-second timeout (30 * 1000 ms), the longest in this class.
             var result = HttpHelperEx.HttpPost(AppConfig.HistoryPushByPage,
                 jobjectPara.ToString(), 30 * 1000, "application/json;charset=utf-8");
-            PageListAgent<PLearning> pageInfoReturn = result.GetPageData<PLearning>();
-
-            return pageInfoReturn;
+            return result.GetPageData<PLearning>();
         }
 
         /// <summary>
@@ -1076,8 +1067,7 @@ namespace TeacherAssistant.Services
             var result = HttpHelperEx.HttpPost(AppConfig.AddComment, jobPara.ToString(), 10 * 1000, "application/json;charset=utf-8");
             // The reply body is returned as a string through GetData<String>, not as a success
             // flag.
-            var addResult = result.GetData<String>();
-            return addResult;
+            return result.GetData<String>();
         }
 
         /// <summary>
@@ -1114,8 +1104,7 @@ namespace TeacherAssistant.Services
                  new JProperty("loginPlatformCode", App.User.PlatformData.LoginPlantFormCode)
                 );
                     var resultComment = HttpHelperEx.HttpPost(AppConfig.QueryComment, jobPara.ToString(), 10 * 1000, "application/json;charset=utf-8");
-                    var data = resultComment.GetData< List<TeacherAssistant.Models.PreLearning.Comment>>();
-                    return data;
+                    return resultComment.GetData< List<TeacherAssistant.Models.PreLearning.Comment>>();
         }
 
         /// <summary>

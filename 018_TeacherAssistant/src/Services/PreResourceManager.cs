@@ -291,8 +291,7 @@ namespace TeacherAssistant.Services
 
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.QueryfIdByCourseId, submitObject.ToString());
 
-            string fid = jsonResult.GetData<string>();
-            return fid;
+            return jsonResult.GetData<string>();
         }
 
         /// <summary>
@@ -913,8 +912,7 @@ namespace TeacherAssistant.Services
             // against known codes.
             if (res.result == "000000")
             {
-                string ourcourseId = jsonResult.GetData<CollectionResDownItem>().CourseId;
-                return ourcourseId;
+                return jsonResult.GetData<CollectionResDownItem>().CourseId;
             }
             return res.result;
         }
@@ -948,8 +946,7 @@ namespace TeacherAssistant.Services
             // result code.
             if (res.result == "000000")
             {
-                string ourcourseId = jsonResult.GetData<CollectionResDownItem>().CourseId;
-                return ourcourseId;
+                return jsonResult.GetData<CollectionResDownItem>().CourseId;
             }
             return res.result;
         }
@@ -1006,8 +1003,7 @@ namespace TeacherAssistant.Services
             // result code.
             if (res.result == "000000")
             {
-                string ourcourseId = jsonResult.GetData<CollectionResDownItem>().CourseId;
-                return ourcourseId;
+                return jsonResult.GetData<CollectionResDownItem>().CourseId;
             }
             return res.result;
         }
@@ -1023,9 +1019,7 @@ namespace TeacherAssistant.Services
             // calls, fid is read from the top level of the response rather than through GetData.
             JsonResultAgent jResultAgent = HttpHelperEx.HttpGet(string.Format("{0}/{1}", AppConfig.QuerySHResourceDetailUrl, resId));
 
-            string fId = jResultAgent.JObject.Value<string>("fid");
-
-            return fId;
+            return jResultAgent.JObject.Value<string>("fid");
         }
 
         /// <summary>
@@ -1128,9 +1122,7 @@ namespace TeacherAssistant.Services
 
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(AppConfig.QueryResourceTypeUrl, submitObject.ToString());
 
-            List<ResType> resTypes = jsonResult.GetData<List<ResType>>();
-
-            return resTypes;
+            return jsonResult.GetData<List<ResType>>();
         }
 
         public bool UpdateResourceType(string uSessionId, string resId, string classfiitonId, string LoginPlatformCode, string platformCode)

@@ -63,8 +63,7 @@ namespace TeacherAssistant.Services
             var res = HttpHelperEx.HttpPost(AppConfig.GetPlayPrevAndThumbUrl, jo.ToString(), 10000, "application/json;charset=utf-8");
             // A response without the playPrevAndThumb key leaves List at its default null.
             var datas = res.GetData<ResourcePreInfoData>();
-            List<ResourcePreInfo> lista = datas.List;
-            return lista;
+            return datas.List;
         }
 
         public IList<ResourceDownInfo> GetDownloadUrl(string[] fids)
@@ -76,8 +75,7 @@ namespace TeacherAssistant.Services
             // The addresses are read from the downUrlArr key, and a response without it leaves
             // List null.
             var datas = res.GetData<ResourceDownInfoData>();
-            List<ResourceDownInfo> lista = datas.List;
-            return lista;
+            return datas.List;
         }
     }
 

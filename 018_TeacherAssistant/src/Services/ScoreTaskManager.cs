@@ -74,8 +74,7 @@ namespace TeacherAssistant.Services
                 JsonResultAgent result = HttpHelperEx.HttpPost(UserManager.Instance.PlatformUrlInfo.TaskListUrl, json, 3000, "application/json;charset=utf-8");
                 if (result.IsSucceed)
                 {
-                    List<MyTaskInfo> retList = result.JObject.GetValue("data").ToObject<List<MyTaskInfo>>();
-                    return retList;
+                    return result.JObject.GetValue("data").ToObject<List<MyTaskInfo>>();
                 }
                 else
                 {
@@ -116,8 +115,7 @@ namespace TeacherAssistant.Services
                 {
                     // Points are returned as text taken from data.usercredit. The cast throws if
                     // "data" is not a JSON object.
-                    string totalScore = ((JObject)result.JObject.GetValue("data")).GetValue("usercredit").ToString();
-                    return totalScore;
+                    return ((JObject)result.JObject.GetValue("data")).GetValue("usercredit").ToString();
                 }
                 else
                 {
@@ -149,9 +147,7 @@ namespace TeacherAssistant.Services
                 JsonResultAgent result = HttpHelperEx.HttpPost(UserManager.Instance.PlatformUrlInfo.ReceiveTaskRewardUrl, json, 3000, "application/json;charset=utf-8");
                 // The whole response body is mapped to Reward whether or not the call succeeded,
                 // so the caller reads the outcome from the Reward.
-                Reward reward = result.JObject.ToObject<Reward>();
-
-                return reward;
+                return result.JObject.ToObject<Reward>();
             }
 
             catch (Exception ex)

@@ -1787,8 +1787,7 @@ namespace TeacherAssistant.Services
             try
             {
                 var list = GetTeachingChapterByRootId(id).Where(r => r.Id != id).ToList();
-                var reslist = TreeHelper.GenerateTree(list);
-                return reslist;
+                return TreeHelper.GenerateTree(list);
             }
             catch (Exception e)
             {
