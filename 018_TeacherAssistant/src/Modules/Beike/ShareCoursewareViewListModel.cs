@@ -278,8 +278,7 @@ namespace TeacherAssistant.Modules.Beike
                 {
                     if (App.IsOnline)
                     {
-                        var cs = TeacherAssistant.Services.CoursewareManager.Instance.GetCoursewareList(this.SelectedChapter.ChapterId, this.shareType, this.OrderByItem.Key, "1", this.PageIndex, this.PageSize);
-                        return cs;
+                        return TeacherAssistant.Services.CoursewareManager.Instance.GetCoursewareList(this.SelectedChapter.ChapterId, this.shareType, this.OrderByItem.Key, "1", this.PageIndex, this.PageSize);
                     }
                     return new PageListAgent<Models.Beike.Courseware>() { DataList = null };
                 },

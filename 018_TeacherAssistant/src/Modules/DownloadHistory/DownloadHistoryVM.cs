@@ -740,8 +740,7 @@ namespace TeacherAssistant.Modules.DownloadHistory
             List<INetTask> source = new List<INetTask>();
             source.AddRange(TransportManager<Downloader, DownloadManager>.Instance.TaskList);
             source.AddRange(TransportManager<Uploader, UploadManager>.Instance.TaskList);
-            INetTask task = source.OrderByDescending<INetTask, DateTime>(r => r.CreatedDateTime).FirstOrDefault<INetTask>();
-            return task;
+            return source.OrderByDescending<INetTask, DateTime>(r => r.CreatedDateTime).FirstOrDefault<INetTask>();
         }
 
         /// <summary>

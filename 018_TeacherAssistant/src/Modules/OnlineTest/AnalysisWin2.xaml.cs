@@ -155,8 +155,7 @@ namespace TeacherAssistant.Modules.OnlineTest
             AsyncHelper.DoAsync<JsonResultAgent>(
                 () =>
                 {
-                    JsonResultAgent result = OnlineTestManager.Instance.IsExerciseCollected(questionId);
-                    return result;
+                    return OnlineTestManager.Instance.IsExerciseCollected(questionId);
                 },
                 e =>
                 {

@@ -70,8 +70,7 @@ namespace TeacherAssistant.Modules.OnlineTest
             AsyncHelperEx.DoAsyncWithBusy<Analysis>(
                 () =>
                 {
-                    Analysis result = OnlineTestManager.Instance.GetQuesAnaly(exe.QuestionId);
-                    return result;
+                    return OnlineTestManager.Instance.GetQuesAnaly(exe.QuestionId);
                 },
                 e =>
                 {

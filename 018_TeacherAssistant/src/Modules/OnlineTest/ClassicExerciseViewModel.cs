@@ -322,8 +322,7 @@ namespace TeacherAssistant.Modules.OnlineTest
         {
             AsyncHelperEx.DoAsyncWithBusyNew<PageListAgent<ClassicExercise>>(() =>
             {
-                var retList = OnlineTestManager.Instance.RandomQueryQuesList(questypeId, level, tc, pageSize, examPointId, notIncludeQuesIds);
-                return retList;
+                return OnlineTestManager.Instance.RandomQueryQuesList(questypeId, level, tc, pageSize, examPointId, notIncludeQuesIds);
             }, (e) =>
             {
                 if (e.Error == null && e.Result.DataList.Count > 0)

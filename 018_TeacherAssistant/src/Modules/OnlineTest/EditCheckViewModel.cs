@@ -592,8 +592,7 @@ namespace TeacherAssistant.Modules.OnlineTest
         {
             AsyncHelperEx.DoAsyncWithBusy(() =>
             {
-                var exeManager =  OnlineTestManager.Instance.EditExamPaper(paperId);
-                return exeManager;
+                return OnlineTestManager.Instance.EditExamPaper(paperId);
 
             },
                  (e) =>

@@ -197,9 +197,7 @@ namespace TeacherAssistant.Modules.OnlineTest
                 if (box == null)
                     return null;
                 if (box.Children.Count < 1) return null;
-                var grid = box.Children[0] as Grid;
-
-                return grid;
+                return box.Children[0] as Grid;
             }
         }
         private void Type_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -360,8 +360,7 @@ namespace TeacherAssistant.Modules.OnlineTest
         {
             AsyncHelperEx.DoAsyncWithBusy(() =>
             {
-                var result = OnlineTestManager.Instance.EditExamPaper(paperId);
-                return result;
+                return OnlineTestManager.Instance.EditExamPaper(paperId);
             }, e =>
             {
                 if (e.Error == null)

@@ -235,8 +235,7 @@ namespace TeacherAssistant.Modules.OnlineTest
 				{
 					// type is sent as a filter with the chapter and paging values; it is -1 unless
 					// set through Type.
-					var list = OnlineTestManager.Instance.GetExamPapersList(base.SelectedChapter.ChapterId, PageIndex, PageSize, type);
-					return list;
+					return OnlineTestManager.Instance.GetExamPapersList(base.SelectedChapter.ChapterId, PageIndex, PageSize, type);
 				}), e =>
 				{
 					if (e.Error == null)

@@ -132,8 +132,7 @@ namespace TeacherAssistant.Modules.OnlineTest
             {
                 var mainItemsControl = Content as MainItemsControl;
                 if (mainItemsControl == null) return null;
-                var grid = mainItemsControl.CustomContent as Grid;
-                return grid;
+                return mainItemsControl.CustomContent as Grid;
             }
         }
 

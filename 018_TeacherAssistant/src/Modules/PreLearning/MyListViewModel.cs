@@ -1122,8 +1122,7 @@ namespace TeacherAssistant.Modules.PreLearning
                 var func = new Func<PageListAgent<Models.PreLearning.PLearning>>(() =>
                 {
                     // The page is fetched using the base class's current PageIndex and PageSize.
-                    var list = PreLearningManager.Instance.GetMyGuidance(SelectedChapter.ChapterId, null, "0", null, PageIndex, PageSize);
-                    return list;
+                    return PreLearningManager.Instance.GetMyGuidance(SelectedChapter.ChapterId, null, "0", null, PageIndex, PageSize);
                 });
 
                 var cal = new Action<AsyncEventArgs<PageListAgent<Models.PreLearning.PLearning>>>(e =>

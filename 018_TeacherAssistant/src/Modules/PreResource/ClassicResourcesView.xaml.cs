@@ -547,8 +547,7 @@ namespace TeacherAssistant.Modules.PreResource
             // Fetches at most four pushed resources for the chapter (page 1, size 4).
             AsyncHelper.DoAsync(() =>
             {
-                var result = PreResourceManager.Instance.GetMyPushClassicResource(SelectedChapter.ChapterId, 1, 4, false);
-                return result;
+                return PreResourceManager.Instance.GetMyPushClassicResource(SelectedChapter.ChapterId, 1, 4, false);
             }, r =>
             {
                 if (r.Error == null)

@@ -605,8 +605,7 @@ namespace TeacherAssistant.Modules.UseRanking
                 {
                     // Sorting by SortNum makes index 0 the first rank, which GetRanking depends
                     // on.
-                    var lstModel = httpResult.GetMyListData<RankingModel>().OrderBy(x => x.SortNum).ToList();
-                    return lstModel;
+                    return httpResult.GetMyListData<RankingModel>().OrderBy(x => x.SortNum).ToList();
                 }
                 Log.Error(AppConfig.QueryAllCountUrl + obj.ToString() + httpResult);
                 // Any failure gives an empty list and never null. The caller treats that the same
@@ -641,8 +640,7 @@ namespace TeacherAssistant.Modules.UseRanking
                 {
                     // This uses the non-paged list. Sorting by CreateTime makes the spline run
                     // left to right in time.
-                    var lstModel = httpResult.GetMyNopageListData<RankingModel>().OrderBy(x => x.CreateTime).ToList();
-                    return lstModel;
+                    return httpResult.GetMyNopageListData<RankingModel>().OrderBy(x => x.CreateTime).ToList();
                 }
                 Log.Error(AppConfig.QueryUseCountUrl + obj.ToString() + httpResult);
                 return new List<RankingModel>();
@@ -675,8 +673,7 @@ namespace TeacherAssistant.Modules.UseRanking
 
                 if (httpResult.CheckIsSucceed)
                 {
-                    var lstModel = httpResult.GetMyListData<RankingModel>().OrderBy(x => x.SortNum).ToList();
-                    return lstModel;
+                    return httpResult.GetMyListData<RankingModel>().OrderBy(x => x.SortNum).ToList();
                 }
                 Log.Error(AppConfig.QueryAllResourceUrl + httpResult);
                 return new List<RankingModel>();
@@ -708,8 +705,7 @@ namespace TeacherAssistant.Modules.UseRanking
 
                 if (httpResult.CheckIsSucceed)
                 {
-                    var lstModel = httpResult.GetMyNopageListData<RankingModel>().OrderBy(x => x.CreateTime).ToList();
-                    return lstModel;
+                    return httpResult.GetMyNopageListData<RankingModel>().OrderBy(x => x.CreateTime).ToList();
                 }
                 Log.Error(AppConfig.QueryResourceUrl + httpResult);
                 return new List<RankingModel>();

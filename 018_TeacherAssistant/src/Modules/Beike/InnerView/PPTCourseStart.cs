@@ -234,8 +234,7 @@ namespace TeacherAssistant.Modules.Beike.InnerView
                 // Open is called late-bound with FileName, ReadOnly, Untitled and WithWindow. With
                 // WithWindow set to msoFalse the presentation opens without a window.
                 var pr = objPresentation.GetType().InvokeMember("Open", System.Reflection.BindingFlags.InvokeMethod, null, objPresentation, new object[] { FileName, pptReadOnly, MsoTriState.msoFalse, MsoTriState.msoFalse });
-                PowerPoint.Presentation Pres = (PowerPoint.Presentation)pr;
-                return Pres;
+                return (PowerPoint.Presentation)pr;
             }
             catch
             {

@@ -180,8 +180,7 @@ namespace TeacherAssistant.Modules.Beike.InnerView
 
                 // Open was called with ReadOnly as given, Untitled false and WithWindow false, so
                 // the presentation has no visible window.
-                PowerPoint.Presentation pres = (PowerPoint.Presentation)objBook;
-                return pres;
+                return (PowerPoint.Presentation)objBook;
             }
             catch
             {

@@ -289,8 +289,7 @@ namespace TeacherAssistant.Modules.Homework.WorkComplexModule
                     List<MyResourceEx> list = MyResourceManager.GetOfflineResourceByFid(obj.Fid, App.User.UserId, App.User.PlatformData.LoginPlantFormCode);
                     if (list.Count > 0)
                     {
-                        LocalHomeWork itemLocal = new LocalHomeWork() { FilePath = list[0].ResFullPath, FileExt = list[0].FileExt, Id = list[0].Fid };
-                        return itemLocal;
+                        return new LocalHomeWork() { FilePath = list[0].ResFullPath, FileExt = list[0].FileExt, Id = list[0].Fid };
                     }
                     else
                     {
@@ -471,8 +470,7 @@ namespace TeacherAssistant.Modules.Homework.WorkComplexModule
                         List<MyResourceEx> list = MyResourceManager.GetOfflineResourceByFid(obj.Fid, App.User.UserId, App.User.PlatformData.LoginPlantFormCode);
                         if (list.Count > 0)
                         {
-                            LocalHomeWork itemLocal = new LocalHomeWork() { FilePath = list[0].ResFullPath, FileExt = list[0].FileExt, Id = list[0].Fid };
-                            return itemLocal;
+                            return new LocalHomeWork() { FilePath = list[0].ResFullPath, FileExt = list[0].FileExt, Id = list[0].Fid };
                         }
                         else
                         {
