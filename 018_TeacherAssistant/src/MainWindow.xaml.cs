@@ -1065,8 +1065,7 @@ namespace TeacherAssistant
         {
             // This reads App.User.UserName, so it needs a logged-in user. Each account keeps its
             // own column layout.
-            var filePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Users", App.User.UserName, "ColumnsSetting.xml");
-            return filePath;
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Users", App.User.UserName, "ColumnsSetting.xml");
         }
 
         /// <summary>

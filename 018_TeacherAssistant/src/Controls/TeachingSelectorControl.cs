@@ -174,8 +174,7 @@ namespace TeacherAssistant.Controls
                         // branch instead.
                         Func<IList<TeachingChapter>> getChapterTaskSource = () =>
                         {
-                            IList<TeachingChapter> chapters = UserManager.Instance.GetNoRootTeachingChapterTreeByRoot(item);
-                            return chapters;
+                            return UserManager.Instance.GetNoRootTeachingChapterTreeByRoot(item);
                         };
                         AsyncHelper.DoAsync(getChapterTaskSource, ee =>
                         {

@@ -83,8 +83,7 @@ namespace TeacherAssistant.Core
                 // "P1_1001_Teaching", so each user on each platform keeps their own last textbook
                 // and chapter in the shared file. App.User and its PlatformData must be set before
                 // this is read or written. Otherwise the property throws a NullReferenceException.
-                var value = iniFile.IniReadValue(string.Format("{0}_{1}_Teaching", App.User.PlatformData.LoginPlantFormCode, App.User.UserId), "TextBookId");
-                return value;
+                return iniFile.IniReadValue(string.Format("{0}_{1}_Teaching", App.User.PlatformData.LoginPlantFormCode, App.User.UserId), "TextBookId");
             }
 
             set
@@ -104,8 +103,7 @@ namespace TeacherAssistant.Core
         {
             get
             {
-                var value = iniFile.IniReadValue(string.Format("{0}_{1}_Teaching", App.User.PlatformData.LoginPlantFormCode, App.User.UserId), "ChapterId");
-                return value;
+                return iniFile.IniReadValue(string.Format("{0}_{1}_Teaching", App.User.PlatformData.LoginPlantFormCode, App.User.UserId), "ChapterId");
             }
             set
             {
@@ -121,8 +119,7 @@ namespace TeacherAssistant.Core
         {
             get
             {
-                var value = iniFile.IniReadValue("Help", "HelpCenterUrl");
-                return value;
+                return iniFile.IniReadValue("Help", "HelpCenterUrl");
             }
 
             set
@@ -139,8 +136,7 @@ namespace TeacherAssistant.Core
         {
             get
             {
-                var value = iniFile.IniReadValue("Help", "QQCustomerUrl");
-                return value;
+                return iniFile.IniReadValue("Help", "QQCustomerUrl");
             }
 
             set
@@ -157,8 +153,7 @@ namespace TeacherAssistant.Core
         {
             get
             {
-                var value = iniFile.IniReadValue("Help", "FindPasswordUrl");
-                return value;
+                return iniFile.IniReadValue("Help", "FindPasswordUrl");
             }
 
             set
@@ -219,8 +214,7 @@ namespace TeacherAssistant.Core
             {
                 // In this and the following settings, the section and the key share the same name.
                 // Renaming either one orphans values already saved.
-                var value = iniFile.IniReadValue("CommentsLength", "CommentsLength");
-                return value;
+                return iniFile.IniReadValue("CommentsLength", "CommentsLength");
             }
 
             set
@@ -238,8 +232,7 @@ namespace TeacherAssistant.Core
         {
             get
             {
-                var value = iniFile.IniReadValue("SubmitCansaiZuopinUrl", "SubmitCansaiZuopinUrl");
-                return value;
+                return iniFile.IniReadValue("SubmitCansaiZuopinUrl", "SubmitCansaiZuopinUrl");
             }
 
             set
@@ -256,8 +249,7 @@ namespace TeacherAssistant.Core
         {
             get
             {
-                var value = iniFile.IniReadValue("CancelCansaiUrl", "CancelCansaiUrl");
-                return value;
+                return iniFile.IniReadValue("CancelCansaiUrl", "CancelCansaiUrl");
             }
 
             set
@@ -274,8 +266,7 @@ namespace TeacherAssistant.Core
         {
             get
             {
-                var value = iniFile.IniReadValue("CheckActivityIsRegisterUrl", "CheckActivityIsRegisterUrl");
-                return value;
+                return iniFile.IniReadValue("CheckActivityIsRegisterUrl", "CheckActivityIsRegisterUrl");
             }
 
             set
@@ -292,8 +283,7 @@ namespace TeacherAssistant.Core
         {
             get
             {
-                var value = iniFile.IniReadValue("CansaiRegisterWebSiteUrl", "CansaiRegisterWebSiteUrl");
-                return value;
+                return iniFile.IniReadValue("CansaiRegisterWebSiteUrl", "CansaiRegisterWebSiteUrl");
             }
 
             set
@@ -311,8 +301,7 @@ namespace TeacherAssistant.Core
             {
                 // This flag is a string, not a bool. Readers must compare it against the exact
                 // text that writers stored.
-                var value = iniFile.IniReadValue("IsApplyActivity", "IsApplyActivity");
-                return value;
+                return iniFile.IniReadValue("IsApplyActivity", "IsApplyActivity");
             }
 
             set
@@ -328,8 +317,7 @@ namespace TeacherAssistant.Core
         {
             get
             {
-                var value = iniFile.IniReadValue("IsPopupBaomingWindow", "IsPopupBaomingWindow");
-                return value;
+                return iniFile.IniReadValue("IsPopupBaomingWindow", "IsPopupBaomingWindow");
             }
 
             set
@@ -345,8 +333,7 @@ namespace TeacherAssistant.Core
         {
             get
             {
-                var value = iniFile.IniReadValue("ActivityId", "ActivityId");
-                return value;
+                return iniFile.IniReadValue("ActivityId", "ActivityId");
             }
 
             set
@@ -362,8 +349,7 @@ namespace TeacherAssistant.Core
         {
             get
             {
-                var value = iniFile.IniReadValue("ActivityIsValid", "ActivityIsValid");
-                return value;
+                return iniFile.IniReadValue("ActivityIsValid", "ActivityIsValid");
             }
 
             set
@@ -380,8 +366,7 @@ namespace TeacherAssistant.Core
         {
             get
             {
-                var value = iniFile.IniReadValue("IsHaveActivity", "IsHaveActivity");
-                return value;
+                return iniFile.IniReadValue("IsHaveActivity", "IsHaveActivity");
             }
 
             set
@@ -394,8 +379,7 @@ namespace TeacherAssistant.Core
         {
             get
             {
-                var value = iniFile.IniReadValue("IsHaveYouShiYouKe", "IsHaveYouShiYouKe");
-                return value;
+                return iniFile.IniReadValue("IsHaveYouShiYouKe", "IsHaveYouShiYouKe");
             }
 
             set
@@ -408,8 +392,7 @@ namespace TeacherAssistant.Core
         {
             get
             {
-                var value = iniFile.IniReadValue("YouShiYouKeTempTicket", "YouShiYouKeTempTicket");
-                return value;
+                return iniFile.IniReadValue("YouShiYouKeTempTicket", "YouShiYouKeTempTicket");
             }
 
             set
@@ -422,8 +405,7 @@ namespace TeacherAssistant.Core
         {
             get
             {
-                var value = iniFile.IniReadValue("GetYouShiYouKeTempTicketUrl", "GetYouShiYouKeTempTicketUrl");
-                return value;
+                return iniFile.IniReadValue("GetYouShiYouKeTempTicketUrl", "GetYouShiYouKeTempTicketUrl");
             }
 
             set
@@ -436,8 +418,7 @@ namespace TeacherAssistant.Core
         {
             get
             {
-                var value = iniFile.IniReadValue("YouShiYouKeBaoMingUrl", "YouShiYouKeBaoMingUrl");
-                return value;
+                return iniFile.IniReadValue("YouShiYouKeBaoMingUrl", "YouShiYouKeBaoMingUrl");
             }
 
             set
@@ -453,8 +434,7 @@ namespace TeacherAssistant.Core
         {
             get
             {
-                var value = iniFile.IniReadValue("CurrentDayNotRaiseBaomingWindow", "CurrentDayNotRaiseBaomingWindow");
-                return value;
+                return iniFile.IniReadValue("CurrentDayNotRaiseBaomingWindow", "CurrentDayNotRaiseBaomingWindow");
             }
 
             set

@@ -191,14 +191,12 @@ namespace TeacherAssistant.Core
         /// </summary>
         public static Downloader GetDownloader(string key)
         {
-            Downloader downloader = TransportManager<Downloader, DownloadManager>.Instance.TaskList.OrderByDescending(r => r.CreatedDateTime).FirstOrDefault(r => r.Id == key);
-            return downloader;
+            return TransportManager<Downloader, DownloadManager>.Instance.TaskList.OrderByDescending(r => r.CreatedDateTime).FirstOrDefault(r => r.Id == key);
         }
 
         public static Uploader GetUploader(string id)
         {
-            Uploader uploader = TransportManager<Uploader, UploadManager>.Instance.TaskList.OrderByDescending(r => r.CreatedDateTime).FirstOrDefault(r => r.Id == id);
-            return uploader;
+            return TransportManager<Uploader, UploadManager>.Instance.TaskList.OrderByDescending(r => r.CreatedDateTime).FirstOrDefault(r => r.Id == id);
         }
     }
 }

@@ -136,8 +136,7 @@ namespace TeacherAssistant.OpenAuth
         public string GetUserImageUrl()
         {
             // No request is made here; with a null UID the address ends in "userId=".
-            string url = string.Format("{0}?userId={1}", QueryUserIconUrl,UID);
-            return url;
+            return string.Format("{0}?userId={1}", QueryUserIconUrl,UID);
         }
 
         public JArray GetClassesInfo(string id)
@@ -150,8 +149,7 @@ namespace TeacherAssistant.OpenAuth
             if (response.StatusCode != System.Net.HttpStatusCode.OK) return null;
             string json = response.Content.ReadAsStringAsync().Result;
             JObject claseslist = JObject.Parse(json);
-            JArray jlist = (JArray)JsonConvert.DeserializeObject(claseslist.GetValue("classlist").ToString());
-            return jlist;
+            return (JArray)JsonConvert.DeserializeObject(claseslist.GetValue("classlist").ToString());
         }
 
         public JArray GetStudentsInfo(string id)
@@ -162,8 +160,7 @@ namespace TeacherAssistant.OpenAuth
             if (response.StatusCode != System.Net.HttpStatusCode.OK) return null;
             string json = response.Content.ReadAsStringAsync().Result;
             JObject Userlist = JObject.Parse(json);
-            JArray jlist = (JArray)JsonConvert.DeserializeObject(Userlist.GetValue("classuser").ToString());
-            return jlist;
+            return (JArray)JsonConvert.DeserializeObject(Userlist.GetValue("classuser").ToString());
         }
     }
 }

@@ -185,9 +185,7 @@ namespace teacherAssistant.Apis {
         }
         public string getMacAddress() {
 
-            String macAddress = HttpUtil.GetMacAddress();
-
-            return macAddress;
+            return HttpUtil.GetMacAddress();
 
         }
 
