@@ -238,25 +238,25 @@ namespace TeacherAssistant.Services
             try
             {
                 //参数
-                var q = new System.Collections.Specialized.NameValueCollection();
-                q.Add("userId", AppState.User.UserId);
-                q.Add("userName", AppState.User.RealName);
-                q.Add("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode);
-                q.Add("userSessionId", AppState.User.USessionId);
-                q.Add("fileOldName", fileOldName);
-                q.Add("platformCode", AppState.User.PlatformCode);
+                var parameters = new System.Collections.Specialized.NameValueCollection();
+                parameters.Add("userId", AppState.User.UserId);
+                parameters.Add("userName", AppState.User.RealName);
+                parameters.Add("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode);
+                parameters.Add("userSessionId", AppState.User.USessionId);
+                parameters.Add("fileOldName", fileOldName);
+                parameters.Add("platformCode", AppState.User.PlatformCode);
 
-                string a = Quanevel.Common.Utility.HttpHelper.HttpUploadFile(AppConfig.HomeworkUploadUrl, fileUrl, q, progressAction);
+                string reply = Quanevel.Common.Utility.HttpHelper.HttpUploadFile(AppConfig.HomeworkUploadUrl, fileUrl, parameters, progressAction);
 
-                if (!string.IsNullOrEmpty(a))
+                if (!string.IsNullOrEmpty(reply))
                 {
-                    var jObjArray = JObject.Parse(a);
+                    var replyJson = JObject.Parse(reply);
                     // Wraps the parsed upload reply so the same IsSucceed and GetData rules used
                     // for HttpPost replies apply to it.
-                    var jsonArray = new Quanevel.Common.Network.JsonResultAgent(jObjArray, "", "");
-                    if (jsonArray.IsSucceed)
+                    var replyAgent = new Quanevel.Common.Network.JsonResultAgent(replyJson, "", "");
+                    if (replyAgent.IsSucceed)
                     {
-                        var resourceIdItems = jsonArray.GetData<IList<ResourceIdItem>>();
+                        var resourceIdItems = replyAgent.GetData<IList<ResourceIdItem>>();
                         if (resourceIdItems == null || resourceIdItems.Count < 1) return null;
                         // Only the first id is used; any further items in the reply are ignored.
                         return resourceIdItems[0].ResourceId;
@@ -284,23 +284,23 @@ namespace TeacherAssistant.Services
             try
             {
                 //参数
-                var q = new System.Collections.Specialized.NameValueCollection();
-                q.Add("userId", AppState.User.UserId);
-                q.Add("userName", AppState.User.RealName);
-                q.Add("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode);
-                q.Add("userSessionId", AppState.User.USessionId);
-                q.Add("fileOldName", fileOldName);
-                q.Add("platformCode", AppState.User.PlatformCode);
+                var parameters = new System.Collections.Specialized.NameValueCollection();
+                parameters.Add("userId", AppState.User.UserId);
+                parameters.Add("userName", AppState.User.RealName);
+                parameters.Add("loginPlatformCode", AppState.User.PlatformData.LoginPlantFormCode);
+                parameters.Add("userSessionId", AppState.User.USessionId);
+                parameters.Add("fileOldName", fileOldName);
+                parameters.Add("platformCode", AppState.User.PlatformCode);
 
-                string a = Quanevel.Common.Utility.HttpHelper.HttpUploadFile(AppConfig.HomeworkUploadByCMSUrl, fileUrl, q, progressAction);
+                string reply = Quanevel.Common.Utility.HttpHelper.HttpUploadFile(AppConfig.HomeworkUploadByCMSUrl, fileUrl, parameters, progressAction);
 
-                if (!string.IsNullOrEmpty(a))
+                if (!string.IsNullOrEmpty(reply))
                 {
-                    var jObjArray = JObject.Parse(a);
-                    var jsonArray = new Quanevel.Common.Network.JsonResultAgent(jObjArray, "", "");
-                    if (jsonArray.IsSucceed)
+                    var replyJson = JObject.Parse(reply);
+                    var replyAgent = new Quanevel.Common.Network.JsonResultAgent(replyJson, "", "");
+                    if (replyAgent.IsSucceed)
                     {
-                        var resourceIdItems = jsonArray.GetData<IList<ResourceIdItem>>();
+                        var resourceIdItems = replyAgent.GetData<IList<ResourceIdItem>>();
                         if (resourceIdItems == null || resourceIdItems.Count < 1) return null;
                         return resourceIdItems[0].ResourceId;
                     }
