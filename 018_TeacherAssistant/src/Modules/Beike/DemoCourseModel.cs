@@ -462,12 +462,12 @@ namespace TeacherAssistant.Modules.Beike
                 }
                 // Each open gets a new GUID folder as the save target, so edits are saved as a
                 // separate courseware and the downloaded demo file is left as it is.
-                string id1 = Guid.NewGuid().ToString();
+                string coursewareId = Guid.NewGuid().ToString();
                 string saveFielName;
                 saveFielName = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, string.Format(@"Users\{0}\CourseWare\{1}\{2}.edux"
-                  , App.User.UserId, id1, Courseware.Title));
+                  , App.User.UserId, coursewareId, Courseware.Title));
                 //保存的目录
-                string dirPath = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, string.Format(@"Users\{0}\CourseWare\{1}", App.User.UserId, id1));
+                string dirPath = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, string.Format(@"Users\{0}\CourseWare\{1}", App.User.UserId, coursewareId));
                 if (!System.IO.Directory.Exists(dirPath))
                 {
                     System.IO.Directory.CreateDirectory(dirPath);
@@ -480,7 +480,7 @@ namespace TeacherAssistant.Modules.Beike
                                        {
                                            // The saved result is imported under the GUID folder's
                                            // id, not under the demo's id.
-                                           MyCoursewareViewListModel.Instance.ImportDemoCourse(id1, EidtResult.EduxPath, SelectedChapter);
+                                           MyCoursewareViewListModel.Instance.ImportDemoCourse(coursewareId, EidtResult.EduxPath, SelectedChapter);
                                            RefreshManager.AddToRefreshOrNow(typeof(MyCoursewareViewListModel).Name);
                                        }
                                        else
