@@ -513,8 +513,8 @@ namespace TeacherAssistant.Services
                 if (StudentsItems != null && StudentsItems.Count > 0)
                 {
                     //循环student
-                    LookItem tempT;
-                    AnswerLookItem tempTT;
+                    LookItem lookItem;
+                    AnswerLookItem answerItem;
 
                     for (int i = 0; i < StudentsItems.Count; i++)
                     {
@@ -522,7 +522,7 @@ namespace TeacherAssistant.Services
                         // gets one LookItem holding one AnswerLookItem per answer.
                         if (StudentsItems[i].Answers != null)
                         {
-                            tempT = new LookItem()
+                            lookItem = new LookItem()
                             {
                                 Cid = StudentsItems[i].Cid,
                                 IsCommit = StudentsItems[i].IsCommit,
@@ -537,7 +537,7 @@ namespace TeacherAssistant.Services
                             //循环 学生 answer
                             for (int j = 0; j < StudentsItems[i].Answers.Count; j++)
                             {
-                                tempTT = new AnswerLookItem()
+                                answerItem = new AnswerLookItem()
                                 {
                                     Cid = StudentsItems[i].Cid,
                                     IsCommit = StudentsItems[i].IsCommit,
@@ -558,26 +558,26 @@ namespace TeacherAssistant.Services
                                 {
                                     // Only the first evaluation of each answer is kept; any later
                                     // ones are dropped.
-                                    tempTT.EvaluationItem = StudentsItems[i].Answers[j].EvaluationList[0];
+                                    answerItem.EvaluationItem = StudentsItems[i].Answers[j].EvaluationList[0];
                                 }
 
                                 if (StudentsItems[i].Answers[j].ResourceList != null && StudentsItems[i].Answers[j].ResourceList.Count > 0)
                                 {
                                     // ResourceList is left at its default when the server list is
                                     // null or empty.
-                                    tempTT.ResourceList = StudentsItems[i].Answers[j].ResourceList;
+                                    answerItem.ResourceList = StudentsItems[i].Answers[j].ResourceList;
                                 }
 
-                                tempAnswerList.Add(tempTT);
+                                tempAnswerList.Add(answerItem);
                             }
 
                             // The student's answer time is taken from the first answer as the
                             // server orders them.
-                            tempT.AnswerList = tempAnswerList.ToList();
+                            lookItem.AnswerList = tempAnswerList.ToList();
                             // An empty answer list leaves the default answer time.
                             if (tempAnswerList.Count > 0)
-                                tempT.AnswerTime = tempAnswerList[0].AnswerTime;
-                            StudentsItems2.Add(tempT);
+                                lookItem.AnswerTime = tempAnswerList[0].AnswerTime;
+                            StudentsItems2.Add(lookItem);
                         }
                     }
                 }

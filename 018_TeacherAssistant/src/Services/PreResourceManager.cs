@@ -702,9 +702,9 @@ namespace TeacherAssistant.Services
                  ))
               );
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(CustomConfiguration.SubmitCansaiZuopinUrl, submitObject.ToString());
-            dynamic res2 = Newtonsoft.Json.Linq.JObject.Parse(jsonResult.JsonString);
+            dynamic reply = Newtonsoft.Json.Linq.JObject.Parse(jsonResult.JsonString);
             // Success means only the code "000000" in the raw JSON. Any other code gives false.
-            if (res2.code == "000000")
+            if (reply.code == "000000")
             {
                 return true;
             }
@@ -731,9 +731,9 @@ namespace TeacherAssistant.Services
                  new JProperty("resId", resId)))
               );
             JsonResultAgent jsonResult = HttpHelperEx.HttpPost(CustomConfiguration.CancelCansaiUrl, submitObject.ToString());
-            dynamic res2 = Newtonsoft.Json.Linq.JObject.Parse(jsonResult.JsonString);
+            dynamic reply = Newtonsoft.Json.Linq.JObject.Parse(jsonResult.JsonString);
             // Same success rule as SubmitCansaiZuopin: only "000000" counts.
-            if (res2.code == "000000")
+            if (reply.code == "000000")
             {
                 return true;
             }
