@@ -291,7 +291,7 @@ namespace TeacherAssistant.Modules.PreResource
                             }
                         };
 
-                        Action<AsyncCompletedEventArgs> action1 = (e) =>
+                        Action<AsyncCompletedEventArgs> onCompleted = (e) =>
                         {
                             if (e.Error != null)
                             {
@@ -304,7 +304,7 @@ namespace TeacherAssistant.Modules.PreResource
                                 QueryData();
                             }
                         };
-                        AsyncHelper.DoAsync(action, action1);
+                        AsyncHelper.DoAsync(action, onCompleted);
                     }
                     catch (Exception ex)
                     {
@@ -364,7 +364,7 @@ namespace TeacherAssistant.Modules.PreResource
                             }
                         };
 
-                        Action<AsyncCompletedEventArgs> action1 = (e) =>
+                        Action<AsyncCompletedEventArgs> onCompleted = (e) =>
                         {
                             if (e.Error != null)
                             {
@@ -386,7 +386,7 @@ namespace TeacherAssistant.Modules.PreResource
                                 }
                             }
                         };
-                        AsyncHelper.DoAsync(action, action1);
+                        AsyncHelper.DoAsync(action, onCompleted);
                     }
                     catch (Exception ex)
                     {
