@@ -50,8 +50,8 @@ namespace TeacherAssistant.Core.Utility
             double tfX = 0;
             double tfY = 0;
             Point pFather;
-            double ttf = 0;
-            double ttf2 = 0;
+            double left = 0;
+            double top = 0;
             ContentPresenter gridA = new ContentPresenter();
             gridA.HorizontalAlignment = HorizontalAlignment.Left;
             gridA.VerticalAlignment = VerticalAlignment.Top;
@@ -71,22 +71,22 @@ namespace TeacherAssistant.Core.Utility
             if (sourceControl is UIElement)
             {
                 // Mapping the window origin into the source gives the negated position of the
-                // source. For a source at (200,100) this returns (-200,-100), so ttf becomes 199
-                // and ttf2 becomes 99.
+                // source. For a source at (200,100) this returns (-200,-100), so left becomes 199
+                // and top becomes 99.
                 pFather = Application.Current.MainWindow.TranslatePoint(new System.Windows.Point(0, 0), sourceControl as UIElement);
-                ttf = Math.Abs(pFather.X + 1);
-                ttf2 = Math.Abs(pFather.Y + 1);
+                left = Math.Abs(pFather.X + 1);
+                top = Math.Abs(pFather.Y + 1);
                 // Both values equal 1 only when each coordinate is 0 or -2, for example a source
                 // at the window's origin. No animation starts in that case. A source that is not a
                 // UIElement skips this check and starts at (0,0).
-                if (ttf == 1 & ttf2 == 1) return;
+                if (left == 1 & top == 1) return;
             }
             // The icon that flies is a copy, so the original control stays where it is.
             ResourceIconControl icon = ((sourceControl as ResourceIconControl).CopyControl() as ResourceIconControl);
             gridA.Width = 64;
             gridA.Height = 64;
-            gridA.SetValue(Canvas.TopProperty, ttf2);
-            gridA.SetValue(Canvas.LeftProperty, ttf);
+            gridA.SetValue(Canvas.TopProperty, top);
+            gridA.SetValue(Canvas.LeftProperty, left);
             gridA.Content = icon;
             // The target is the tab's X plus the fine offset, with Y fixed at 135. For example,
             // Tab2 with horizontalSet 10 gives (460,135).
@@ -109,8 +109,8 @@ namespace TeacherAssistant.Core.Utility
             double tfX = 0;
             double tfY = 0;
             Point pFather;
-            double ttf = 0;
-            double ttf2 = 0;
+            double left = 0;
+            double top = 0;
             ContentPresenter gridA = new ContentPresenter();
             gridA.HorizontalAlignment = HorizontalAlignment.Left;
             gridA.VerticalAlignment = VerticalAlignment.Top;
@@ -128,16 +128,16 @@ namespace TeacherAssistant.Core.Utility
             if (sourceControl is UIElement)
             {
                 pFather = Application.Current.MainWindow.TranslatePoint(new System.Windows.Point(0, 0), sourceControl as UIElement);
-                ttf = Math.Abs(pFather.X + 1);
-                ttf2 = Math.Abs(pFather.Y + 1);
-                if (ttf == 1 & ttf2 == 1) return;
+                left = Math.Abs(pFather.X + 1);
+                top = Math.Abs(pFather.Y + 1);
+                if (left == 1 & top == 1) return;
             }
             var icon = new Image();
             icon.Stretch = System.Windows.Media.Stretch.None;
             icon.Source = imgSource;
             gridA.Content = icon;
-            gridA.SetValue(Canvas.TopProperty, ttf2);
-            gridA.SetValue(Canvas.LeftProperty, ttf);
+            gridA.SetValue(Canvas.TopProperty, top);
+            gridA.SetValue(Canvas.LeftProperty, left);
             tfX = GetXByEnum(flyEnum)+horizontalSet;
             tfY = 135d;
             buttonAnimationForTab(gridA, tfX, tfY, flyEnum,1.2,0.2,horizontalSet);
