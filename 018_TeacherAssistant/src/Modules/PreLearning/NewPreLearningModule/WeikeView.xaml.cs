@@ -86,15 +86,15 @@ namespace TeacherAssistant.Modules.PreLearning.NewPreLearningModule
         /// <summary>
         /// 刚进来时的上传错误状态
         /// </summary>
-        /// <param name="arg1"></param>
-        /// <param name="arg2"></param>
-        public void NetTask_StateChanged(INetTask arg1, TaskState arg2)
+        /// <param name="task"></param>
+        /// <param name="state"></param>
+        public void NetTask_StateChanged(INetTask task, TaskState state)
         {
             if (vm.WeikeRes != null)
             {
                 // An error hides the progress bars and shows the notice, while every other state
                 // shows them.
-                if (arg2 == TaskState.Error)
+                if (state == TaskState.Error)
                 {
                     vm.WeikeRes.VisProgressBar = Visibility.Collapsed;
                     // UI elements are touched only through the dispatcher, so this handler can be
@@ -107,7 +107,7 @@ namespace TeacherAssistant.Modules.PreLearning.NewPreLearningModule
                         vm.WeikeRes.VisProgressBar=Visibility.Visible;
                 
             }
-            if (arg2 == TaskState.Stopped)
+            if (state == TaskState.Stopped)
             {
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
@@ -115,7 +115,7 @@ namespace TeacherAssistant.Modules.PreLearning.NewPreLearningModule
                     {
                         // Only an Uploader carries LastError. Any other task type makes the cast
                         // throw, and the catch below logs it.
-                        Exception ex = ((Uploader)arg1).LastError;
+                        Exception ex = ((Uploader)task).LastError;
 
                         // An IOException means the local file is unusable, so the missing-file tip
                         // is shown. Any other error shows the retry button instead.
@@ -291,17 +291,17 @@ namespace TeacherAssistant.Modules.PreLearning.NewPreLearningModule
                         }
                         // This captures the path that Edit_Click copied from FileName, before any
                         // rename changes it.
-                        string file1 = playerNew.filePath;//原来的文件名
+                        string oldFilePath = playerNew.filePath;//原来的文件名
                         string dir = Path.GetDirectoryName(vm.WeikeRes.FileName);
-                        string file2 = Path.Combine(dir, vm.WeikeRes.ResourceName);//文件重命名后的名字
+                        string newFilePath = Path.Combine(dir, vm.WeikeRes.ResourceName);//文件重命名后的名字
                         // The renamed path keeps the old directory and takes ResourceName as the
                         // full file name. FileName, the title and the player path move only when
                         // that path differs from the current FileName.
-                        if (file2 != vm.WeikeRes.FileName)
+                        if (newFilePath != vm.WeikeRes.FileName)
                         {
-                            vm.WeikeRes.FileName = file2;
+                            vm.WeikeRes.FileName = newFilePath;
                             vm.WeikeRes.Res.Title = vm.WeikeRes.ResourceName;
-                            playerNew.filePath = file2;
+                            playerNew.filePath = newFilePath;
                         }
                         try
                         {
@@ -310,9 +310,9 @@ namespace TeacherAssistant.Modules.PreLearning.NewPreLearningModule
                             // old path, so both names hold the edited video. The old file is
                             // removed only in NetTask_Completed, after the resource record has
                             // been updated.
-                            if (file2 != file1)
+                            if (newFilePath != oldFilePath)
                             {
-                                fileInfo.CopyTo(file1, true);
+                                fileInfo.CopyTo(oldFilePath, true);
                             }
                             fileInfo.CopyTo(playerNew.filePath, true);
                             // The cut output at dstPath is a temporary file and is removed once it
@@ -428,9 +428,9 @@ namespace TeacherAssistant.Modules.PreLearning.NewPreLearningModule
                             if (myres.Title != vm.WeikeRes.ResourceName)
                             {
                                 string dir = Path.GetDirectoryName(myres.ResFullPath);
-                                string file2 = Path.Combine(dir, vm.WeikeRes.ResourceName);//文件重命名后的名字
+                                string newFilePath = Path.Combine(dir, vm.WeikeRes.ResourceName);//文件重命名后的名字
                                 myres.Title = vm.WeikeRes.ResourceName;
-                                myres.ResFullPath = file2;
+                                myres.ResFullPath = newFilePath;
                             }
                             if (MyResourceManager.UpdateRes(myres))
                             {
