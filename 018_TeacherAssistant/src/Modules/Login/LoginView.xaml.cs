@@ -397,10 +397,10 @@ namespace TeacherAssistant.Modules.Login
                 // which may be another row.
                 LocalUser item = (sender as FrameworkElement).DataContext as LocalUser;
                 LocalUser target = AccountInfoList.Items.CurrentItem as LocalUser;
-                LocalUser item1 = model.UserLoginInfoCollection.FirstOrDefault(t => t.UserAccount == item.UserAccount);
+                LocalUser savedUser = model.UserLoginInfoCollection.FirstOrDefault(t => t.UserAccount == item.UserAccount);
                 // Removes the saved copy first, then the in-memory entry, matched by UserAccount.
-                model.DeleteLocalUser(item1.UserAccount);
-                model.UserLoginInfoCollection.Remove(item1);
+                model.DeleteLocalUser(savedUser.UserAccount);
+                model.UserLoginInfoCollection.Remove(savedUser);
                 AccountInfoList.ItemsSource = model.UserLoginInfoCollection;
                 // Deleting the account currently shown clears the form.
                 if (target.UserAccount == item.UserAccount)
