@@ -299,14 +299,14 @@ namespace TeacherAssistant.Modules.Notice.View
             //添加新的按钮
             for (int j = 1; j <= secondCount; j++)
             {
-                RadioButton temp = new RadioButton();
-                temp.Style = (Style)this.TryFindResource("RadioButtonStyle");
+                RadioButton pageButton = new RadioButton();
+                pageButton.Style = (Style)this.TryFindResource("RadioButtonStyle");
                 // Labels are absolute page numbers, e.g. group 3 with ButtonCount 10 starts at 21.
                 // The click handlers and the group buttons read the page back from this Content.
-                temp.Content = (CurrentIndex - 1) * ButtonCount + j;
-                temp.Margin = new Thickness(0, 0, 3, 0);
-                temp.Click += new RoutedEventHandler(temp_Click);
-                buttonCollection.Children.Add(temp);
+                pageButton.Content = (CurrentIndex - 1) * ButtonCount + j;
+                pageButton.Margin = new Thickness(0, 0, 3, 0);
+                pageButton.Click += new RoutedEventHandler(PageButton_Click);
+                buttonCollection.Children.Add(pageButton);
             }
             // This must follow the loop, since it indexes into the buttons just added.
             SetButtonChecked(selectIndex);
@@ -317,7 +317,7 @@ namespace TeacherAssistant.Modules.Notice.View
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void temp_Click(object sender, RoutedEventArgs e)
+        private void PageButton_Click(object sender, RoutedEventArgs e)
         {
             string str = (sender as RadioButton).Content.ToString();
             if (str.Equals("1"))
@@ -383,16 +383,16 @@ namespace TeacherAssistant.Modules.Notice.View
         {
             // TryParse leaves 0 when the text is empty or beyond the int range, so those cases
             // fall into the out-of-range message below.
-            int tempTotal = 0;
-            Int32.TryParse(textBox.Text, out tempTotal);
-            if (tempTotal <= 0 || tempTotal > Total)
+            int page = 0;
+            Int32.TryParse(textBox.Text, out page);
+            if (page <= 0 || page > Total)
             {
                 textBox.Clear();
                 LocalMessageBoxShow.Show("页码错误", "页码超出范围，请重新输入！",false);
             }
             else
             {
-                if (tempTotal > Total)
+                if (page > Total)
                 {
                     return;
                 }
@@ -401,16 +401,16 @@ namespace TeacherAssistant.Modules.Notice.View
                     // This finds the group that holds the page, rounded up: page 20 is group 2 and
                     // page 21 is group 3. It must be set before SetButton so the checked slot
                     // exists in the rebuilt group.
-                    if (tempTotal % ButtonCount == 0)
+                    if (page % ButtonCount == 0)
                     {
-                        CurrentIndex = tempTotal / ButtonCount;
+                        CurrentIndex = page / ButtonCount;
                     }
                     else
                     {
-                        CurrentIndex = tempTotal / ButtonCount + 1;
+                        CurrentIndex = page / ButtonCount + 1;
                     }
-                    SetButton(tempTotal, 1);
-                    RaiseButtonClickEvent(tempTotal.ToString());
+                    SetButton(page, 1);
+                    RaiseButtonClickEvent(page.ToString());
                 }
             }
         }
@@ -418,33 +418,33 @@ namespace TeacherAssistant.Modules.Notice.View
         /// <summary>
         /// 设置当前页
         /// </summary>
-        /// <param name="temp"></param>
-        public void SetPage(int temp)
+        /// <param name="page"></param>
+        public void SetPage(int page)
         {
             // This uses the same group calculation as the jump box but raises no ButtonClick, for
             // callers that already know the page.
-            if (temp <= 0 || temp > Total)
+            if (page <= 0 || page > Total)
             {
                 textBox.Clear();
                 LocalMessageBoxShow.Show("页码错误","您输入的页码不在范围内，请重新输入！",false);
             }
             else
             {
-                if (temp > Total)
+                if (page > Total)
                 {
                     return;
                 }
                 else
                 {
-                    if (temp % ButtonCount == 0)
+                    if (page % ButtonCount == 0)
                     {
-                        CurrentIndex = temp / ButtonCount;
+                        CurrentIndex = page / ButtonCount;
                     }
                     else
                     {
-                        CurrentIndex = temp / ButtonCount + 1;
+                        CurrentIndex = page / ButtonCount + 1;
                     }
-                    SetButton(temp, 1);
+                    SetButton(page, 1);
                 }
             }
         }
