@@ -429,14 +429,14 @@ namespace TeacherAssistant.Modules.Beike
                     // button.
                     if (e == null)
                     {
-                        JObject usr = JObject.Parse(s);
-                        string ret = (string)usr["result"];
-                        int totalCount = (int)usr["count"];
+                        JObject themesJson = JObject.Parse(s);
+                        string ret = (string)themesJson["result"];
+                        int totalCount = (int)themesJson["count"];
                         // Only result "000000" is processed. Any other code ends this chain of
                         // requests without changing the placeholder.
                         if (ret == "000000")
                         {
-                            var items = ((JObject)usr)["data"].ToList();
+                            var items = themesJson["data"].ToList();
                             foreach (var item in items)
                             {
                                 string themeId = (string)item["id"];
@@ -1110,34 +1110,34 @@ namespace TeacherAssistant.Modules.Beike
         {
             if (sender is ContentControl && (sender as ContentControl).Content is ThemesModel)
             {
-                ThemesModel ttt = (sender as ContentControl).Content as ThemesModel;
-                if (!ttt.IsNormalItem)
+                ThemesModel theme = (sender as ContentControl).Content as ThemesModel;
+                if (!theme.IsNormalItem)
                 {
                     return;
                 }
                 // A double-click on an item whose download failed starts a retry. Press and
                 // double-click get the same time, so the 200 ms check in DownloadEndedDo does not
                 // forward this one.
-                if (ttt.IsDownloadError)
+                if (theme.IsDownloadError)
                 {
-                    ttt.ItemPressTime = DateTime.Now;
-                    ttt.ItemDoubleClickTime = DateTime.Now;
-                    ttt.IsDownloading = true;
-                    DownloadThemes(ttt);
+                    theme.ItemPressTime = DateTime.Now;
+                    theme.ItemDoubleClickTime = DateTime.Now;
+                    theme.IsDownloading = true;
+                    DownloadThemes(theme);
                 }
 
                 // Only the first double-click of each download attempt is timed. Later
                 // double-clicks do not move the recorded time.
-                if (!ttt.IsGetDClickTime)
+                if (!theme.IsGetDClickTime)
                 {
-                    ttt.ItemDoubleClickTime = DateTime.Now;
-                    ttt.IsGetDClickTime = true;
+                    theme.ItemDoubleClickTime = DateTime.Now;
+                    theme.IsGetDClickTime = true;
                 }
 
 
                 // Items still loading, downloading or not downloaded do not create a courseware
                 // here. DownloadEndedDo may create it later.
-                if ((!ttt.IsOnlineThemeLoaded) || ttt.IsDownloading || (!ttt.IsDownloaded))
+                if ((!theme.IsOnlineThemeLoaded) || theme.IsDownloading || (!theme.IsDownloaded))
                 {
                     e.Handled = true;
                     return;
