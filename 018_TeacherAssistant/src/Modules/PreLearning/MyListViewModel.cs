@@ -51,8 +51,8 @@ namespace TeacherAssistant.Modules.PreLearning
                     if (App.IsOnline)
                     {
                         MessageQueueManage.MessageQueue("KQDX-PC015");
-                        var apt = new PreviewLearningView(obj.GuidanceId, "0");
-                        apt.ShowDialog();
+                        var previewView = new PreviewLearningView(obj.GuidanceId, "0");
+                        previewView.ShowDialog();
                     }
                     else
                     {
@@ -70,8 +70,8 @@ namespace TeacherAssistant.Modules.PreLearning
                         if (App.IsOnline)
                         {
                             MessageQueueManage.MessageQueue("KQDX-PC022");
-                            var ltc = new DeleteView();
-                            ltc.ClosedSuccessEvent += () =>
+                            var deleteView = new DeleteView();
+                            deleteView.ClosedSuccessEvent += () =>
                             {
                                 // Single delete reuses the batch path, so progress shows as the
                                 // global busy prompt rather than on the row.
@@ -85,7 +85,7 @@ namespace TeacherAssistant.Modules.PreLearning
                                     RefreshManager.AddToRefresh(typeof(SharedListViewModel));
                                 }
                             };
-                            ltc.ShowDialog();
+                            deleteView.ShowDialog();
                         }
                         else
                         {
@@ -234,8 +234,8 @@ namespace TeacherAssistant.Modules.PreLearning
             obj.PopupIsOpen = false;
             if (App.IsOnline)
             {
-                var apt = new PreviewLearningView(obj.GuidanceId, "0");
-                apt.ShowDialog();
+                var previewView = new PreviewLearningView(obj.GuidanceId, "0");
+                previewView.ShowDialog();
             }
             else
             {
@@ -503,8 +503,8 @@ namespace TeacherAssistant.Modules.PreLearning
             // This variant shows progress on the row itself instead of the global busy prompt.
             if (App.IsOnline)
             {
-                var ltc = new DeleteView();
-                ltc.ClosedSuccessEvent += () =>
+                var deleteView = new DeleteView();
+                deleteView.ClosedSuccessEvent += () =>
                 {
                     pLearning.ShowAsyncTipsWorking("删除中，请稍候...");
                     AsyncHelper.DoAsync(() =>
@@ -526,7 +526,7 @@ namespace TeacherAssistant.Modules.PreLearning
                             }
                         });
                 };
-                ltc.ShowDialog();
+                deleteView.ShowDialog();
             }
             else
             {
@@ -875,8 +875,8 @@ namespace TeacherAssistant.Modules.PreLearning
                 if (App.IsOnline)
                 {
                     MessageQueueManage.MessageQueue("KQDX-PC022");
-                    var ltc = new DeleteView();
-                    ltc.ClosedSuccessEvent += () =>
+                    var deleteView = new DeleteView();
+                    deleteView.ClosedSuccessEvent += () =>
                     {
                         obj.ShowAsyncTipsWorking("删除中，请稍候...");
                         AsyncHelper.DoAsync(() =>
@@ -902,7 +902,7 @@ namespace TeacherAssistant.Modules.PreLearning
                            }
                        });
                     };
-                    ltc.ShowDialog();
+                    deleteView.ShowDialog();
                 }
                 else
                 {

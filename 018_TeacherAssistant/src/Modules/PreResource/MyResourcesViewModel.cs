@@ -335,9 +335,9 @@ namespace TeacherAssistant.Modules.PreResource
                     return;
                 }
 
-                DeleteView tir = new DeleteView();
+                DeleteView deleteView = new DeleteView();
 
-                tir.ClosedSuccessEvent += () =>
+                deleteView.ClosedSuccessEvent += () =>
                 {
                     try
                     {
@@ -395,7 +395,7 @@ namespace TeacherAssistant.Modules.PreResource
                     }
 
                 };
-                tir.ShowDialog(null, true);
+                deleteView.ShowDialog(null, true);
             }), "删除", "删除选中的资源"));
 
         }
