@@ -31,8 +31,8 @@ namespace TeacherAssistant.Controls
                 if (File.Exists(xps))
                 {
                     loadPic.Visibility = Visibility.Collapsed;
-                    XpsDocument xpsDocument2 = new XpsDocument(xps, FileAccess.Read);
-                    LocalViewer.Document = xpsDocument2.GetFixedDocumentSequence();
+                    XpsDocument xpsDocument = new XpsDocument(xps, FileAccess.Read);
+                    LocalViewer.Document = xpsDocument.GetFixedDocumentSequence();
                     LocalViewer.FitToWidth();
                     LocalViewer.Focus();
                 }

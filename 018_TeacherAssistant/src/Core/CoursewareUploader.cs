@@ -339,12 +339,12 @@ namespace TeacherAssistant.Core
                     jo.Add("loginPlatformCode", CoursewareFileInfo.loginPlatformCode);
                     jo.Add("userSessionId", CoursewareFileInfo.userSessionId);
                     JsonResultAgent result = HttpHelperEx.HttpPost(UncompletedFilesUrl, jo.ToString(), 5000);
-                    PageListAgent<CoursewareUploadFileInfo> result2 = result.GetPageData<CoursewareUploadFileInfo>();
+                    PageListAgent<CoursewareUploadFileInfo> uncompletedFiles = result.GetPageData<CoursewareUploadFileInfo>();
                     if (result.IsSucceed)
                     {
                         // The reply is a page of unfinished files. Only the entry with this fId is
                         // used.
-                        CoursewareUploadFileInfo fileInfo = result2.DataList.FirstOrDefault(r => r.fId == CoursewareFileInfo.fId);
+                        CoursewareUploadFileInfo fileInfo = uncompletedFiles.DataList.FirstOrDefault(r => r.fId == CoursewareFileInfo.fId);
                         if (fileInfo == null)
                         {
                             CoursewareFileInfo.fId = "";
@@ -565,9 +565,9 @@ namespace TeacherAssistant.Core
                 WebResponse wresp = null;
                 using (wresp = wr.GetResponse())
                 {
-                    Stream stream2 = wresp.GetResponseStream();
-                    StreamReader reader2 = new StreamReader(stream2);
-                    retResult = reader2.ReadToEnd();
+                    Stream responseStream = wresp.GetResponseStream();
+                    StreamReader reader = new StreamReader(responseStream);
+                    retResult = reader.ReadToEnd();
                     return retResult;
                 }
             }

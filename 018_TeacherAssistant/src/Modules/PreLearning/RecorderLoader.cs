@@ -136,9 +136,9 @@ namespace TeacherAssistant.Modules.PreLearning
 
         private static bool IsRunning(string processName)
         {
-            Process[] pArray2 = System.Diagnostics.Process.GetProcessesByName(processName);
+            Process[] processes = System.Diagnostics.Process.GetProcessesByName(processName);
             // True when any process with this name exists, in any session.
-            return !(pArray2.Count() == 0);
+            return !(processes.Count() == 0);
         }
     }
 }
