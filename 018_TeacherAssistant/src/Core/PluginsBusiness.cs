@@ -51,20 +51,20 @@ namespace TeacherAssistant.Core
                     var directoryName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                     // Queue files sit under the assembly's directory, e.g. user 42 gives
                     // Users\42\Task\UploadTask.dat.
-                    var path = string.Format("Users\\{0}\\Task\\UploadTask.dat", u.UserId);
-                    var filePath = Path.Combine(directoryName, path);
-                    var path2 = string.Format("Users\\{0}\\Task\\DownloadTask.dat", u.UserId);
-                    var filePach2 = Path.Combine(directoryName, path2);
+                    var uploadTaskPath = string.Format("Users\\{0}\\Task\\UploadTask.dat", u.UserId);
+                    var uploadTaskFile = Path.Combine(directoryName, uploadTaskPath);
+                    var downloadTaskPath = string.Format("Users\\{0}\\Task\\DownloadTask.dat", u.UserId);
+                    var downloadTaskFile = Path.Combine(directoryName, downloadTaskPath);
                     // Legacy queue files take priority. If either one exists, the old-format
                     // restore runs and Restore is skipped, and the files are then deleted so later
                     // logins use the current format.
-                    if (File.Exists(filePath) || File.Exists(filePach2))
+                    if (File.Exists(uploadTaskFile) || File.Exists(downloadTaskFile))
                     {
                         Quanevel.Common.NetTask.NetTaskStore.OldVersionRestore(u.UserId);
                         try
                         {
-                            File.Delete(filePath);
-                            File.Delete(filePach2);
+                            File.Delete(uploadTaskFile);
+                            File.Delete(downloadTaskFile);
                         }
                         catch (Exception e)
                         {

@@ -182,8 +182,8 @@ namespace TeacherAssistant.Core
                 // and file "lesson.pptx" give "D:\Res//lesson.xps".
                 if (Quanevel.Common.Utility.OfficeToXps.IsOffice(System.IO.Path.GetExtension(localRes.FileFullPath)))
                 {
-                    var path1 = System.IO.Path.GetDirectoryName(localRes.FileFullPath) + "//" + System.IO.Path.GetFileNameWithoutExtension(localRes.FileFullPath) + ".xps";
-                    Quanevel.Common.Utility.OfficeToXps.ConvertToXps(localRes.FileFullPath, path1);
+                    var xpsPath = System.IO.Path.GetDirectoryName(localRes.FileFullPath) + "//" + System.IO.Path.GetFileNameWithoutExtension(localRes.FileFullPath) + ".xps";
+                    Quanevel.Common.Utility.OfficeToXps.ConvertToXps(localRes.FileFullPath, xpsPath);
                 }
 
                 //如果是添加了一个本地不存在的资源，则需要将上一个随机的id对应的相关资源数据都删除掉
