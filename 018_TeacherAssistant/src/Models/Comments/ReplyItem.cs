@@ -645,10 +645,10 @@ namespace TeacherAssistant.Models.Comments {
                 return CommentsManager.Instance.GetCommentAndReply(this.BusinessId, this.BusinessType, this.Id, 1, 1000);
             }, (r) => {
                 if (r.Error == null) {
-                    var rr = r.Result;
-                    if (rr.DataList != null && rr.DataList.Count > 0) {
+                    var replyPage = r.Result;
+                    if (replyPage.DataList != null && replyPage.DataList.Count > 0) {
                         var result = new List<ReplyItem>();
-                        foreach (ReplyEntity item in rr.DataList) {
+                        foreach (ReplyEntity item in replyPage.DataList) {
                             var childitem = new ReplyItem(item);
                             // Children take their delete-button visibility from this root.
                             childitem.VisBtnDelete = this.VisBtnDelete;

@@ -178,7 +178,7 @@ namespace TeacherAssistant.Modules.Classroom.InnerView
                     {
                         Directory.CreateDirectory(tempfolder);
                     }
-                    Action a = () =>
+                    Action downloadImage = () =>
                     {
                         //下载图片
                         WebClient client = new WebClient();
@@ -192,7 +192,7 @@ namespace TeacherAssistant.Modules.Classroom.InnerView
 
                         File.Delete(tmpfile);
                     };
-                    AsyncHelper.DoAsync(a, (r) =>
+                    AsyncHelper.DoAsync(downloadImage, (r) =>
                     {
                         // On error or cancellation, any partial outputs are removed so the cache
                         // check above does not accept them. Failures to delete are ignored.
