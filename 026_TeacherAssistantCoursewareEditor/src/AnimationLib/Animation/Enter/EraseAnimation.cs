@@ -75,24 +75,21 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Enter
         {
             get
             {
-                KeyTime kt = new TimeSpan((long)(_stopDelay * TimeSpan.TicksPerSecond));
-                return kt;
+                return new TimeSpan((long)(_stopDelay * TimeSpan.TicksPerSecond));
             }
         }
         public KeyTime StopKeyTime2
         {
             get
             {
-                KeyTime kt = _duration.Add(new TimeSpan((long)(-_stopDelay * TimeSpan.TicksPerSecond)));
-                return kt;
+                return _duration.Add(new TimeSpan((long)(-_stopDelay * TimeSpan.TicksPerSecond)));
             }
         }
         public KeyTime StopKeyTime3
         {
             get
             {
-                KeyTime kt = _duration;
-                return kt;
+                return _duration;
             }
         }
         public EraseAnimation()

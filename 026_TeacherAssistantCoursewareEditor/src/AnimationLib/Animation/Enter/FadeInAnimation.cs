@@ -38,8 +38,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Enter
             get
             {
                 // The duration as a key time, so a 0.5 s duration ends the fade at 0.5 s.
-                KeyTime kt = (KeyTime)_duration;
-                return kt;
+                return _duration;
             }
         }
         public FadeInAnimation()

@@ -56,8 +56,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Enter
             get
             {
                 // The duration as a key time, so all timelines end together at the duration.
-                KeyTime kt = (KeyTime)_duration;
-                return kt;
+                return _duration;
             }
         }
 

@@ -84,8 +84,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Enter
             {
                 // The duration becomes the time of the second key frame. For example, 0.5 s puts
                 // that frame at 0:00:00.5, so the move and fade take the whole duration.
-                KeyTime keyTime = this._duration;
-                return keyTime;
+                return this._duration;
             }
         }
 

@@ -66,8 +66,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Enter
                 // The TimeSpan converts implicitly to an absolute KeyTime, so the second frame
                 // always lands at the end of the duration. With a 0.5 s duration, the object
                 // reaches its final position at 0.5 s.
-                KeyTime keyTime = _duration;
-                return keyTime;
+                return _duration;
             }
         }
 

@@ -48,8 +48,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Enter
             {
                 // The TimeSpan converts to an absolute KeyTime, so the end frame always lands when
                 // the duration ends.
-                KeyTime keyTime = _duration;
-                return keyTime;
+                return _duration;
             }
         }
 

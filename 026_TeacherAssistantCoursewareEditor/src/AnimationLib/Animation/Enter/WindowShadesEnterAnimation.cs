@@ -62,8 +62,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Enter
         {
             get
             {
-                System.Windows.Media.Animation.KeyTime kt = new TimeSpan((long)(_stopDelay * TimeSpan.TicksPerSecond));
-                return kt;
+                return new TimeSpan((long)(_stopDelay * TimeSpan.TicksPerSecond));
             }
         }
         /// <summary>
@@ -73,16 +72,14 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Enter
         {
             get
             {
-                System.Windows.Media.Animation.KeyTime kt = _duration.Add(new TimeSpan(-(long)(_stopDelay * TimeSpan.TicksPerSecond)));
-                return kt;
+                return _duration.Add(new TimeSpan(-(long)(_stopDelay * TimeSpan.TicksPerSecond)));
             }
         }
         public KeyTime GradientEndKeyTime2
         {
             get
             {
-                System.Windows.Media.Animation.KeyTime kt = _duration;
-                return kt;
+                return _duration;
             }
         }
         public WindowShadesEnterAnimation()

@@ -47,9 +47,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Page
             {
                 // The second key frame lands at the full duration. For example, a 0.5 s duration
                 // gives KeyTime 0.5 s.
-                KeyTime keyTime = (KeyTime)this._duration;
-
-                return keyTime;
+                return this._duration;
 
             }
         }

@@ -52,9 +52,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Page
         {
             get
             {
-                KeyTime keyTime = (KeyTime)this._duration;
-
-                return keyTime;
+                return this._duration;
 
             }
         }

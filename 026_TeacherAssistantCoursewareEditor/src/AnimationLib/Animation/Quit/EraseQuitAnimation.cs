@@ -66,9 +66,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Quit
             {
                 // Converts seconds to ticks at 10,000,000 per second. For example, 0.05 s becomes
                 // 500,000 ticks.
-                KeyTime keyTime = (KeyTime)new TimeSpan((long)(this._stopDelay * 10000000));
-
-                return keyTime;
+                return new TimeSpan((long)(this._stopDelay * 10000000));
 
             }
         }
@@ -77,9 +75,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Quit
             get
             {
                 // Duration minus the gap. For example, 1 s gives 0.95 s.
-                KeyTime keyTime = (KeyTime)this._duration.Add(new TimeSpan(-(long)(this._stopDelay * 10000000)));
-
-                return keyTime;
+                return this._duration.Add(new TimeSpan(-(long)(this._stopDelay * 10000000)));
 
             }
         }
@@ -87,9 +83,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Quit
         {
             get
             {
-                KeyTime keyTime = (KeyTime)this._duration;
-
-                return keyTime;
+                return this._duration;
 
             }
         }

@@ -74,8 +74,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Quit
         {
             get
             {
-                KeyTime kt = (KeyTime)_duration;
-                return kt;
+                return _duration;
             }
         }
         [XmlIgnore]
