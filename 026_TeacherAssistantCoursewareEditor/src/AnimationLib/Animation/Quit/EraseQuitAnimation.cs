@@ -66,7 +66,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Quit
             {
                 // Converts seconds to ticks at 10,000,000 per second. For example, 0.05 s becomes
                 // 500,000 ticks.
-                return new TimeSpan((long)(this._stopDelay * 10000000));
+                return new TimeSpan((long)(this._stopDelay * TimeSpan.TicksPerSecond));
 
             }
         }
@@ -75,7 +75,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Quit
             get
             {
                 // Duration minus the gap. For example, 1 s gives 0.95 s.
-                return this._duration.Add(new TimeSpan(-(long)(this._stopDelay * 10000000)));
+                return this._duration.Add(new TimeSpan(-(long)(this._stopDelay * TimeSpan.TicksPerSecond)));
 
             }
         }
