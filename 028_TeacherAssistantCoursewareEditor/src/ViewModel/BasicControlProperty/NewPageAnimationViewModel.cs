@@ -180,7 +180,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                 if (!_isLoadSpeedType)
                 {
                     if (DesignerCanvas.AniManager.PageAnimation != null)
-                        DesignerCanvas.AniManager.PageAnimation.Duration = new TimeSpan((long)(SpeedTypeList[value].Time * 10000000));
+                        DesignerCanvas.AniManager.PageAnimation.Duration = new TimeSpan((long)(SpeedTypeList[value].Time * TimeSpan.TicksPerSecond));
                 }
                 Notify("SelectedSpeedTypeIndex");
             }
@@ -632,7 +632,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                                                 // form used by SelectedSpeedTypeIndex. With no speed
                                                 // selected, the current page's duration is used.
                                                 if (SelectedSpeedTypeIndex >= 0 && SelectedSpeedTypeIndex < SpeedTypeList.Count)
-                                                    page.DesingerCanvas.AniManager.PageAnimation.Duration = new TimeSpan((long)(SpeedTypeList[SelectedSpeedTypeIndex].Time * 10000000));
+                                                    page.DesingerCanvas.AniManager.PageAnimation.Duration = new TimeSpan((long)(SpeedTypeList[SelectedSpeedTypeIndex].Time * TimeSpan.TicksPerSecond));
                                                 else if (DesignerCanvas.AniManager.PageAnimation != null)
                                                     page.DesingerCanvas.AniManager.PageAnimation.Duration = DesignerCanvas.AniManager.PageAnimation.Duration;
                                                 if (page.DesingerCanvas.AniManager.PageAnimation is PagePushOnAnimation)
