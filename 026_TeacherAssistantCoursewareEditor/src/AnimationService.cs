@@ -253,11 +253,11 @@ namespace TeacherAssistant.CoursewareEditor.Core
                         // last one in its group. Removing one member of a group that still has
                         // other members leaves the numbering unchanged. Example: after removing
                         // the only model at index 3, the models at 4 and 5 become 3 and 4.
-                        var a = ListAnimationModel.Where(q => q.AnimationIndex == animationModel.AnimationIndex);
-                        if (a.ToList().Count == 0)
+                        var sameIndexModels = ListAnimationModel.Where(q => q.AnimationIndex == animationModel.AnimationIndex);
+                        if (sameIndexModels.ToList().Count == 0)
                         {
-                            var qq = ListAnimationModel.Where(q => q.AnimationIndex > animationModel.AnimationIndex);
-                            foreach (var item in qq)
+                            var laterModels = ListAnimationModel.Where(q => q.AnimationIndex > animationModel.AnimationIndex);
+                            foreach (var item in laterModels)
                             {
                                 item.AnimationIndex = item.AnimationIndex - 1;
                             }
