@@ -101,15 +101,15 @@ namespace TeacherAssistant.CoursewareEditor.Core.Controls
                     }
                 }
             }
-            foreach (DesignerItem temp in selectedDesignerItems)
+            foreach (DesignerItem selectedItem in selectedDesignerItems)
             {
-                if (temp != null)
+                if (selectedItem != null)
                 {
-                    if (temp.ChildTypeExtend == DesignerItemType.Table || temp.ChildTypeExtend == DesignerItemType.CefGlueBrowser)
+                    if (selectedItem.ChildTypeExtend == DesignerItemType.Table || selectedItem.ChildTypeExtend == DesignerItemType.CefGlueBrowser)
                     {
                         // Tables and browsers get an outline rectangle on the canvas that stands
                         // in for them while the drag goes on.
-                        CommonClass.AddDragRect(temp, designerCanvas);
+                        CommonClass.AddDragRect(selectedItem, designerCanvas);
                     }
                 }
             }
@@ -184,24 +184,24 @@ namespace TeacherAssistant.CoursewareEditor.Core.Controls
             List<DesignerItemType> typeList = new List<DesignerItemType>();
             typeList.Add(DesignerItemType.TextEditor);
             typeList.Add(DesignerItemType.MathFomulor);
-            foreach (DesignerItem temp in selectedDesignerItems)
+            foreach (DesignerItem selectedItem in selectedDesignerItems)
             {
-                if (temp != null)
+                if (selectedItem != null)
                 {
-                    if (temp.ChildTypeExtend == DesignerItemType.Group)
+                    if (selectedItem.ChildTypeExtend == DesignerItemType.Group)
                     {
-                        SetItemInGroupSizeChangedFlag(temp, typeList, true);
+                        SetItemInGroupSizeChangedFlag(selectedItem, typeList, true);
                         // Group children that belong directly to this group are finished first,
                         // then the group itself.
-                        foreach (DesignerItem item in temp.OrgGroupScaleList.Keys)
+                        foreach (DesignerItem item in selectedItem.OrgGroupScaleList.Keys)
                         {
-                            if (item.RootItem == temp)
+                            if (item.RootItem == selectedItem)
                             {
                                 SetItemByDragCompleted(item);
                             }
                         }
                     }
-                    SetItemByDragCompleted(temp);
+                    SetItemByDragCompleted(selectedItem);
                 }
             }
 
