@@ -1444,14 +1444,13 @@ namespace TeacherAssistant.CoursewareEditor.Core
                     Canvas.SetTop(designerItem, locationY);
 
                     //更新子控件定位
-                    DesignerItem dd = designerItem;
                     List<DesignerItem> lstGroupMembers = GroupService.GetGroupMembers(designerItem, designer).OfType<DesignerItem>().ToList<DesignerItem>();
                     foreach (DesignerItem child in lstGroupMembers)
                     {
-                        if (dd.OrgGroupScaleList != null && dd.OrgGroupScaleList.ContainsKey(child) &&
-                           child.RootItem != null && child.RootItem.Equals(dd))
+                        if (designerItem.OrgGroupScaleList != null && designerItem.OrgGroupScaleList.ContainsKey(child) &&
+                           child.RootItem != null && child.RootItem.Equals(designerItem))
                         {
-                            List<double> rates = dd.OrgGroupScaleList[child];
+                            List<double> rates = designerItem.OrgGroupScaleList[child];
                             Canvas.SetLeft(child, designerItem.Width * rates[2] + Canvas.GetLeft(designerItem));
                             Canvas.SetTop(child, designerItem.Height * rates[3] + Canvas.GetTop(designerItem));
                         }
@@ -1496,7 +1495,6 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 // group is re-placed from its rate list.
                 if (thisDesignerItem.IsGroup)
                 {
-                    DesignerItem dd = thisDesignerItem as DesignerItem;
                     // A group moves by the raw delta. Its members are then placed from the group's
                     // new position.
                     MoveChange(designer, thisDesignerItem, deltaHorizontal, deltaVertical, left, top, MinLeft, MinTop);
@@ -1505,10 +1503,10 @@ namespace TeacherAssistant.CoursewareEditor.Core
                     List<DesignerItem> lstGroupMembers = GroupService.GetGroupMembers(thisDesignerItem, designer).OfType<DesignerItem>().ToList<DesignerItem>();
                     foreach (DesignerItem child in lstGroupMembers)
                     {
-                        if (dd.OrgGroupScaleList != null && dd.OrgGroupScaleList.ContainsKey(child) &&
-                            child.RootItem != null && child.RootItem.Equals(dd))
+                        if (thisDesignerItem.OrgGroupScaleList != null && thisDesignerItem.OrgGroupScaleList.ContainsKey(child) &&
+                            child.RootItem != null && child.RootItem.Equals(thisDesignerItem))
                         {
-                            List<double> rates = dd.OrgGroupScaleList[child];
+                            List<double> rates = thisDesignerItem.OrgGroupScaleList[child];
                             Canvas.SetLeft(child, thisDesignerItem.Width * rates[2] + Canvas.GetLeft(thisDesignerItem));
                             Canvas.SetTop(child, thisDesignerItem.Height * rates[3] + Canvas.GetTop(thisDesignerItem));
                         }
