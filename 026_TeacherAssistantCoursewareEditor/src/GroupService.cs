@@ -159,8 +159,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
             {
                 // When several selected items share that ID, the first in selection order is
                 // returned.
-                DesignerItem subItem = groupItems.ToList()[0] as DesignerItem;
-                return subItem;
+                return groupItems.ToList()[0];
             }
             return null;
         }
@@ -176,8 +175,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
             GroupCanvas = canvas;
             // Only items in the current selection are counted, so unselected members of the group
             // are ignored.
-            IEnumerable<DesignerItem> list = GroupCanvas.SelectionService.CurrentSelection.OfType<DesignerItem>().Where(child => child.RootItem != null && child.RootItem.Equals(rootItem));
-            return list;
+            return GroupCanvas.SelectionService.CurrentSelection.OfType<DesignerItem>().Where(child => child.RootItem != null && child.RootItem.Equals(rootItem));
         }
 
 
