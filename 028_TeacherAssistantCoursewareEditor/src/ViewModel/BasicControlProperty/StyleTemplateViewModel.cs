@@ -634,8 +634,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
         /// </summary>
         private string GetApplicationImagePath(string imgPath)
         {
-            string path = "pack://application:,,,/TeacherAssistant.CoursewareEditor.PropertyGrid;component/" + imgPath;
-            return path;
+            return "pack://application:,,,/TeacherAssistant.CoursewareEditor.PropertyGrid;component/" + imgPath;
         }
 
         /// <summary>

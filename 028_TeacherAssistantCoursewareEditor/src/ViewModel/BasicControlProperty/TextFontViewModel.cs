@@ -1552,8 +1552,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
             SelectRange = new TextRange(richTextBox.CaretPosition, richTextBox.Document.ContentEnd);
             if (SelectRange.IsEmpty)
             {
-                TextPointer ff = richTextBox.Document.ContentEnd;
-                richTextBox.CaretPosition = ff;
+                richTextBox.CaretPosition = richTextBox.Document.ContentEnd;
             }
         }
         /// <summary>
