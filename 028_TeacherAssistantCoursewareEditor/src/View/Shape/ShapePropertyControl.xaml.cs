@@ -169,8 +169,8 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.Shape
                     }
                     // Pushed before the new dash array is assigned, so the old type is still read
                     // from the model.
-                    Core.UndoRedoControlAndModel.UndoRedoModelList.CommonShapeBorderType temp = new Core.UndoRedoControlAndModel.UndoRedoModelList.CommonShapeBorderType { CommonShapeModel = CommonShapeVM, OldBorderType = oldType, NewBorderType = panel.ToolTip.ToString() };
-                    Course.UndoRedo.PushActionUndoActionList(temp);
+                    Core.UndoRedoControlAndModel.UndoRedoModelList.CommonShapeBorderType borderTypeChange = new Core.UndoRedoControlAndModel.UndoRedoModelList.CommonShapeBorderType { CommonShapeModel = CommonShapeVM, OldBorderType = oldType, NewBorderType = panel.ToolTip.ToString() };
+                    Course.UndoRedo.PushActionUndoActionList(borderTypeChange);
                 }
 
 

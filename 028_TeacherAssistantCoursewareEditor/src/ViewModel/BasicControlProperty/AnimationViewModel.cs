@@ -852,30 +852,30 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
         #region 多选的Item播放动画手动清除动画
         public void MultiItemsClearAnimation(DesignerItem item)
         {
-            List<AnimationModel> temp = _designerCanvas.AnimationService.ListAnimationModel;
+            List<AnimationModel> animationModels = _designerCanvas.AnimationService.ListAnimationModel;
             bool IsRemove = false;
             int RemoveIndex = 0;
             int RemoveCount = 0;
             // Removed animations shift the later indexes down by the number removed, so play order
             // stays contiguous.
-            for (int i = 0; i < temp.Count; i++)
+            for (int i = 0; i < animationModels.Count; i++)
             {
-                if (temp[i].AnimationItem.Equals(item))
+                if (animationModels[i].AnimationItem.Equals(item))
                 {
                     IsRemove = true;
-                    RemoveIndex = temp[i].AnimationIndex;
+                    RemoveIndex = animationModels[i].AnimationIndex;
                     RemoveCount++;
-                    temp.Remove(temp[i]);
+                    animationModels.Remove(animationModels[i]);
                     i--;
                     continue;
                 }
-                if (IsRemove && temp[i].AnimationIndex > RemoveIndex)
+                if (IsRemove && animationModels[i].AnimationIndex > RemoveIndex)
                 {
-                    temp[i].AnimationIndex -= RemoveCount;
+                    animationModels[i].AnimationIndex -= RemoveCount;
                 }
             }
 
-            _designerCanvas.AnimationService.AnimationIndex = temp.Count > 0 ? temp[temp.Count - 1].AnimationIndex + 1 : 1;
+            _designerCanvas.AnimationService.AnimationIndex = animationModels.Count > 0 ? animationModels[animationModels.Count - 1].AnimationIndex + 1 : 1;
         }
         #endregion
 
