@@ -502,7 +502,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
             SelectRange = new System.Windows.Documents.TextRange(richTextBox.Selection.Start, richTextBox.Selection.End);
             // An empty selection, or one that holds only a paragraph break, is widened so the
             // command still has something to format.
-            if (SelectRange == null || SelectRange.Text.ToString() == "" || SelectRange.Text.ToString() == "\r\n")
+            if (SelectRange == null || SelectRange.Text == "" || SelectRange.Text == "\r\n")
             {
                 int moveOffSetValue = richTextBox.CaretPosition.GetOffsetToPosition(richTextBox.Document.ContentEnd);
                 //这里是处理如果是空行的情况,部署不考虑底线，底线下的空行删除
@@ -629,7 +629,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                 // With text selected, the decoration already on the range decides the toggle. A
                 // mixed or different decoration turns wavy on, and a wavy one is cleared with an
                 // empty collection.
-                if (SelectRange != null && SelectRange.Text != null && SelectRange.Text.ToString() != "")
+                if (SelectRange != null && SelectRange.Text != null && SelectRange.Text != "")
                 {
                     TextDecorationCollection allTextDecoration = SelectRange.GetPropertyValue(Inline.TextDecorationsProperty) as TextDecorationCollection;
                     if (allTextDecoration == null || !allTextDecoration.Equals(wavyDecorationCollection))

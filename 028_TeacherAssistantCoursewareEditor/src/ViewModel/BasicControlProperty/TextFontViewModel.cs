@@ -1642,7 +1642,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                     // minFontSize / 2 is integer division, so the result is already whole. The
                     // Split('.') that follows only round-trips it through a string; for example,
                     // 15 gives 7.
-                    int Result_set_size = (int)(minFontSize / 2);
+                    int Result_set_size = minFontSize / 2;
                     int.TryParse(Result_set_size.ToString().Split('.')[0], out minFontSize);
                     FontModelValueModel.CanSubscript = true;
                 }
@@ -1771,7 +1771,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                 else
                 {
                     newValue = BaselineAlignment.Top;
-                    int Result_set_size = (int)(minFontSize / 2);
+                    int Result_set_size = minFontSize / 2;
                     minFontSize = int.Parse(Result_set_size.ToString().Split('.')[0]);
                     FontModelValueModel.CanSuperior = true;
                 }
