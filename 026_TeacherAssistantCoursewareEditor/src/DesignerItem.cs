@@ -1113,7 +1113,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
                             // is cleared before it is selected.
                             RootItem.IsHitTest = true;
                             RootItem.IsHitClick = false;
-                            designerCanvas.SelectionService.SelectOneItem(RootItem as DesignerItem);
+                            designerCanvas.SelectionService.SelectOneItem(RootItem);
                         }
                     }
                 }
@@ -1337,7 +1337,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
                     }
                     MoveGroupChildItemMethod(e, lstGroupItems, designer);
                     if (designerItem.RootItem != null)
-                        GroupService.RefreashGroupItem(designerItem.RootItem as DesignerItem, this.designerCanvas);
+                        GroupService.RefreashGroupItem(designerItem.RootItem, this.designerCanvas);
                     #endregion
                 }
                 else
