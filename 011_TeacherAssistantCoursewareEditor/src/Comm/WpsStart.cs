@@ -1,5 +1,4 @@
-// TeacherAssistant.CoursewareEditor.Comm.ViewModel.WpsStart: no source in the first commit; only this
-// plug-in uses it (it keeps the host program's path the host hands over).
+// Keeps the host program's path the host hands over; only this plug-in uses it.
 namespace TeacherAssistant.CoursewareEditor.Comm.ViewModel
 {
     public static class WpsStart
