@@ -638,7 +638,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 // first.
                 for (int i = 0; i < canvas.AniManager.AnimationList.Count; i++)
                 {
-                    if ((object)canvas.AniManager.AnimationList[i].UiControl == this)
+                    if (canvas.AniManager.AnimationList[i].UiControl == this)
                     {
                         canvas.AniManager.AnimationList[i].RemoveStoryboard();
                         canvas.AniManager.AnimationList.RemoveAt(i);
