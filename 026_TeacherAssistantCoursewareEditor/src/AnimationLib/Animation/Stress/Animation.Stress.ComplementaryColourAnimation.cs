@@ -49,8 +49,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Stress
             // duration puts the key frame at 2 s.
             get
             {
-                System.Windows.Media.Animation.KeyTime KeyTime2 = this._duration;
-                return KeyTime2;
+                return this._duration;
             }
         }
         #endregion

@@ -44,8 +44,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Stress
             {
                 // The turning point of the fade sits at the halfway mark, for example at 1 s in a
                 // 2 s effect.
-                System.Windows.Media.Animation.KeyTime KeyTime2 = this.KeyFramesDuration.TimeSpan;
-                return KeyTime2;
+                return this.KeyFramesDuration.TimeSpan;
             }
         }
         #endregion

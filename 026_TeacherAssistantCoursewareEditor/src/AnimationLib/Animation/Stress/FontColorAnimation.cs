@@ -61,8 +61,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Stress
             {
                 // The duration becomes the end key time: a 2 second duration gives KeyTime
                 // 00:00:02.
-                KeyTime keyTime2 = (KeyTime)_duration;
-                return keyTime2;
+                return _duration;
             }
         }
 

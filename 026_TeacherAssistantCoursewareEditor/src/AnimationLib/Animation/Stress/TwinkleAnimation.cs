@@ -62,8 +62,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Stress
             get
             {
                 // The duration becomes the end key time: 1.5 s gives KeyTime 00:00:01.5.
-                KeyTime keyTime2 = (KeyTime)_duration;
-                return keyTime2;
+                return _duration;
             }
         }
         #endregion
