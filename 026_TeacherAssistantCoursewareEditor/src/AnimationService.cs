@@ -686,11 +686,10 @@ namespace TeacherAssistant.CoursewareEditor.Core
         /// </summary>
         private void BeginFLyIn(DesignerItem desiItem, Storyboard sb)
         {
-            double flyheight = FlyHeight;
             // The element starts FlyHeight plus its own height below its resting place and slides
             // up to 0. Example: with FlyHeight 600 and height 100, it travels from Y = 600 + 100 =
             // 700 to Y = 0 in 0.5 s.
-            Fly(flyheight + desiItem.ItemArrangementModel.Height, 0, sb, desiItem, dKeyTime);
+            Fly(FlyHeight + desiItem.ItemArrangementModel.Height, 0, sb, desiItem, dKeyTime);
         }
         /// <summary>
         /// 淡入动画
@@ -712,8 +711,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
         /// </summary>
         private void BeginFLyOut(DesignerItem desiItem, Storyboard sb)
         {
-            double flyheight = FlyHeight;
-            Fly(0, flyheight + desiItem.ItemArrangementModel.Height, sb, desiItem, dKeyTime);
+            Fly(0, FlyHeight + desiItem.ItemArrangementModel.Height, sb, desiItem, dKeyTime);
         }
         /// <summary>
         ///闪烁动画

@@ -247,8 +247,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Enter
             if (containerControl is FrameworkElement && uiControl is FrameworkElement)
             {
                 FrameworkElement fwUIControl = containerControl as FrameworkElement;
-                FrameworkElement uiElement = uiControl as FrameworkElement;
-                FrameworkElement group = uiElement;
+                FrameworkElement group = uiControl as FrameworkElement;
 
                 //获取控件所属组的偏移
                 if (IsChild && _uiControl != null && _uiControl is DesignerItem)

@@ -284,8 +284,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Quit
             if (containerControl is FrameworkElement&&uiControl is FrameworkElement)
             {
                 var container = containerControl as FrameworkElement;
-                var ui = uiControl as FrameworkElement;
-                var fe = ui;
+                var fe = uiControl as FrameworkElement;
                 // Finds the root item (empty ParentID) whose group contains this item, and the
                 // first match wins. This assumes every canvas child is a DesignerItem.
                 if (IsChild && _uiControl != null && _uiControl is DesignerItem)
