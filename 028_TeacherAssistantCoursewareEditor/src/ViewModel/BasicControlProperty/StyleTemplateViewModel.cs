@@ -1018,8 +1018,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
         private StackPanel setContent(String st)
         {
             StackPanel sp = new StackPanel();
-            string str = st;
-            switch (str)
+            switch (st)
             {
                 case "页面无":
                     sp.Children.Clear();
