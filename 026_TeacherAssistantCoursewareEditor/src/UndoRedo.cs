@@ -104,44 +104,41 @@ namespace TeacherAssistant.CoursewareEditor.Core
         public ChangeRepresentationObject PushInUnDoForZIndex(FrameworkElement frameworkElement, int oldZindex, int newIndex)
         {
 
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.ZIndex,
                 UiElement = frameworkElement,
                 OldZIndex = oldZindex,
                 NewZIndex = newIndex
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject PushInUnDoForBorderChange(List<CommonShapeDataModel> colorModel, List<Brush> oldBorderBuBrushes, List<Brush> newBorderBuBrushes)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.PlayBorderChange,
                 ColorModel = colorModel,
                 OldColorBrushes = oldBorderBuBrushes,
                 NewColorBrushes = newBorderBuBrushes
             };
-            return obj2;
         }
         public ChangeRepresentationObject PushInUnDoForBackChange(List<CommonShapeDataModel> colorModel, List<Brush> oldBorderBuBrushes, List<Brush> newBorderBuBrushes)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.PlayBackChange,
                 ColorModel = colorModel,
                 OldColorBrushes = oldBorderBuBrushes,
                 NewColorBrushes = newBorderBuBrushes
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject PushInUndoForAnimation(FrameworkElement frameworkElement,
             AnimationBase oldAnimationBase, AnimationBase newAmiAnimationBase, bool isAnimationEmpty, int animationIndex)
         {
 
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.Animation,
                 UiElement = frameworkElement,
@@ -150,14 +147,13 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 IsAnimationEmpty = isAnimationEmpty,
                 AnimationIndex = animationIndex
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject PushInUndoForDeleteAnimation(FrameworkElement frameworkElement,
             AnimationBase oldAnimationBase, AnimationBase newAmiAnimationBase, bool isAnimationEmpty, int animationIndex)
         {
 
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.DeleteAnimation,
                 UiElement = frameworkElement,
@@ -166,19 +162,17 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 IsAnimationEmpty = isAnimationEmpty,
                 AnimationIndex = animationIndex
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject PushInUndoForPageAnimation(
              AnimationBase oldAnimationBase, AnimationBase newAmiAnimationBase)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.PageAnimation,
                 OldAnimationBase = oldAnimationBase,
                 NewAnimationBase = newAmiAnimationBase,
             };
-            return obj2;
         }
 
 
@@ -196,7 +190,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
 
         public ChangeRepresentationObject PushInUndoForDelete(FrameworkElement frameworkElement, List<int> animaionIndex, XElement animaionNode, FrameworkElement childElement = null, string oldParentId = null)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.Delete,
                 UiElement = frameworkElement,
@@ -205,35 +199,32 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 GroupItem = childElement,
                 OldParentId = oldParentId
             };
-            return obj2;
         }
 
 
         public ChangeRepresentationObject PushInUndoForInsert(FrameworkElement frameworkElement)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.Insert,
                 UiElement = frameworkElement
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject PushInUndoForInsert(FrameworkElement frameworkElement, List<int> animaionIndex, XElement animaionNode)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.Insert,
                 UiElement = frameworkElement,
                 AniSerializeIndex = animaionIndex,
                 AniSerializeXml = animaionNode
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject PushInUndoForMove(Point margin, FrameworkElement frameworkElement)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.Move,
                 Margin = margin,
@@ -241,13 +232,12 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 Width = 0,
                 UiElement = frameworkElement
             };
-            return obj2;
         }
 
         
         public ChangeRepresentationObject PushInUndoForResize(Point margin,double width,double height , FrameworkElement frameworkElement)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.Resize,
                 Margin = margin,
@@ -255,12 +245,11 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 Width = width,
                 UiElement = frameworkElement
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject PushInUndoForRotate(Point margin, double originAngle, double finalAngle, Point originPos, FrameworkElement UIelement)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.Rotate,
                 Margin = margin,
@@ -269,69 +258,63 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 FinalAngle = finalAngle,
                 UiElement = UIelement
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject PushInUndoForGroup(FrameworkElement groupItem, List<FrameworkElement> childItems, DesignerCanvas groupItemParent)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.Group,
                 GroupItem = groupItem,
                 ChildItems = childItems,
                 GroupItemParent = groupItemParent
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject PushInUndoForUnGroup(FrameworkElement groupItem, List<FrameworkElement> childItems, DesignerCanvas groupItemParent)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.UnGroup,
                 GroupItem = groupItem,
                 ChildItems = childItems,
                 GroupItemParent = groupItemParent
             };
-            return obj2;
         }
 
         [Obsolete("切换板式的撤销恢复已经在其他地方做了处理，by wangwu", true)]
         public ChangeRepresentationObject PushInUndoForPlateChange(List<FrameworkElement> oldChildItems, List<FrameworkElement> childItems, DesignerCanvas groupItemParent)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.PlateChange,
                 OldChildItems = oldChildItems,
                 ChildItems = childItems,
                 GroupItemParent = groupItemParent
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject PushInUndoForPlateControlChange(FrameworkElement oldContent, FrameworkElement newItem, DesignerCanvas groupItemParent)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.PlateControlChange,
                 OldContent = oldContent,
                 UiElement = newItem,
                 GroupItemParent = groupItemParent
             };
-            return obj2;
 
         }
         //样式改变
         public ChangeRepresentationObject PushInUndoForChangeStyle(System.Windows.FrameworkElement frameworkElement, string StyleName, string StyleValue)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.ChangeStyle,
                 StyleName = StyleName,
                 StyleValue = StyleValue,
                 UiElement = frameworkElement
             };
-            return obj2;
 
         }
 
@@ -827,42 +810,39 @@ namespace TeacherAssistant.CoursewareEditor.Core
         public ChangeRepresentationObject RedoPushInUnDoForZIndex(FrameworkElement frameworkElement, int oldZindex, int newIndex)
         {
 
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.ZIndex,
                 UiElement = frameworkElement,
                 OldZIndex = oldZindex,
                 NewZIndex = newIndex
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject RedoPushInUnDoForBorderChange(List<CommonShapeDataModel> colorModel, List<Brush> oldBorderBuBrushes, List<Brush> newBorderBuBrushes)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.PlayBorderChange,
                 ColorModel = colorModel,
                 OldColorBrushes = oldBorderBuBrushes,
                 NewColorBrushes = newBorderBuBrushes
             };
-            return obj2;
         }
         public ChangeRepresentationObject RedoPushInUnDoForBackChange(List<CommonShapeDataModel> colorModel, List<Brush> oldBorderBuBrushes, List<Brush> newBorderBuBrushes)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.PlayBackChange,
                 ColorModel = colorModel,
                 OldColorBrushes = oldBorderBuBrushes,
                 NewColorBrushes = newBorderBuBrushes
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject RedoPushInUnDoForAnimation(FrameworkElement frameworkElement, AnimationBase oldAnimationBase, AnimationBase newAnimationBase, bool isAnimationEmpty, int animationIndex)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.Animation,
                 UiElement = frameworkElement,
@@ -871,12 +851,11 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 IsAnimationEmpty = isAnimationEmpty,
                 AnimationIndex = animationIndex
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject RedoPushInUnDoForDeleteAnimation(FrameworkElement frameworkElement, AnimationBase oldAnimationBase, AnimationBase newAnimationBase, bool isAnimationEmpty, int animationIndex)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.DeleteAnimation,
                 UiElement = frameworkElement,
@@ -885,23 +864,21 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 IsAnimationEmpty = isAnimationEmpty,
                 AnimationIndex = animationIndex
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject RedoPushInUnDoForPageAnimation(
              AnimationBase oldAnimationBase, AnimationBase newAnimationBase)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.PageAnimation,
                 OldAnimationBase = oldAnimationBase,
                 NewAnimationBase = newAnimationBase
             };
-            return obj2;
         }
         public ChangeRepresentationObject RedoPushInUnDoForDelete( FrameworkElement frameworkElement, List<int> animaionIndex, XElement animaionNode,FrameworkElement childElement = null, string oldParentId = null)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.Delete,
                 UiElement = frameworkElement,
@@ -910,25 +887,23 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 GroupItem = childElement,
                 OldParentId = oldParentId
             };
-            return obj2;
         }
 
 
         public ChangeRepresentationObject RedoPushInUnDoForInsert(FrameworkElement frameworkElement,List<int> animaionIndex, XElement animaionNode )
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.Insert,
                 UiElement = frameworkElement,
                 AniSerializeIndex = animaionIndex,
                 AniSerializeXml = animaionNode
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject RedoPushInUnDoForMove(Point margin, FrameworkElement frameworkElement)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.Move,
                 Margin = margin,
@@ -936,13 +911,12 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 Width = 0,
                 UiElement = frameworkElement
             };
-            return obj2;
         }
 
 
         public ChangeRepresentationObject RedoPushInUnDoForResize(Point margin, double width, double height, FrameworkElement frameworkElement)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Margin = margin,
                 height = height,
@@ -950,12 +924,11 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 UiElement = frameworkElement,
                 Action = ActionType.Resize
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject RedoPushInUnDoForRotate(Point margin, double originAngle, double finalAngle, Point originPoint, FrameworkElement UIelement)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.Rotate,
                 Margin = margin,
@@ -964,69 +937,63 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 FinalAngle = finalAngle,
                 UiElement = UIelement
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject RedoPushInUnDoForGroup(FrameworkElement groupItem, List<FrameworkElement> childItems, DesignerCanvas groupItemParent)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.Group,
                 GroupItem = groupItem,
                 GroupItemParent = groupItemParent,
                 ChildItems = childItems
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject RedoPushInUnDoForUnGroup(FrameworkElement groupItem, List<FrameworkElement> childItems, DesignerCanvas groupItemParent)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.UnGroup,
                 GroupItem = groupItem,
                 GroupItemParent = groupItemParent,
                 ChildItems = childItems
             };
-            return obj2;
         }
 
         [Obsolete("切换板式的撤销恢复已经在其他地方做了处理，by wangwu", true)]
         public ChangeRepresentationObject RedoPushUndoForPlateChange(List<FrameworkElement> oldChildItems, List<FrameworkElement> childItems, DesignerCanvas groupItemParent)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.PlateChange,
                 OldChildItems = oldChildItems,
                 ChildItems = childItems,
                 GroupItemParent = groupItemParent
             };
-            return obj2;
         }
 
         public ChangeRepresentationObject RedoUndoForPlateControlChange(FrameworkElement oldContent, FrameworkElement newItem, DesignerCanvas groupItemParent)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.PlateControlChange,
                 OldContent = oldContent,
                 UiElement = newItem,
                 GroupItemParent = groupItemParent
             };
-            return obj2;
 
         }
 
         public ChangeRepresentationObject RedoUndoForChangeStyle(FrameworkElement frameworkElement, string StyleName, string StyleValue)
         {
-            ChangeRepresentationObject obj2 = new ChangeRepresentationObject()
+            return new ChangeRepresentationObject()
             {
                 Action = ActionType.ChangeStyle,
                 StyleName = StyleName,
                 StyleValue = StyleValue,
                 UiElement = frameworkElement
             };
-            return obj2;
 
         }
         //this is the Mtd for undo
