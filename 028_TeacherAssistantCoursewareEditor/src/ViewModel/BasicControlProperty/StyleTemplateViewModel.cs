@@ -243,11 +243,10 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
         /// </summary>
         private ColumnDefinition AddColumn()
         {
-            ColumnDefinition cd = new ColumnDefinition()
+            return new ColumnDefinition()
             {
                 Width = GridLength.Auto
             };
-            return cd;
         }
 
         /// <summary>
@@ -642,7 +641,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
         /// </summary>
         private DropShadowEffect SetShadow()
         {
-            DropShadowEffect dse = new DropShadowEffect()
+            return new DropShadowEffect()
             {
                 Opacity = 0.25,
                 Color = Utils.ToColor("#ff5b5e62"),
@@ -650,7 +649,6 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                 ShadowDepth = 1,
                 BlurRadius = 1
             };
-            return dse;
         }
 
         /// <summary>
