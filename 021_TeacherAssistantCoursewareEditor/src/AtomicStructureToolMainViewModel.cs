@@ -7,6 +7,7 @@ using TeacherAssistant.CoursewareEditor.CommonUtils;
 using TeacherAssistant.CoursewareEditor.Core;
 using TeacherAssistant.CoursewareEditor.Core.Model;
 using TeacherAssistant.CoursewareEditor.Interface;
+using TeacherAssistant.CoursewareEditor.Model.Entity;
 using TeacherAssistant.CoursewareEditor.PageManager;
 
 namespace TeacherAssistant.CoursewareEditor.AtomStruct
@@ -273,7 +274,7 @@ namespace TeacherAssistant.CoursewareEditor.AtomStruct
                 // The list is zero-based while atomIndex is the atomic number, so 1 maps to "H"
                 // and 20 maps to "Ca". An index outside 1 to 20 throws and is caught below.
                 control.tbxAtom.Text = _commAtoms[atomIndex - 1];
-                control.asvm.AtomStructType = 2;    // 必须在这里设置一下，否则后面的字号会被改成翻倍
+                control.asvm.AtomStructType = (int)AtomStructType.AtomStructTypeC;    // 必须在这里设置一下，否则后面的字号会被改成翻倍
                 control.asvm.AdjustAtomTextBoxWidth(control.tbxAtom);
 
                 // Electrons are filled 2, 8, 8, then the rest. For example, index 15 gives shells
@@ -316,7 +317,7 @@ namespace TeacherAssistant.CoursewareEditor.AtomStruct
                 control.asvm.ContainerItem = item;
                 // Set again after CreateDesignerItem, matching the value written before the text
                 // boxes were filled.
-                control.asvm.AtomStructType = 2;
+                control.asvm.AtomStructType = (int)AtomStructType.AtomStructTypeC;
 
                 if (isPosValid)
                 {

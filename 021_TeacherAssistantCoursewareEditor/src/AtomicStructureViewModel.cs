@@ -681,11 +681,11 @@ namespace TeacherAssistant.CoursewareEditor.AtomStruct
             {
                 marginLeft = p.Margin.Left;
             }
-            // The new margin is applied only for tbxAtom with AtomStructType 2 or 3; the other
+            // The new margin is applied only for tbxAtom with AtomStructType C or D; the other
             // cases compute it but do not use it.
             if (tbx.Name == "tbxAtom")
             {
-                if (AtomStructType == 2 || AtomStructType == 3)
+                if (AtomStructType == (int)Model.Entity.AtomStructType.AtomStructTypeC || AtomStructType == (int)Model.Entity.AtomStructType.AtomStructTypeD)
                 {
                     p.Margin = new Thickness(marginLeft, p.Margin.Top, p.Margin.Right, p.Margin.Bottom);
                 }
