@@ -82,9 +82,9 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Quit
                     if (t is DoubleAnimationUsingKeyFrames)
                     {
                         int kfindex = -1;
-                        var temp = t as DoubleAnimationUsingKeyFrames;
-                        temp.GetValue(Storyboard.NameProperty).ToString();
-                        foreach (var kf in temp.KeyFrames)
+                        var keyFrameAnimation = t as DoubleAnimationUsingKeyFrames;
+                        keyFrameAnimation.GetValue(Storyboard.NameProperty).ToString();
+                        foreach (var kf in keyFrameAnimation.KeyFrames)
                         {
                             kfindex++;
                             if (kfindex==0)
