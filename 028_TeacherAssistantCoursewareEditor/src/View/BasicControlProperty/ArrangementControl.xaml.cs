@@ -187,14 +187,14 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProper
             if (currentCanvas != null && currentCanvas.SelectionService.CurrentSelection != null)
             {
                 var items = currentCanvas.SelectionService.CurrentSelection.OfType<DesignerItem>().Where(item => item.ChildTypeExtend.Equals(DesignerItemType.polygon) && item.IsSelected).ToList();
-                foreach (var itemm in items)
+                foreach (var polygonItem in items)
                 {
-                    if (itemm.Content is TwoNodeLine)
+                    if (polygonItem.Content is TwoNodeLine)
                     {
-                        itemm.ShowDecorator = true;
-                        var sss = itemm.Content as TwoNodeLine;
-                        sss.IsPropertyChange = true;
-                        sss.SetPropertyChange();
+                        polygonItem.ShowDecorator = true;
+                        var line = polygonItem.Content as TwoNodeLine;
+                        line.IsPropertyChange = true;
+                        line.SetPropertyChange();
                     }
                 }
             }
