@@ -301,9 +301,9 @@ namespace TeacherAssistant.CoursewareEditor.Core
                             var emptied = lstam.Select(n => n.AnimationIndex).Distinct()
                                 .Where(idx => !ListAnimationModel.Any(o => o.AnimationIndex == idx && !o.AnimationItem.Equals(item))).ToList();
                             var query = ListAnimationModel.Where(q => !q.AnimationItem.Equals(item));
-                            foreach (var qq in query.ToList())
+                            foreach (var otherModel in query.ToList())
                             {
-                                qq.AnimationIndex = qq.AnimationIndex - emptied.Count(idx => idx < qq.AnimationIndex);
+                                otherModel.AnimationIndex = otherModel.AnimationIndex - emptied.Count(idx => idx < otherModel.AnimationIndex);
                             }
                             // The running AnimationIndex counter is lowered by the same amount, so
                             // the next new animation follows on from the list that remains.
