@@ -1256,8 +1256,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
                         designerCanvas.Focus();
                     }
                 }
-                ControlTemplate t = this.Template;
-                if (t != null)
+                if (this.Template != null)
                 {
                     ContentPresenter contentPresenter = this.Template.FindName("PART_ContentPresenter", this) as ContentPresenter;
                     if (contentPresenter != null && contentPresenter.Content != null)
