@@ -127,11 +127,11 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                         {
                             // Seconds become ticks (1 tick = 100 ns, so ×1E7). Example: 0.5 s →
                             // 5,000,000 ticks.
-                            t.AniBase.Duration = new TimeSpan((long)(value.Time * 1E7));
+                            t.AniBase.Duration = new TimeSpan((long)(value.Time * TimeSpan.TicksPerSecond));
                             // 嵌套动画的时间也要更新
                             t.AniBase.ChildAnimationList.ForEach(m =>
                                 {
-                                    m.Duration = new TimeSpan((long)(value.Time * 1E7));
+                                    m.Duration = new TimeSpan((long)(value.Time * TimeSpan.TicksPerSecond));
                                 });
                         });
                 }
