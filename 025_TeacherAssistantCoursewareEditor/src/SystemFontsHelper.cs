@@ -20,8 +20,8 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
             try
             {
                 string _matchStr = "^[a-zA-Z]";
-                var temp1 = new List<string>();
-                var temp2 = new List<string>();
+                var chineseNames = new List<string>();
+                var englishNames = new List<string>();
                 foreach (var _f in Fonts.SystemFontFamilies)
                 {
                     var _fn = _f.FamilyNames;
@@ -43,12 +43,12 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
                                 }
                                 if (n != null)
                                 {
-                                    temp2.Add(n);
+                                    englishNames.Add(n);
                                 }
                             }
                             else
                             {
-                                temp1.Add(n);
+                                chineseNames.Add(n);
                             }
                         }
                     }
@@ -62,16 +62,16 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
                         }
                         if (n != null)
                         {
-                            temp2.Add(n);
+                            englishNames.Add(n);
                         }
                     }
                 }
                 // Sorting uses the current culture's string comparison.
-                temp1.Sort();
-                temp2.Sort();
+                chineseNames.Sort();
+                englishNames.Sort();
                 // All Chinese names come before all English names, whatever the sort order.
-                temp2.ForEach(i => temp1.Add(i));
-                return new ObservableCollection<string>(temp1);
+                englishNames.ForEach(i => chineseNames.Add(i));
+                return new ObservableCollection<string>(chineseNames);
             }
             catch (Exception ex)
             {
