@@ -612,7 +612,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                                 || item.PropertyType.Name.ToUpper() == "int64".ToUpper()
                                 )
                             {
-                                int bl = (int)Int32.Parse(value);
+                                int bl = Int32.Parse(value);
                                 item.SetValue(entity, bl, null);
                             }
 
@@ -650,7 +650,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
         {
             try
             {
-                page.DesingerCanvas.PlateStyleType = (PlateStyleType)Enum.Parse(typeof(PlateStyleType), (string)rootNode.Attribute("PlateStyleType").Value);
+                page.DesingerCanvas.PlateStyleType = (PlateStyleType)Enum.Parse(typeof(PlateStyleType), rootNode.Attribute("PlateStyleType").Value);
                 page.PageComment = rootNode.Attribute("PageComment").Value;
                 page.PageName = rootNode.Attribute("PageName").Value;
                 if (rootNode.Attribute("IsChangedBackground") != null)

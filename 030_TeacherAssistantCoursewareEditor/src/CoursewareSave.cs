@@ -958,7 +958,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                 value = info.GetValue(this.Course.CurrentPage.DesingerCanvas.PlateControlInfo, null);
                 if (value != null)
                 {
-                    switch (info.Name.ToString())
+                    switch (info.Name)
                     {
                         case "Title":
                         case "SubTitle":
