@@ -1580,8 +1580,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
 
         public Courseware GetCoursewareClone(List<XDocument> data)
         {
-            var tmp = this.loadClassFiles(data, 1, 1);
-            return tmp;
+            return this.loadClassFiles(data, 1, 1);
         }
 
         void LoadPlateStyle(DesignerCanvas designer, XElement rootelement)
