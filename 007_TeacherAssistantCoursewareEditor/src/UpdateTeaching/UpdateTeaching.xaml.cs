@@ -111,8 +111,7 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.UpdateTeaching
             double dblAngle = progress / 100 * 360;
             double x = 150 * (1 + System.Math.Sin(dblAngle / 360 * System.Math.PI * 2));
             double y = 150 * (1 - System.Math.Cos(dblAngle / 360 * System.Math.PI * 2));
-            Point p = new Point(x, y);
-            return p;
+            return new Point(x, y);
         }
         #endregion
 
