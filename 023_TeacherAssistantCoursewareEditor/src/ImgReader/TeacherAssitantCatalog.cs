@@ -214,14 +214,12 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.ImgReader
 
             internal string FetchDir(string save, string gid)
             {
-                string dir = Path.Combine(save, gid);
-                return dir;
+                return Path.Combine(save, gid);
             }
 
             internal string FetchGid(string save)
             {
-                string gid = GetId(save);
-                return gid;
+                return GetId(save);
             }
 
             internal void Fetch(string gid, string dir)
