@@ -29,8 +29,7 @@ namespace TeacherAssistant.CoursewareEditor.CallResource
             get
             {
                 string applicationDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-                string path = Path.Combine(applicationDirectory, FilePath);
-                return path;
+                return Path.Combine(applicationDirectory, FilePath);
             }
         }
     }
