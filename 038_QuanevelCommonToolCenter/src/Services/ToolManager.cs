@@ -80,8 +80,7 @@ namespace Quanevel.Common.ToolCenter.Services
                     ));
             // 10000 ms request timeout.
             var agent = HttpHelperEx.HttpPost(QueryToolListUrl, jsonRequest.ToString(), 10000, "application/json;charset=utf-8");
-            var returnList = agent.GetData<List<ToolInfo>>();// 从data中解析
-            return returnList;
+            return agent.GetData<List<ToolInfo>>();// 从data中解析
         }
         /// <summary>
         /// 取工具详情
@@ -94,8 +93,7 @@ namespace Quanevel.Common.ToolCenter.Services
             var jsonRequest = new JObject(new JProperty("id", toolID));
             var url = string.Format("{0}?id={1}", QueryToolDetailUrl, toolID);
             var agent = HttpHelperEx.HttpGet(url, 10000, "");
-            var serverToolInfo = agent.GetData<ToolInfo>();
-            return serverToolInfo;
+            return agent.GetData<ToolInfo>();
         }
         #region 本地化
         public bool SaveServerToolsToLocal(List<ToolInfo> list)
