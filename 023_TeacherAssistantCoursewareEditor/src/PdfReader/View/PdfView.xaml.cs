@@ -250,8 +250,8 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.PdfReader.View
             // offset is 0, the centre is used.
             if (PdfScrollViewer.ContentHorizontalOffset != 0.0 && PdfScrollViewer.ContentVerticalOffset != 0.0)
             {
-                double p1 = ((double)PdfScrollViewer.ContentHorizontalOffset + (double)PdfScrollViewer.ViewportWidth / 2.0) / PdfScrollViewer.ExtentWidth;
-                double p2 = ((double)PdfScrollViewer.ContentVerticalOffset + (double)PdfScrollViewer.ViewportHeight / 2.0) / PdfScrollViewer.ExtentHeight;
+                double p1 = (PdfScrollViewer.ContentHorizontalOffset + PdfScrollViewer.ViewportWidth / 2.0) / PdfScrollViewer.ExtentWidth;
+                double p2 = (PdfScrollViewer.ContentVerticalOffset + PdfScrollViewer.ViewportHeight / 2.0) / PdfScrollViewer.ExtentHeight;
                 localPoint = new Point(p1, p2);
             }
             else
