@@ -476,7 +476,7 @@ namespace Quanevel.Common.Controls
 
         public object ToolbarContent
         {
-            get { return (object)GetValue(ToolbarContentProperty); }
+            get { return GetValue(ToolbarContentProperty); }
             set { SetValue(ToolbarContentProperty, value); }
         }
 
