@@ -704,7 +704,7 @@ namespace   Quanevel.Common.NetTask
                     webRequest.Proxy = null;
                     if (InnerInfo.DownloadFileInfo.LastFileLength > 0)
                     {
-                        webRequest.AddRange((long)InnerInfo.DownloadFileInfo.LastFileLength);
+                        webRequest.AddRange(InnerInfo.DownloadFileInfo.LastFileLength);
                     }
                     try
                     {
