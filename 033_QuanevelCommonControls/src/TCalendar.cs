@@ -27,28 +27,28 @@ namespace Quanevel.Common.Controls
             // CompareExchange, the loop re-reads and retries, so no subscription is lost.
             add
             {
-                EventHandler CalendarClosed2;
-                EventHandler CalendarClosed = this.tCalendarClosed;
+                EventHandler expected;
+                EventHandler current = this.tCalendarClosed;
                 do
                 {
-                    CalendarClosed2 = CalendarClosed;
-                    EventHandler value2 = (EventHandler)Delegate.Combine(CalendarClosed2, value);
-                    CalendarClosed = System.Threading.Interlocked.CompareExchange(ref this.tCalendarClosed, value2, CalendarClosed2);
+                    expected = current;
+                    EventHandler updated = (EventHandler)Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref this.tCalendarClosed, updated, expected);
                 }
-                while (CalendarClosed != CalendarClosed2);
+                while (current != expected);
             }
             // Same retry loop as add, used for removal.
             remove
             {
-                EventHandler CalendarClosed2;
-                EventHandler CalendarClosed = this.tCalendarClosed;
+                EventHandler expected;
+                EventHandler current = this.tCalendarClosed;
                 do
                 {
-                    CalendarClosed2 = CalendarClosed;
-                    EventHandler value2 = (EventHandler)Delegate.Remove(CalendarClosed2, value);
-                    CalendarClosed = System.Threading.Interlocked.CompareExchange(ref this.tCalendarClosed, value2, CalendarClosed2);
+                    expected = current;
+                    EventHandler updated = (EventHandler)Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref this.tCalendarClosed, updated, expected);
                 }
-                while (CalendarClosed != CalendarClosed2);
+                while (current != expected);
             }
         }
         #endregion
