@@ -22,7 +22,7 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.PdfReader.View
         /// <summary>
         ///     字体半径 和 圆环半径
         /// </summary>
-        private int r, r1;
+        private int dotRadius, ringRadius;
 
         /// <summary>
         ///     阴度
@@ -30,9 +30,9 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.PdfReader.View
         private double _opacity;
 
         /// <summary>
-        ///     半径
+        ///     相邻两点之间的角度（弧度）
         /// </summary>
-        private double radus;
+        private double angleStep;
         private SolidColorBrush color = new SolidColorBrush(Colors.Blue);
         public Loading(string msg = null)
         {
@@ -52,26 +52,26 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.PdfReader.View
             // Every call adds 16 more ellipses and the canvas is never cleared, so call this once
             // per window.
             _elementCount = 16;
-            r = 2;
-            // The canvas is 30x30. With r=2, r1=13, so each dot's left/top falls in 0..26 and the
+            dotRadius = 2;
+            // The canvas is 30x30. With dotRadius=2, ringRadius=13, so each dot's left/top falls in 0..26 and the
             // 4-pixel dot ends within 30.
-            r1 = 15 - r;
+            ringRadius = 15 - dotRadius;
             // The step is 1/17. Opacity falls from 15/17 for i=1 to 0 for i=16, so the last dot is
             // invisible and the ring fades around.
             _opacity = 1f / (_elementCount + 1);
-            radus = 2 * Math.PI / _elementCount;
+            angleStep = 2 * Math.PI / _elementCount;
             for (var i = 1; i <= _elementCount; i++)
             {
-                var angle = radus * i;
+                var angle = angleStep * i;
                 var ell = new Ellipse();
-                ell.Width = 2 * r;
-                ell.Height = 2 * r;
+                ell.Width = 2 * dotRadius;
+                ell.Height = 2 * dotRadius;
                 ell.Fill = color;
                 ell.Opacity = (_elementCount - i)*_opacity;
-                ell.SetValue(Canvas.LeftProperty, r1 + r1*Math.Cos(angle));
+                ell.SetValue(Canvas.LeftProperty, ringRadius + ringRadius*Math.Cos(angle));
                 // Sin is subtracted because screen Y grows downward, so rising angles go
                 // counter-clockwise on screen.
-                ell.SetValue(Canvas.TopProperty, r1 - r1*Math.Sin(angle));
+                ell.SetValue(Canvas.TopProperty, ringRadius - ringRadius*Math.Sin(angle));
                 loading.Children.Add(ell);
             }
             RunLoading();
