@@ -679,7 +679,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                 }
                 if (rootNode.Attribute("AnimationShowStatus") != null)
                 {
-                    page.DesingerCanvas.AnimationShowStatus = bool.Parse(rootNode.Attribute("AnimationShowStatus").Value.ToString());
+                    page.DesingerCanvas.AnimationShowStatus = bool.Parse(rootNode.Attribute("AnimationShowStatus").Value);
                 }
                 LoadPageAnimation(page.DesingerCanvas, rootNode);
             }
