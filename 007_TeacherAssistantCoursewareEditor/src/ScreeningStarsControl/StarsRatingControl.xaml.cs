@@ -66,8 +66,8 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.ScreeningStarsControl {
         /// <summary>
         /// 设置星级
         /// </summary>
-        private void setStars(int temp = 0) {
-            switch(temp) {
+        private void setStars(int stars = 0) {
+            switch(stars) {
             case 0:
                 im1.Source = ZeroStar;
                 im2.Source = ZeroStar;

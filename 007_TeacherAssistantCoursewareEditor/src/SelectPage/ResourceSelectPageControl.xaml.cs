@@ -88,8 +88,8 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.SelectPage
         /// </summary>
         public static void TotalPropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ResourceSelectPageControl temp = d as ResourceSelectPageControl;
-            temp.InitButtons();
+            ResourceSelectPageControl control = d as ResourceSelectPageControl;
+            control.InitButtons();
         }
 
         public int ButtonCount

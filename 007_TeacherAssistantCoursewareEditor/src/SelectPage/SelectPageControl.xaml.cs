@@ -121,8 +121,8 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.SelectPage
         public static void TotalPropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // Rebuilds and returns to the first group without raising the event.
-            SelectPageControl temp = d as SelectPageControl;
-            temp.InitButtons();
+            SelectPageControl control = d as SelectPageControl;
+            control.InitButtons();
         }
 
         public bool IsRefresh
@@ -140,9 +140,9 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.SelectPage
         /// </summary>
         private static void IsRefreshPropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            SelectPageControl temp = d as SelectPageControl;
-            temp.InitButtons();
-            temp.RaiseButtonClickEvent("1");
+            SelectPageControl control = d as SelectPageControl;
+            control.InitButtons();
+            control.RaiseButtonClickEvent("1");
         }
 
         public int ButtonCount
@@ -327,30 +327,30 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.SelectPage
         /// <summary>
         /// 设置按键
         /// </summary>
-        /// <param name="temp"></param>
-        public void SetPage(int temp)
+        /// <param name="page"></param>
+        public void SetPage(int page)
         {
-            // Moves the display to the group holding temp and checks its button without raising
+            // Moves the display to the group holding page and checks its button without raising
             // the event; out-of-range values show the same message as typed input.
-            if (temp <= 0 || temp > Total)
+            if (page <= 0 || page > Total)
             {
                 textBox.Clear();
                 LocalMessageBoxShow.Show("页码错误", "您输入的页码不在范围内，请重新输入！");
                 return;
             }
-            if (temp > Total)
+            if (page > Total)
             {
                 return;
             }
-            if (temp % ButtonCount == 0)
+            if (page % ButtonCount == 0)
             {
-                CurrentIndex = temp / ButtonCount;
+                CurrentIndex = page / ButtonCount;
             }
             else
             {
-                CurrentIndex = (int)(temp / ButtonCount) + 1;
+                CurrentIndex = (int)(page / ButtonCount) + 1;
             }
-            this.SetButton(temp, 1);
+            this.SetButton(page, 1);
         }
 
         /// <summary>

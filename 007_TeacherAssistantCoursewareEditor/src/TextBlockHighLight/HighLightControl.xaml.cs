@@ -31,11 +31,11 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.TextBlockHighLight
 
         private static void TextPropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var temp = d as HighLightControl;
-            var textString = temp.MyText;
+            var control = d as HighLightControl;
+            var textString = control.MyText;
             // Old runs are cleared first so each change rebuilds the inlines from scratch.
-            temp.Inlines.Clear();
-            temp.setHighLightUI(textString, temp);
+            control.Inlines.Clear();
+            control.setHighLightUI(textString, control);
         }
 
         /// <summary>
@@ -164,10 +164,10 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.TextBlockHighLight
 
         private static void TextPropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var temp = d as HighLightWithKeyControl;
-            var textString = temp.MyText;
-            temp.Inlines.Clear();
-            temp.setHighLightUI(textString);
+            var control = d as HighLightWithKeyControl;
+            var textString = control.MyText;
+            control.Inlines.Clear();
+            control.setHighLightUI(textString);
         }
 
         private void setHighLightUI(string text)
