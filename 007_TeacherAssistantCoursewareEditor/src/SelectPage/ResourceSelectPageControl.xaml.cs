@@ -326,7 +326,7 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.SelectPage
             }
             else
             {
-                CurrentIndex = (int)(index / ButtonCount) + 1;
+                CurrentIndex = (index / ButtonCount) + 1;
             }
             // Position of the page inside its group, from 0: page 7 in group 3 gives 7 - 6 - 1 =
             // 0.

@@ -317,7 +317,7 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.SelectPage
             }
             else
             {
-                CurrentIndex = (int)(index / ButtonCount) + 1;
+                CurrentIndex = (index / ButtonCount) + 1;
             }
             // Here the buttons are rebuilt before the event is raised.
             this.SetButton(index, 1);
@@ -348,7 +348,7 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.SelectPage
             }
             else
             {
-                CurrentIndex = (int)(page / ButtonCount) + 1;
+                CurrentIndex = (page / ButtonCount) + 1;
             }
             this.SetButton(page, 1);
         }
