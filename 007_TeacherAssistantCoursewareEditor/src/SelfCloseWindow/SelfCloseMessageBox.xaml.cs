@@ -26,10 +26,10 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.SelfCloseWindow
         /// <summary>
         /// Only this constructor starts the timer; the parameterless one never closes itself.
         /// </summary>
-        public SelfCloseMessageBox(string str1)
+        public SelfCloseMessageBox(string message)
         {
             InitializeComponent();
-            this.tb.Text = str1;
+            this.tb.Text = message;
             timer.Elapsed += new ElapsedEventHandler(timer_Elapsed);
             timer.Start();
         }

@@ -20,8 +20,8 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.YunPanControl
         }
         private void reSetUI()
         {
-            SolidColorBrush color1 = new SolidColorBrush(System.Windows.Media.Colors.Red);
-            SolidColorBrush color2 = Application.Current.TryFindResource("Color3") as SolidColorBrush;
+            SolidColorBrush fullBrush = new SolidColorBrush(System.Windows.Media.Colors.Red);
+            SolidColorBrush normalBrush = Application.Current.TryFindResource("Color3") as SolidColorBrush;
             double usedSpace = 0.0;
             double allSpace = 0.0;
             // Both strings must parse; otherwise nothing changes. The non-short-circuit '&' runs
@@ -34,18 +34,18 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.YunPanControl
                 // The limit is strictly above 90 percent, so 90 out of 100 does not count as full.
                 if (usedSpace > allSpace * 0.9)//用红色标识
                 {
-                    bd.Background = color1;
-                    bd1.BorderBrush = color1;
+                    bd.Background = fullBrush;
+                    bd1.BorderBrush = fullBrush;
                     IsFull = true;
                 }
                 else
                 {
                     // If the "Color3" resource is missing, the brushes are left as they were, even
                     // though IsFull still becomes false.
-                    if (color2 != null)
+                    if (normalBrush != null)
                     {
-                        bd.Background = color2;
-                        bd1.BorderBrush = color2;
+                        bd.Background = normalBrush;
+                        bd1.BorderBrush = normalBrush;
                     }
 
                     IsFull = false;
