@@ -512,14 +512,14 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
 
         private void SetSegments(long fileSize)
         {
-            int num = Math.Min(5, SegmentCount);
+            int num = Math.Min(LoaderConfig.MaxSegments, SegmentCount);
 
             // num must be at least 1 here, because the file size is divided by it.
             long perSegmentSize = fileSize / num;
             // Lower the part count until each part holds at least 200,000 bytes, or only one part
             // is left. For example, a 700,000-byte file with 5 parts gives 140,000 per part, so it
             // drops to 4 (175,000), then to 3 (233,333).
-            for (; num > 1 && perSegmentSize < 200 * 1000; num--, perSegmentSize = fileSize / num)
+            for (; num > 1 && perSegmentSize < LoaderConfig.MinSegmentSize; num--, perSegmentSize = fileSize / num)
             {
             }
 
@@ -590,7 +590,7 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
         {
             // A failed part is restarted on a new thread at most 10 times, and only while the
             // network is up.
-            if (seg.ErrorReTries < 10 && IsNetWorking.IsConectNet)
+            if (seg.ErrorReTries < LoaderConfig.MaxRetries && IsNetWorking.IsConectNet)
             {
                 seg.ErrorReTries += 1;
                 StartSubtitleThread(seg);
