@@ -99,20 +99,20 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
         public void DownloadClientCounts(object key, string versioncode, string personid = "")
         {
             StringBuilder strb = new StringBuilder();
-            bool flag = false;
+            bool hasParameter = false;
             if (!String.IsNullOrWhiteSpace(versioncode))
             {
-                flag = true;
+                hasParameter = true;
                 strb.Append("versioncode=");
                 strb.Append(versioncode);
             }
             if (!String.IsNullOrWhiteSpace(personid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("personid=");
                 strb.Append(personid);
             }
@@ -132,30 +132,30 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
         public void GetClientInfo(object key, string subjectid, string personid, string studysection)
         {
             StringBuilder strb = new StringBuilder();
-            bool flag = false;
+            bool hasParameter = false;
             if (!String.IsNullOrWhiteSpace(subjectid))
             {
-                flag = true;
+                hasParameter = true;
                 strb.Append("subjectid=");
                 strb.Append(subjectid);
             }
             if (!String.IsNullOrWhiteSpace(personid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("personid=");
                 strb.Append(personid);
             }
             if (!String.IsNullOrWhiteSpace(studysection))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("studysection=");
                 strb.Append(studysection);
             }
@@ -175,10 +175,10 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
         public bool UserLogin(object key, string account, string password, string areacode, string versioncode)
         {
             StringBuilder strb = new StringBuilder();
-            bool flag = false;
+            bool hasParameter = false;
             if (!String.IsNullOrWhiteSpace(account))
             {
-                flag = true;
+                hasParameter = true;
                 strb.Append("account=");
                 strb.Append(account);
             }
@@ -188,11 +188,11 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
             }
             if (!String.IsNullOrWhiteSpace(password))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("password=");
                 strb.Append(password);
             }
@@ -202,21 +202,21 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
             }
             if (!String.IsNullOrWhiteSpace(areacode))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("areacode=");
                 strb.Append(areacode);
             }
             if (!String.IsNullOrWhiteSpace(versioncode))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("versioncode=");
                 strb.Append(versioncode);
             }
@@ -239,70 +239,70 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
         public void GetDemoCoursewareInfo(object key, string sorttype = "", string sortbytype = "", string gradeid = "", string versionid = "", string chapterid = "", int currentpage = -1, int pagesize = -1)
         {
             StringBuilder strb = new StringBuilder();
-            bool flag = false;
+            bool hasParameter = false;
             if (!String.IsNullOrWhiteSpace(sorttype))
             {
-                flag = true;
+                hasParameter = true;
                 strb.Append("sorttype=");
                 strb.Append(sorttype);
             }
             if (!String.IsNullOrWhiteSpace(sortbytype))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("sortbytype=");
                 strb.Append(sortbytype);
             }
             if (!String.IsNullOrWhiteSpace(gradeid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("gradeid=");
                 strb.Append(gradeid);
             }
             if (!String.IsNullOrWhiteSpace(versionid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("versionid=");
                 strb.Append(versionid);
             }
             if (!String.IsNullOrWhiteSpace(chapterid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("chapterid=");
                 strb.Append(chapterid);
             }
             if (currentpage != -1)
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("currentpage=");
                 strb.Append(currentpage);
             }
             if (pagesize != -1)
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("pagesize=");
                 strb.Append(pagesize);
             }
@@ -324,82 +324,82 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
         public void GetCoursewareTemplateInfo(object key, string querytype, string sorttype = "", string sortbytype = "", string gradeid = "", string versionid = "", string chapterid = "", int currentpage = -1, int pagesize = -1)
         {
             StringBuilder strb = new StringBuilder();
-            bool flag = false;
+            bool hasParameter = false;
 
             if (!String.IsNullOrWhiteSpace(querytype))
             {
-                flag = true;
+                hasParameter = true;
                 strb.Append("querytype=");
                 strb.Append(querytype);
             }
             if (!String.IsNullOrWhiteSpace(sorttype))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("sorttype=");
                 strb.Append(sorttype);
             }
             if (!String.IsNullOrWhiteSpace(sortbytype))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("sortbytype=");
                 strb.Append(sortbytype);
             }
             if (!String.IsNullOrWhiteSpace(gradeid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("gradeid=");
                 strb.Append(gradeid);
             }
             if (!String.IsNullOrWhiteSpace(versionid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("versionid=");
                 strb.Append(versionid);
             }
             if (!String.IsNullOrWhiteSpace(chapterid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("chapterid=");
                 strb.Append(chapterid);
             }
 
             if (currentpage != -1)
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("currentpage=");
                 strb.Append(currentpage);
             }
             if (pagesize != -1)
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("pagesize=");
                 strb.Append(pagesize);
             }
@@ -420,70 +420,70 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
         public void GetShareCoursewareInfo(object key, string sorttype = "", string sortbytype = "", string gradeid = "", string versionid = "", string chapterid = "", int currentpage = -1, int pagesize = -1)
         {
             StringBuilder strb = new StringBuilder();
-            bool flag = false;
+            bool hasParameter = false;
             if (!String.IsNullOrWhiteSpace(sorttype))
             {
-                flag = true;
+                hasParameter = true;
                 strb.Append("sorttype=");
                 strb.Append(sorttype);
             }
             if (!String.IsNullOrWhiteSpace(sortbytype))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("sortbytype=");
                 strb.Append(sortbytype);
             }
             if (!String.IsNullOrWhiteSpace(gradeid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("gradeid=");
                 strb.Append(gradeid);
             }
             if (!String.IsNullOrWhiteSpace(versionid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("versionid=");
                 strb.Append(versionid);
             }
             if (!String.IsNullOrWhiteSpace(chapterid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("chapterid=");
                 strb.Append(chapterid);
             }
             if (currentpage != -1)
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("currentpage=");
                 strb.Append(currentpage);
             }
             if (pagesize != -1)
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("pagesize=");
                 strb.Append(pagesize);
             }
@@ -505,61 +505,61 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
         public void GetSubjectToolInfo(object key, string gradeid = "", string versionid = "", string subjectid = "", string keywords = "", string type = "", int currentpage = -1, int pagesize = -1)
         {
             StringBuilder strb = new StringBuilder();
-            bool flag = false;
+            bool hasParameter = false;
             if (!String.IsNullOrWhiteSpace(gradeid))
             {
-                flag = true;
+                hasParameter = true;
                 strb.Append("gradeid=");
                 strb.Append(gradeid);
             }
             if (!String.IsNullOrWhiteSpace(versionid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("versionid=");
                 strb.Append(versionid);
             }
 
             if (!String.IsNullOrWhiteSpace(type))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("type=");
                 strb.Append(type);
             }
             if (!String.IsNullOrWhiteSpace(keywords))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("keywords=");
                 strb.Append(keywords);
             }
             if (currentpage != -1)
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("currentpage=");
                 strb.Append(currentpage);
             }
             if (pagesize != -1)
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("pagesize=");
                 strb.Append(pagesize);
             }
@@ -583,11 +583,11 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
             if (!String.IsNullOrWhiteSpace(coursewareid))
             {
                 StringBuilder strb = new StringBuilder();
-                bool flag = false;
+                bool hasParameter = false;
 
                 if (!String.IsNullOrWhiteSpace(coursewareid))
                 {
-                    flag = true;
+                    hasParameter = true;
                     strb.Append("coursewareid=");
                     strb.Append(coursewareid);
                 }
@@ -607,11 +607,11 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
             if (!String.IsNullOrWhiteSpace(coursewareid))
             {
                 StringBuilder strb = new StringBuilder();
-                bool flag = false;
+                bool hasParameter = false;
 
                 if (!String.IsNullOrWhiteSpace(coursewareid))
                 {
-                    flag = true;
+                    hasParameter = true;
                     strb.Append("coursewareid=");
                     strb.Append(coursewareid);
                 }
@@ -629,11 +629,11 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
         public bool AddDownloadCollectInfo(object key, string coursewareid, string adduserid, string addtype, string coursewaretype)
         {
             StringBuilder strb = new StringBuilder();
-            bool flag = false;
+            bool hasParameter = false;
 
             if (!String.IsNullOrWhiteSpace(coursewareid))
             {
-                flag = true;
+                hasParameter = true;
                 strb.Append("coursewareid=");
                 strb.Append(coursewareid);
             }
@@ -644,11 +644,11 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
 
             if (!String.IsNullOrWhiteSpace(adduserid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
 
                 strb.Append("adduserid=");
                 strb.Append(adduserid);
@@ -659,11 +659,11 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
             }
             if (!String.IsNullOrWhiteSpace(addtype))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("addtype=");
                 strb.Append(addtype);
             }
@@ -674,11 +674,11 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
 
             if (!String.IsNullOrWhiteSpace(coursewaretype))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("coursewaretype=");
                 strb.Append(coursewaretype);
             }
@@ -732,10 +732,10 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
         public bool GetMyEbookInfo(object key, string userid, string gradeid, string subjectid, int currentpage = -1, int pagesize = -1)
         {
             StringBuilder strb = new StringBuilder();
-            bool flag = false;
+            bool hasParameter = false;
             if (!String.IsNullOrWhiteSpace(userid))
             {
-                flag = true;
+                hasParameter = true;
                 strb.Append("userid=");
                 strb.Append(userid);
             }
@@ -745,11 +745,11 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
             }
             if (!String.IsNullOrWhiteSpace(gradeid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("gradeid=");
                 strb.Append(gradeid);
             }
@@ -759,21 +759,21 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
             }
             if (currentpage != -1)
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("currentpage=");
                 strb.Append(currentpage);
             }
             if (pagesize != -1)
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("pagesize=");
                 strb.Append(pagesize);
             }
@@ -793,10 +793,10 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
         public bool GetEduEbookInfo(object key, string gradeid, string subjectid, int currentpage = -1, int pagesize = -1)
         {
             StringBuilder strb = new StringBuilder();
-            bool flag = false;
+            bool hasParameter = false;
             if (!String.IsNullOrWhiteSpace(gradeid))
             {
-                flag = true;
+                hasParameter = true;
                 strb.Append("gradeid=");
                 strb.Append(gradeid);
             }
@@ -807,21 +807,21 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
 
             if (currentpage != -1)
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("currentpage=");
                 strb.Append(currentpage);
             }
             if (pagesize != -1)
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("pagesize=");
                 strb.Append(pagesize);
             }
@@ -874,10 +874,10 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
         public bool GetChapterInfo(object key, string gradeid, string subjectid, string versiontype)
         {
             StringBuilder strb = new StringBuilder();
-            bool flag = false;
+            bool hasParameter = false;
             if (!String.IsNullOrWhiteSpace(gradeid))
             {
-                flag = true;
+                hasParameter = true;
                 strb.Append("gradeid=");
                 strb.Append(gradeid);
             }
@@ -888,11 +888,11 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
 
             if (!String.IsNullOrWhiteSpace(versiontype))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("versiontype=");
                 strb.Append(versiontype);
             }
@@ -915,71 +915,71 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
         public void GetMediaResourceInfo(object key, string sorttype = "", string sortbytype = "", string gradeid = "", string versionid = "", string chapterid = "", string currentpage = "", string pagesize = "")
         {
             StringBuilder strb = new StringBuilder();
-            bool flag = false;
+            bool hasParameter = false;
             if (!String.IsNullOrWhiteSpace(sorttype))
             {
-                flag = true;
+                hasParameter = true;
                 strb.Append("sorttype=");
                 strb.Append(sorttype);
             }
             if (!String.IsNullOrWhiteSpace(sortbytype))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("sortbytype=");
                 strb.Append(sortbytype);
             }
             if (!String.IsNullOrWhiteSpace(gradeid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("gradeid=");
                 strb.Append(gradeid);
             }
             if (!String.IsNullOrWhiteSpace(versionid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("versionid=");
                 strb.Append(versionid);
             }
             if (!String.IsNullOrWhiteSpace(chapterid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("chapterid=");
                 strb.Append(chapterid);
             }
 
             if (!String.IsNullOrWhiteSpace(currentpage))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("currentpage=");
                 strb.Append(currentpage);
             }
             if (!String.IsNullOrWhiteSpace(pagesize))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("pagesize=");
                 strb.Append(pagesize);
             }
@@ -1000,10 +1000,10 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
         public bool GetPreviewMediaResourceInfo(object key, string coursewareid)
         {
             StringBuilder strb = new StringBuilder();
-            bool flag = false;
+            bool hasParameter = false;
             if (!String.IsNullOrWhiteSpace(coursewareid))
             {
-                flag = true;
+                hasParameter = true;
                 strb.Append("coursewareid=");
                 strb.Append(coursewareid);
             }
@@ -1027,30 +1027,30 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
         public void GetMyCoursewareInfo(object key, string personid = "", string versioncode = "", string gradeid = "", string versionid = "", string chapterid = "", string subjectid = "")
         {
             StringBuilder strb = new StringBuilder();
-            bool flag = false;
+            bool hasParameter = false;
             if (!String.IsNullOrWhiteSpace(gradeid))
             {
-                flag = true;
+                hasParameter = true;
                 strb.Append("gradeid=");
                 strb.Append(gradeid);
             }
             if (!String.IsNullOrWhiteSpace(versionid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("versionid=");
                 strb.Append(versionid);
             }
             if (!String.IsNullOrWhiteSpace(chapterid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("chapterid=");
                 strb.Append(chapterid);
             }
@@ -1072,21 +1072,21 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
             string chapterid)
         {
             StringBuilder strb = new StringBuilder();
-            bool flag = false;
+            bool hasParameter = false;
 
             if (!String.IsNullOrWhiteSpace(coursewareid))
             {
-                flag = true;
+                hasParameter = true;
                 strb.Append("coursewareid=");
                 strb.Append(coursewareid);
             }
             if (!String.IsNullOrWhiteSpace(chapterid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("chapterid=");
                 strb.Append(chapterid);
             }
@@ -1107,50 +1107,50 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
             string publishprice, string versioncode)
         {
             StringBuilder strb = new StringBuilder();
-            bool flag = false;
+            bool hasParameter = false;
             if (!String.IsNullOrWhiteSpace(personid))
             {
-                flag = true;
+                hasParameter = true;
                 strb.Append("publishuserid=");
                 strb.Append(personid);
             }
             if (!String.IsNullOrWhiteSpace(coursewareid))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("coursewareid=");
                 strb.Append(coursewareid);
             }
             if (!String.IsNullOrWhiteSpace(publishtime))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("publishtime=");
                 strb.Append(publishtime);
             }
             if (!String.IsNullOrWhiteSpace(publishname))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("publishusername=");
                 strb.Append(publishname);
             }
             if (!String.IsNullOrWhiteSpace(publishprice))
             {
-                if (flag)
+                if (hasParameter)
                 {
                     strb.Append(strSymble);
                 }
-                flag = true;
+                hasParameter = true;
                 strb.Append("publishprice=");
                 strb.Append(publishprice);
             }
@@ -1171,10 +1171,10 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
         public void DeleteMyCoursewareInfo(object key, string coursewareid, string personid, string versioncode)
         {
             StringBuilder strb = new StringBuilder();
-            bool flag = false;
+            bool hasParameter = false;
             if (!String.IsNullOrWhiteSpace(coursewareid))
             {
-                flag = true;
+                hasParameter = true;
                 strb.Append("coursewareid=");
                 strb.Append(coursewareid);
             }
