@@ -697,14 +697,14 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                 item.ItemArrangementModel.RotateAngle = Double.Parse(temp.Attribute("RotateAngle").Value);
                 string tmpLocationX = temp.Attribute("LocationX").Value;
                 string tmpLocationY = temp.Attribute("LocationY").Value;
-                string tmptempWidth = temp.Attribute("Width").Value;
-                string tmptempHeight = temp.Attribute("Height").Value;
-                string tmptempZIndex = temp.Attribute("ZIndex").Value;
+                string tmpWidth = temp.Attribute("Width").Value;
+                string tmpHeight = temp.Attribute("Height").Value;
+                string tmpZIndex = temp.Attribute("ZIndex").Value;
                 item.ItemArrangementModel.LocationX = Double.Parse(tmpLocationX);
                 item.ItemArrangementModel.LocationY = Double.Parse(tmpLocationY);
-                item.ItemArrangementModel.Width = UInt32.Parse(tmptempWidth);
-                item.ItemArrangementModel.Height = UInt32.Parse(tmptempHeight);
-                item.ItemArrangementModel.ZIndex = Int32.Parse(tmptempZIndex);
+                item.ItemArrangementModel.Width = UInt32.Parse(tmpWidth);
+                item.ItemArrangementModel.Height = UInt32.Parse(tmpHeight);
+                item.ItemArrangementModel.ZIndex = Int32.Parse(tmpZIndex);
                 item.OriginalPoint = new Point(item.ItemArrangementModel.LocationX, item.ItemArrangementModel.LocationY);
                 item.Link = temp.Attribute("Link") != null ? temp.Attribute("Link").Value : "";
             }
@@ -758,8 +758,8 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                     break;
                 case "TestQuestion":
                     designer.IsVisualWrong = true;
-                    object oo = Enum.Parse(typeof(QuestionsType), (temp.FirstNode as XElement).Name.LocalName, true);
-                    Control control = TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewModel.QuestionCreator.CreateQuestion(Course, (QuestionsType)oo, IsPresent, false);
+                    object questionType = Enum.Parse(typeof(QuestionsType), (temp.FirstNode as XElement).Name.LocalName, true);
+                    Control control = TeacherAssistant.CoursewareEditor.BasicElements.TestQuestions.ViewModel.QuestionCreator.CreateQuestion(Course, (QuestionsType)questionType, IsPresent, false);
                     var testQuestionControl = (control as IElementControl).Load(temp.FirstNode as XElement, !IsPresent);
                     item.Content = testQuestionControl;
                     item.ChildTypeExtend = CoursewareEditor.Core.Model.DesignerItemType.SampleQuestion;
