@@ -242,7 +242,7 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
                 double _speed = base.Speed;
                 // Reading the speed also runs the stall check, so each read of FormalSpeed can
                 // pause the download and set it to Error.
-                IsLowerSpeed(_speed);
+                CheckLowerSpeed(_speed);
                 return Convert(_speed);
             }
         }
@@ -388,7 +388,7 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
         /// 判断是否下载速度过慢
         /// </summary>
         /// <param name="rate"></param>
-        private void IsLowerSpeed(double rate)
+        private void CheckLowerSpeed(double rate)
         {
             // Counts reads below 1 B/s in a row. The 101st such read pauses the download, resets
             // the count and reports Error. Any read of 1 B/s or more resets the count to zero.
