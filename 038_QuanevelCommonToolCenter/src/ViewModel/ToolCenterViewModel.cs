@@ -580,7 +580,7 @@ namespace Quanevel.Common.ToolCenter.ViewModel
         /// <returns></returns>
         private Boolean DownloadFile(string fileName, string url)
         {
-            var flag = false;
+            var success = false;
 
             HttpWebRequest request = null;
             HttpWebResponse response = null;
@@ -589,11 +589,11 @@ namespace Quanevel.Common.ToolCenter.ViewModel
             {
                 File.Delete(fileName);
             }
-            var fileGui = Path.GetDirectoryName(fileName);
+            var fileDir = Path.GetDirectoryName(fileName);
             //确保目录存在
-            if (!Directory.Exists(fileGui))
+            if (!Directory.Exists(fileDir))
             {
-                Directory.CreateDirectory(fileGui);
+                Directory.CreateDirectory(fileDir);
             }
             try
             {
@@ -609,12 +609,12 @@ namespace Quanevel.Common.ToolCenter.ViewModel
                     stream.Write(bArr, 0, size);
                     size = responseStream.Read(bArr, 0, bArr.Length);
                 }
-                flag = true;
+                success = true;
             }
 
             catch
             {
-                flag = false;
+                success = false;
             }
             finally
             {
@@ -624,7 +624,7 @@ namespace Quanevel.Common.ToolCenter.ViewModel
                 if (responseStream != null) responseStream.Close();
             }
 
-            return flag;
+            return success;
         }
 
         /// <summary>
