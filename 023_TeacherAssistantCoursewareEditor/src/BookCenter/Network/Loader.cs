@@ -471,7 +471,7 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
 
         private bool AllWorkersStopped(int timeOut)
         {
-            bool flag = true;
+            bool allStopped = true;
             Thread[] threads;
             lock (_threads)
             {
@@ -482,12 +482,12 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.Network
                 // The join happens outside the lock, so a split or a retry can add new threads in
                 // the meantime. This returns true only if every thread in this snapshot has ended,
                 // and also when there are none.
-                var b = thread.Join(timeOut);
-                flag &= b;
-                if (b)
+                var stopped = thread.Join(timeOut);
+                allStopped &= stopped;
+                if (stopped)
                     lock (_threads) _threads.Remove(thread);
             }
-            return flag;
+            return allStopped;
         }
 
         private void StopAllWorkers()
