@@ -326,7 +326,7 @@ namespace   Quanevel.Common.NetTask
                             this.iskillThread = false;
                         }
                     }
-                    flag = 0;
+                    pauseFlag = 0;
                 }
             }
             catch (Exception ex)
@@ -336,7 +336,7 @@ namespace   Quanevel.Common.NetTask
             }
         }
         public Thread mainThread;
-        private int flag = 0;
+        private int pauseFlag = 0;
         private bool iskillThread;
         public FileStream FStream;
 
@@ -348,7 +348,7 @@ namespace   Quanevel.Common.NetTask
                 {
                    
                     this.State = TaskState.Paused;
-                    flag = 1;
+                    pauseFlag = 1;
                 }
                 catch (Exception ex)
                 {
@@ -787,7 +787,7 @@ namespace   Quanevel.Common.NetTask
                                 {
                                     try
                                     {
-                                        if (flag == 1)
+                                        if (pauseFlag == 1)
                                         {
                                             stream.Close();
                                             response.Close();
