@@ -96,8 +96,8 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                     //加载清单文件
                     xd = XDocument.Load(manifestpath);
                     //加载课件名称
-                    Course.CoursewareName = ((XElement)xd.Root.Elements().First(x => x.Name.LocalName == "organizations").Elements().First(x => x.Name.LocalName == "organization").Elements().FirstOrDefault(x => x.Name.LocalName == "title")).Value;
-                    Course.SubjectID = ((XElement)xd.Root.Elements().First(x => x.Name.LocalName == "organizations").Elements().First(x => x.Name.LocalName == "organization").Elements().FirstOrDefault(x => x.Name.LocalName == "SubjectID")).Value;
+                    Course.CoursewareName = xd.Root.Elements().First(x => x.Name.LocalName == "organizations").Elements().First(x => x.Name.LocalName == "organization").Elements().FirstOrDefault(x => x.Name.LocalName == "title").Value;
+                    Course.SubjectID = xd.Root.Elements().First(x => x.Name.LocalName == "organizations").Elements().First(x => x.Name.LocalName == "organization").Elements().FirstOrDefault(x => x.Name.LocalName == "SubjectID").Value;
                     foreach (XElement item in (xd.Root.Elements().First(x => x.Name.LocalName == "organizations").Elements().First(x => x.Name.LocalName == "organization").Elements().Where(x => x.Name.LocalName == "item")))
                     {
                         CoursePage page = new CoursePage();
@@ -140,17 +140,17 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                     string tmpResourceDir = t + "\\Resources";
                     FileEncrypt.DecryptDir(tmpResourceDir);
                     //加载课件名称
-                    string CoursewareName = ((XElement)xd.Root.Elements().First(x => x.Name.LocalName == "organizations").Elements().First(x => x.Name.LocalName == "organization").Elements().First(x => x.Name.LocalName == "title")).Value;
+                    string CoursewareName = xd.Root.Elements().First(x => x.Name.LocalName == "organizations").Elements().First(x => x.Name.LocalName == "organization").Elements().First(x => x.Name.LocalName == "title").Value;
                     string dirtmp = dirpath.Substring(0, dirpath.LastIndexOf("\\"));
                     var jj = dirtmp.Substring(0, dirtmp.LastIndexOf("\\"));
                     Course.RootPath = dirtmp;
-                    Course.SubjectID = ((XElement)xd.Root.Elements()
+                    Course.SubjectID = xd.Root.Elements()
                         .First(x => x.Name.LocalName == "organizations")
                         .Elements().First(x => x.Name.LocalName == "organization")
-                        .Elements().FirstOrDefault(x => x.Name.LocalName == "SubjectID")).Value;
-                    if (((XElement)xd.Root.Elements().First(x => x.Name.LocalName == "organizations").Elements().First(x => x.Name.LocalName == "organization").Elements().FirstOrDefault(x => x.Name.LocalName == "ThemeIndex")) != null)
+                        .Elements().FirstOrDefault(x => x.Name.LocalName == "SubjectID").Value;
+                    if (xd.Root.Elements().First(x => x.Name.LocalName == "organizations").Elements().First(x => x.Name.LocalName == "organization").Elements().FirstOrDefault(x => x.Name.LocalName == "ThemeIndex") != null)
                     {
-                        Course.ThemeId = ((XElement)xd.Root.Elements().First(x => x.Name.LocalName == "organizations").Elements().First(x => x.Name.LocalName == "organization").Elements().FirstOrDefault(x => x.Name.LocalName == "ThemeIndex")).Value;
+                        Course.ThemeId = xd.Root.Elements().First(x => x.Name.LocalName == "organizations").Elements().First(x => x.Name.LocalName == "organization").Elements().FirstOrDefault(x => x.Name.LocalName == "ThemeIndex").Value;
                         if (!string.IsNullOrEmpty(Course.ThemeId))
                         {
                             //为了使备课加载的课件不受影响但是在课件编辑器中却能与mturl相对应，我们设置课件编辑器加载xml文件是作用人教
@@ -265,15 +265,15 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                     string tmpResourceDir = t + "\\Resources";
                     FileEncrypt.DecryptDir(tmpResourceDir);
                     //加载课件名称
-                    string CoursewareName = ((XElement)xd.Root.Elements().First(x => x.Name.LocalName == "organizations")
+                    string CoursewareName = xd.Root.Elements().First(x => x.Name.LocalName == "organizations")
                         .Elements().First(x => x.Name.LocalName == "organization")
-                        .Elements().First(x => x.Name.LocalName == "title")).Value;
+                        .Elements().First(x => x.Name.LocalName == "title").Value;
                     Course.CoursewareName = CoursewareName;
                     var jj = t.Substring(0, t.LastIndexOf("\\"));
-                    Course.SubjectID = ((XElement)xd.Root.Elements().First(x => x.Name.LocalName == "organizations").Elements().First(x => x.Name.LocalName == "organization").Elements().FirstOrDefault(x => x.Name.LocalName == "SubjectID")).Value;
-                    if (((XElement)xd.Root.Elements().First(x => x.Name.LocalName == "organizations").Elements().First(x => x.Name.LocalName == "organization").Elements().FirstOrDefault(x => x.Name.LocalName == "ThemeIndex")) != null)
+                    Course.SubjectID = xd.Root.Elements().First(x => x.Name.LocalName == "organizations").Elements().First(x => x.Name.LocalName == "organization").Elements().FirstOrDefault(x => x.Name.LocalName == "SubjectID").Value;
+                    if (xd.Root.Elements().First(x => x.Name.LocalName == "organizations").Elements().First(x => x.Name.LocalName == "organization").Elements().FirstOrDefault(x => x.Name.LocalName == "ThemeIndex") != null)
                     {
-                        Course.ThemeId = ((XElement)xd.Root.Elements().First(x => x.Name.LocalName == "organizations").Elements().First(x => x.Name.LocalName == "organization").Elements().FirstOrDefault(x => x.Name.LocalName == "ThemeIndex")).Value;
+                        Course.ThemeId = xd.Root.Elements().First(x => x.Name.LocalName == "organizations").Elements().First(x => x.Name.LocalName == "organization").Elements().FirstOrDefault(x => x.Name.LocalName == "ThemeIndex").Value;
                         if (!string.IsNullOrEmpty(Course.ThemeId))
                         {
                             //为了使备课加载的课件不受影响但是在课件编辑器中却能与mturl相对应，我们设置课件编辑器加载xml文件是作用人教
