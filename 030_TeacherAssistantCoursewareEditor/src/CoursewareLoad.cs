@@ -840,7 +840,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                     { tb.IsReadOnly = true; }
 
                     //获取最新的值
-                    var rtbdatamodel = ((FrameworkElement)rtbctr).DataContext as RTBTextDataModel;
+                    var rtbdatamodel = rtbctr.DataContext as RTBTextDataModel;
                     if (rtbdatamodel != null)
                     {
                         rtbdatamodel.StylesItemModel.CourseID = Course.CoursewareID.ToString();
@@ -863,7 +863,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                     {
                         plate = (plate as IElementControl).Load(temp.FirstNode as XElement, false) as PlateControl;
                         item.Content = plate;
-                        pvm = (plate as FrameworkElement).DataContext as PlateControlViewModel;
+                        pvm = plate.DataContext as PlateControlViewModel;
                         pvm.PlateControlModel.StylesItemModel.CourseID = Course.CoursewareID.ToString();
                         pvm.PlateControlModel.StylesItemModel.IsPushStack = !IsPresent;
                         if (IsPresent)
@@ -883,7 +883,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                             item.PlateControlFocus += new EventHandler(temppagefactory.designerItem_PlateControlFocus);
                             item.PlateControlLostFocus += new EventHandler(temppagefactory.designerItem_PlateControlLostFocus);
                         }
-                        ((FrameworkElement)plate).DataContext = pvm;
+                        plate.DataContext = pvm;
                     }
                     else if ((temp.FirstNode as XElement).Attribute("PlateControlType") == null)
                     {
@@ -906,14 +906,14 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                     {
                         plate = (plate as IElementControl).Load(temp.FirstNode as XElement, false) as PlateControl;
                         item.Content = plate;
-                        pvm = (plate as FrameworkElement).DataContext as PlateControlViewModel;
+                        pvm = plate.DataContext as PlateControlViewModel;
                         if (IsPresent)
                         {
                             pvm.RecVisibility = Visibility.Collapsed;
                         }
                         item.CreatePlateFile -= new EventHandler(temppagefactory.designerItem_CreatePlateFile);
                         item.CreatePlateFile += new EventHandler(temppagefactory.designerItem_CreatePlateFile);
-                        ((FrameworkElement)plate).DataContext = pvm;
+                        plate.DataContext = pvm;
 
                     }
                     if ((pvm != null) && (pvm.RecVisibility == Visibility.Visible))

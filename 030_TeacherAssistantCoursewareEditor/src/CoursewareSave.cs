@@ -729,7 +729,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                 hideItemList.Clear();
                 page.ThumbnailBrush.Visual = null;
                 // Clearing and reassigning the Visual makes the thumbnail brush refresh.
-                page.ThumbnailBrush.Visual = (Visual)page.DesingerCanvas;
+                page.ThumbnailBrush.Visual = page.DesingerCanvas;
             }
             catch (Exception ex)
             {
@@ -825,7 +825,7 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                 hideItemList.Clear();
                 recorderList.Clear();
                 page.ThumbnailBrush.Visual = null;
-                page.ThumbnailBrush.Visual = (Visual)page.DesingerCanvas;
+                page.ThumbnailBrush.Visual = page.DesingerCanvas;
                 page.IsChangedBackground = false;
             }
             catch (Exception ex)
