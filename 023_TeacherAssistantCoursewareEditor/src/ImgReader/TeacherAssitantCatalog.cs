@@ -441,8 +441,8 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.ImgReader
                 Width = (int)json["ImageSize"]["Width"];
                 Height = (int)json["ImageSize"]["Height"];
                 int ix = 1;
-                Pages = ((IEnumerable<JToken>)json["BookPages"]).Select(x => new PageInfo(ix++, (string)x["Code"])).ToList();
-                var units = ((IEnumerable<JToken>)json["Units"]).Select(x => new Unit(x)).ToList();
+                Pages = json["BookPages"].Select(x => new PageInfo(ix++, (string)x["Code"])).ToList();
+                var units = json["Units"].Select(x => new Unit(x)).ToList();
                 Section = new Section()
                 {
                     title = (string)json["BookInfo"]["Name"],

@@ -919,7 +919,7 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.BookCenter.VideModel
 
             this.ShowBooksCommand = new DelegateCommand<Window>((o) =>
             {
-                InitBooks((Window)o);
+                InitBooks(o);
                 ShowBookPup = !ShowBookPup;
                 MessageQueueManage.MessageQueue("YYJC-PC002");
             });
