@@ -313,7 +313,7 @@ namespace Quanevel.Common.Controls
                         win.CloseMsgBusyPrompt();
                         continue;
                     }
-                    (win as MsgBusyPrompt).CloseMsgBusyPrompt(message,
+                    win.CloseMsgBusyPrompt(message,
                     left,
                     promptEnum,
                     callBackAction);
