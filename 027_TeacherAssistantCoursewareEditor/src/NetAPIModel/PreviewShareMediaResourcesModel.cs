@@ -45,20 +45,20 @@ namespace TeacherAssistant.CoursewareEditor.Model.NetAPIModel
         private string p1;
         /// <summary>
         /// Setter keeps only the text after the first '='; a null value throws. A result below 10
-        /// or above 400, or failed parsing (d becomes 0), gives "playWidth=400", otherwise 10 is
+        /// or above 400, or failed parsing (playWidth becomes 0), gives "playWidth=400", otherwise 10 is
         /// taken off: "playWidth=300" stores "playWidth=290".
         /// </summary>
         public string P1 {
             get { return p1; }
             set
             {
-                int d = -1;
+                int playWidth = -1;
                 // With no '=' IndexOf returns -1, so the whole string is parsed.
-                int.TryParse(value.Substring(value.IndexOf("=") + 1),out d);
-                if(d < 0 || d < 10 || d > 400)
+                int.TryParse(value.Substring(value.IndexOf("=") + 1),out playWidth);
+                if(playWidth < 0 || playWidth < 10 || playWidth > 400)
                     p1 = "playWidth=400";
                 else
-                    p1 = "playWidth=" + (d - 10).ToString();
+                    p1 = "playWidth=" + (playWidth - 10).ToString();
             }
         }
         /// <summary>
@@ -75,12 +75,12 @@ namespace TeacherAssistant.CoursewareEditor.Model.NetAPIModel
             get { return p2; }
             set
             {
-                int d = -1;
-                int.TryParse(value.Substring(value.IndexOf("=") + 1),out d);
-                if(d<0 || d < 10 || d > 380)
+                int playHeight = -1;
+                int.TryParse(value.Substring(value.IndexOf("=") + 1),out playHeight);
+                if(playHeight<0 || playHeight < 10 || playHeight > 380)
                     p2 = "playHeight=380";
                 else
-                    p2 = "playHeight=" + (d - 10).ToString();
+                    p2 = "playHeight=" + (playHeight - 10).ToString();
             }
         }
     }
