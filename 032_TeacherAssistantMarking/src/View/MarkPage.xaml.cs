@@ -288,7 +288,7 @@ namespace TeacherAssistant.Marking.View
                 mainWindow = Application.Current.MainWindow as MainWindow;
             }
             answerView.WindowStartupLocation = WindowStartupLocation.Manual;
-            var l = 0.0;
+            var left = 0.0;
             // When maximized, the left offset stays 0 and the top is fixed. Otherwise both follow
             // the main window's position.
             if (mainWindow.WindowState == WindowState.Maximized)
@@ -298,11 +298,11 @@ namespace TeacherAssistant.Marking.View
             else
             {
                 answerView.Top = mainWindow.Top + 93;
-                l = mainWindow.Left;
+                left = mainWindow.Left;
             }
             // This right-aligns the answer window inside brushNote. Example: window Left 100,
             // brushNote width 1200, answer width 400 gives 100 + 1200 - 400 - 23 = 877.
-            answerView.Left = l + brushNote.ActualWidth - answerView.ActualWidth - 23;
+            answerView.Left = left + brushNote.ActualWidth - answerView.ActualWidth - 23;
         }
 
         private void OnSentenceComment()
