@@ -30,14 +30,14 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.LocalWrapPanel
         {
             if (this.Children.Count > 0)
             {
-                var lm = ((ListBoxItem)this.Children[0]);
-                lm.Margin=new Thickness(100,0,0,0);
+                var item = ((ListBoxItem)this.Children[0]);
+                item.Margin=new Thickness(100,0,0,0);
             }
 
             for (int k = 1; k < this.Children.Count; k++)
             {  
-                var lm = ((ListBoxItem)this.Children[k]);
-                lm.Margin=new Thickness(0,0,0,0);
+                var item = ((ListBoxItem)this.Children[k]);
+                item.Margin=new Thickness(0,0,0,0);
 
             }
             return base.MeasureOverride(availableSize);
