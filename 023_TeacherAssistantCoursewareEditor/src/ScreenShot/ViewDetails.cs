@@ -96,10 +96,10 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.ScreenShot
             // minimum.
             if (BitMap != null && Visibility == Visibility.Visible)
             {
-                BitmapSource ss = ScreenSnapshotView(x, y, BitMap);
-                if (ss != null)
+                BitmapSource snapshot = ScreenSnapshotView(x, y, BitMap);
+                if (snapshot != null)
                 {
-                    _img.Source = ss;
+                    _img.Source = snapshot;
                     _rgb.Text = GetRGb(x, y, BitMap);
                     _size.Text = size;
                 }

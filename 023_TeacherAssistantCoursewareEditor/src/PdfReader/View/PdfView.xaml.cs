@@ -162,11 +162,11 @@ namespace TeacherAssistant.CoursewareEditor.BookReader.PdfReader.View
         {
             if (isDrag)
             {
-                Point newp2 = e.GetPosition(PdfImageView);
+                Point currentPoint = e.GetPosition(PdfImageView);
                 // Dragging down lowers the offset so the page follows the pointer. The
                 // ScrollViewer clamps out-of-range offsets.
-                PdfScrollViewer.ScrollToVerticalOffset(PdfScrollViewer.VerticalOffset - newp2.Y + startPoint.Y);
-                PdfScrollViewer.ScrollToHorizontalOffset(PdfScrollViewer.HorizontalOffset - newp2.X + startPoint.X);
+                PdfScrollViewer.ScrollToVerticalOffset(PdfScrollViewer.VerticalOffset - currentPoint.Y + startPoint.Y);
+                PdfScrollViewer.ScrollToHorizontalOffset(PdfScrollViewer.HorizontalOffset - currentPoint.X + startPoint.X);
             }
         }
 
