@@ -209,16 +209,16 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
             int newFontSize = fontSize;
             if (strSizes.Count() > 1)
             {
-                int tempNum = 0;
+                int parsedSize = 0;
                 bool found = false;
                 for (int i = 1; i < strSizes.Count(); i++)
                 {
                     strSize = strSizes[i];
                     if (strSize.IndexOf('"') != 0)
                     {
-                        if (int.TryParse(strSize.Substring(0, strSize.IndexOf('"')).Split('.')[0], out tempNum))
+                        if (int.TryParse(strSize.Substring(0, strSize.IndexOf('"')).Split('.')[0], out parsedSize))
                         {
-                            newFontSize = found ? Math.Max(newFontSize, tempNum) : tempNum;
+                            newFontSize = found ? Math.Max(newFontSize, parsedSize) : parsedSize;
                             found = true;
                         }
                     }
@@ -327,8 +327,8 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
             // Half the last character's height is added as a bottom margin before the line-spacing
             // allowance.
             double bottomHeight = bottomRect.Height / 2;
-            var temp= height + bottomHeight;
-            if (temp<= 0)
+            var paddedHeight= height + bottomHeight;
+            if (paddedHeight<= 0)
             {
                 return richTextBox.Height;
             }
@@ -338,7 +338,7 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
                 lastLineSpacing = richTextBox.Document.Blocks.LastOrDefault()?.GetValue(Block.LineHeightProperty).ToString();
             }
             
-            // The last block's LineHeight is scaled by 0.7 and at least 2 is added. For a temp of
+            // The last block's LineHeight is scaled by 0.7 and at least 2 is added. For a paddedHeight of
             // 100 and a LineHeight of 20, this gives 100 + 14 = 114. A LineHeight of NaN is
             // treated as 0, so only the minimum of 2 is added.
             double lineSpacingValue = double.Parse(lastLineSpacing);
@@ -346,7 +346,7 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
             {
                 lineSpacingValue = 0;
             }
-            return (int)(temp + Math.Max(2, lineSpacingValue *0.7));
+            return (int)(paddedHeight + Math.Max(2, lineSpacingValue *0.7));
 
         }
         
