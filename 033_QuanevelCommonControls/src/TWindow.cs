@@ -427,21 +427,21 @@ namespace Quanevel.Common.Controls
                 // IsBusyChanged.
                 if (e.NewValue != e.OldValue)
                 {
-                    TWindow obj = s as TWindow;
+                    TWindow window = s as TWindow;
 
-                    if (obj.BusyIndicator != null && obj.CanShowBusy)
+                    if (window.BusyIndicator != null && window.CanShowBusy)
                     {
-                        obj.BusyIndicator.IsBusy = obj.IsBusy;
+                        window.BusyIndicator.IsBusy = window.IsBusy;
 
-                        if (!obj.IsBusy)
+                        if (!window.IsBusy)
                         {
                             // When busy ends, the message resets to the default text so a custom
                             // message does not carry over to the next busy period.
-                            obj.BusyContent = BusyContentProperty.DefaultMetadata.DefaultValue;
+                            window.BusyContent = BusyContentProperty.DefaultMetadata.DefaultValue;
                         }
-                        if (obj.IsBusyChanged != null)
+                        if (window.IsBusyChanged != null)
                         {
-                            obj.IsBusyChanged(obj.IsBusy);
+                            window.IsBusyChanged(window.IsBusy);
                         }
                     }
 
