@@ -3,6 +3,7 @@ using MireRa.DrawingBoard.Core;
 using MireRa.DrawingBoard.Core.PageManager;
 using MireRa.Ink;
 using MireRa.Ink.Helpers;
+using MireRa.Ink.Pen;
 using MireRa.Logger;
 using MireRa.Windows.Controls;
 using System;
@@ -199,7 +200,7 @@ namespace MireRa.InkBoard
         private void Root_Loaded(object sender, RoutedEventArgs e)
         {
             CRB_Brush.IsChecked = true;
-            vm.CourseInstance.EditingModeType = 1;
+            vm.CourseInstance.EditingModeType = EditingModes.Ink;
             vm.CourseInstance.PModel.PenColor = (Color)ColorConverter.ConvertFromString("#ffffff");
             vm.CourseInstance.PModel.PenThickness = 4;
             vm.CourseInstance.CurrentBoardChanged += CurrentBoardChanged;
@@ -253,7 +254,7 @@ namespace MireRa.InkBoard
                 // 0.01 keeps the white backing almost invisible but still hit-testable, so pen
                 // input is received. Select mode uses 0.0.
                 vm.IOpacity = 0.01;
-                vm.CourseInstance.EditingModeType = 1;
+                vm.CourseInstance.EditingModeType = EditingModes.Ink;
             }
             CRB_Brush.IsChecked = true;
         }
@@ -292,7 +293,7 @@ namespace MireRa.InkBoard
             dc.Clear();
             CRB_Brush.IsChecked = true;
             POP_Eraser.IsOpen = false;
-            vm.CourseInstance.EditingModeType = 1;
+            vm.CourseInstance.EditingModeType = EditingModes.Ink;
             vm.CurrentBoardEditingMode = BoardEditingMode.Pen;
         }
         #endregion
@@ -357,20 +358,20 @@ namespace MireRa.InkBoard
         {
             // A single finger in pen mode must draw, not pan. Manipulation on dc is switched off
             // here and turned back on only in Grid_ManipulationCompleted.
-            if (e.Manipulators.Count() < 2 && vm.CourseInstance.EditingModeType == 1)
+            if (e.Manipulators.Count() < 2 && vm.CourseInstance.EditingModeType == EditingModes.Ink)
             {
                 dc.IsManipulationEnabled = false;
                 return;
             }
             // In eraser mode touches are not tracked, so dec stays empty, and the gesture never
             // pans or zooms.
-            if (dec.Count == 0 || vm.CourseInstance.EditingModeType == 2)
+            if (dec.Count == 0 || vm.CourseInstance.EditingModeType == EditingModes.Erase)
             {
                 return;
             }
             // In move mode a single tracked finger pans the ink and the items together, after the
             // same 50-unit dead zone as two-finger panning.
-            if (dec.Count == 1 && vm.CourseInstance.EditingModeType == 3)
+            if (dec.Count == 1 && vm.CourseInstance.EditingModeType == EditingModes.View)
             {
                 //动作缓存标志：是否设置过停止动作的值。
                 if (!_hasSetTranslationValue)
@@ -634,7 +635,7 @@ namespace MireRa.InkBoard
             dc.IsManipulationEnabled = true;
             // In eraser mode the accumulators and lock flags are left as they are. dc manipulation
             // has already been turned back on above.
-            if (vm.CourseInstance.EditingModeType == 2)
+            if (vm.CourseInstance.EditingModeType == EditingModes.Erase)
             {
                 return;
             }
@@ -658,7 +659,7 @@ namespace MireRa.InkBoard
             POP_Brush.IsOpen = false;
             POP_Eraser.IsOpen = false;
             btn_background.IsChecked = false;
-            if (vm.CourseInstance.EditingModeType == 2)
+            if (vm.CourseInstance.EditingModeType == EditingModes.Erase)
             {
                 return;
             }
@@ -681,7 +682,7 @@ namespace MireRa.InkBoard
             if (dec.Count > 1 && !IsMultiTouch)
             {
                 IsMultiTouch = true;
-                if (vm.CourseInstance.EditingModeType == 1)
+                if (vm.CourseInstance.EditingModeType == EditingModes.Ink)
                 {
                     dc.SetInkVisibility(false);
                 }
@@ -698,7 +699,7 @@ namespace MireRa.InkBoard
         {
             try
             {
-                if (vm.CourseInstance.EditingModeType == 2)
+                if (vm.CourseInstance.EditingModeType == EditingModes.Erase)
                 {
                     return;
                 }
@@ -708,7 +709,7 @@ namespace MireRa.InkBoard
                 // when the last tracked finger lifts.
                 if (IsMultiTouch && dec.Count <= 1)
                 {
-                    if (vm.CourseInstance.EditingModeType == 1)
+                    if (vm.CourseInstance.EditingModeType == EditingModes.Ink)
                     {
                         dc.SetInkVisibility(true);
                     }
@@ -744,7 +745,7 @@ namespace MireRa.InkBoard
                     if (vm != null)
                     {
                         vm.IOpacity = 0.0;
-                        vm.CourseInstance.EditingModeType = 0;
+                        vm.CourseInstance.EditingModeType = EditingModes.None;
                         dc.IsManipulationEnabled = true;
                         // In select and move modes dc ignores hits, so the items beneath it
                         // receive input.
@@ -756,7 +757,7 @@ namespace MireRa.InkBoard
                     if (vm != null)
                     {
                         vm.IOpacity = 0.01;
-                        vm.CourseInstance.EditingModeType = 1;
+                        vm.CourseInstance.EditingModeType = EditingModes.Ink;
                         dc.IsManipulationEnabled = true;
                         dc.IsHitTestVisible = true;
                         // In pen and eraser modes main does not take manipulation, so single
@@ -770,7 +771,7 @@ namespace MireRa.InkBoard
                 case "Ra"://移动
                     if (vm != null)
                     {
-                        vm.CourseInstance.EditingModeType = 3;
+                        vm.CourseInstance.EditingModeType = EditingModes.View;
                         dc.IsManipulationEnabled = true;
                         dc.IsHitTestVisible = false;
                     }
@@ -795,7 +796,7 @@ namespace MireRa.InkBoard
                 if (vm != null)
                 {
                     vm.IOpacity = 0.01;
-                    vm.CourseInstance.EditingModeType = 2;
+                    vm.CourseInstance.EditingModeType = EditingModes.Erase;
                     // EraserType 0 is partial erasing and 2 is whole-stroke erasing. Both put the
                     // board in editing mode 2, which blocks all gestures.
                     vm.CourseInstance.EraserType = 0;
@@ -809,7 +810,7 @@ namespace MireRa.InkBoard
                 if (vm != null)
                 {
                     vm.IOpacity = 0.01;
-                    vm.CourseInstance.EditingModeType = 2;
+                    vm.CourseInstance.EditingModeType = EditingModes.Erase;
                     vm.CourseInstance.EraserType = 2;
                     dc.IsManipulationEnabled = false;
                     dc.IsHitTestVisible = true;
@@ -858,7 +859,7 @@ namespace MireRa.InkBoard
 
         private void Thumb_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-            if (vm.CourseInstance.EditingModeType == 3)
+            if (vm.CourseInstance.EditingModeType == EditingModes.View)
             {
                 isMove = true;
                 oldPoint = e.GetPosition(null);
@@ -868,7 +869,7 @@ namespace MireRa.InkBoard
 
         private void Thumb_PreviewMouseMove(object sender, MouseEventArgs e)
         {
-            if (vm.CourseInstance.EditingModeType == 3)
+            if (vm.CourseInstance.EditingModeType == EditingModes.View)
             {
                 if (isMove)
                 {
@@ -894,7 +895,7 @@ namespace MireRa.InkBoard
 
         private void Thumb_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
-            if (vm.CourseInstance.EditingModeType == 3)
+            if (vm.CourseInstance.EditingModeType == EditingModes.View)
             {
                 isMove = false;
             }

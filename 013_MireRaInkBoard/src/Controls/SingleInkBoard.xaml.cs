@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using MireRa.DrawingBoard;
 using MireRa.Ink.Helpers;
+using MireRa.Ink.Pen;
 using MireRa.Logger;
 using System.ComponentModel;
 using System.Windows.Media;
@@ -67,7 +68,7 @@ namespace MireRa.InkBoard.Controls
         private static void EditingModeTypePropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             SingleInkBoard board = d as SingleInkBoard;
-            if ((int)e.NewValue == 0)
+            if ((int)e.NewValue == EditingModes.None)
             {
                 board.IsHitTestVisible = false;
                 board.dc.SetVisibility(false);
@@ -178,7 +179,7 @@ namespace MireRa.InkBoard.Controls
 
         private void MultiInkBoard_Loaded(object sender, RoutedEventArgs e)
         {
-            if (EditingModeType == 0)
+            if (EditingModeType == EditingModes.None)
             {
                 this.IsHitTestVisible = false;
                 dc.SetVisibility(false);
@@ -319,7 +320,7 @@ namespace MireRa.InkBoard.Controls
         {
             // The mouse drags the board only in dc modes 0 and 3. pos holds the last position in
             // window coordinates, so each move applies just the change since then.
-            if (!isMove && (this.dc.EditingModeType == 0 || this.dc.EditingModeType == 3))
+            if (!isMove && (this.dc.EditingModeType == EditingModes.None || this.dc.EditingModeType == EditingModes.View))
             {
                 FrameworkElement ssr = sender as FrameworkElement;
                 isMove = true;
@@ -331,7 +332,7 @@ namespace MireRa.InkBoard.Controls
 
         private void ssr_MouseMove(object sender, MouseEventArgs e)
         {
-            if (isMove && (this.dc.EditingModeType == 0 || this.dc.EditingModeType == 3))
+            if (isMove && (this.dc.EditingModeType == EditingModes.None || this.dc.EditingModeType == EditingModes.View))
             {
                 double x = e.GetPosition(null).X - pos.X;
                 double y = e.GetPosition(null).Y - pos.Y;
@@ -345,7 +346,7 @@ namespace MireRa.InkBoard.Controls
 
         private void ssr_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            if (isMove && (this.dc.EditingModeType == 0 || this.dc.EditingModeType == 3))
+            if (isMove && (this.dc.EditingModeType == EditingModes.None || this.dc.EditingModeType == EditingModes.View))
             {
                 FrameworkElement ssr = sender as FrameworkElement;
                 isMove = false;
@@ -356,7 +357,7 @@ namespace MireRa.InkBoard.Controls
         private void Rulercanvas_PreviewTouchDown(object sender, TouchEventArgs e)
         {
             // In dc mode 2 touches are not tracked.
-            if (dc.EditingModeType == 2) return;
+            if (dc.EditingModeType == EditingModes.Erase) return;
 
             if (dec.Count == 0)
                 _firstTouchTicks = DateTime.Now.Ticks;
@@ -373,7 +374,7 @@ namespace MireRa.InkBoard.Controls
             if (dec.Count > 1 && !IsMultiTouch)
             {
                 IsMultiTouch = true;
-                if (dc.EditingModeType == 1)
+                if (dc.EditingModeType == EditingModes.Ink)
                 {
                     dc.SetInkVisibility(false);
                 }
@@ -384,14 +385,14 @@ namespace MireRa.InkBoard.Controls
         {
             try
             {
-                if (dc.EditingModeType == 2) return;
+                if (dc.EditingModeType == EditingModes.Erase) return;
 
                 // This check runs before the lifted ID is removed, so multi-touch ends when the
                 // lifting finger is the last one tracked. Removing an ID that was never tracked
                 // does nothing.
                 if (IsMultiTouch && dec.Count <= 1)
                 {
-                    if (dc.EditingModeType == 1)
+                    if (dc.EditingModeType == EditingModes.Ink)
                     {
                         dc.SetInkVisibility(true);
                     }
@@ -460,13 +461,13 @@ namespace MireRa.InkBoard.Controls
 
         private void Rulercanvas_ManipulationDelta(object sender, ManipulationDeltaEventArgs e)
         {
-            if (dc.EditingModeType == 2)
+            if (dc.EditingModeType == EditingModes.Erase)
             {
                 return;
             }
             // With one finger in mode 1, manipulation on dc is turned off so the touch draws ink.
             // ManipulationCompleted turns it back on.
-            if (dc.EditingModeType == 1 && !IsMultiTouch)
+            if (dc.EditingModeType == EditingModes.Ink && !IsMultiTouch)
             {
                 dc.IsManipulationEnabled = false;
                 return;
