@@ -47,7 +47,7 @@ namespace MireRa.Windows.Controls
 			if (parameter != null)
 				booleanValue = !booleanValue;
 			// false always maps to Collapsed, never Hidden.
-			return (Visibility)(booleanValue ? Visibility.Visible : Visibility.Collapsed);
+			return booleanValue ? Visibility.Visible : Visibility.Collapsed;
 		}
 
 		/// <summary>
