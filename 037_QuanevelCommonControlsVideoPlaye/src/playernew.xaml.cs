@@ -486,12 +486,12 @@ namespace Quanevel.Common.Controls.VideoPlayer
                     dstSlider.Value = value;
                     // The hh:mm:ss format drops days, so anything of 24 hours or more wraps around
                     // in the display.
-                    cutTool.tbCurrent.Text = new TimeSpan(0, 0, 0, 0, (int)current).ToString("hh\\:mm\\:ss");
+                    cutTool.tbCurrent.Text = new TimeSpan(0, 0, 0, 0, current).ToString("hh\\:mm\\:ss");
                 }
                 else
                 {
                     playTool.sliderCurrent.Value = (double)current / duration * 1000;
-                    playTool.tbCurrent.Text = new TimeSpan(0, 0, 0, 0, (int)current).ToString("hh\\:mm\\:ss");
+                    playTool.tbCurrent.Text = new TimeSpan(0, 0, 0, 0, current).ToString("hh\\:mm\\:ss");
                 }
             }
         }
