@@ -119,8 +119,7 @@ namespace Quanevel.Common.ManageMyResource
         public static List<SetMyResourcePathEx> GetMyResourcePath(string UserId)
         {
             var r = SqlLiteHelper.ExecuteDataTable(string.Format("PRAGMA case_sensitive_like=ON; SElECT * FROM SetMyResourcePath WHERE UserId='{0}'", EscapeSql(UserId)));
-            var list = OrmSys.Serialize<SetMyResourcePathEx>(r);
-            return list;
+            return OrmSys.Serialize<SetMyResourcePathEx>(r);
         }
 
         /// <summary>
@@ -195,8 +194,7 @@ namespace Quanevel.Common.ManageMyResource
         public static List<UserClassManagementMoveEx> GetUserClassManagementMove(string UserId,string PlatformCode,string SchoolId)
         {
             var r = SqlLiteHelper.ExecuteDataTable(string.Format("PRAGMA case_sensitive_like=ON; SElECT * FROM UserClassManagementMove WHERE UserId='{0}' and PlatformCode='{1}' and SchoolId='{2}'", EscapeSql(UserId), EscapeSql(PlatformCode), EscapeSql(SchoolId)));
-            var list = OrmSys.Serialize<UserClassManagementMoveEx>(r);
-            return list;
+            return OrmSys.Serialize<UserClassManagementMoveEx>(r);
         }
 
         /// <summary>
@@ -652,8 +650,7 @@ namespace Quanevel.Common.ManageMyResource
             }
             var r = SqlLiteHelper.ExecuteDataTable(string.Format("SElECT * FROM MyResource WHERE CourseId='{0}'AND UserId='{1}'", EscapeSql(CourseId), EscapeSql(UserId)));
             var list = OrmSys.Serialize<MyResourceEx>(r);
-            var mr = list.FirstOrDefault();
-            return mr;
+            return list.FirstOrDefault();
         }
 
         /// <summary>
