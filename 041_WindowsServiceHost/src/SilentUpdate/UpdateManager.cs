@@ -243,8 +243,7 @@ namespace WindowsServiceHost.SilentUpdate
                 }
                 if (File.Exists(jsonFile))
                 {
-                    var strJson = File.ReadAllText(jsonFile);
-                    return strJson;
+                    return File.ReadAllText(jsonFile);
                 }
                 else
                 {
