@@ -1162,7 +1162,7 @@ namespace Quanevel.Common.Office
                 {
                     try
                     {
-                        blocks = ParsePPTText2(shape.TextFrame.TextRange);
+                        blocks = ParsePPTText(shape.TextFrame.TextRange);
                     }
                     catch (Exception e)
                     {
@@ -1492,7 +1492,7 @@ namespace Quanevel.Common.Office
         /// 解析PPT文字中的内容
         /// </summary>
         /// <param name="tr"></param>
-        private List<Block> ParsePPTText2(TextRange tr)
+        private List<Block> ParsePPTText(TextRange tr)
         {
             List<Block> blocks = new List<Block>();
             // Passing -1, -1 returns the whole range, so Count is the number of paragraphs. With a
