@@ -853,11 +853,11 @@ namespace BlackBoard
             List<Tuple<BrushNoteType, UIElement, Stroke>> list = childList.Where(item => (item.Item1 & type) == item.Item1).ToList();
             if (list != null && list.Count > 0)
             {
-                foreach (var tmp in list)
+                foreach (var entry in list)
                 {
-                    this.RemoveCacheList(tmp);
-                    this.canvasControls.Children.Remove(tmp.Item2);
-                    if (tmp.Item2 == scoreTextBox)
+                    this.RemoveCacheList(entry);
+                    this.canvasControls.Children.Remove(entry.Item2);
+                    if (entry.Item2 == scoreTextBox)
                     {
                         scoreTextBox = null;
                     }
@@ -1454,10 +1454,10 @@ namespace BlackBoard
             }
             if (list.Count > 0)
             {
-                foreach (var tmp in list)
+                foreach (var entry in list)
                 {
-                    canvasControls.Children.Remove(tmp.Item2);
-                    RemoveCacheList(tmp);
+                    canvasControls.Children.Remove(entry.Item2);
+                    RemoveCacheList(entry);
                 }
             }
         }
@@ -1544,10 +1544,10 @@ namespace BlackBoard
             tbx.CaptureMouse();
             tbx.Cursor = Cursors.Hand;
             SetSelectedElementZIndex(tbx);
-            ShapeTextBox tmp = (tbx as ShapeTextBox);
-            if (tmp != null)
+            ShapeTextBox shapeTextBox = (tbx as ShapeTextBox);
+            if (shapeTextBox != null)
             {
-                ShapeTextBoxFocus = tmp;
+                ShapeTextBoxFocus = shapeTextBox;
                 tbxFontSizeSelectModel.SetFontSizeSelect(ShapeTextBoxFocus.FontSize.ToString());
             }
         }
@@ -1694,53 +1694,53 @@ namespace BlackBoard
         {
             if (childList.Count > 0)
             {
-                var tmp = childList.Last();
-                if (tmp.Item1 == BrushNoteType.BackgroundImage)
+                var lastEntry = childList.Last();
+                if (lastEntry.Item1 == BrushNoteType.BackgroundImage)
                 {
-                    Image img = tmp.Item2 as Image;
+                    Image img = lastEntry.Item2 as Image;
                     img.Source = null;
                     img.Visibility = System.Windows.Visibility.Collapsed;
-                    canvasRoot.Children.Remove(tmp.Item2);
-                    RemoveCacheList(tmp);
+                    canvasRoot.Children.Remove(lastEntry.Item2);
+                    RemoveCacheList(lastEntry);
                 }
-                else if (tmp.Item1 == BrushNoteType.Ink)
+                else if (lastEntry.Item1 == BrushNoteType.Ink)
                 {
-                    canvasInk.Strokes.Remove(tmp.Item3);
-                    RemoveCacheList(tmp);
+                    canvasInk.Strokes.Remove(lastEntry.Item3);
+                    RemoveCacheList(lastEntry);
                     //因为下面有递归 ，不会有其他类型 新的跳出递归
                     DeleteCacheList();
                 }
-                else if ((canvasInkBrushNoteType & tmp.Item1) != 0)
+                else if ((canvasInkBrushNoteType & lastEntry.Item1) != 0)
                 {
-                    if (canvasInk.Children.Contains(tmp.Item2))
+                    if (canvasInk.Children.Contains(lastEntry.Item2))
                     {
-                        if (tmp.Item2 is ShapeCorrect || tmp.Item2 is ShapeErro || tmp.Item2 is ShapeHalfCorrect)
+                        if (lastEntry.Item2 is ShapeCorrect || lastEntry.Item2 is ShapeErro || lastEntry.Item2 is ShapeHalfCorrect)
                         {
                             // Shapes drawn on canvasInk are Line or Path elements, so this mark
                             // check does not match here; the undo removes the element without
                             // touching the placement cache.
                             this.SetShapeMargin(null, false);
                         }
-                        canvasInk.Children.Remove(tmp.Item2);
-                        RemoveCacheList(tmp);
+                        canvasInk.Children.Remove(lastEntry.Item2);
+                        RemoveCacheList(lastEntry);
                     }
                     //因为下面有递归 ，不会有其他类型 新的跳出递归
                     DeleteCacheList();
                 }
-                else if ((canvasControlsBrushNoteType & tmp.Item1) != 0 || tmp.Item1 == BrushNoteType.ScoreText)
+                else if ((canvasControlsBrushNoteType & lastEntry.Item1) != 0 || lastEntry.Item1 == BrushNoteType.ScoreText)
                 {
-                    if (canvasControls.Children.Contains(tmp.Item2))
+                    if (canvasControls.Children.Contains(lastEntry.Item2))
                     {
-                        if (tmp.Item2 is ShapeCorrect || tmp.Item2 is ShapeErro || tmp.Item2 is ShapeHalfCorrect)
+                        if (lastEntry.Item2 is ShapeCorrect || lastEntry.Item2 is ShapeErro || lastEntry.Item2 is ShapeHalfCorrect)
                         {
                             this.SetShapeMargin(null, false);
                         }
-                        canvasControls.Children.Remove(tmp.Item2);
-                        if (tmp.Item2 == scoreTextBox)
+                        canvasControls.Children.Remove(lastEntry.Item2);
+                        if (lastEntry.Item2 == scoreTextBox)
                         {
                             scoreTextBox = null;
                         }
-                        RemoveCacheList(tmp);
+                        RemoveCacheList(lastEntry);
                     }
                     //因为下面有递归 ，不会有其他类型 新的跳出递归
                     DeleteCacheList();
@@ -1752,8 +1752,8 @@ namespace BlackBoard
         {
             if (childList.Count > 0)
             {
-                var tmp = childList.Last();
-                if (tmp.Item1 == BrushNoteType.BackgroundImage)
+                var lastEntry = childList.Last();
+                if (lastEntry.Item1 == BrushNoteType.BackgroundImage)
                 {
                     // Undoing the background image is a full clear, so it asks for the same
                     // confirmation as the clear button.
@@ -1784,16 +1784,16 @@ namespace BlackBoard
                         }
                     }
                 }
-                else if (tmp.Item1 == BrushNoteType.Ink)
+                else if (lastEntry.Item1 == BrushNoteType.Ink)
                 {
-                    canvasInk.Strokes.Remove(tmp.Item3);
-                    RemoveCacheList(tmp);
+                    canvasInk.Strokes.Remove(lastEntry.Item3);
+                    RemoveCacheList(lastEntry);
                 }
-                else if ((canvasInkBrushNoteType & tmp.Item1) != 0)
+                else if ((canvasInkBrushNoteType & lastEntry.Item1) != 0)
                 {
-                    if (canvasInk.Children.Contains(tmp.Item2))
+                    if (canvasInk.Children.Contains(lastEntry.Item2))
                     {
-                        if (tmp.Item2 is ShapeCorrect || tmp.Item2 is ShapeErro || tmp.Item2 is ShapeHalfCorrect)
+                        if (lastEntry.Item2 is ShapeCorrect || lastEntry.Item2 is ShapeErro || lastEntry.Item2 is ShapeHalfCorrect)
                         {
                             // Marks live on canvasControls, so this
                             // ShapeCorrect/ShapeErro/ShapeHalfCorrect test only matters there; for
@@ -1801,24 +1801,24 @@ namespace BlackBoard
                             // is released.
                             this.SetShapeMargin(null, false);
                         }
-                        canvasInk.Children.Remove(tmp.Item2);
-                        RemoveCacheList(tmp);
+                        canvasInk.Children.Remove(lastEntry.Item2);
+                        RemoveCacheList(lastEntry);
                     }
                 }
-                else if ((canvasControlsBrushNoteType & tmp.Item1) != 0 || tmp.Item1 == BrushNoteType.ScoreText)
+                else if ((canvasControlsBrushNoteType & lastEntry.Item1) != 0 || lastEntry.Item1 == BrushNoteType.ScoreText)
                 {
-                    if (canvasControls.Children.Contains(tmp.Item2))
+                    if (canvasControls.Children.Contains(lastEntry.Item2))
                     {
-                        if (tmp.Item2 is ShapeCorrect || tmp.Item2 is ShapeErro || tmp.Item2 is ShapeHalfCorrect)
+                        if (lastEntry.Item2 is ShapeCorrect || lastEntry.Item2 is ShapeErro || lastEntry.Item2 is ShapeHalfCorrect)
                         {
                             this.SetShapeMargin(null, false);
                         }
-                        canvasControls.Children.Remove(tmp.Item2);
-                        if (tmp.Item2 == scoreTextBox)
+                        canvasControls.Children.Remove(lastEntry.Item2);
+                        if (lastEntry.Item2 == scoreTextBox)
                         {
                             scoreTextBox = null;
                         }
-                        RemoveCacheList(tmp);
+                        RemoveCacheList(lastEntry);
 
                     }
                 }
