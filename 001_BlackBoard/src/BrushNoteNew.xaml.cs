@@ -1673,8 +1673,7 @@ namespace BlackBoard
         #region 缓存内容
         private void AddCacheList(BrushNoteType type, UIElement element, Stroke stroke)
         {
-            var tmp = new Tuple<BrushNoteType, UIElement, Stroke>(type, element, stroke);
-            childList.Add(tmp);
+            childList.Add(new Tuple<BrushNoteType, UIElement, Stroke>(type, element, stroke));
             if (type != BrushNoteType.BackgroundImage)
             {
                 // A background-image load does not notify the host, because it is not a user mark.
