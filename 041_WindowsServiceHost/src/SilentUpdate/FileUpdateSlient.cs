@@ -131,23 +131,23 @@ namespace WindowsServiceHost.SilentUpdate
                 while (i < this.fileAddList.Count)
                 {
                     //在使用开发版覆盖的过程中是有问题的，必须将WindowsServiceHost除外
-                    string temp = this.fileAddList[i].TrimStart('/');
+                    string relativePath = this.fileAddList[i].TrimStart('/');
                     try
                     {
                         // The service host executable is never overwritten here.
-                        if (temp == "WindowsServiceHost.exe")
+                        if (relativePath == "WindowsServiceHost.exe")
                         {
                             i++;
                             continue;
                         }
-                        string fileSource = Path.Combine(mainPath, temp);
-                        string fileNow = Path.Combine(this.mainPath, temp);
+                        string fileSource = Path.Combine(mainPath, relativePath);
+                        string fileNow = Path.Combine(this.mainPath, relativePath);
                         // Both the source and the target must resolve inside their base folders,
                         // so entries such as "../x" are skipped instead of escaping the program
                         // folder.
                         if (!IsUnderFolder(mainPath, fileSource) || !IsUnderFolder(this.mainPath, fileNow))
                         {
-                            Log1.Info("文件{0}路径不在程序目录内，已跳过！", temp);
+                            Log1.Info("文件{0}路径不在程序目录内，已跳过！", relativePath);
                             i++;
                             continue;
                         }
@@ -159,24 +159,24 @@ namespace WindowsServiceHost.SilentUpdate
                         File.Copy(fileSource, fileNow, true);
                         // Only files actually copied are recorded, so a rollback restores just
                         // those.
-                        fileUpdateTemp.Add(temp);
+                        fileUpdateTemp.Add(relativePath);
                         Thread.Sleep(this.delayTime);
                         i++;
-                        Log1.Info("文件{0}更新成功！", temp);
+                        Log1.Info("文件{0}更新成功！", relativePath);
                     }
                     catch
                     {
                         //首次出异常，不进行回滚，进行文件重新复制
                         if (retry++ < 2)
                         {
-                            Log1.Info("文件{0}更新失败，不提示重试！", temp);
+                            Log1.Info("文件{0}更新失败，不提示重试！", relativePath);
                             Thread.Sleep(1000);
                             // The index is not advanced, so the same file is tried again after a
                             // one-second pause.
                             continue;
                         }
                         //出异常进行回滚
-                        Log1.Info("文件{0}更新失败，执行回滚！", temp);
+                        Log1.Info("文件{0}更新失败，执行回滚！", relativePath);
                         // Rollback copies the backed-up originals over the files already replaced.
                         FileCheck.FileBackup(backPath, this.mainPath, fileUpdateTemp);
                         message = "更新回滚完成";
