@@ -172,8 +172,7 @@ namespace Quanevel.Common.Office
                 // gives "1*rId1*rId2*Clip*rId3". DefaultEmbed is null when there is no p14:media,
                 // which leaves that field empty, as in "0**rId2*Clip*rId3". A '*' inside the name
                 // shifts every later field.
-                string tmp = (item.IsVideo ? "1*" : "0*") + item.DefaultEmbed + "*";
-                dic.Add(item.Index, tmp + item.Embed + "*" + item.MediaName + "*" + item.Embed1);
+                dic.Add(item.Index, (item.IsVideo ? "1*" : "0*") + item.DefaultEmbed + "*" + item.Embed + "*" + item.MediaName + "*" + item.Embed1);
             }
             return dic;
         }
