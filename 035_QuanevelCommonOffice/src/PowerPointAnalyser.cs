@@ -1186,7 +1186,7 @@ namespace Quanevel.Common.Office
                 else
                 {
                     info.Add((float)-1);
-                    info.Add((int)0);
+                    info.Add(0);
                 }
                 if (showBorder && shape.Line.Visible == MsoTriState.msoTrue)
                 {
@@ -1197,7 +1197,7 @@ namespace Quanevel.Common.Office
                 else
                 {
                     info.Add((float)-1);
-                    info.Add((int)0);
+                    info.Add(0);
                 }
                 // The anchor is skipped for shapes that resize to fit their text, since the text
                 // already fills the box.
