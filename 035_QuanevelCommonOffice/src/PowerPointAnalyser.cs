@@ -1190,8 +1190,7 @@ namespace Quanevel.Common.Office
                 }
                 if (showBorder && shape.Line.Visible == MsoTriState.msoTrue)
                 {
-                    float Transparency = shape.Line.Transparency;
-                    info.Add(Transparency);
+                    info.Add(shape.Line.Transparency);
                     info.Add(shape.Line.ForeColor.RGB);
                 }
                 else
@@ -1811,8 +1810,7 @@ namespace Quanevel.Common.Office
                 // Underline is applied only to runs that are not links.
                 if (trLineRun.Font.Underline == MsoTriState.msoTrue)
                 {
-                    TextDecoration td = new TextDecoration();
-                    run.TextDecorations.Add(td);
+                    run.TextDecorations.Add(new TextDecoration());
                 }
             }
             // A newly made Run has no parent, so this returns the run itself.
