@@ -638,8 +638,7 @@ namespace WindowsServiceHost.SilentUpdate
             try
             {
                 Configuration sysConfig = ConfigurationManager.OpenExeConfiguration(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TeacherAssistant.exe"));
-                string SlientTag = sysConfig.AppSettings.Settings["SlientUpdateTag"].Value;
-                return SlientTag;
+                return sysConfig.AppSettings.Settings["SlientUpdateTag"].Value;
             }
             catch (Exception ex)
             {
