@@ -27,8 +27,7 @@ namespace Quanevel.Common.VersionInfo
             {
                 // Encoding.Default is the machine's ANSI code page, so a Version.config saved in
                 // another encoding can turn the Chinese values into garbled text.
-                string jsstr = File.ReadAllText(versionFile, Encoding.Default);
-                CurrentVersion = JsonConvert.DeserializeObject<VersionInfo>(jsstr);
+                CurrentVersion = JsonConvert.DeserializeObject<VersionInfo>(File.ReadAllText(versionFile, Encoding.Default));
                 // An empty company name counts as an unusable file, and every other value read
                 // from it is thrown away for the built-in defaults.
                 if (CurrentVersion == null || String.IsNullOrEmpty(CurrentVersion.Company))
