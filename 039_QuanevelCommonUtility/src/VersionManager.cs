@@ -41,8 +41,7 @@ namespace Quanevel.Common.Utility
             {
                 // Encoding.Default is the system ANSI code page, so the Chinese text in the file
                 // must be saved in that code page to read back intact.
-                string r = System.IO.File.ReadAllText(path, Encoding.Default);
-                CurrentVersion = JsonConvert.DeserializeObject<VersionInfo>(r);
+                CurrentVersion = JsonConvert.DeserializeObject<VersionInfo>(System.IO.File.ReadAllText(path, Encoding.Default));
                 // A file holding "null" deserializes to null, and a file without a company falls
                 // back to the built-in defaults, discarding every other value it gave.
                 if(CurrentVersion==null || string.IsNullOrEmpty(CurrentVersion.Company))
