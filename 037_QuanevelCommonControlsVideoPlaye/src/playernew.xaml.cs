@@ -360,8 +360,7 @@ namespace Quanevel.Common.Controls.VideoPlayer
                         // its size.
                         myVideoDrawing.Rect = new Rect(0, 0, 100, 100);
                         myVideoDrawing.Player = mediaPlayer;
-                        DrawingBrush myBrush = new DrawingBrush(myVideoDrawing);
-                        border.Fill = myBrush;
+                        border.Fill = new DrawingBrush(myVideoDrawing);
                         orgin.Child = border;
 
                     sPlayer.OpenedNotify -= sPlayer_OpenedNotify;
