@@ -347,7 +347,7 @@ namespace MireRa.InkBoard
         }
         #endregion
 
-        List<int> dec = new List<int>();
+        List<int> touchIds = new List<int>();
 
         /// <summary>
         /// The ink canvas (dc) and the placed items are moved separately. Every delta applied to dc
@@ -363,15 +363,15 @@ namespace MireRa.InkBoard
                 dc.IsManipulationEnabled = false;
                 return;
             }
-            // In eraser mode touches are not tracked, so dec stays empty, and the gesture never
+            // In eraser mode touches are not tracked, so touchIds stays empty, and the gesture never
             // pans or zooms.
-            if (dec.Count == 0 || vm.CourseInstance.EditingModeType == EditingModes.Erase)
+            if (touchIds.Count == 0 || vm.CourseInstance.EditingModeType == EditingModes.Erase)
             {
                 return;
             }
             // In move mode a single tracked finger pans the ink and the items together, after the
             // same 50-unit dead zone as two-finger panning.
-            if (dec.Count == 1 && vm.CourseInstance.EditingModeType == EditingModes.View)
+            if (touchIds.Count == 1 && vm.CourseInstance.EditingModeType == EditingModes.View)
             {
                 //动作缓存标志：是否设置过停止动作的值。
                 if (!_hasSetTranslationValue)
@@ -393,7 +393,7 @@ namespace MireRa.InkBoard
             // Scale and translation lock each other out for the rest of a gesture. The first one
             // to pass its threshold sets onlyScale or onlyTranslation, and both flags are cleared
             // only on completion.
-            if (dec.Count > 1 || IsMultiTouch)
+            if (touchIds.Count > 1 || IsMultiTouch)
             {
                 List<DesignerItem> list = new List<DesignerItem>();
                 VisualTreeHelperEx.FindChilds<DesignerItem>(ContentGrid, list);
@@ -663,10 +663,10 @@ namespace MireRa.InkBoard
             {
                 return;
             }
-            if (dec.Count == 0)
+            if (touchIds.Count == 0)
             {
                 // The window starts only on the first finger. A later finger after a long pause is
-                // not added to dec, and it never raises the count to two.
+                // not added to touchIds, and it never raises the count to two.
                 _firstTouchTicks = DateTime.Now.Ticks;
             }
             // A touch counts toward the gesture only if it lands within 2,000,000 ticks (0.2 s) of
@@ -674,12 +674,12 @@ namespace MireRa.InkBoard
             // landing in a quick chain are all counted.
             if (DateTime.Now.Ticks - _firstTouchTicks < 2000000L)
             {
-                dec.Add(e.TouchDevice.Id);
+                touchIds.Add(e.TouchDevice.Id);
                 _firstTouchTicks = DateTime.Now.Ticks;
             }
             // Ink is hidden only when the gesture starts in pen mode. Grid_PreviewTouchUp shows it
             // again only in pen mode, so switching modes mid-gesture can leave the ink hidden.
-            if (dec.Count > 1 && !IsMultiTouch)
+            if (touchIds.Count > 1 && !IsMultiTouch)
             {
                 IsMultiTouch = true;
                 if (vm.CourseInstance.EditingModeType == EditingModes.Ink)
@@ -707,7 +707,7 @@ namespace MireRa.InkBoard
                 // The check uses the count from before this finger is removed. With two fingers
                 // down, the first lift leaves IsMultiTouch set, and the ink is shown again only
                 // when the last tracked finger lifts.
-                if (IsMultiTouch && dec.Count <= 1)
+                if (IsMultiTouch && touchIds.Count <= 1)
                 {
                     if (vm.CourseInstance.EditingModeType == EditingModes.Ink)
                     {
@@ -718,7 +718,7 @@ namespace MireRa.InkBoard
 
                 //上面是为了触控抬起返回原来的透明度    
 
-                dec.Remove(e.TouchDevice.Id);
+                touchIds.Remove(e.TouchDevice.Id);
             }
             catch (Exception ex)
             {

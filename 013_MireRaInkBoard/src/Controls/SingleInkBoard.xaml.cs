@@ -142,7 +142,7 @@ namespace MireRa.InkBoard.Controls
         /// matching transform start to apply.
         /// </summary>
         bool _hasSetTranslationValue = false;
-        private List<int> dec = new List<int>();
+        private List<int> touchIds = new List<int>();
         bool _hasSetScaleValue = false;
         double _translationX;
         double _translationY;
@@ -359,19 +359,19 @@ namespace MireRa.InkBoard.Controls
             // In dc mode 2 touches are not tracked.
             if (dc.EditingModeType == EditingModes.Erase) return;
 
-            if (dec.Count == 0)
+            if (touchIds.Count == 0)
                 _firstTouchTicks = DateTime.Now.Ticks;
             // 2000000 ticks is 0.2 s (a tick is 100 ns). A touch joins the tracked set only if it
             // lands within 0.2 s of the previous tracked touch, and each accepted touch restarts
             // that window.
             if (DateTime.Now.Ticks-_firstTouchTicks < 2000000)
             {
-                dec.Add(e.TouchDevice.Id);
+                touchIds.Add(e.TouchDevice.Id);
                 _firstTouchTicks = DateTime.Now.Ticks;
             }
             // From the second tracked touch the gesture counts as multi-touch, and in mode 1 the
             // ink being drawn is hidden so the pinch leaves no stroke.
-            if (dec.Count > 1 && !IsMultiTouch)
+            if (touchIds.Count > 1 && !IsMultiTouch)
             {
                 IsMultiTouch = true;
                 if (dc.EditingModeType == EditingModes.Ink)
@@ -390,7 +390,7 @@ namespace MireRa.InkBoard.Controls
                 // This check runs before the lifted ID is removed, so multi-touch ends when the
                 // lifting finger is the last one tracked. Removing an ID that was never tracked
                 // does nothing.
-                if (IsMultiTouch && dec.Count <= 1)
+                if (IsMultiTouch && touchIds.Count <= 1)
                 {
                     if (dc.EditingModeType == EditingModes.Ink)
                     {
@@ -398,7 +398,7 @@ namespace MireRa.InkBoard.Controls
                     }
                     IsMultiTouch = false;
                 }
-                dec.Remove(e.TouchDevice.Id);
+                touchIds.Remove(e.TouchDevice.Id);
             }
             catch (Exception ex)
             {
