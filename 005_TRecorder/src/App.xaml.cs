@@ -170,30 +170,30 @@ System.Windows.Media.FontFamily("Microsoft YaHei")));
         }
         private bool CanLaunch()
         {
-            bool canC = true;
+            bool canLaunch = true;
             if (Environment.OSVersion.Version.Major >= 6)
             {
                 string systemdrive = Environment.GetEnvironmentVariable("systemdrive");
-                string objdll = string.Empty;
+                string systemFolder = string.Empty;
                 // SysWOW64 is checked first, so on 64-bit Windows the DLL must be present in the
                 // 32-bit system folder.
                 if (Directory.Exists(string.Format("{0}\\Windows\\SysWOW64",systemdrive)))
                 {
-                    objdll = string.Format("{0}\\Windows\\SysWOW64",systemdrive);//优先取SysWOW64
+                    systemFolder = string.Format("{0}\\Windows\\SysWOW64",systemdrive);//优先取SysWOW64
                 }
                 else
                 {
-                    objdll = string.Format("{0}\\Windows\\System32", systemdrive);
+                    systemFolder = string.Format("{0}\\Windows\\System32", systemdrive);
                 }
                 // The check only runs on Vista and later. Older systems always pass.
-                if (!File.Exists(objdll + "\\audio_sniffer.dll"))
+                if (!File.Exists(systemFolder + "\\audio_sniffer.dll"))
                 {
-                    canC = false;
+                    canLaunch = false;
                     MsgWindow mw = new MsgWindow();
                     mw.ShowInfo("无法启动程序：未注册audio_sniffer.dll");
                 }
             }
-            return canC;
+            return canLaunch;
         }
     }
 }
