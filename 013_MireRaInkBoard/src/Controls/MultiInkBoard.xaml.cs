@@ -190,39 +190,39 @@ namespace MireRa.InkBoard.Controls
             // For example, a total of 0.105 times 0.92 would be 0.0966, so the step becomes 0.1 /
             // 0.105, about 0.952.
             double scale = e.Delta > 0 ? 0.08 : -0.08;
-            double tempX, tempY;
+            double stepX, stepY;
             if ((1 + scale) * _totalScaleX < minScale)
             {
-                tempX = minScale / _totalScaleX;
+                stepX = minScale / _totalScaleX;
             }
             else if ((1 + scale) * _totalScaleX > maxScale)
             {
-                tempX = maxScale / _totalScaleX;
+                stepX = maxScale / _totalScaleX;
             }
             else
             {
-                tempX = 1 + scale;
+                stepX = 1 + scale;
             }
 
             if ((1 + scale) * _totalScaleY < minScale)
             {
-                tempY = minScale / _totalScaleY;
+                stepY = minScale / _totalScaleY;
             }
             else if ((1 + scale) * _totalScaleY > maxScale)
             {
-                tempY = maxScale / _totalScaleY;
+                stepY = maxScale / _totalScaleY;
             }
             else
             {
-                tempY = 1 + scale;
+                stepY = 1 + scale;
             }
 
-            m.ScaleAt(tempX, tempY, centerPos.X, centerPos.Y);
+            m.ScaleAt(stepX, stepY, centerPos.X, centerPos.Y);
             // The canvas is told only the horizontal factor.
-            dc.Zoom(tempX);
+            dc.Zoom(stepX);
             matrixtrans.Matrix = m;
-            _totalScaleX *= tempX;
-            _totalScaleY *= tempY;
+            _totalScaleX *= stepX;
+            _totalScaleY *= stepY;
         }
 
         private void ssr_MouseDown(object sender, MouseButtonEventArgs e)
