@@ -90,8 +90,8 @@ namespace Quanevel.Common.Tool.Preview
             // Size is taken from the primary screen only; on a 1920x1080 primary display the grid
             // is 1920 wide and the viewer 1080 high, even if the window maximises on another
             // monitor.
-            FullScreenPlayAreaHeight = (int)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height;
-            FullScreenPlayAreaWidth = (int)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
+            FullScreenPlayAreaHeight = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height;
+            FullScreenPlayAreaWidth = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
 
             mainContainer.Width = FullScreenPlayAreaWidth;
             ViewerContainer.Height = FullScreenPlayAreaHeight;
