@@ -970,7 +970,7 @@ namespace Quanevel.Common.ManageUserBehavior
     /// </summary>
     public class SendMessageClass
     {
-        public static void GetModel(string para, int timeout = 30000)
+        public static void GetModel(string para, int timeout = HttpHelperEx.DefaultTimeout)
         {
             try
             {
@@ -989,7 +989,7 @@ namespace Quanevel.Common.ManageUserBehavior
             return SmartCampusAPIHelper.AppUrlUserbehavior + AppSettings.Current["UploadUserBehavior"];
         }
 
-        public static void GetModelRes(string para, int timeout = 30000)
+        public static void GetModelRes(string para, int timeout = HttpHelperEx.DefaultTimeout)
         {
             try
             {
