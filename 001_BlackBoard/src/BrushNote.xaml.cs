@@ -142,10 +142,10 @@ namespace BlackBoard
         {
             if (sender != null && sender is BrushNote)
             {
-                var tts = (BrushNote)sender;
+                var brushNote = (BrushNote)sender;
                 if (args.NewValue != null)
                 {
-                    tts.canvasBorder.Width = (double)args.NewValue;
+                    brushNote.canvasBorder.Width = (double)args.NewValue;
                 }
             }
         }
@@ -171,10 +171,10 @@ namespace BlackBoard
         {
             if (sender != null && sender is BrushNote)
             {
-                var tts = (BrushNote)sender;
+                var brushNote = (BrushNote)sender;
                 if (args.NewValue != null)
                 {
-                    tts.canvasBorder.Height = (double)args.NewValue;
+                    brushNote.canvasBorder.Height = (double)args.NewValue;
                 }
             }
         }
@@ -1054,7 +1054,7 @@ namespace BlackBoard
                 // Children are renumbered in current z order from 0 and the selected element gets
                 // the count, so it sits on top and z values stay compact.
                 var listChildren = this.canvasControls.Children.Cast<UIElement>().OrderBy(item => Panel.GetZIndex(item)).Select(item => item).ToList();
-                int orin = 0;
+                int nextZIndex = 0;
                 foreach (var itemElement in listChildren)
                 {
                     if (selectedElement.Equals(itemElement))
@@ -1064,7 +1064,7 @@ namespace BlackBoard
                     }
                     else
                     {
-                        Panel.SetZIndex(itemElement, orin++);
+                        Panel.SetZIndex(itemElement, nextZIndex++);
                     }
                 }
             }
