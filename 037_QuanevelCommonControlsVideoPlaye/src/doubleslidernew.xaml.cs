@@ -487,18 +487,18 @@ namespace Quanevel.Common.Controls.VideoPlayer
             if (e.LeftButton == MouseButtonState.Pressed && isDrag)
             {
                 // Relies on both Tags holding the hh:mm:ss.ff text that the handle drags write.
-                TimeSpan s = TimeSpan.Parse(SL_Bat1.Tag.ToString());
-                TimeSpan e1 = TimeSpan.Parse(SL_Bat2.Tag.ToString());
+                TimeSpan startTime = TimeSpan.Parse(SL_Bat1.Tag.ToString());
+                TimeSpan endTime = TimeSpan.Parse(SL_Bat2.Tag.ToString());
                 // Playback slider value is scaled against a fixed 1000, not Maximum. For example,
                 // a value of 250 on a 60 s clip gives 15 000 ms.
                 int dt = (int)((dstSlider.Value / 1000) * TotalDuration.TotalMilliseconds);
                 // Dragging the playback position outside the trimmed span moves the matching
                 // handle's time label to follow it.
-                if (dt < s.TotalMilliseconds)
+                if (dt < startTime.TotalMilliseconds)
                 {
                     SL_Bat1.Tag = new TimeSpan(0, 0, 0, 0, dt).ToString("hh\\:mm\\:ss\\.ff");
                 }
-                if (dt > e1.TotalMilliseconds)
+                if (dt > endTime.TotalMilliseconds)
                 {
                     SL_Bat2.Tag = new TimeSpan(0, 0, 0, 0, dt).ToString("hh\\:mm\\:ss\\.ff");
                 }
