@@ -256,12 +256,12 @@ namespace WindowsServiceHost.SilentUpdate
                 catch (Exception ex) { Log1.Error("清理下载完成任务异常", ex); }
                 var task = TransportManager<Downloader, DownloadManager>
                      .Instance.TaskList.OrderByDescending(r => r.CreatedDateTime).FirstOrDefault(r => r.Id == Config.id);
-                bool aa = new FileInfo(
+                bool isUnzipped = new FileInfo(
                        Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
                            "silentUpdate", "Zip", "UnZipOK" + Config.id + ".txt")).Exists;
                 if (task == null)
                 {
-                    if (File.Exists(zipSavePath) && !aa)
+                    if (File.Exists(zipSavePath) && !isUnzipped)
                     {
                         File.Delete(zipSavePath);
                     }
