@@ -216,10 +216,10 @@ namespace BlackBoard
         /// <summary>
         /// 根据旋转角度旋转原图片显示
         /// </summary>
-        /// <param name="bitmap1"></param>
+        /// <param name="bitmap"></param>
         /// <param name="angel"></param>
         /// <returns></returns>
-        private System.Drawing.Bitmap RotateImageSource(System.Drawing.Bitmap bitmap1, double angel = 0)
+        private System.Drawing.Bitmap RotateImageSource(System.Drawing.Bitmap bitmap, double angel = 0)
         {
             // Only exact 0, 90, 180 and 270 rotate; any other angle leaves the bitmap unchanged.
             // RotateFlip changes the passed bitmap in place, so the returned bitmap is the same
@@ -227,22 +227,22 @@ namespace BlackBoard
             switch (angel)
             {
                 case 0:
-                    bitmap1.RotateFlip(System.Drawing.RotateFlipType.RotateNoneFlipNone);
+                    bitmap.RotateFlip(System.Drawing.RotateFlipType.RotateNoneFlipNone);
                     break;
                 case 90:
-                    bitmap1.RotateFlip(System.Drawing.RotateFlipType.Rotate90FlipNone);
+                    bitmap.RotateFlip(System.Drawing.RotateFlipType.Rotate90FlipNone);
                     break;
                 case 180:
-                    bitmap1.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipNone);
+                    bitmap.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipNone);
                     break;
                 case 270:
-                    bitmap1.RotateFlip(System.Drawing.RotateFlipType.Rotate270FlipNone);
+                    bitmap.RotateFlip(System.Drawing.RotateFlipType.Rotate270FlipNone);
                     break;
                 default:
-                    bitmap1.RotateFlip(System.Drawing.RotateFlipType.RotateNoneFlipNone);
+                    bitmap.RotateFlip(System.Drawing.RotateFlipType.RotateNoneFlipNone);
                     break;
             }
-            return bitmap1;
+            return bitmap;
         }
 
         /// <summary>
