@@ -189,8 +189,7 @@ System.Windows.Media.FontFamily("Microsoft YaHei")));
                 if (!File.Exists(systemFolder + "\\audio_sniffer.dll"))
                 {
                     canLaunch = false;
-                    MsgWindow mw = new MsgWindow();
-                    mw.ShowInfo("无法启动程序：未注册audio_sniffer.dll");
+                    new MsgWindow().ShowInfo("无法启动程序：未注册audio_sniffer.dll");
                 }
             }
             return canLaunch;

@@ -21,8 +21,7 @@ namespace TRecorder
         /// </summary>
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
-            RecorderConfigWindow rcw = new RecorderConfigWindow();
-            rcw.Show();
+            new RecorderConfigWindow().Show();
         }
     }
 }
