@@ -106,8 +106,7 @@ namespace MireRa.Diagnostor
             var searcher = new ManagementObjectSearcher($"SELECT {sb} FROM {@class}");
             Console.WriteLine($"**************** {@class} ****************");
             foreach (var management in searcher.Get()) {
-                var properties2 = ((ManagementObject)management).Properties;
-                foreach (var propertyData in properties2) {
+                foreach (var propertyData in ((ManagementObject)management).Properties) {
                     Console.WriteLine(new { propertyData.Name, propertyData.Value });
                 }
                 Console.WriteLine(string.Empty.PadRight(128, '-'));
