@@ -25,7 +25,7 @@ namespace WcfJudgeService
                     Directory.CreateDirectory(basePath);
                     FileStream fs = new FileStream(LogPath, FileMode.OpenOrCreate);
                     StreamWriter sw = new StreamWriter(fs);
-                    string content = "调用服务发生异常：\r\n" + DateTime.Now.ToLongDateString() + DateTime.Now.ToLongTimeString() + "\r\n" + e.Message.ToString() + "\r\n";
+                    string content = "调用服务发生异常：\r\n" + DateTime.Now.ToLongDateString() + DateTime.Now.ToLongTimeString() + "\r\n" + e.Message + "\r\n";
                     sw.WriteLine(content);
                     sw.WriteLine(e.StackTrace.ToString() + "\r\n");
 
@@ -36,7 +36,7 @@ namespace WcfJudgeService
                 else
                 {
                     StreamWriter swEnd = File.AppendText(LogPath);
-                    string content1 = "调用服务发生异常：\r\n" + DateTime.Now.ToLongDateString() + DateTime.Now.ToLongTimeString() + "\r\n" + e.Message.ToString() + "\r\n";
+                    string content1 = "调用服务发生异常：\r\n" + DateTime.Now.ToLongDateString() + DateTime.Now.ToLongTimeString() + "\r\n" + e.Message + "\r\n";
                     swEnd.WriteLine(content1);
                     swEnd.WriteLine(e.StackTrace.ToString() + "\r\n");
                     swEnd.Flush();
@@ -58,7 +58,7 @@ namespace WcfJudgeService
                     Directory.CreateDirectory(basePath);
                     FileStream fs = new FileStream(LogPath, FileMode.OpenOrCreate);
                     StreamWriter sw = new StreamWriter(fs);
-                    string content = string.Format("{0}\r\n" + DateTime.Now.ToLongDateString() + DateTime.Now.ToLongTimeString() + "\r\n" + e.Message.ToString() + "\r\n", warnMessage);
+                    string content = string.Format("{0}\r\n" + DateTime.Now.ToLongDateString() + DateTime.Now.ToLongTimeString() + "\r\n" + e.Message + "\r\n", warnMessage);
                     sw.WriteLine(content);
                     sw.WriteLine(e.StackTrace.ToString() + "\r\n");
                     sw.Flush();
@@ -67,7 +67,7 @@ namespace WcfJudgeService
                 else
                 {
                     StreamWriter swEnd = File.AppendText(LogPath);
-                    string content1 = string.Format("{0}\r\n" + DateTime.Now.ToLongDateString() + DateTime.Now.ToLongTimeString() + "\r\n" + e.Message.ToString() + "\r\n", warnMessage);
+                    string content1 = string.Format("{0}\r\n" + DateTime.Now.ToLongDateString() + DateTime.Now.ToLongTimeString() + "\r\n" + e.Message + "\r\n", warnMessage);
                     swEnd.WriteLine(content1);
                     swEnd.WriteLine(e.StackTrace.ToString() + "\r\n");
                     swEnd.Flush();
