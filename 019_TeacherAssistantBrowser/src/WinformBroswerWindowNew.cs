@@ -290,10 +290,10 @@ namespace TeacherAssistant.Browser
 
             // Sizes scale with the menu font against a base of 12. A size of 18 gives 1.5, so
             // 1200×714 becomes 1800×1071.
-            double a = SystemInformation.MenuFont.Size;
-            double b = (a == 12.0 ? 1.0 : a / 12);
-            WindowMinWidth = Convert.ToInt32(WindowMinWidth * b);
-            WindowMinHeight = Convert.ToInt32(WindowMinHeight * b);
+            double menuFontSize = SystemInformation.MenuFont.Size;
+            double scale = (menuFontSize == 12.0 ? 1.0 : menuFontSize / 12);
+            WindowMinWidth = Convert.ToInt32(WindowMinWidth * scale);
+            WindowMinHeight = Convert.ToInt32(WindowMinHeight * scale);
             // The window opens filling the primary working area. imagemax_Click treats this width
             // as the maximised state.
             this.Width = Screen.PrimaryScreen.WorkingArea.Width;
