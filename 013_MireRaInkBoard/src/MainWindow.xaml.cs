@@ -548,10 +548,10 @@ namespace MireRa.InkBoard
 
             // gridContainer.Width and Height are the explicit layout values. If they were never
             // set, they are NaN, and the ratios are NaN too.
-            var a = rect.Width / gridContainer.Width;
-            var b = rect.Height / gridContainer.Height;
+            var widthRatio = rect.Width / gridContainer.Width;
+            var heightRatio = rect.Height / gridContainer.Height;
 
-            var maxScale = new List<double>() { a, b }.Max();
+            var maxScale = new List<double>() { widthRatio, heightRatio }.Max();
             if (maxScale > 1)
                 inkMatrix.ScaleAt(1.0 / maxScale, 1.0 / maxScale, 0, 0);
             // When maxScale is at most 1, no scaling is applied, but the offset is still divided
