@@ -312,15 +312,15 @@ namespace Quanevel.Common.ManageUserBehavior.SensorsAnalytics
             // Afterwards the dictionary always holds a non-null "object_id"; a missing or null one
             // becomes the placeholder "tempId". The dictionary is changed in place and must not be
             // null.
-            bool flag = false;
+            bool hasObjectId = false;
             foreach (var item in dict)
             {
                 if (item.Key == "object_id")
                 {
-                    flag = true;
+                    hasObjectId = true;
                 }
             }
-            if (!flag)
+            if (!hasObjectId)
             {
                 dict.Add("object_id", "tempId");
             }
