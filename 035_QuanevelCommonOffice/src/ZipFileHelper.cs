@@ -30,10 +30,10 @@ namespace Quanevel.Common.Office
             if (!Directory.Exists(directory))
                 Directory.CreateDirectory(directory);
             var layerName = Path.GetFileNameWithoutExtension(pptPath);
-            var text1 = Path.Combine(directory, layerName + ".zip");
+            var zipPath = Path.Combine(directory, layerName + ".zip");
             // The stream is opened before the try block, so a missing zip throws to the caller
             // instead of returning false.
-            var z = new ZipInputStream(File.OpenRead(text1));
+            var z = new ZipInputStream(File.OpenRead(zipPath));
             var isSuccess = false;
             try
             {
