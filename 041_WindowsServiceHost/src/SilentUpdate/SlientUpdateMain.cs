@@ -323,17 +323,17 @@ namespace WindowsServiceHost.SilentUpdate
         /// <summary>
         /// 升级下载进度改变事件
         /// </summary>
-        /// <param name="arg1"></param>
-        /// <param name="arg2"></param>
-        void downloader_ProgressChanged(INetTask arg1, double arg2)
+        /// <param name="task"></param>
+        /// <param name="progress"></param>
+        void downloader_ProgressChanged(INetTask task, double progress)
         {
-            if (percentageValue != arg2)
+            if (percentageValue != progress)
             {
                 percentageNum = 0;
             }
 
             percentageNum = percentageNum + 1;
-            percentageValue = arg2;
+            percentageValue = progress;
 
             //1：如果下载进度保持不动持续2000次后则取消当前下载器
             //2: 在下载进度改变后则清空累计改变计数
@@ -349,17 +349,17 @@ namespace WindowsServiceHost.SilentUpdate
                 }
             }
 
-            Log1.Info(string.Format("当前下载进度：{0}---次数{1}", arg2, percentageNum));
+            Log1.Info(string.Format("当前下载进度：{0}---次数{1}", progress, percentageNum));
         }
 
-        void downloader_StateChanged(INetTask arg1, TaskState arg2)
+        void downloader_StateChanged(INetTask task, TaskState state)
         {
-            if (arg2 == TaskState.Paused)
+            if (state == TaskState.Paused)
             {
                 Log1.Error("静默升级下载暂停");
                 isDownloading = false;
             }
-            else if (arg2 == TaskState.Error)
+            else if (state == TaskState.Error)
             {
                 Log1.Error("静默升级下载失败");
                 isDownloading = false;
