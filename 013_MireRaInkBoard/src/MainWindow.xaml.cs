@@ -150,11 +150,11 @@ namespace MireRa.InkBoard
 
         }
 
-        private void ContentGrid_ContentChanged(object arg1, object arg2)
+        private void ContentGrid_ContentChanged(object oldContent, object newContent)
         {
             // Each new page canvas must not clip and must accept touch manipulation, so that items
             // can be moved off-page and gestures reach main.
-            var cont = (arg2 as DesignerCanvas);
+            var cont = (newContent as DesignerCanvas);
             if (cont != null)
             {
                 cont.ClipToBounds = false;
