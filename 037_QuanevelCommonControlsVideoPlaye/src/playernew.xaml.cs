@@ -654,9 +654,9 @@ namespace Quanevel.Common.Controls.VideoPlayer
                 // The mouse X is taken relative to this control, minus a fixed left offset and
                 // clamped at 0, then scaled to the slider's width and Maximum. A narrower or moved
                 // slider shifts this mapping.
-                double sb = dstSlider.ActualWidth;
-                double x_g = p.X - 106 > 0 ? p.X - 106 : 0;
-                sliderVlaue = (int)(x_g / sb * dstSlider.Maximum);
+                double sliderWidth = dstSlider.ActualWidth;
+                double sliderX = p.X - 106 > 0 ? p.X - 106 : 0;
+                sliderVlaue = (int)(sliderX / sliderWidth * dstSlider.Maximum);
                 dstSlider.Value = sliderVlaue;                
             }
         }
@@ -863,9 +863,9 @@ namespace Quanevel.Common.Controls.VideoPlayer
             {
                 var dstSlider = playTool.sliderCurrent;
                 Point p = e.GetPosition(this);
-                double sb = dstSlider.ActualWidth;
-                double x_g = p.X - 106 > 0 ? p.X - 106 : 0;
-                dstSlider.Value = (int)(x_g / sb * dstSlider.Maximum);
+                double sliderWidth = dstSlider.ActualWidth;
+                double sliderX = p.X - 106 > 0 ? p.X - 106 : 0;
+                dstSlider.Value = (int)(sliderX / sliderWidth * dstSlider.Maximum);
 
                 isDrag = false;
                 sPlayer.Play();
