@@ -239,7 +239,7 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.SelectPage
                 // Button label is the page number: group 3 with ButtonCount 10 gives 21 to 30.
                 btn.Content = (CurrentIndex - 1) * ButtonCount + i;
                 btn.Margin = new Thickness(0, 0, 3, 0);
-                btn.Click += new System.Windows.RoutedEventHandler(temp_Click);
+                btn.Click += new System.Windows.RoutedEventHandler(PageButton_Click);
                 this.buttonCollection.Children.Add(btn);
             }
             // selectIndex is passed as a page number, so it must be 0 or a page inside the group
@@ -247,7 +247,7 @@ namespace TeacherAssistant.CoursewareEditor.UIBaseLib.SelectPage
             SetButtonChecked(selectIndex);
         }
 
-        private void temp_Click(object sender, System.Windows.RoutedEventArgs e)
+        private void PageButton_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             string str = (sender as RadioButton).Content.ToString();
             // Compares label text, so only the button reading exactly "1" or the Total value
