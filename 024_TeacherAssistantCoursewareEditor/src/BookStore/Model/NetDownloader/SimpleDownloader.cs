@@ -34,7 +34,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model.NetDownloader
                 // Reading the speed also counts slow samples, so each read of this getter can
                 // pause the download and raise an error status.
                 double rate = this.Speed;
-                IsLowerSpeed(rate);
+                CheckLowerSpeed(rate);
                 return Convert(rate);
             }
         }
@@ -205,7 +205,7 @@ namespace TeacherAssistant.CoursewareEditor.BookStore.Model.NetDownloader
             return str;
         }
 
-        private void IsLowerSpeed(double rate)
+        private void CheckLowerSpeed(double rate)
         {
             // Only a rate under one byte per second counts as slow; any faster sample resets the
             // count.
