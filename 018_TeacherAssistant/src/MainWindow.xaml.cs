@@ -1459,7 +1459,7 @@ namespace TeacherAssistant
 
             this.ToolCenterCommand = new DelegateCommand(() =>
                 {
-                    ToolCenterView toolCenterWindow = new ToolCenterView((IUser)App.User);
+                    ToolCenterView toolCenterWindow = new ToolCenterView(App.User);
                     toolCenterWindow.ShowDialog();
                 });
 

@@ -115,7 +115,7 @@ namespace TeacherAssistant.Controls
                     // item.View is assigned only here. GetAllFuncViews relies on that to tell
                     // created views from uncreated ones.
                     item.View = item.CreateViewFunc();
-                    var fv = (IView)item.View;
+                    var fv = item.View;
                     var fe = fv as FrameworkElement;
                     // The view model's type name is the same key that fe_Loaded uses with
                     // RefreshManager.

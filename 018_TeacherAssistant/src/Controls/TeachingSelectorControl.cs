@@ -39,7 +39,7 @@ namespace TeacherAssistant.Controls
             // Subscribing after ItemsSource is set means no selection event fires during
             // construction.
             listBoxButton.listBox.SelectionChanged += cbBox_SelectionChanged;
-            ((Xceed.Wpf.Toolkit.DropDownButton)listBoxButton.tDropDownBtn).Click += tDropDownBtn_Click;
+            listBoxButton.tDropDownBtn.Click += tDropDownBtn_Click;
             this.Loaded += TeachingSelectorControl_Loaded;
 
             App.GetEvent<AssociateBookAddEvent>().Subscribe(AddAssociateBookListChanged);
@@ -134,7 +134,7 @@ namespace TeacherAssistant.Controls
 
                     item = listBoxButton.listBox.SelectedItem as TeachingChapter;
 
-                    ((Xceed.Wpf.Toolkit.DropDownButton)listBoxButton.tDropDownBtn).Content = item.ObjectName;
+                    listBoxButton.tDropDownBtn.Content = item.ObjectName;
                     AssociateBookManager.Instance.CurrentTextbook = item;
 
                     // Finds the chapter with the given ChapterId anywhere in the tree and falls
@@ -225,7 +225,7 @@ namespace TeacherAssistant.Controls
                                         CurrentChapterCache = TeacherChapterList.FirstOrDefault(r => r.TextbookId == CustomConfiguration.LastTextBookId);
                                         if (CurrentChapterCache == null)
                                             CurrentChapterCache = TeacherChapterList.FirstOrDefault();
-                                        ((Xceed.Wpf.Toolkit.DropDownButton)listBoxButton.tDropDownBtn).Content = CurrentChapterCache.ObjectName;
+                                        listBoxButton.tDropDownBtn.Content = CurrentChapterCache.ObjectName;
                                         listBoxButton.listBox.SelectedItem = CurrentChapterCache;
                                     }
                                 }
@@ -260,7 +260,7 @@ namespace TeacherAssistant.Controls
                         if (CurrentChapterCache == null)
                             CurrentChapterCache = TeacherChapterList.FirstOrDefault();
                         if (CurrentChapterCache != null)
-                            ((Xceed.Wpf.Toolkit.DropDownButton)listBoxButton.tDropDownBtn).Content = CurrentChapterCache.ObjectName;
+                            listBoxButton.tDropDownBtn.Content = CurrentChapterCache.ObjectName;
                         listBoxButton.listBox.SelectedItem = CurrentChapterCache;
                     }
                 }

@@ -246,7 +246,7 @@ namespace TeacherAssistant.Core
             if (this.coursetype.Contains("edux"))
             {
                 CoursewareAddOrEditTaskInfo oldeditinfo = NetTaskStore.GetUploaderInfo(this.UserId, OriginalID) as CoursewareAddOrEditTaskInfo;
-                UploaderInfo dd = oldeditinfo as UploaderInfo;
+                UploaderInfo dd = oldeditinfo;
                 DeleteSerializeFile(OriginalID);
                 TransportManager<Uploader, UploadManager>.Instance.RemoveTask(OriginalID);
                 // The "DiffUP" suffix gives the requeued task a key distinct from Res.Id, whereas
@@ -263,7 +263,7 @@ namespace TeacherAssistant.Core
             else if (this.coursetype.Contains("ppt"))
             {
                 CoursewareAddOrEditTaskInfo oldeditinfo = NetTaskStore.GetUploaderInfo(this.UserId, OriginalID) as CoursewareAddOrEditTaskInfo;
-                UploaderInfo dd = oldeditinfo as UploaderInfo;
+                UploaderInfo dd = oldeditinfo;
                 DeleteSerializeFile(OriginalID);
                 TransportManager<Uploader, UploadManager>.Instance.RemoveTask(OriginalID);
 

@@ -82,7 +82,7 @@ namespace TeacherAssistant.Core.Utility
                 if (left == 1 & top == 1) return;
             }
             // The icon that flies is a copy, so the original control stays where it is.
-            ResourceIconControl icon = ((sourceControl as ResourceIconControl).CopyControl() as ResourceIconControl);
+            ResourceIconControl icon = (sourceControl as ResourceIconControl).CopyControl();
             gridA.Width = 64;
             gridA.Height = 64;
             gridA.SetValue(Canvas.TopProperty, top);

@@ -336,7 +336,7 @@ namespace TeacherAssistant.Modules.Beike
                 downloadInfoFile.IsShowMyRecord = true;
                 // If the returned task is not a Downloader, this is null. The next line then
                 // throws, and the catch only logs it, leaving the progress state unchanged.
-                var downloadNetTask = TransportService.AddToDownload(downloadInfoFile) as Downloader;
+                var downloadNetTask = TransportService.AddToDownload(downloadInfoFile);
                 downloadNetTask.Completed += DownloadCoursewareMd5Task4DownloadSync_Completed;
                 downloadNetTask.NetError += SyncNetTask_NetError;
                 this.ResSyncState = ResSyncState.Downdowning;

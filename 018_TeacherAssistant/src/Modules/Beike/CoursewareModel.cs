@@ -551,8 +551,8 @@ namespace TeacherAssistant.Modules.Beike
         public void LoadDiffDownState()
         {
             //增量下载时先保证manFest下载成功
-            Downloader DownloadNetTask1 = TransportService.GetDownloader(Id + "DiffDown1") as Downloader;
-            Downloader DownloadNetTask2 = TransportService.GetDownloader(Id + "DiffDown2") as Downloader;
+            Downloader DownloadNetTask1 = TransportService.GetDownloader(Id + "DiffDown1");
+            Downloader DownloadNetTask2 = TransportService.GetDownloader(Id + "DiffDown2");
             if ((DownloadNetTask1 != null && DownloadNetTask1.State != TaskState.Finished && DownloadNetTask1.State != TaskState.Failed) ||
                 (DownloadNetTask2 != null && DownloadNetTask2.State != TaskState.Finished))
             {
@@ -628,7 +628,7 @@ namespace TeacherAssistant.Modules.Beike
                     ProgressType = ProgressType.Bar_Value_Button;
                     ProgressTextType = ProgressTextType.DownLoad;
                     ProgressState = TaskState.Running;
-                    DownloadNetTask = TransportService.GetDownloader(Id + "DiffDown2") as Downloader;
+                    DownloadNetTask = TransportService.GetDownloader(Id + "DiffDown2");
                     if (DownloadNetTask != null)
                     {
                         DownloadNetTask.Completed += DifferenceDownloadCompleteHandlerLoad;

@@ -17,7 +17,7 @@ namespace TeacherAssistant.Modules.PreLearning
         public CreatePreLearningView()
         {
             InitializeComponent();
-            ((UIElement)ContentTxt).MouseLeftButtonDown += ContentTxt_MouseDown;
+            ContentTxt.MouseLeftButtonDown += ContentTxt_MouseDown;
             EditableTtile.TextChanged += EditableTtile_TextChanged;
             browser.LoadEnd += browser_LoadEnd;
             this.Closed += CreatePreLearningView_Closed;

@@ -397,7 +397,7 @@ namespace TeacherAssistant.Modules.WebStart
                         {
                             if (allWindows[i].GetType().FullName == "TeacherAssistant.CoursewareEditor.EditorWindow")
                             {
-                                System.Windows.Window window = allWindows[i] as System.Windows.Window;
+                                System.Windows.Window window = allWindows[i];
                                 // Only a minimized editor window is restored. The editor class is
                                 // matched by its full type name.
                                 if (window != null && window.WindowState == WindowState.Minimized)

@@ -254,7 +254,7 @@ namespace TeacherAssistant.Modules.WebStart
                     if (PluginsBusiness.IsOpenCoursewareEditor())
                     {
                         Logger.Log.Info("已经打开了课件编辑器");
-                        var windows = System.Windows.Application.Current.Windows as WindowCollection;
+                        var windows = System.Windows.Application.Current.Windows;
                         foreach (var window in windows)
                         {
                             // The editor window is matched by its full type name string, so

@@ -703,7 +703,7 @@ namespace TeacherAssistant.Controls.VideoEditer.ViewModel
                             // reference is cleared so the window is not closed again.
                             if (this._lastWindow != null && this._lastWindow is Quanevel.Common.Controls.VideoEditer.VideoEditerControl)
                             {
-                                ((this._lastWindow as Quanevel.Common.Controls.VideoEditer.VideoEditerControl) as ShellWindow).Close();
+                                (this._lastWindow as Quanevel.Common.Controls.VideoEditer.VideoEditerControl).Close();
                                 this._lastWindow = null;
                             }
 

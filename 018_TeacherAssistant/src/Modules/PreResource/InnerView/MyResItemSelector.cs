@@ -31,7 +31,7 @@ namespace TeacherAssistant.Modules.PreResource.InnerView
              // sync-state change does not swap the template here.
              if (presenter.ContentTemplate!= null && (presenter.ContentTemplate.Equals(this.MyTemplateNomal)||presenter.ContentTemplate.Equals(this.MyTemplateUploading)))
             {
-                return presenter.ContentTemplate as DataTemplate;
+                return presenter.ContentTemplate;
             }
 
             var vm = item as ResFileModel;
@@ -41,7 +41,7 @@ namespace TeacherAssistant.Modules.PreResource.InnerView
             {
                 return MyTemplateUploading;
             }
-            return MyTemplateNomal as DataTemplate;
+            return MyTemplateNomal;
         }
     }
 }
