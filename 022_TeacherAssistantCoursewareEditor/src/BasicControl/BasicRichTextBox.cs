@@ -513,7 +513,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.BasicControl
                     {
                         // For a List, the result is the last inline of the last block of the last
                         // item, which is expected to be a Paragraph.
-                        return inline = (list.ListItems.LastListItem.Blocks.LastBlock as Paragraph).Inlines.LastInline as Inline;
+                        return inline = (list.ListItems.LastListItem.Blocks.LastBlock as Paragraph).Inlines.LastInline;
                     }
                 }
                 else

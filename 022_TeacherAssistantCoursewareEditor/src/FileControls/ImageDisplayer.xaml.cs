@@ -57,7 +57,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
 
                 // InitImage returns null when the path fails to load, so the canvas stays blank
                 // instead of throwing.
-                ImgCanvas.Background = InitImage(fileModel.SourcePath) as ImageBrush;
+                ImgCanvas.Background = InitImage(fileModel.SourcePath);
                 this.grid.Children.Clear();
                 this.grid.Children.Add(ImgCanvas);
             }

@@ -744,7 +744,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls
                 // parent item, but only while the item shows its drag decorator.
                 if (item.ShowDragDecorator)
                 {
-                    ((DesignerItem)item).SetControlLocation(((DesignerItem)item), e);
+                    item.SetControlLocation(item, e);
                 }
             }
         }

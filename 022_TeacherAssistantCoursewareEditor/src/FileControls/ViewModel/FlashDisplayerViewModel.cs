@@ -98,7 +98,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls.ViewModel
                 NormalScreenHeight = flashDisplay.Height;
                 NormalScreenWidth = flashDisplay.Width;
                 NormalScreenParent = flashDisplay.Parent as DesignerItem;
-                (NormalScreenParent as FrameworkElement).Tag = flashDisplay.MediaSource;
+                NormalScreenParent.Tag = flashDisplay.MediaSource;
             }
             else
             {

@@ -793,7 +793,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.View
             ListBoxItem listBoxItem = InsetBlankBox.ItemContainerGenerator.ContainerFromItem(vc) as ListBoxItem;
             ContentPresenter presenter = Utils.FindVisualChild<ContentPresenter>(listBoxItem);
             BasicRichTextBox choiceBox =
-                ((DataTemplate)presenter.ContentTemplate).FindName("ChoiceBox", presenter) as BasicRichTextBox;
+                presenter.ContentTemplate.FindName("ChoiceBox", presenter) as BasicRichTextBox;
 
             choiceBox.Selection.Select(choiceBox.Document.ContentEnd, choiceBox.Document.ContentEnd);
             

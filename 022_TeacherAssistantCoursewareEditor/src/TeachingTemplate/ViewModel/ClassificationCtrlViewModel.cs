@@ -56,13 +56,13 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
         {
             ContentTextStyle = new TextStyleModel() { TextVerticalAlignment = VerticalAlignment.Top, FontAlign = TextAlignment.Left, FontSize = 30, FontFamily = new FontFamily("微软雅黑") };
             ContentDocument = new FlowDocument();
-            ContentDocument.Blocks.Add((Block)InitParagraphBinding("ContentTextStyle", ""));
+            ContentDocument.Blocks.Add(InitParagraphBinding("ContentTextStyle", ""));
             TitleTextStyle = new TextStyleModel() { TextVerticalAlignment = VerticalAlignment.Center, FontAlign = TextAlignment.Center, FontFamily = new FontFamily("微软雅黑"), FontSize = 24 };
             TitleDocument = new FlowDocument();
-            TitleDocument.Blocks.Add((Block)InitParagraphBinding("TitleTextStyle", ""));
+            TitleDocument.Blocks.Add(InitParagraphBinding("TitleTextStyle", ""));
             DescriptionTextStyle = new TextStyleModel() { TextVerticalAlignment = VerticalAlignment.Top, FontAlign = TextAlignment.Left, FontFamily = new FontFamily("微软雅黑"), FontSize = 20 };
             DescriptionDocument = new FlowDocument();
-            DescriptionDocument.Blocks.Add((Block)InitParagraphBinding("DescriptionTextStyle", ""));
+            DescriptionDocument.Blocks.Add(InitParagraphBinding("DescriptionTextStyle", ""));
         }
 
         public void Init(Courseware course)

@@ -1019,7 +1019,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
                     DesignerCanvas view = item.ParentItem.Parent as DesignerCanvas;
                     if (view != null)
                     {
-                        (view as UIElement).Focus();
+                        view.Focus();
                     }
                 }
             }

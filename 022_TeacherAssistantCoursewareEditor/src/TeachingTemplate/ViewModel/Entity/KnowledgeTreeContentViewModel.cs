@@ -163,7 +163,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
             { 
                 TextVerticalAlignment=VerticalAlignment.Center, 
                 FontAlign=TextAlignment.Center, 
-                FontFamily=(FontFamily)new FontFamily("微软雅黑"),
+                FontFamily=new FontFamily("微软雅黑"),
                 FontSize = 20
             };
             _nodeDocument = new FlowDocument();

@@ -202,7 +202,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.TeachingTemplate.ViewM
                 TextVerticalAlignment = VerticalAlignment.Center,
                 FontAlign = TextAlignment.Center,
                 FontSize = 28,
-                FontFamily = (FontFamily)new FontFamily("微软雅黑"),
+                FontFamily = new FontFamily("微软雅黑"),
             };
             _document = new FlowDocument();
             Paragraph paragraph = new Paragraph();
