@@ -410,7 +410,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 var members = GetGroupMembers(groupItem, designer).OfType<DesignerItem>().ToList();
                 foreach (var node in members)
                 {
-                    DesignerItem designerItem = node as DesignerItem;
+                    DesignerItem designerItem = node;
                     // Only top-level groups are visited, so a leaf's RootItem is its top-level
                     // group.
                     if (designerItem != groupItem && !designerItem.IsGroup && designerItem.ParentID != Guid.Empty)

@@ -1493,7 +1493,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
         {
             if (styleName != "Background")
                 return styleValue;
-            SolidColorBrush brush = this.GetStylesItemModel(designerItem, designerItem.Content as UserControl).BorderBrush as SolidColorBrush;
+            SolidColorBrush brush = this.GetStylesItemModel(designerItem, designerItem.Content as UserControl).BorderBrush;
             return brush == null ? "" : brush.Color.ToString();
         }
         #endregion

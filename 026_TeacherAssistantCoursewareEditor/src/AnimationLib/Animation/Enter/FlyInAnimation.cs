@@ -266,7 +266,7 @@ namespace TeacherAssistant.CoursewareEditor.Core.AnimationLib.Animation.Enter
                                 List<IGroupable> groupList = GroupService.GetGroupMembers(item1, dCanvas);
                                 if (groupList.Contains(item))
                                 {
-                                    group = item1 as FrameworkElement;
+                                    group = item1;
                                     // This gives the member's top-left relative to its group's
                                     // top-left. A group at (100, 50) with a member at (130, 70)
                                     // gives an offset of (30, 20).
