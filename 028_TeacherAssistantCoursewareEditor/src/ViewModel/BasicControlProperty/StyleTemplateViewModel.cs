@@ -479,8 +479,8 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                     {
                         // All three values are overwritten, so null entries in the model clear the
                         // shape's fill, stroke or font colour.
-                        csd.ShapeFill = (Brush)stylesModel.ItemStylesFontModel.TextBackgroundBrush;
-                        csd.ShapeStroke = (Brush)stylesModel.ItemStylesFontModel.TextBorderBrush;
+                        csd.ShapeFill = stylesModel.ItemStylesFontModel.TextBackgroundBrush;
+                        csd.ShapeStroke = stylesModel.ItemStylesFontModel.TextBorderBrush;
                         csd.ShapeFont.FontForeground = stylesModel.ItemStylesFontModel.FontForeground;
                     }
                     break;
@@ -490,7 +490,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                         LineDataModel csdM = data as LineDataModel;
                         if (csdM != null)
                         {
-                            csdM.LineStroke = (Brush)stylesModel.ItemStylesFontModel.TextBorderBrush;
+                            csdM.LineStroke = stylesModel.ItemStylesFontModel.TextBorderBrush;
                         }
                     }
                     break;

@@ -26,7 +26,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                 _selectedSubEffectOption = value;
                 if (_aniBase != null && value != null)
                 {
-                    ((FlyInAnimation)((SubtitleInAnimation)_aniBase)).EightDirEffectOption.EightDirEnum = (EightDirectionEnum)_selectedSubEffectOption.Value;
+                    ((SubtitleInAnimation)_aniBase).EightDirEffectOption.EightDirEnum = (EightDirectionEnum)_selectedSubEffectOption.Value;
                     for (int i = 0; i < _aniEffOptionVmList[0].SubEffOptionVmList.Count; i++)
                     {
                         // Comparison is by ToString(), and the last equal entry sets the index.
@@ -39,7 +39,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                     // throws, leaving earlier children already updated.
                     _aniBase.ChildAnimationList.ForEach(t =>
                     {
-                        ((FlyInAnimation)((SubtitleInAnimation)t)).EightDirEffectOption.EightDirEnum = (EightDirectionEnum)_selectedSubEffectOption.Value;
+                        ((SubtitleInAnimation)t).EightDirEffectOption.EightDirEnum = (EightDirectionEnum)_selectedSubEffectOption.Value;
                     });
                 }
                 Notify("SelectedSubEffectOption");
@@ -129,7 +129,7 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.BasicControlP
                 {
                     // A stored diagonal direction matches no entry here, so nothing is selected on
                     // load.
-                    if ((EightDirectionEnum)sModel.Value == ((FlyInAnimation)((SubtitleInAnimation)_aniBase)).EightDirEffectOption.EightDirEnum)
+                    if ((EightDirectionEnum)sModel.Value == ((SubtitleInAnimation)_aniBase).EightDirEffectOption.EightDirEnum)
                     {
                         SelectedSubEffectOptionIndex = _aniEffOptionVmList[0].SubEffOptionVmList.IndexOf(sModel);
                         _selectedSubEffectOption = sModel;
