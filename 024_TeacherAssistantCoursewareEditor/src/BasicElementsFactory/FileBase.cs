@@ -38,7 +38,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
             var DesignItem = item as DesignerItem;
             var userCtrl = PropertyControlCache.GetInstance(Course).GetControl(DesignItem.ChildTypeExtend, Course) as FilePropertyControl;
 
-            TabControl tabControl = ((userCtrl as ContentControl).Content as TabControl);
+            TabControl tabControl = (userCtrl.Content as TabControl);
 
             // The cached panel is reached by tab position. Tab 0 must hold a ScrollViewer wrapping
             // the ArrangementControl, tab 1 the AnimationControl and tab 2 the
@@ -53,7 +53,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
             }
             ArrangementViewModel arrangementVM = arrangementCtrl.DataContext as ArrangementViewModel;
             arrangementVM.ArrangementModel = DesignItem.ItemArrangementModel;
-            UserControl userControl = ((DesignItem as ContentControl).Content as UserControl);
+            UserControl userControl = (DesignItem.Content as UserControl);
 
             // Size limits are copied into the arrangement model so the layout tab bounds edits.
             // Media and document types take them from the item's own control, while FilePlate
@@ -74,10 +74,10 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
                     arrangementVM.ArrangementModel.ItemMinWidth = userControl.MinWidth;
                     break;
                 case DesignerItemType.FilePlate:
-                    arrangementVM.ArrangementModel.ItemMaxWidth = (userCtrl as UserControl).MaxWidth;
-                    arrangementVM.ArrangementModel.ItemMaxHeight = (userCtrl as UserControl).MaxHeight;
-                    arrangementVM.ArrangementModel.ItemMinHeight = (userCtrl as UserControl).MinHeight;
-                    arrangementVM.ArrangementModel.ItemMinWidth = (userCtrl as UserControl).MinWidth;
+                    arrangementVM.ArrangementModel.ItemMaxWidth = userCtrl.MaxWidth;
+                    arrangementVM.ArrangementModel.ItemMaxHeight = userCtrl.MaxHeight;
+                    arrangementVM.ArrangementModel.ItemMinHeight = userCtrl.MinHeight;
+                    arrangementVM.ArrangementModel.ItemMinWidth = userCtrl.MinWidth;
                     break;
                 case DesignerItemType.MusicPlate:
                     break;
@@ -99,7 +99,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
             NewAnimationControl newAnimationCtrl;
             // Plate and PDF items return before any FileModel lookup, so they never get a
             // DataContext assigned to the panel.
-            if ((((DesignItem as ContentControl).Content as UserControl).Content) is PlateFileControl)//平台组件
+            if (((DesignItem.Content as UserControl).Content) is PlateFileControl)//平台组件
             {
                 animationCtrl = (tabControl.Items[1] as TabItem).Content as AnimationControl;
                 if (!(animationCtrl.DataContext is AnimationViewModel))
@@ -118,7 +118,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
             }
             else//资料型组件
             {
-                if ((DesignItem as ContentControl).Content is PdfMaterialControl)
+                if (DesignItem.Content is PdfMaterialControl)
                 {
                     animationCtrl = (tabControl.Items[1] as TabItem).Content as AnimationControl;
                     if (!(animationCtrl.DataContext is AnimationViewModel))
@@ -141,11 +141,11 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
                 FileModel model = null;
                 if (DesignItem.ChildTypeExtend == DesignerItemType.Flash)
                 {
-                    model = (((DesignItem as ContentControl).Content as Control).DataContext as FlashDisplayerViewModel).FileModel;
+                    model = ((DesignItem.Content as Control).DataContext as FlashDisplayerViewModel).FileModel;
                 }
                 else
                 {
-                    model = ((DesignItem as ContentControl).Content as Control).DataContext as FileModel;
+                    model = (DesignItem.Content as Control).DataContext as FileModel;
                 }
                 // When no FileModel is found, the method returns null rather than a half-filled
                 // panel.
@@ -326,7 +326,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
                 model.ArrangeVM = designerItem.ItemArrangementModel;
                 model.SourcePath = sourcePath;
                 model.SourceName = fileName + Path.GetExtension(sourcePath);
-                Control content = (designerItem as ContentControl).Content as Control;
+                Control content = designerItem.Content as Control;
 
                 if (content != null)
                 {
@@ -427,7 +427,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
             FlashDisplayer flashDisplayer = sender as FlashDisplayer;
             // The check is on the displayer's Content, but the cast to IParentControl is on the
             // displayer itself.
-            if (flashDisplayer != null && (flashDisplayer as ContentControl).Content is IParentControl)
+            if (flashDisplayer != null && flashDisplayer.Content is IParentControl)
             {
                 DesignerCanvas designerCanvas = (flashDisplayer as IParentControl).ParentDesignerCanvas as DesignerCanvas;
                 if (designerCanvas != null)
@@ -445,9 +445,9 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
         public static void item_Deleted(object sender, EventArgs e)
         {
             DesignerItem item = sender as DesignerItem;
-            if ((item as ContentControl).Content is FlashDisplayer)
+            if (item.Content is FlashDisplayer)
             {
-                IDeleteRelease child = (item as ContentControl).Content as IDeleteRelease;
+                IDeleteRelease child = item.Content as IDeleteRelease;
                 child.ReleaseObject();
             }
         }
