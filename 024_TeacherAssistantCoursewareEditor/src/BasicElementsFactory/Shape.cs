@@ -139,8 +139,8 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
 
             if (shapeVM != null)
             {
-                shapeVM.ShapeModel.ShapeFill = (Brush)stylesItemModel.ItemStylesFontModel.TextBackgroundBrush;
-                shapeVM.ShapeModel.ShapeStroke = (Brush)stylesItemModel.ItemStylesFontModel.TextBorderBrush;
+                shapeVM.ShapeModel.ShapeFill = stylesItemModel.ItemStylesFontModel.TextBackgroundBrush;
+                shapeVM.ShapeModel.ShapeStroke = stylesItemModel.ItemStylesFontModel.TextBorderBrush;
                 shapeVM.ShapeModel.ShapeFont.FontForeground = stylesItemModel.ItemStylesFontModel.FontForeground;
                 //应用到富文本框里
                 if (shapeVM.Item != null)

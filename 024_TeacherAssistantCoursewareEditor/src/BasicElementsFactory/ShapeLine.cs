@@ -107,7 +107,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
 
             NodeLineViewModel lineVM = (ParentItem.Content as TwoNodeLine).DataContext as NodeLineViewModel;
 
-            lineVM.LineModel.LineStroke = (Brush)stylesItemModel.ItemStylesFontModel.TextBorderBrush;
+            lineVM.LineModel.LineStroke = stylesItemModel.ItemStylesFontModel.TextBorderBrush;
         }
 
         public override UserControl InitPropertyCache(Courseware Course)
