@@ -133,7 +133,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
                 Popup popup = ((button.Parent as WrapPanel).Parent as Border).Parent as Popup;
                 popup.IsOpen = false;
 
-                DesignerCanvas designer = Course.CurrentPage.DesingerCanvas as DesignerCanvas;
+                DesignerCanvas designer = Course.CurrentPage.DesingerCanvas;
                 designer.designerItemType = DesignerItemType.TestQuestion;
                 // The button Tag holds the numeric QuestionsType; a non-numeric Tag makes
                 // int.Parse throw FormatException.
@@ -144,7 +144,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElementsFactory
                 // key and as the entry name.
                 Course.CoursewareStaticList.FileList.Add(new KeyValuePair<string, UserControl>(((QuestionsType)questionType).ToString(), control), ((QuestionsType)questionType).ToString());
                 
-                DesignerItem designerItem = designer.CreateDesignerItem(control) as DesignerItem;
+                DesignerItem designerItem = designer.CreateDesignerItem(control);
                 designerItem.Deleted += item_Deleted;
                 designerItem.ChildTypeExtend = DesignerItemType.TestQuestion;
                 

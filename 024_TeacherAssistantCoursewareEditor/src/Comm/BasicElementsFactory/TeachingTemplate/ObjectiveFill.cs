@@ -55,7 +55,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
             // The panel comes from the per-course cache, so one instance is shared by every
             // exercise in the course. Each call must repoint its DataContext and tab contents at
             // the current item.
-            TeachingTemplatePropertyControl templateControl = (UserControl)PropertyControlCache.GetInstance(course).GetControl(DesignerItemType.YZJJM, course) as TeachingTemplatePropertyControl;
+            TeachingTemplatePropertyControl templateControl = PropertyControlCache.GetInstance(course).GetControl(DesignerItemType.YZJJM, course) as TeachingTemplatePropertyControl;
             TabControl templateTabControl = templateControl.Content as TabControl;
             ObjectiveFillTest objectiveFillControl = designerItem.Content as ObjectiveFillTest;
             if (objectiveFillControl != null)
@@ -365,7 +365,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
             // The type is set before CreateDesignerItem so the canvas creates the item as this
             // template kind.
             designerCanvas.designerItemType = DesignerItemType.YZJJM;
-            DesignerItem designerItem = designerCanvas.CreateDesignerItem(control) as DesignerItem;
+            DesignerItem designerItem = designerCanvas.CreateDesignerItem(control);
             designerCanvas.SelectionService.CurrentSelection.Add(designerItem);
             var vm = control.DataContext as ObjectiveFillTestViewMoel;
             // ParentItem is used as the target designer item by the font entries built in
