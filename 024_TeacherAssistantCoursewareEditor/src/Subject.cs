@@ -59,26 +59,26 @@ namespace TeacherAssistant.CoursewareEditor
             EditorControlNew formulaNew = null;
             // Content is either a live editor or its saved XElement. Any other content makes the
             // cast in the else branch throw InvalidCastException.
-            if (((ContentControl)designerItem).Content is EditorControlNew)
+            if (designerItem.Content is EditorControlNew)
             {
-                formulaNew = ((ContentControl)designerItem).Content as EditorControlNew;
+                formulaNew = designerItem.Content as EditorControlNew;
             }
             else
             {
                 EditorControlNew editorNew = new EditorControlNew();
-                formulaNew = editorNew.Load((XElement)((ContentControl)designerItem).Content, false) as EditorControlNew;
+                formulaNew = editorNew.Load((XElement)designerItem.Content, false) as EditorControlNew;
             }
             // Storing the loaded editor as Content means later calls for this item take the first
             // branch.
             EditorControlNew.EditorNew = formulaNew;
-            ((ContentControl)designerItem).Content = formulaNew;
+            designerItem.Content = formulaNew;
             // The panel comes from a per-course cache, so its tabs and view models are reused
             // across items.
             var control = PropertyControlCache.GetInstance(Course).GetControl(DesignerItemType.MathFormula, Course, null);
-            RTBTextDataModel layoutRoot = ((FrameworkElement)formulaNew).DataContext as RTBTextDataModel;
+            RTBTextDataModel layoutRoot = formulaNew.DataContext as RTBTextDataModel;
             if (layoutRoot == null)
                 layoutRoot = new RTBTextDataModel();
-            TabControl tab = ((UserControl)control).Content as TabControl;
+            TabControl tab = control.Content as TabControl;
             if (layoutRoot != null)
             {
                 //控件模块的数据挂接
@@ -187,7 +187,7 @@ namespace TeacherAssistant.CoursewareEditor
                 // The canvas type is set before CreateDesignerItem, so the item is created while
                 // the type is MathFormula.
                 surface.designerItemType = DesignerItemType.MathFormula;
-                var designerItem = surface.CreateDesignerItem(formulaContent) as DesignerItem;
+                var designerItem = surface.CreateDesignerItem(formulaContent);
                 // The item matches the editor's 200 by 80 size.
                 designerItem.Width = 200;
                 designerItem.Height = 80;
@@ -222,7 +222,7 @@ namespace TeacherAssistant.CoursewareEditor
                 var packgeContent = ascontrol.Content;
                 AtomicStructureControlA atomContent = new AtomicStructureControlA() { Width = 450, Height = 350 };
                 surface.designerItemType = DesignerItemType.AtomicStructure;
-                var designerItem = surface.CreateDesignerItem(atomContent) as DesignerItem;
+                var designerItem = surface.CreateDesignerItem(atomContent);
                 designerItem.ChildTypeExtend = DesignerItemType.AtomicStructure;
                 // The item type and ContainerItem link the new content back to its designer item.
                 atomContent.asvm.ContainerItem = designerItem;
@@ -245,7 +245,7 @@ namespace TeacherAssistant.CoursewareEditor
         public object GetAtomicStructureProperty(DesignerItem designerItem, Courseware Course)
         {
             AtomicStructureToolControl control = PropertyControlCache.GetInstance(Course).GetControl(DesignerItemType.AtomicStructure, Course, null) as AtomicStructureToolControl;
-            TabControl tab = ((UserControl)control).Content as TabControl;
+            TabControl tab = control.Content as TabControl;
 
             // Here the tab layout differs from the formula panel: 0 is the main tool in a
             // ScrollViewer, 1 arrangement without one, 2 sound effects.
