@@ -46,15 +46,15 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
             wp.DataContext = owner;
 
             var textBox = curDesItem.Content as SortQuestionControl;
-            (owner as ImageContentViewModel).CurDesItem = curDesItem;
+            owner.CurDesItem = curDesItem;
 
             foreach (SortQuestionItem q in owner.Options)
             {
                 // Options that already know their designer item keep it. Only options without one
                 // are pointed at the current item.
-                if ((q as ImageContentViewModel).CurDesItem == null)
+                if (q.CurDesItem == null)
                 {
-                    (q as ImageContentViewModel).CurDesItem = curDesItem;
+                    q.CurDesItem = curDesItem;
                 }
             }
 
@@ -63,11 +63,11 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                 // Handlers are attached only while GotFocusCommand is still null. InitProperty
                 // runs on every selection, so without this check the same model would collect
                 // duplicate event subscriptions.
-                if ((owner as ImageContentViewModel).GotFocusCommand == null)
+                if (owner.GotFocusCommand == null)
                 {
                     owner.SelectMultRichBoxEvent += SelectMultRichBox;
-                    (owner as ImageContentViewModel).GotFocusCommand = new DelegateCommand<object>(GotFocusCommandExecute);
-                    (owner as ImageContentViewModel).UpdateBinding();
+                    owner.GotFocusCommand = new DelegateCommand<object>(GotFocusCommandExecute);
+                    owner.UpdateBinding();
                 }
 
                 textBox.Focus();
@@ -113,7 +113,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
             ttpc.DataContext = owner; //数据赋值，让属性面板绑定到正确的对象上
             Control wp = (tabControl.Items[0] as TabItem).Content as Control; //获取样式页面
             wp.DataContext = owner;
-            (owner as ImageContentViewModel).Course = Course;
+            owner.Course = Course;
 
             var richBoxPropertyTabItem = (tabControl.Items[1] as TabItem).Content as ScrollViewer;
             // Tab 1 may still hold the single-box font control from an earlier focus. Its rich
@@ -135,7 +135,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.BasicElementsFactory.TeachingTe
                 designerItem = designerItem,
                 IsAutoCalInfo = false,
                 richTextBox = dataContext.PublicTitelTextBox,
-                FontModelValueModel = (owner as ImageContentViewModel).TitleTextStyle.TextFontModel
+                FontModelValueModel = owner.TitleTextStyle.TextFontModel
             };
             fontViewModelList.Add(firstFontViewModel);
             foreach (SortQuestionItem textModel in owner.Options)
