@@ -338,7 +338,7 @@ namespace TeacherAssistant.CoursewareEditor
         {
             // The classroom window's state is queried through the plugin function facade by name.
             // The second argument is passed to that function as it stands.
-            if (((IFuncAggregator)PluginContext.Current.EventFacade).Func<bool>("IntelligetClass_Func_CheckWindowIsOpen", false))
+            if (PluginContext.Current.EventFacade.Func<bool>("IntelligetClass_Func_CheckWindowIsOpen", false))
             {
                 return true;
             }
@@ -1542,7 +1542,7 @@ namespace TeacherAssistant.CoursewareEditor
                 VM.FullFlashPlayer = null;
                 player.Height = player.VM.NormalScreenHeight;
                 player.Width = player.VM.NormalScreenWidth;
-                (player.VM.NormalScreenParent as DesignerItem).Content = player;
+                player.VM.NormalScreenParent.Content = player;
             }
         }
 
@@ -1585,7 +1585,7 @@ namespace TeacherAssistant.CoursewareEditor
                 VM.FullFlashPlayer = null;
                 pdfCtrl.Height = pdfCtrl.VM.NormalScreenHeight;
                 pdfCtrl.Width = pdfCtrl.VM.NormalScreenWidth;
-                (pdfCtrl.VM.NormalScreenParent as DesignerItem).Content = pdfCtrl;
+                pdfCtrl.VM.NormalScreenParent.Content = pdfCtrl;
             }
         }
         /// <summary>
