@@ -374,7 +374,7 @@ namespace TeacherAssistant.CoursewareEditor.ViewModel
                 var list = parm as ListView;
                 // A snapshot of list.Items is taken on the dispatcher, so changes to Source do not
                 // disturb the enumeration on this background thread.
-                var items = (object[])list.Dispatcher.Invoke(new Func<object[]>(() => list.Items.Cast<object>().ToArray()));
+                var items = list.Dispatcher.Invoke(new Func<object[]>(() => list.Items.Cast<object>().ToArray()));
                 foreach (object themeOb in items)
                 {
                     if (themeOb is ThemesModel)
