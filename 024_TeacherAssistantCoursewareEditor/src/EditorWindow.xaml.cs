@@ -39,7 +39,6 @@ using TeacherAssistant.CoursewareEditor.UIBaseLib;
 using TeacherAssistant.CoursewareEditor.UndoRedo;
 using TeacherAssistant.CoursewareEditor.View;
 using TeacherAssistant.CoursewareEditor.ViewModel;
-using Quanevel.Common.Events;
 using Quanevel.Common.Utility;
 
 using Logger = TeacherAssistant.CoursewareEditor.CommonUtils.Logger;

@@ -1,5 +1,4 @@
 using TeacherAssistant.CoursewareEditor.PropertyGrid.View.BasicControlProperty;
-using System.Windows;
 using System;
 using TeacherAssistant.CoursewareEditor.PageManager;
 using TeacherAssistant.CoursewareEditor.Core;

@@ -1,4 +1,3 @@
-using System.Windows.Media;
 using System.Windows.Controls;
 using System.Windows;
 using TeacherAssistant.CoursewareEditor.BasicElements.Shapes.View;

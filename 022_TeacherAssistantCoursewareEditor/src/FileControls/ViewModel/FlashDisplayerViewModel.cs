@@ -3,7 +3,6 @@ using TeacherAssistant.CoursewareEditor.CommonUtils;
 using System.Windows.Input;
 using TeacherAssistant.CoursewareEditor.Model.FileControls;
 using TeacherAssistant.CoursewareEditor.Core;
-using System.Windows;
 
 namespace TeacherAssistant.CoursewareEditor.BasicElements.FileControls.ViewModel
 {
