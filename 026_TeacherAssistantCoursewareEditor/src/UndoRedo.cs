@@ -345,18 +345,18 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 Dictionary<DesignerItem, string> changedItems = new Dictionary<DesignerItem, string>();
                 bool isDealAnimation = false;
               
-                foreach (ChangeRepresentationObject obj2 in records)
+                foreach (ChangeRepresentationObject record in records)
                 {
-                    if (obj2.Action == ActionType.Delete)
+                    if (record.Action == ActionType.Delete)
                     {
-                        DesignerItem designerItem = obj2.UiElement as DesignerItem;
+                        DesignerItem designerItem = record.UiElement as DesignerItem;
                         if (designerItem != null)
                         {
                             _designerCanvas.SelectionService.RemoveFromSelection(designerItem);
                             _designerCanvas.RemoveWrapper(designerItem);
-                            if (obj2.GroupItem != null)
+                            if (record.GroupItem != null)
                             {
-                                DesignerItem radioGroupItem = obj2.GroupItem as DesignerItem;
+                                DesignerItem radioGroupItem = record.GroupItem as DesignerItem;
                                 string groupParentId = radioGroupItem.ParentID.ToString();
                                 if (changedItems.ContainsKey(radioGroupItem))
                                 {
@@ -366,11 +366,11 @@ namespace TeacherAssistant.CoursewareEditor.Core
                                 {
                                     changedItems.Add(radioGroupItem, groupParentId);
                                 }
-                                objArr.Add(RedoPushInUnDoForDelete(obj2.UiElement, obj2.AniSerializeIndex, obj2.AniSerializeXml, radioGroupItem, groupParentId));
+                                objArr.Add(RedoPushInUnDoForDelete(record.UiElement, record.AniSerializeIndex, record.AniSerializeXml, radioGroupItem, groupParentId));
 
-                                if (!string.IsNullOrEmpty(obj2.OldParentId))
+                                if (!string.IsNullOrEmpty(record.OldParentId))
                                 {
-                                    radioGroupItem.ParentID = new Guid(obj2.OldParentId);
+                                    radioGroupItem.ParentID = new Guid(record.OldParentId);
                                 }
 
                                 if (radioGroupItem.IsGroup)
@@ -381,76 +381,76 @@ namespace TeacherAssistant.CoursewareEditor.Core
                             }
                             else
                             {
-                                objArr.Add(PushInUndoForDelete(obj2.UiElement, obj2.AniSerializeIndex, obj2.AniSerializeXml, null, null));
+                                objArr.Add(PushInUndoForDelete(record.UiElement, record.AniSerializeIndex, record.AniSerializeXml, null, null));
                             }
 
                             // Removing the item's animations from the list keeps later animation
                             // indexes lined up with what is on the canvas.
-                            DeletedAnimation(obj2.UiElement);
+                            DeletedAnimation(record.UiElement);
                         }
                     }
-                    else if (obj2.Action == ActionType.Insert || obj2.Action == ActionType.Copy)
+                    else if (record.Action == ActionType.Insert || record.Action == ActionType.Copy)
                     {
                         // An insert is replayed only if the element is not already on the canvas,
                         // so the same item is never added twice.
-                        if (!this.Container.Children.Contains(obj2.UiElement))
+                        if (!this.Container.Children.Contains(record.UiElement))
                         {
-                            _designerCanvas.AddWrapper(obj2.UiElement as DesignerItem);
-                            ReloadAnimation(obj2);
-                            objArr.Add(PushInUndoForInsert(obj2.UiElement, obj2.AniSerializeIndex, obj2.AniSerializeXml));
+                            _designerCanvas.AddWrapper(record.UiElement as DesignerItem);
+                            ReloadAnimation(record);
+                            objArr.Add(PushInUndoForInsert(record.UiElement, record.AniSerializeIndex, record.AniSerializeXml));
                         }
                     }
-                    else if (obj2.Action == ActionType.Resize)
+                    else if (record.Action == ActionType.Resize)
                     {
-                        if (this.Container.Children.Contains(obj2.UiElement))
+                        if (this.Container.Children.Contains(record.UiElement))
                         {
                             // The current position and size are read before the stored values are
                             // applied, so the inverse record holds the state being replaced.
-                            Vector v = VisualTreeHelper.GetOffset(obj2.UiElement);
-                            Point point = new Point(v.X, VisualTreeHelper.GetOffset(obj2.UiElement).Y);
-                            objArr.Add(PushInUndoForResize(point, obj2.UiElement.Width, obj2.UiElement.Height, obj2.UiElement));
-                            obj2.UiElement.SetValue(Canvas.LeftProperty, obj2.Margin.X);
-                            obj2.UiElement.SetValue(Canvas.TopProperty, obj2.Margin.Y);
-                            obj2.UiElement.Width = obj2.Width;
-                            obj2.UiElement.Height = obj2.height;
+                            Vector v = VisualTreeHelper.GetOffset(record.UiElement);
+                            Point point = new Point(v.X, VisualTreeHelper.GetOffset(record.UiElement).Y);
+                            objArr.Add(PushInUndoForResize(point, record.UiElement.Width, record.UiElement.Height, record.UiElement));
+                            record.UiElement.SetValue(Canvas.LeftProperty, record.Margin.X);
+                            record.UiElement.SetValue(Canvas.TopProperty, record.Margin.Y);
+                            record.UiElement.Width = record.Width;
+                            record.UiElement.Height = record.height;
                         }
                     }
-                    else if (obj2.Action == ActionType.Move)
+                    else if (record.Action == ActionType.Move)
                     {
-                        if (this.Container.Children.Contains(obj2.UiElement))
+                        if (this.Container.Children.Contains(record.UiElement))
                         {
-                            Vector v = VisualTreeHelper.GetOffset(obj2.UiElement);
-                            Point point = new Point(v.X, VisualTreeHelper.GetOffset(obj2.UiElement).Y);
-                            objArr.Add(PushInUndoForMove(point, obj2.UiElement));
-                            obj2.UiElement.SetValue(Canvas.LeftProperty, obj2.Margin.X);
-                            obj2.UiElement.SetValue(Canvas.TopProperty, obj2.Margin.Y);
+                            Vector v = VisualTreeHelper.GetOffset(record.UiElement);
+                            Point point = new Point(v.X, VisualTreeHelper.GetOffset(record.UiElement).Y);
+                            objArr.Add(PushInUndoForMove(point, record.UiElement));
+                            record.UiElement.SetValue(Canvas.LeftProperty, record.Margin.X);
+                            record.UiElement.SetValue(Canvas.TopProperty, record.Margin.Y);
                         }
                     }
-                    else if (obj2.Action == ActionType.Rotate)
+                    else if (record.Action == ActionType.Rotate)
                     {
                         // The inverse rotate record reuses the same fields. Redo applies
                         // FinalAngle and Margin, and undo applies OriginAngle and OriginPoint.
-                        ChangeRepresentationObject obj3 = PushInUndoForRotate(obj2.Margin, obj2.OriginAngle, obj2.FinalAngle, obj2.OriginPoint, obj2.UiElement);
-                        if (obj3 != null)
+                        ChangeRepresentationObject inverseRecord = PushInUndoForRotate(record.Margin, record.OriginAngle, record.FinalAngle, record.OriginPoint, record.UiElement);
+                        if (inverseRecord != null)
                         {
-                            objArr.Add(obj3);
+                            objArr.Add(inverseRecord);
                         }
-                        (obj2.UiElement as DesignerItem).ItemArrangementModel.RotateAngle = obj2.FinalAngle;
-                        obj2.UiElement.SetValue(Canvas.LeftProperty, obj2.Margin.X);
-                        obj2.UiElement.SetValue(Canvas.TopProperty, obj2.Margin.Y);
+                        (record.UiElement as DesignerItem).ItemArrangementModel.RotateAngle = record.FinalAngle;
+                        record.UiElement.SetValue(Canvas.LeftProperty, record.Margin.X);
+                        record.UiElement.SetValue(Canvas.TopProperty, record.Margin.Y);
                     }
-                    else if (obj2.Action == ActionType.Group)
+                    else if (record.Action == ActionType.Group)
                     {
-                        ChangeRepresentationObject obj3 = PushInUndoForGroup(obj2.GroupItem, obj2.ChildItems, obj2.GroupItemParent);
-                        if (obj3 != null)
+                        ChangeRepresentationObject inverseRecord = PushInUndoForGroup(record.GroupItem, record.ChildItems, record.GroupItemParent);
+                        if (inverseRecord != null)
                         {
-                            objArr.Add(obj3);
+                            objArr.Add(inverseRecord);
                         }
-                        DesignerItem item = (DesignerItem)obj2.GroupItem;
+                        DesignerItem item = (DesignerItem)record.GroupItem;
                         item.IsGroup = true;
-                        obj2.GroupItemParent.Children.Add(item);
+                        record.GroupItemParent.Children.Add(item);
                         List<FrameworkElement> frameItemsColletion = new List<FrameworkElement>();
-                        foreach (DesignerItem childItem in obj2.ChildItems)
+                        foreach (DesignerItem childItem in record.ChildItems)
                         {
                             childItem.ParentID = item.ID;
 
@@ -467,25 +467,25 @@ namespace TeacherAssistant.CoursewareEditor.Core
                             // item carries animations.
                             DeletedAnimation(childItem);
                         }
-                        GroupService.RefreashRootItems(item, item, obj2.GroupItemParent);
-                        obj2.GroupItemParent.SelectionService.SelectItem(item);
+                        GroupService.RefreashRootItems(item, item, record.GroupItemParent);
+                        record.GroupItemParent.SelectionService.SelectItem(item);
                     }
-                    else if (obj2.Action == ActionType.UnGroup)
+                    else if (record.Action == ActionType.UnGroup)
                     {
-                        ChangeRepresentationObject obj3 = PushInUndoForUnGroup(obj2.GroupItem, obj2.ChildItems, obj2.GroupItemParent);
-                        if (obj3 != null)
+                        ChangeRepresentationObject inverseRecord = PushInUndoForUnGroup(record.GroupItem, record.ChildItems, record.GroupItemParent);
+                        if (inverseRecord != null)
                         {
-                            objArr.Add(obj3);
+                            objArr.Add(inverseRecord);
                         }
-                        foreach (DesignerItem child in obj2.ChildItems)
+                        foreach (DesignerItem child in record.ChildItems)
                         {
                             child.ParentID = Guid.Empty;
                         }
-                        obj2.GroupItemParent.Children.Remove(obj2.GroupItem);
+                        record.GroupItemParent.Children.Remove(record.GroupItem);
 
-                        foreach (DesignerItem child in obj2.ChildItems)
+                        foreach (DesignerItem child in record.ChildItems)
                         {
-                            obj2.GroupItemParent.SelectionService.AddToSelection(child, true);
+                            record.GroupItemParent.SelectionService.AddToSelection(child, true);
 
                             // Every child's ParentID was just cleared above, so in this code only
                             // the first branch runs.
@@ -495,7 +495,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
                                 {
                                     child.IsHitClick = false;
                                     child.IsHitTest = true;
-                                    GroupService.RefreashRootItems(child, child, obj2.GroupItemParent);
+                                    GroupService.RefreashRootItems(child, child, record.GroupItemParent);
                                 }
                                 else
                                 {
@@ -510,17 +510,17 @@ namespace TeacherAssistant.CoursewareEditor.Core
                             }
                         }
                     }
-                    else if (obj2.Action == ActionType.DeleteAnimation)
+                    else if (record.Action == ActionType.DeleteAnimation)
                     {
                         isDealAnimation = true;
                         bool isEmpty = false;
-                        if (obj2.IsAnimationEmpty)
+                        if (record.IsAnimationEmpty)
                         {
                             // Guarded RemoveAt: if the list has shrunk below the stored index, the
                             // removal is skipped instead of throwing.
-                            if (_designerCanvas.AniManager.AnimationList.Count > obj2.AnimationIndex)
+                            if (_designerCanvas.AniManager.AnimationList.Count > record.AnimationIndex)
                             {
-                                _designerCanvas.AniManager.AnimationList.RemoveAt(obj2.AnimationIndex);
+                                _designerCanvas.AniManager.AnimationList.RemoveAt(record.AnimationIndex);
                             }
                             isEmpty = false;
                         }
@@ -528,16 +528,16 @@ namespace TeacherAssistant.CoursewareEditor.Core
                         {
                             // Only an index greater than Count appends. An index equal to Count
                             // goes through Insert, which is valid at the end of the list.
-                            if (obj2.AnimationIndex > _designerCanvas.AniManager.AnimationList.Count)
+                            if (record.AnimationIndex > _designerCanvas.AniManager.AnimationList.Count)
                             {
-                                _designerCanvas.AniManager.AnimationList.Add(obj2.OldAnimationBase);
+                                _designerCanvas.AniManager.AnimationList.Add(record.OldAnimationBase);
                             }
                             else
                             {
-                                _designerCanvas.AniManager.AnimationList.Insert(obj2.AnimationIndex, obj2.OldAnimationBase);
+                                _designerCanvas.AniManager.AnimationList.Insert(record.AnimationIndex, record.OldAnimationBase);
                             }
 
-                            if (obj2.NewAnimationBase == null)
+                            if (record.NewAnimationBase == null)
                             {
                                 isEmpty = true;
                             }
@@ -548,44 +548,44 @@ namespace TeacherAssistant.CoursewareEditor.Core
                         }
                         // Old and new animations are passed in swapped order, so replaying the
                         // inverse record restores the state that existed before this redo.
-                        ChangeRepresentationObject obj3 = PushInUndoForDeleteAnimation(obj2.UiElement, obj2.NewAnimationBase, obj2.OldAnimationBase, isEmpty, obj2.AnimationIndex);
-                        if (obj3 != null)
+                        ChangeRepresentationObject inverseRecord = PushInUndoForDeleteAnimation(record.UiElement, record.NewAnimationBase, record.OldAnimationBase, isEmpty, record.AnimationIndex);
+                        if (inverseRecord != null)
                         {
-                            objArr.Add(obj3);
+                            objArr.Add(inverseRecord);
                         }
                     }
-                    else if (obj2.Action == ActionType.Animation)
+                    else if (record.Action == ActionType.Animation)
                     {
 
                         isDealAnimation = true;
                         bool isEmpty = false;
-                        if (obj2.IsAnimationEmpty)
+                        if (record.IsAnimationEmpty)
                         {
                             // Unlike the DeleteAnimation branch, this RemoveAt has no bounds check
                             // and throws if AnimationIndex is not below Count.
-                            _designerCanvas.AniManager.AnimationList.RemoveAt(obj2.AnimationIndex);
+                            _designerCanvas.AniManager.AnimationList.RemoveAt(record.AnimationIndex);
                             isEmpty = false;
                         }
                         else
                         {
-                            if (obj2.AnimationIndex > _designerCanvas.AniManager.AnimationList.Count)
+                            if (record.AnimationIndex > _designerCanvas.AniManager.AnimationList.Count)
                             {
-                                _designerCanvas.AniManager.AnimationList.Add(obj2.OldAnimationBase);
+                                _designerCanvas.AniManager.AnimationList.Add(record.OldAnimationBase);
                             }
                             else
                             {
                                 // The existing entry is replaced only when it belongs to the same
                                 // element. Otherwise the old animation is inserted in front of
                                 // whatever is there now.
-                                if (_designerCanvas.AniManager.AnimationList.Count > obj2.AnimationIndex && _designerCanvas.AniManager.AnimationList[obj2.AnimationIndex].UiControl.Equals(obj2.UiElement))
+                                if (_designerCanvas.AniManager.AnimationList.Count > record.AnimationIndex && _designerCanvas.AniManager.AnimationList[record.AnimationIndex].UiControl.Equals(record.UiElement))
                                 {
-                                    _designerCanvas.AniManager.AnimationList.RemoveAt(obj2.AnimationIndex);
+                                    _designerCanvas.AniManager.AnimationList.RemoveAt(record.AnimationIndex);
                                 }
-                                _designerCanvas.AniManager.AnimationList.Insert(obj2.AnimationIndex, obj2.OldAnimationBase);
+                                _designerCanvas.AniManager.AnimationList.Insert(record.AnimationIndex, record.OldAnimationBase);
                             }
 
 
-                            if (obj2.NewAnimationBase == null)
+                            if (record.NewAnimationBase == null)
                             {
                                 isEmpty = true;
                             }
@@ -594,75 +594,75 @@ namespace TeacherAssistant.CoursewareEditor.Core
                                 isEmpty = false;
                             }
                         }
-                        ChangeRepresentationObject obj3 = PushInUndoForAnimation(obj2.UiElement, obj2.NewAnimationBase, obj2.OldAnimationBase, isEmpty, obj2.AnimationIndex);
-                        if (obj3 != null)
+                        ChangeRepresentationObject inverseRecord = PushInUndoForAnimation(record.UiElement, record.NewAnimationBase, record.OldAnimationBase, isEmpty, record.AnimationIndex);
+                        if (inverseRecord != null)
                         {
-                            objArr.Add(obj3);
+                            objArr.Add(inverseRecord);
                         }
                     }
-                    else if (obj2.Action == ActionType.PageAnimation)
+                    else if (record.Action == ActionType.PageAnimation)
                     {
-                        _designerCanvas.AniManager.PageAnimation = obj2.OldAnimationBase;
+                        _designerCanvas.AniManager.PageAnimation = record.OldAnimationBase;
 
-                        ChangeRepresentationObject obj3 = PushInUndoForPageAnimation(obj2.NewAnimationBase, obj2.OldAnimationBase);
-                        if (obj3 != null)
+                        ChangeRepresentationObject inverseRecord = PushInUndoForPageAnimation(record.NewAnimationBase, record.OldAnimationBase);
+                        if (inverseRecord != null)
                         {
-                            objArr.Add(obj3);
+                            objArr.Add(inverseRecord);
                         }
                     }
-                    else if (obj2.Action == ActionType.ZIndex)
+                    else if (record.Action == ActionType.ZIndex)
                     {
-                        DesignerItem element = obj2.UiElement as DesignerItem;
+                        DesignerItem element = record.UiElement as DesignerItem;
                         if (null != element)
-                            element.ItemArrangementModel.ZIndex = obj2.OldZIndex;
+                            element.ItemArrangementModel.ZIndex = record.OldZIndex;
 
                         // NewZIndex and OldZIndex are swapped in the inverse record, so the next
                         // replay applies the other value.
-                        ChangeRepresentationObject obj3 = PushInUnDoForZIndex(obj2.UiElement, obj2.NewZIndex, obj2.OldZIndex);
-                        if (obj3 != null)
+                        ChangeRepresentationObject inverseRecord = PushInUnDoForZIndex(record.UiElement, record.NewZIndex, record.OldZIndex);
+                        if (inverseRecord != null)
                         {
-                            objArr.Add(obj3);
+                            objArr.Add(inverseRecord);
                         }
                     }
-                    else if (obj2.Action == ActionType.PlayBorderChange)
+                    else if (record.Action == ActionType.PlayBorderChange)
                     {
 
                         // ColorModel and OldColorBrushes are paired by index, so OldColorBrushes
                         // must have at least as many entries as ColorModel.
-                        for (int j = 0; j < obj2.ColorModel.Count; j++)
+                        for (int j = 0; j < record.ColorModel.Count; j++)
                         {
 
-                            obj2.ColorModel[j].ShapeStroke = obj2.OldColorBrushes[j];
+                            record.ColorModel[j].ShapeStroke = record.OldColorBrushes[j];
                         }
 
-                        ChangeRepresentationObject obj3 = PushInUnDoForBorderChange(obj2.ColorModel, obj2.NewColorBrushes, obj2.OldColorBrushes);
-                        if (obj3 != null)
+                        ChangeRepresentationObject inverseRecord = PushInUnDoForBorderChange(record.ColorModel, record.NewColorBrushes, record.OldColorBrushes);
+                        if (inverseRecord != null)
                         {
-                            objArr.Add(obj3);
+                            objArr.Add(inverseRecord);
                         }
 
                     }
-                    else if (obj2.Action == ActionType.PlayBackChange)
+                    else if (record.Action == ActionType.PlayBackChange)
                     {
 
-                        for (int j = 0; j < obj2.ColorModel.Count; j++)
+                        for (int j = 0; j < record.ColorModel.Count; j++)
                         {
 
-                            obj2.ColorModel[j].ShapeFill = obj2.OldColorBrushes[j];
+                            record.ColorModel[j].ShapeFill = record.OldColorBrushes[j];
 
                         }
 
-                        ChangeRepresentationObject obj3 = PushInUnDoForBackChange(obj2.ColorModel, obj2.NewColorBrushes, obj2.OldColorBrushes);
-                        if (obj3 != null)
+                        ChangeRepresentationObject inverseRecord = PushInUnDoForBackChange(record.ColorModel, record.NewColorBrushes, record.OldColorBrushes);
+                        if (inverseRecord != null)
                         {
-                            objArr.Add(obj3);
+                            objArr.Add(inverseRecord);
                         }
 
 
                     }
-                    else if (obj2.Action == ActionType.PlateControlChange)
+                    else if (record.Action == ActionType.PlateControlChange)
                     {
-                        DesignerItem item = obj2.UiElement as DesignerItem;
+                        DesignerItem item = record.UiElement as DesignerItem;
                         if (null != item)
                         {
 
@@ -670,7 +670,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
                             // back, and it is stopped if it is still playing.
                             UserControl userControl = item.Content as UserControl;
 
-                            item.Content = obj2.OldContent;
+                            item.Content = record.OldContent;
 
                             // The restored content reloads its resources because it was detached
                             // while it was out of the tree.
@@ -685,10 +685,10 @@ namespace TeacherAssistant.CoursewareEditor.Core
                                 (userControl as IPlayStop).StopAtPlayMode();
                             }
 
-                            ChangeRepresentationObject obj3 = PushInUndoForPlateControlChange(userControl, item, obj2.GroupItemParent);
-                            if (obj3 != null)
+                            ChangeRepresentationObject inverseRecord = PushInUndoForPlateControlChange(userControl, item, record.GroupItemParent);
+                            if (inverseRecord != null)
                             {
-                                objArr.Add(obj3);
+                                objArr.Add(inverseRecord);
                             }
                             //if item exist SelectedCollection.
                             _designerCanvas.CurrentItemList = null;//clear items in CurrentItemList.
@@ -702,37 +702,37 @@ namespace TeacherAssistant.CoursewareEditor.Core
 
 
                     }
-                    else if(obj2.Action == ActionType.ChangeStyle)
+                    else if(record.Action == ActionType.ChangeStyle)
                     {
-                        DesignerItem item = obj2.UiElement as DesignerItem;
+                        DesignerItem item = record.UiElement as DesignerItem;
                         
                         if (null == item)
                             continue;
 
-                        if (!Container.Children.Contains(obj2.UiElement))
+                        if (!Container.Children.Contains(record.UiElement))
                             continue;
 
-                        objArr.Add(PushInUndoForChangeStyle(obj2.UiElement, obj2.StyleName, this.GetCurrentStyleValue(item, obj2.StyleName, obj2.StyleValue)));
+                        objArr.Add(PushInUndoForChangeStyle(record.UiElement, record.StyleName, this.GetCurrentStyleValue(item, record.StyleName, record.StyleValue)));
 
-                        UserControl itemUserControl = (obj2.UiElement as DesignerItem).Content as UserControl;
+                        UserControl itemUserControl = (record.UiElement as DesignerItem).Content as UserControl;
 
 
                         // Only Background is replayed, and it writes BorderBrush. An empty
                         // StyleValue clears the brush, and any other value is parsed as a colour.
                         // Foreground and other names are recorded but change nothing.
-                        switch(obj2.StyleName)
+                        switch(record.StyleName)
                         { 
                             case "Foreground":
                                 break;
                             case "Background":
                                 TeacherAssistant.CoursewareEditor.Model.StylesItemModel stu = this.GetStylesItemModel(item, itemUserControl);
-                                if (obj2.StyleValue == "")
+                                if (record.StyleValue == "")
                                 {
                                     stu.BorderBrush = null;
                                 }
                                 else
                                 {
-                                    stu.BorderBrush = new SolidColorBrush(CommonUtils.Utils.ToColor(obj2.StyleValue));
+                                    stu.BorderBrush = new SolidColorBrush(CommonUtils.Utils.ToColor(record.StyleValue));
                                 }
 
                                 break;
@@ -749,18 +749,18 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 // A second pass runs after all records are applied, so group bounds and scale
                 // lists are refreshed against the final layout. A root group refreshes itself, and
                 // a child refreshes its RootItem.
-                foreach (ChangeRepresentationObject obj1 in records)
+                foreach (ChangeRepresentationObject record in records)
                 {
                     DesignerItem rootElement = null;
                     // For a Group record the affected root is the group item, because UiElement is
                     // not set on group records.
-                    if (obj1.Action == ActionType.Group)
+                    if (record.Action == ActionType.Group)
                     {
-                        rootElement = obj1.GroupItem as DesignerItem;
+                        rootElement = record.GroupItem as DesignerItem;
                     }
                     else
                     {
-                        rootElement = obj1.UiElement as DesignerItem;
+                        rootElement = record.UiElement as DesignerItem;
                     }
 
                     if (rootElement != null && rootElement.IsGroup && rootElement.ParentID == Guid.Empty)
@@ -1019,20 +1019,20 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 }
                 List<ChangeRepresentationObject> objArr = new List<ChangeRepresentationObject>();
                 Dictionary<DesignerItem, string> changedItems = new Dictionary<DesignerItem, string>();
-                foreach (ChangeRepresentationObject obj2 in records)
+                foreach (ChangeRepresentationObject record in records)
                 {
-                    if (obj2.Action == ActionType.Delete)
+                    if (record.Action == ActionType.Delete)
                     {
-                        if (!Container.Children.Contains(obj2.UiElement))
+                        if (!Container.Children.Contains(record.UiElement))
                         {
-                            DesignerItem item = obj2.UiElement as DesignerItem;
+                            DesignerItem item = record.UiElement as DesignerItem;
                             // The item is selected and re-added, then its content reloads and its
                             // saved animations are restored at their recorded indexes.
                             _designerCanvas.SelectionService.AddToSelection(item, true);
                             _designerCanvas.AddWrapper(item);
                             if (item.Content is TeacherAssistant.CoursewareEditor.Interface.ILoadControl)
                             { (item.Content as TeacherAssistant.CoursewareEditor.Interface.ILoadControl).LoadResource(); }
-                            ReloadAnimation(obj2);
+                            ReloadAnimation(record);
 
                             // A restored top-level group becomes hit-testable as one unit again.
                             if (item.IsGroup && item.ParentID == Guid.Empty)
@@ -1043,9 +1043,9 @@ namespace TeacherAssistant.CoursewareEditor.Core
                             }
  
 
-                            if (obj2.GroupItem != null)
+                            if (record.GroupItem != null)
                             {
-                                DesignerItem radioGroupItem = obj2.GroupItem as DesignerItem;
+                                DesignerItem radioGroupItem = record.GroupItem as DesignerItem;
                                 string groupParentId = radioGroupItem.ParentID.ToString();
                                 if (changedItems.ContainsKey(radioGroupItem))
                                 {
@@ -1056,12 +1056,12 @@ namespace TeacherAssistant.CoursewareEditor.Core
                                     changedItems.Add(radioGroupItem, groupParentId);
                                 }
 
-                                objArr.Add(RedoPushInUnDoForDelete(obj2.UiElement, obj2.AniSerializeIndex, obj2.AniSerializeXml, radioGroupItem, groupParentId));
+                                objArr.Add(RedoPushInUnDoForDelete(record.UiElement, record.AniSerializeIndex, record.AniSerializeXml, radioGroupItem, groupParentId));
                                 // OldParentId puts the group item back under its former parent.
                                 // The value must be a valid Guid string, or new Guid throws.
-                                if (!string.IsNullOrEmpty(obj2.OldParentId))
+                                if (!string.IsNullOrEmpty(record.OldParentId))
                                 {
-                                    radioGroupItem.ParentID = new Guid(obj2.OldParentId);
+                                    radioGroupItem.ParentID = new Guid(record.OldParentId);
                                 }
                                 if (radioGroupItem.IsGroup)
                                 {
@@ -1072,79 +1072,79 @@ namespace TeacherAssistant.CoursewareEditor.Core
                             }
                             else
                             {
-                                objArr.Add(RedoPushInUnDoForDelete(obj2.UiElement, obj2.AniSerializeIndex, obj2.AniSerializeXml, null, null));
+                                objArr.Add(RedoPushInUnDoForDelete(record.UiElement, record.AniSerializeIndex, record.AniSerializeXml, null, null));
                             }
                             // The restored item keeps its recorded layer, and any item it collides
                             // with is pushed up.
                             RefreashZIndex(item);
                         }
                     }
-                    else if (obj2.Action == ActionType.Insert || obj2.Action == ActionType.Copy)
+                    else if (record.Action == ActionType.Insert || record.Action == ActionType.Copy)
                     {
                         // Captures this item's animations and their list positions before they are
                         // removed, so a later redo can rebuild them through ReloadAnimation; the
                         // out parameters overwrite the record's own fields.
-                        RefreashAnimation(obj2.UiElement, out obj2.AniSerializeIndex, out  obj2.AniSerializeXml);
-                        _designerCanvas.SelectionService.RemoveFromSelection(obj2.UiElement as DesignerItem);
-                        _designerCanvas.RemoveWrapper(obj2.UiElement as DesignerItem);
-                        objArr.Add(RedoPushInUnDoForInsert(obj2.UiElement, obj2.AniSerializeIndex, obj2.AniSerializeXml));
-                        DeletedAnimation(obj2.UiElement);
+                        RefreashAnimation(record.UiElement, out record.AniSerializeIndex, out  record.AniSerializeXml);
+                        _designerCanvas.SelectionService.RemoveFromSelection(record.UiElement as DesignerItem);
+                        _designerCanvas.RemoveWrapper(record.UiElement as DesignerItem);
+                        objArr.Add(RedoPushInUnDoForInsert(record.UiElement, record.AniSerializeIndex, record.AniSerializeXml));
+                        DeletedAnimation(record.UiElement);
                     }
-                    else if (obj2.Action == ActionType.Resize)
+                    else if (record.Action == ActionType.Resize)
                     {
-                        if (this.Container.Children.Contains(obj2.UiElement))
+                        if (this.Container.Children.Contains(record.UiElement))
                         {
-                            Vector v = VisualTreeHelper.GetOffset(obj2.UiElement);
-                            Point point = new Point(v.X, VisualTreeHelper.GetOffset(obj2.UiElement).Y);
-                            objArr.Add(RedoPushInUnDoForResize(point, obj2.UiElement.Width, obj2.UiElement.Height, obj2.UiElement));
-                            obj2.UiElement.Width = obj2.Width;
-                            obj2.UiElement.Height = obj2.height;
-                            obj2.UiElement.SetValue(Canvas.LeftProperty, obj2.Margin.X);
-                            obj2.UiElement.SetValue(Canvas.TopProperty, obj2.Margin.Y);
+                            Vector v = VisualTreeHelper.GetOffset(record.UiElement);
+                            Point point = new Point(v.X, VisualTreeHelper.GetOffset(record.UiElement).Y);
+                            objArr.Add(RedoPushInUnDoForResize(point, record.UiElement.Width, record.UiElement.Height, record.UiElement));
+                            record.UiElement.Width = record.Width;
+                            record.UiElement.Height = record.height;
+                            record.UiElement.SetValue(Canvas.LeftProperty, record.Margin.X);
+                            record.UiElement.SetValue(Canvas.TopProperty, record.Margin.Y);
                         }
                     }
-                    else if (obj2.Action == ActionType.Move)
+                    else if (record.Action == ActionType.Move)
                     {
                         {
-                            Vector v = VisualTreeHelper.GetOffset(obj2.UiElement);
-                            Point point = new Point(v.X, VisualTreeHelper.GetOffset(obj2.UiElement).Y);
-                            objArr.Add(RedoPushInUnDoForMove(point, obj2.UiElement));
-                            obj2.UiElement.SetValue(Canvas.LeftProperty, obj2.Margin.X);
-                            obj2.UiElement.SetValue(Canvas.TopProperty, obj2.Margin.Y);
+                            Vector v = VisualTreeHelper.GetOffset(record.UiElement);
+                            Point point = new Point(v.X, VisualTreeHelper.GetOffset(record.UiElement).Y);
+                            objArr.Add(RedoPushInUnDoForMove(point, record.UiElement));
+                            record.UiElement.SetValue(Canvas.LeftProperty, record.Margin.X);
+                            record.UiElement.SetValue(Canvas.TopProperty, record.Margin.Y);
                         }
                     }
-                    else if (obj2.Action == ActionType.Rotate)
+                    else if (record.Action == ActionType.Rotate)
                     {
-                        ChangeRepresentationObject obj3 = RedoPushInUnDoForRotate(obj2.Margin, obj2.OriginAngle, obj2.FinalAngle, obj2.OriginPoint, obj2.UiElement);
-                        if (obj3 != null)
+                        ChangeRepresentationObject inverseRecord = RedoPushInUnDoForRotate(record.Margin, record.OriginAngle, record.FinalAngle, record.OriginPoint, record.UiElement);
+                        if (inverseRecord != null)
                         {
-                            objArr.Add(obj3);
+                            objArr.Add(inverseRecord);
                         }
-                        (obj2.UiElement as DesignerItem).ItemArrangementModel.RotateAngle = obj2.OriginAngle;
+                        (record.UiElement as DesignerItem).ItemArrangementModel.RotateAngle = record.OriginAngle;
                         // Undoing a rotation restores OriginPoint, not Margin, because Margin
                         // holds the position after the rotation.
-                        obj2.UiElement.SetValue(Canvas.LeftProperty, obj2.OriginPoint.X);
-                        obj2.UiElement.SetValue(Canvas.TopProperty, obj2.OriginPoint.Y);
+                        record.UiElement.SetValue(Canvas.LeftProperty, record.OriginPoint.X);
+                        record.UiElement.SetValue(Canvas.TopProperty, record.OriginPoint.Y);
                     }
-                    else if (obj2.Action == ActionType.Group)
+                    else if (record.Action == ActionType.Group)
                     {
-                        ChangeRepresentationObject obj3 = RedoPushInUnDoForGroup(obj2.GroupItem, obj2.ChildItems, obj2.GroupItemParent);
-                        if (obj3 != null)
+                        ChangeRepresentationObject inverseRecord = RedoPushInUnDoForGroup(record.GroupItem, record.ChildItems, record.GroupItemParent);
+                        if (inverseRecord != null)
                         {
-                            objArr.Add(obj3);
+                            objArr.Add(inverseRecord);
                         }
                         // Undoing a group reverses it in the same way redo reverses an ungroup:
                         // children are detached, the group item is removed, and the children are
                         // selected.
-                        foreach (DesignerItem child in obj2.ChildItems)
+                        foreach (DesignerItem child in record.ChildItems)
                         {
                             child.ParentID = Guid.Empty;
                         }
-                        obj2.GroupItemParent.Children.Remove(obj2.GroupItem);
+                        record.GroupItemParent.Children.Remove(record.GroupItem);
 
-                        foreach (DesignerItem child in obj2.ChildItems)
+                        foreach (DesignerItem child in record.ChildItems)
                         {
-                            obj2.GroupItemParent.SelectionService.AddToSelection(child, true);
+                            record.GroupItemParent.SelectionService.AddToSelection(child, true);
 
                             if (child.ParentID == Guid.Empty)
                             {
@@ -1152,7 +1152,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
                                 {
                                     child.IsHitClick = false;
                                     child.IsHitTest = true;
-                                    GroupService.RefreashRootItems(child, child, obj2.GroupItemParent);
+                                    GroupService.RefreashRootItems(child, child, record.GroupItemParent);
                                 }
                                 else
                                 {
@@ -1167,18 +1167,18 @@ namespace TeacherAssistant.CoursewareEditor.Core
                             }
                         }
                     }
-                    else if (obj2.Action == ActionType.UnGroup)
+                    else if (record.Action == ActionType.UnGroup)
                     {
-                        ChangeRepresentationObject obj3 = RedoPushInUnDoForUnGroup(obj2.GroupItem, obj2.ChildItems, obj2.GroupItemParent);
-                        if (obj3 != null)
+                        ChangeRepresentationObject inverseRecord = RedoPushInUnDoForUnGroup(record.GroupItem, record.ChildItems, record.GroupItemParent);
+                        if (inverseRecord != null)
                         {
-                            objArr.Add(obj3);
+                            objArr.Add(inverseRecord);
                         }
-                        DesignerItem item = (DesignerItem)obj2.GroupItem;
+                        DesignerItem item = (DesignerItem)record.GroupItem;
                         item.IsGroup = true;
-                        obj2.GroupItemParent.Children.Add(item);
+                        record.GroupItemParent.Children.Add(item);
                         List<FrameworkElement> frameItemsColletion = new List<FrameworkElement>();
-                        foreach (DesignerItem childItem in obj2.ChildItems)
+                        foreach (DesignerItem childItem in record.ChildItems)
                         {
                             childItem.ParentID = item.ID;
 
@@ -1190,24 +1190,24 @@ namespace TeacherAssistant.CoursewareEditor.Core
 
                             frameItemsColletion.Add(childItem);
                         }
-                        GroupService.RefreashRootItems(item, item, obj2.GroupItemParent);
+                        GroupService.RefreashRootItems(item, item, record.GroupItemParent);
 
-                        obj2.GroupItemParent.SelectionService.SelectItem(item);
+                        record.GroupItemParent.SelectionService.SelectItem(item);
                     }
-                    else if (obj2.Action == ActionType.DeleteAnimation)
+                    else if (record.Action == ActionType.DeleteAnimation)
                     {
                         bool isEmpty = false;
-                        if (obj2.IsAnimationEmpty)
+                        if (record.IsAnimationEmpty)
                         {
-                            if (_designerCanvas.AniManager.AnimationList.Count > obj2.AnimationIndex)
+                            if (_designerCanvas.AniManager.AnimationList.Count > record.AnimationIndex)
                             {
-                                _designerCanvas.AniManager.AnimationList.RemoveAt(obj2.AnimationIndex);
+                                _designerCanvas.AniManager.AnimationList.RemoveAt(record.AnimationIndex);
                             }
                             isEmpty = false;
                         }
                         else
                         {
-                            if (obj2.NewAnimationBase == null)
+                            if (record.NewAnimationBase == null)
                             {
                                 isEmpty = true;
                             }
@@ -1218,22 +1218,22 @@ namespace TeacherAssistant.CoursewareEditor.Core
 
                             // Same append-or-insert rule as redo. Here isEmpty is worked out
                             // first, with the same result.
-                            if( obj2.AnimationIndex > _designerCanvas.AniManager.AnimationList.Count)
+                            if( record.AnimationIndex > _designerCanvas.AniManager.AnimationList.Count)
                             {
-                                _designerCanvas.AniManager.AnimationList.Add(obj2.OldAnimationBase);
+                                _designerCanvas.AniManager.AnimationList.Add(record.OldAnimationBase);
                             }
                             else
                             {
-                                _designerCanvas.AniManager.AnimationList.Insert(obj2.AnimationIndex, obj2.OldAnimationBase);
+                                _designerCanvas.AniManager.AnimationList.Insert(record.AnimationIndex, record.OldAnimationBase);
                             }
                         }
-                        ChangeRepresentationObject obj3 = RedoPushInUnDoForDeleteAnimation(obj2.UiElement, obj2.NewAnimationBase, obj2.OldAnimationBase, isEmpty, obj2.AnimationIndex);
-                        if (obj3 != null)
+                        ChangeRepresentationObject inverseRecord = RedoPushInUnDoForDeleteAnimation(record.UiElement, record.NewAnimationBase, record.OldAnimationBase, isEmpty, record.AnimationIndex);
+                        if (inverseRecord != null)
                         {
-                            objArr.Add(obj3);
+                            objArr.Add(inverseRecord);
                         }
                     }
-                    else if (obj2.Action == ActionType.Animation)
+                    else if (record.Action == ActionType.Animation)
                     {
                         // Errors while undoing an animation edit are logged and the record is
                         // skipped. The rest of the step still runs, but this record gets no
@@ -1241,11 +1241,11 @@ namespace TeacherAssistant.CoursewareEditor.Core
                         try
                         {
                             bool isEmpty = false;
-                            if (obj2.IsAnimationEmpty)
+                            if (record.IsAnimationEmpty)
                             {
-                                if (_designerCanvas.AniManager.AnimationList.Count > obj2.AnimationIndex)
+                                if (_designerCanvas.AniManager.AnimationList.Count > record.AnimationIndex)
                                 {
-                                    _designerCanvas.AniManager.AnimationList.RemoveAt(obj2.AnimationIndex);
+                                    _designerCanvas.AniManager.AnimationList.RemoveAt(record.AnimationIndex);
                                 }
                                 isEmpty = false;
                             }
@@ -1254,13 +1254,13 @@ namespace TeacherAssistant.CoursewareEditor.Core
                                 // Undo also requires the animation type to match before it
                                 // replaces the entry at the index, which is stricter than the
                                 // check in redo.
-                                if (_designerCanvas.AniManager.AnimationList.Count > obj2.AnimationIndex && _designerCanvas.AniManager.AnimationList[obj2.AnimationIndex].UiControl.Equals(obj2.UiElement) && obj2.OldAnimationBase.AniType == _designerCanvas.AniManager.AnimationList[obj2.AnimationIndex].AniType)
+                                if (_designerCanvas.AniManager.AnimationList.Count > record.AnimationIndex && _designerCanvas.AniManager.AnimationList[record.AnimationIndex].UiControl.Equals(record.UiElement) && record.OldAnimationBase.AniType == _designerCanvas.AniManager.AnimationList[record.AnimationIndex].AniType)
                                 {
-                                    _designerCanvas.AniManager.AnimationList.RemoveAt(obj2.AnimationIndex);
+                                    _designerCanvas.AniManager.AnimationList.RemoveAt(record.AnimationIndex);
                                 }
-                                _designerCanvas.AniManager.AnimationList.Insert(obj2.AnimationIndex, obj2.OldAnimationBase);
+                                _designerCanvas.AniManager.AnimationList.Insert(record.AnimationIndex, record.OldAnimationBase);
 
-                                if (obj2.NewAnimationBase == null)
+                                if (record.NewAnimationBase == null)
                                 {
                                     isEmpty = true;
                                 }
@@ -1269,10 +1269,10 @@ namespace TeacherAssistant.CoursewareEditor.Core
                                     isEmpty = false;
                                 }
                             }
-                            ChangeRepresentationObject obj3 = RedoPushInUnDoForAnimation(obj2.UiElement, obj2.NewAnimationBase, obj2.OldAnimationBase, isEmpty, obj2.AnimationIndex);
-                            if (obj3 != null)
+                            ChangeRepresentationObject inverseRecord = RedoPushInUnDoForAnimation(record.UiElement, record.NewAnimationBase, record.OldAnimationBase, isEmpty, record.AnimationIndex);
+                            if (inverseRecord != null)
                             {
-                                objArr.Add(obj3);
+                                objArr.Add(inverseRecord);
                             }
                         }
                         catch (Exception ex)
@@ -1280,66 +1280,66 @@ namespace TeacherAssistant.CoursewareEditor.Core
                             Logger.Log.Error(ex);
                         }
                     }
-                    else if (obj2.Action == ActionType.PageAnimation)
+                    else if (record.Action == ActionType.PageAnimation)
                     {
-                        _designerCanvas.AniManager.PageAnimation = obj2.OldAnimationBase;
+                        _designerCanvas.AniManager.PageAnimation = record.OldAnimationBase;
 
-                        ChangeRepresentationObject obj3 = RedoPushInUnDoForPageAnimation(obj2.NewAnimationBase, obj2.OldAnimationBase);
-                        if (obj3 != null)
+                        ChangeRepresentationObject inverseRecord = RedoPushInUnDoForPageAnimation(record.NewAnimationBase, record.OldAnimationBase);
+                        if (inverseRecord != null)
                         {
-                            objArr.Add(obj3);
+                            objArr.Add(inverseRecord);
                         }
 
                     }
-                    else if (obj2.Action == ActionType.ZIndex)
+                    else if (record.Action == ActionType.ZIndex)
                     {
-                        DesignerItem element = obj2.UiElement as DesignerItem;
+                        DesignerItem element = record.UiElement as DesignerItem;
                         if (null != element)
-                            element.ItemArrangementModel.ZIndex = obj2.OldZIndex;
+                            element.ItemArrangementModel.ZIndex = record.OldZIndex;
 
-                        ChangeRepresentationObject obj3 = RedoPushInUnDoForZIndex(obj2.UiElement, obj2.NewZIndex, obj2.OldZIndex);
-                        if (obj3 != null)
+                        ChangeRepresentationObject inverseRecord = RedoPushInUnDoForZIndex(record.UiElement, record.NewZIndex, record.OldZIndex);
+                        if (inverseRecord != null)
                         {
-                            objArr.Add(obj3);
+                            objArr.Add(inverseRecord);
                         }
 
                     }
-                    else if (obj2.Action == ActionType.PlayBorderChange)
+                    else if (record.Action == ActionType.PlayBorderChange)
                     {
 
-                        for (int j = 0; j < obj2.ColorModel.Count; j++)
+                        for (int j = 0; j < record.ColorModel.Count; j++)
                         {
 
-                            obj2.ColorModel[j].ShapeStroke = obj2.OldColorBrushes[j];
+                            record.ColorModel[j].ShapeStroke = record.OldColorBrushes[j];
                         }
 
-                        ChangeRepresentationObject obj3 = RedoPushInUnDoForBorderChange(obj2.ColorModel, obj2.NewColorBrushes, obj2.OldColorBrushes);
-                        if (obj3 != null)
+                        ChangeRepresentationObject inverseRecord = RedoPushInUnDoForBorderChange(record.ColorModel, record.NewColorBrushes, record.OldColorBrushes);
+                        if (inverseRecord != null)
                         {
-                            objArr.Add(obj3);
+                            objArr.Add(inverseRecord);
                         }
                     }
-                    else if (obj2.Action == ActionType.PlayBackChange)
+                    else if (record.Action == ActionType.PlayBackChange)
                     {
 
-                        for (int j = 0; j < obj2.ColorModel.Count; j++)
+                        for (int j = 0; j < record.ColorModel.Count; j++)
                         {
 
-                            obj2.ColorModel[j].ShapeFill = obj2.OldColorBrushes[j];
+                            record.ColorModel[j].ShapeFill = record.OldColorBrushes[j];
 
                         }
 
-                        ChangeRepresentationObject obj3 = RedoPushInUnDoForBackChange(obj2.ColorModel, obj2.NewColorBrushes, obj2.OldColorBrushes);
-                        if (obj3 != null)
+                        ChangeRepresentationObject inverseRecord = RedoPushInUnDoForBackChange(record.ColorModel, record.NewColorBrushes, record.OldColorBrushes);
+                        if (inverseRecord != null)
                         {
-                            objArr.Add(obj3);
+                            objArr.Add(inverseRecord);
                         }
 
 
                     }
-                    else if (obj2.Action == ActionType.PlateControlChange)
+                    else if (record.Action == ActionType.PlateControlChange)
                     {
-                        DesignerItem item = obj2.UiElement as DesignerItem;
+                        DesignerItem item = record.UiElement as DesignerItem;
                         if (null != item)
                         {
 
@@ -1351,7 +1351,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
                             {
                                 (itemUserControl as IPlayStop).StopAtPlayMode();
                             }
-                            item.Content = obj2.OldContent;
+                            item.Content = record.OldContent;
 
                             if (item.Content is ILoadControl)
                             {
@@ -1359,10 +1359,10 @@ namespace TeacherAssistant.CoursewareEditor.Core
                             }
 
 
-                            ChangeRepresentationObject obj3 = RedoUndoForPlateControlChange(itemUserControl, item, obj2.GroupItemParent);
-                            if (obj3 != null)
+                            ChangeRepresentationObject inverseRecord = RedoUndoForPlateControlChange(itemUserControl, item, record.GroupItemParent);
+                            if (inverseRecord != null)
                             {
-                                objArr.Add(obj3);
+                                objArr.Add(inverseRecord);
                             }
 
                             //if item exist SelectedCollection.
@@ -1373,33 +1373,33 @@ namespace TeacherAssistant.CoursewareEditor.Core
 
                         }
                     }
-                    else if(obj2.Action == ActionType.ChangeStyle)
+                    else if(record.Action == ActionType.ChangeStyle)
                     {
-                        DesignerItem item = obj2.UiElement as DesignerItem;
+                        DesignerItem item = record.UiElement as DesignerItem;
 
                         if (null == item)
                             continue;
 
-                        if (!Container.Children.Contains(obj2.UiElement))
+                        if (!Container.Children.Contains(record.UiElement))
                             continue;
 
-                         objArr.Add(this.RedoUndoForChangeStyle(obj2.UiElement, obj2.StyleName, this.GetCurrentStyleValue(item, obj2.StyleName, obj2.StyleValue)));
+                         objArr.Add(this.RedoUndoForChangeStyle(record.UiElement, record.StyleName, this.GetCurrentStyleValue(item, record.StyleName, record.StyleValue)));
 
-                        UserControl itemUserControl = (obj2.UiElement as DesignerItem).Content as UserControl;
+                        UserControl itemUserControl = (record.UiElement as DesignerItem).Content as UserControl;
 
-                        switch(obj2.StyleName)
+                        switch(record.StyleName)
                         { 
                             case "Foreground":
                                 break;
                             case "Background":
                                 TeacherAssistant.CoursewareEditor.Model.StylesItemModel stu = this.GetStylesItemModel(item, itemUserControl);
-                                if (obj2.StyleValue == "")
+                                if (record.StyleValue == "")
                                 {
                                     stu.BorderBrush = null;
                                 }
                                 else
                                 {
-                                    stu.BorderBrush = new SolidColorBrush(CommonUtils.Utils.ToColor(obj2.StyleValue));
+                                    stu.BorderBrush = new SolidColorBrush(CommonUtils.Utils.ToColor(record.StyleValue));
                                 }
 
                                 break;
@@ -1413,17 +1413,17 @@ namespace TeacherAssistant.CoursewareEditor.Core
                     }
                 }
 
-                foreach (ChangeRepresentationObject obj1 in records)
+                foreach (ChangeRepresentationObject record in records)
                 {
                     DesignerItem rootElement = null;
                     // For an UnGroup record the affected root is the restored group item.
-                    if (obj1.Action == ActionType.UnGroup)
+                    if (record.Action == ActionType.UnGroup)
                     {
-                        rootElement = obj1.GroupItem as DesignerItem;
+                        rootElement = record.GroupItem as DesignerItem;
                     }
                     else
                     {
-                        rootElement = obj1.UiElement as DesignerItem;
+                        rootElement = record.UiElement as DesignerItem;
                     }
 
                     if (rootElement != null && rootElement.IsGroup && rootElement.ParentID == Guid.Empty)
@@ -1534,12 +1534,12 @@ namespace TeacherAssistant.CoursewareEditor.Core
             }
         }
 
-        private void ReloadAnimation(ChangeRepresentationObject obj2 )
+        private void ReloadAnimation(ChangeRepresentationObject record )
         {
-            DesignerItem rootElement = obj2.UiElement as DesignerItem;
+            DesignerItem rootElement = record.UiElement as DesignerItem;
             // AniSerializeXml must be set, so this is called only for records whose animations
             // were captured.
-            IEnumerable<XElement> aniElement = obj2.AniSerializeXml.Elements();
+            IEnumerable<XElement> aniElement = record.AniSerializeXml.Elements();
             int k = 0;
 
             foreach (XElement x in aniElement)
@@ -1548,11 +1548,11 @@ namespace TeacherAssistant.CoursewareEditor.Core
                 // AniSerializeIndex pairs with the XML children by position. If there are fewer
                 // indexes than elements, the leftover animations keep the Index read from their
                 // XML.
-                if ( k < obj2.AniSerializeIndex.Count )
+                if ( k < record.AniSerializeIndex.Count )
                 {
-                    animation.Index = obj2.AniSerializeIndex[k];
+                    animation.Index = record.AniSerializeIndex[k];
                 }
-                animation.UiControl = obj2.UiElement;
+                animation.UiControl = record.UiElement;
                 // An index past the end of the list appends, and Insert is used only when the
                 // index is no more than Count. Insert would throw for a larger index, which can
                 // happen when other animations were removed since the snapshot.
