@@ -95,6 +95,9 @@ namespace MireRa.InkBoard.Controls
 
         private void MultiInkBoard_Loaded(object sender, RoutedEventArgs e)
         {
+            // Attaches again the handlers that Unloaded removed. InitEvents removes them first,
+            // so the first load does not attach them twice.
+            InitEvents();
             // Centres the board in the control once its size is known.
             Canvas.SetLeft(ssr, (ActualWidth - BoardWidth) / 2);
             Canvas.SetTop(ssr, (ActualHeight - BoardHeight) / 2);

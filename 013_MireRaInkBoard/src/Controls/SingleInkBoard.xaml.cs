@@ -179,6 +179,9 @@ namespace MireRa.InkBoard.Controls
 
         private void MultiInkBoard_Loaded(object sender, RoutedEventArgs e)
         {
+            // Attaches again the handlers that Unloaded removed. InitEvents removes them first,
+            // so the first load does not attach them twice.
+            InitEvents();
             if (EditingModeType == EditingModes.None)
             {
                 this.IsHitTestVisible = false;
