@@ -936,11 +936,10 @@ namespace Quanevel.Common.Controls.VideoPlayer
                 command = "-ss {0} -i \"{2}\" -t {1} \"{3}\"";
             }
             // The encoder runs only for a file on disk, so online sources always end with isCut
-            // false. isCut shows only that the encoder ran, not what it returned.
+            // false. isCut is true only when the encoder exits with code 0.
             if (File.Exists(filePath))
             {
-                ExcuteProcess("ffmpeg.exe", string.Format(command, _startTime, _duration, filePath, dstPath),null);
-                isCut = true;
+                isCut = ExcuteProcess("ffmpeg.exe", string.Format(command, _startTime, _duration, filePath, dstPath),null) == 0;
             }
             else
             {
@@ -958,7 +957,7 @@ namespace Quanevel.Common.Controls.VideoPlayer
             }
         }
 
-        public void ExcuteProcess(String exe,String arg, DataReceivedEventHandler output)
+        public int ExcuteProcess(String exe,String arg, DataReceivedEventHandler output)
         {
             using (Process p = new Process())
             {
@@ -983,6 +982,7 @@ namespace Quanevel.Common.Controls.VideoPlayer
                 p.BeginErrorReadLine();
                 // Blocks the calling thread until the process exits. There is no timeout.
                 p.WaitForExit();
+                return p.ExitCode;
 
             }
         }
