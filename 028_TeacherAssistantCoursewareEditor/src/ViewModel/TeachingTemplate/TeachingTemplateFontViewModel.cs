@@ -304,13 +304,11 @@ namespace TeacherAssistant.CoursewareEditor.PropertyGrid.ViewModel.TeachingTempl
             //有参数
             if (para != null)
             {
-                // The size is applied to the text before the positive check. The check below
-                // guards only the model's FontSize.
-                SelectRange.ApplyPropertyValue(TextElement.FontSizeProperty, para.ToString());
-                // A value of 0 or less is never stored in the model. For example, "0" leaves the
-                // previous model size unchanged.
+                // A value of 0 or less is neither applied to the text nor stored in the model. For
+                // example, "0" leaves the text and the previous model size unchanged.
                 if (int.Parse(para.ToString()) > 0)
                 {
+                    SelectRange.ApplyPropertyValue(TextElement.FontSizeProperty, para.ToString());
                     FontModelValueModel.FontSize = int.Parse(para.ToString());
                 }
             } 
