@@ -678,53 +678,64 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                         }
                     }
                 }
-                foreach (DesignerItem item in hideItemList)
+                try
                 {
-                    page.DesingerCanvas.Children.Remove(item);
-                }
-                //保存回退页面图
-                if (recorderList.Count > 0 && !isCreateTempEdux)
-                {
-                    SaveAndLoadBase.SaveToImage(page.DesingerCanvas, ReserveThumbnailImageWidth, ReserveThumbnailImageHeight, reserveThumbnailPath, System.Drawing.Imaging.ImageFormat.Png);
-                }
-                else
-                {
-                    if (File.Exists(reserveThumbnailPath))
+                    foreach (DesignerItem item in hideItemList)
                     {
-                        File.Delete(reserveThumbnailPath);
+                        page.DesingerCanvas.Children.Remove(item);
                     }
-                }
-                foreach (DesignerItem item in recorderList)
-                {
-                    page.DesingerCanvas.Children.Remove(item);
-                }
-                foreach (DesignerItem item in page.DesingerCanvas.Children)
-                {
+                    //保存回退页面图
+                    if (recorderList.Count > 0 && !isCreateTempEdux)
+                    {
+                        SaveAndLoadBase.SaveToImage(page.DesingerCanvas, ReserveThumbnailImageWidth, ReserveThumbnailImageHeight, reserveThumbnailPath, System.Drawing.Imaging.ImageFormat.Png);
+                    }
+                    else
+                    {
+                        if (File.Exists(reserveThumbnailPath))
+                        {
+                            File.Delete(reserveThumbnailPath);
+                        }
+                    }
+                    foreach (DesignerItem item in recorderList)
+                    {
+                        page.DesingerCanvas.Children.Remove(item);
+                    }
+                    foreach (DesignerItem item in page.DesingerCanvas.Children)
+                    {
 
-                    IShowHideControl control = item.Content as IShowHideControl;
-                    if (control != null)
+                        IShowHideControl control = item.Content as IShowHideControl;
+                        if (control != null)
+                        {
+                            // Hidden before rendering. The finally block shows them again even if
+                            // rendering throws.
+                            control.Hide();
+                        }
+                    }
+                    SaveAndLoadBase.SaveToImage(page.DesingerCanvas, ThumbnailImageWidth, ThumbnailImageHeight, thumbnailPath, System.Drawing.Imaging.ImageFormat.Png);
+                    if (!isCreateTempEdux)
                     {
-                        // Hidden before rendering. The finally block shows them again even if
-                        // rendering throws.
-                        control.Hide();
+                        SaveAndLoadBase.SaveToImage(page.DesingerCanvas, 320, 240, uploadPath, System.Drawing.Imaging.ImageFormat.Png);
+                        SaveAndLoadBase.SaveToImage(page.DesingerCanvas, 160, 120, uploadPathForX, System.Drawing.Imaging.ImageFormat.Png);
+                        SaveAndLoadBase.SaveToImage(page.DesingerCanvas, 120, 90, uploadPathForZ, System.Drawing.Imaging.ImageFormat.Png);
                     }
                 }
-                SaveAndLoadBase.SaveToImage(page.DesingerCanvas, ThumbnailImageWidth, ThumbnailImageHeight, thumbnailPath, System.Drawing.Imaging.ImageFormat.Png);
-                if (!isCreateTempEdux)
+                finally
                 {
-                    SaveAndLoadBase.SaveToImage(page.DesingerCanvas, 320, 240, uploadPath, System.Drawing.Imaging.ImageFormat.Png);
-                    SaveAndLoadBase.SaveToImage(page.DesingerCanvas, 160, 120, uploadPathForX, System.Drawing.Imaging.ImageFormat.Png);
-                    SaveAndLoadBase.SaveToImage(page.DesingerCanvas, 120, 90, uploadPathForZ, System.Drawing.Imaging.ImageFormat.Png);
-                }
-                // Items are re-added at the end of Children, so the z-order of removed items can
-                // change. If an exception is thrown before this point, they are not restored.
-                foreach (DesignerItem item in hideItemList)
-                {
-                    page.DesingerCanvas.Children.Add(item);
-                }
-                foreach (DesignerItem item in recorderList)
-                {
-                    page.DesingerCanvas.Children.Add(item);
+                    // Items are re-added at the end of Children, so the z-order of removed items can
+                    // change. They are put back even if rendering throws, so the page is never
+                    // serialized without them. The recorder items are taken off only after the reserve
+                    // image is saved, so they are re-added only if they are no longer on the canvas.
+                    foreach (DesignerItem item in hideItemList)
+                    {
+                        page.DesingerCanvas.Children.Add(item);
+                    }
+                    foreach (DesignerItem item in recorderList)
+                    {
+                        if (!page.DesingerCanvas.Children.Contains(item))
+                        {
+                            page.DesingerCanvas.Children.Add(item);
+                        }
+                    }
                 }
                 hideItemList.Clear();
                 page.ThumbnailBrush.Visual = null;
@@ -798,29 +809,41 @@ namespace TeacherAssistant.CoursewareEditor.SaveAndLoad
                         }
                     }
                 }
-                foreach (DesignerItem item in hideItemList)
+                try
                 {
-                    page.DesingerCanvas.Children.Remove(item);
+                    foreach (DesignerItem item in hideItemList)
+                    {
+                        page.DesingerCanvas.Children.Remove(item);
+                    }
+                    if (File.Exists(reserveThumbnailPath))
+                    {
+                        File.Delete(reserveThumbnailPath);
+                    }
+                    //保存回退页面图
+                    SaveAndLoadBase.SaveToTempImage(page, ReserveThumbnailImageWidth, ReserveThumbnailImageHeight, reserveThumbnailPath, System.Drawing.Imaging.ImageFormat.Png, false);
+                    foreach (DesignerItem item in recorderList)
+                    {
+                        page.DesingerCanvas.Children.Remove(item);
+                    }
+                    //保存缩略图前保存需要改变的
+                    SaveAndLoadBase.SaveToTempImage(page, ThumbnailImageWidth, ThumbnailImageHeight, thumbnailPath, System.Drawing.Imaging.ImageFormat.Png, true);
                 }
-                if (File.Exists(reserveThumbnailPath))
+                finally
                 {
-                    File.Delete(reserveThumbnailPath);
-                }
-                //保存回退页面图
-                SaveAndLoadBase.SaveToTempImage(page, ReserveThumbnailImageWidth, ReserveThumbnailImageHeight, reserveThumbnailPath, System.Drawing.Imaging.ImageFormat.Png, false);
-                foreach (DesignerItem item in recorderList)
-                {
-                    page.DesingerCanvas.Children.Remove(item);
-                }
-                //保存缩略图前保存需要改变的
-                SaveAndLoadBase.SaveToTempImage(page, ThumbnailImageWidth, ThumbnailImageHeight, thumbnailPath, System.Drawing.Imaging.ImageFormat.Png, true);
-                foreach (DesignerItem item in hideItemList)
-                {
-                    page.DesingerCanvas.Children.Add(item);
-                }
-                foreach (DesignerItem item in recorderList)
-                {
-                    page.DesingerCanvas.Children.Add(item);
+                    // The removed items are put back even if rendering throws, so the page is never
+                    // serialized without them. The recorder items are taken off only after the reserve
+                    // image is saved, so they are re-added only if they are no longer on the canvas.
+                    foreach (DesignerItem item in hideItemList)
+                    {
+                        page.DesingerCanvas.Children.Add(item);
+                    }
+                    foreach (DesignerItem item in recorderList)
+                    {
+                        if (!page.DesingerCanvas.Children.Contains(item))
+                        {
+                            page.DesingerCanvas.Children.Add(item);
+                        }
+                    }
                 }
                 hideItemList.Clear();
                 recorderList.Clear();
