@@ -7,6 +7,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using ICSharpCode.SharpZipLib.Zip;
+using WindowsServiceHost.SilentUpdate;
 using Xunit;
 
 namespace ServiceHost.Tests
@@ -125,6 +126,26 @@ namespace ServiceHost.Tests
             Assert.False(File.Exists(Path.Combine(install, "silentUpdate", "Zip", "UnZipOK1.0.2.txt")));
             Assert.Equal("old build", File.ReadAllText(Path.Combine(install, "TeacherAssistant.exe")));
             Assert.Equal("1.0.0", InstalledVersion());
+        }
+
+        [Fact]
+        public void Signing_timestamp_is_unix_time_while_daylight_saving_time_is_on()
+        {
+            // The zone is read when a domain first asks; one of these two keeps summer time on any date.
+            string zone = TimeZoneInfo.FindSystemTimeZoneById("Australia/Sydney").IsDaylightSavingTime(DateTime.UtcNow) ? "Australia/Sydney" : "Europe/Berlin";
+            string old = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", zone);
+            try
+            {
+                domain = AppDomain.CreateDomain("TZ", null, AppDomain.CurrentDomain.SetupInformation);
+                domain.DoCallBack(() => AppDomain.CurrentDomain.SetData("stamp", SmartCampusAPIHelper.ToJavaTimestamp()));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", old);
+            }
+            long now = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds;
+            Assert.InRange(long.Parse((string)domain.GetData("stamp")), now - 60000, now);
         }
 
         ServiceRunner Runner()

@@ -31,8 +31,8 @@ namespace WindowsServiceHost.SilentUpdate
 
         public static string ToJavaTimestamp()
         {
-            DateTime baseTime = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1, 0, 0, 0, 0));
-            long ticks = (DateTime.Now.Ticks - baseTime.Ticks) / 10000;
+            DateTime baseTime = new DateTime(1970, 1, 1, 0, 0, 0, 0);
+            long ticks = (DateTime.UtcNow.Ticks - baseTime.Ticks) / 10000;
 
             return ticks.ToString();
         }
