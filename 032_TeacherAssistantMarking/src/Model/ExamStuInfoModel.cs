@@ -24,7 +24,7 @@ namespace TeacherAssistant.Marking.Model
         public int BeLate { get; set; }
 
         /// <summary>
-        /// 是否已判:2-未提交，3-判卷中，4-已判。
+        /// 是否已判:1-未提交，2-未判完，3-判卷中，4-已判。
         /// </summary>
         [JsonProperty("status")]
         public int Status { get; set; }
