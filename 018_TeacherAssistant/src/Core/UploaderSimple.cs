@@ -43,12 +43,11 @@ namespace TeacherAssistant.Core
                       this.Progress = r;
                   });
                 this.Progress = 100;
-                // Completed is raised before State becomes Transformed and before FinishDateTime
-                // and IsFinished are set, so handlers still see the in-progress state.
-                if (Completed != null) Completed(this);
                 State = TaskState.Transformed;
                 this.FinishDateTime = DateTime.Now;
                 this.InnerInfo.IsFinished = true;
+                // Raised once State, FinishDateTime and IsFinished show the upload done.
+                if (Completed != null) Completed(this);
                 return Result;
             }, (e) =>
             {
