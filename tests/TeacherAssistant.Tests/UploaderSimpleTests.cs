@@ -28,5 +28,26 @@ namespace TeacherAssistant.Tests
             Assert.True(finished);
             Assert.Equal("ok", task.Result);
         }
+
+        [Fact]
+        public void PausedUploadStopsAndUploadsAgainOnStart()
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllBytes(file, new byte[1 << 20]);
+            string url;
+            var server = StandIn.Serve(ctx => { ctx.Request.InputStream.CopyTo(Stream.Null); ctx.Response.ContentLength64 = 2; StandIn.Write(ctx.Response, "ok"); }, out url);
+            var task = new UploaderSimple(new UploaderInfo().Create(file, "up-paused", "U1001"), url, new NameValueCollection());
+            var done = new ManualResetEvent(false);
+            bool paused = false;
+            task.Completed += t => done.Set();
+            task.ProgressChanged += (t, p) => { if (!paused) { paused = true; task.Pause(); } };
+            task.Start();
+            Assert.False(done.WaitOne(1000));
+            Assert.Equal(TaskState.Paused, task.State);
+            task.Start();
+            Assert.True(done.WaitOne(10000));
+            server.Close();
+            Assert.Equal(TaskState.Ended, task.State);
+        }
     }
 }

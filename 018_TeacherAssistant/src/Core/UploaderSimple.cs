@@ -40,6 +40,7 @@ namespace TeacherAssistant.Core
                 State = TaskState.Transforming;
                 Result = HttpHelper.HttpUploadFile(Url, this.InnerInfo.FileName, NameValueCollection, (r) =>
                   {
+                      t.ThrowIfCancellationRequested();
                       this.Progress = r;
                   });
                 this.Progress = 100;
@@ -52,8 +53,8 @@ namespace TeacherAssistant.Core
             }, (e) =>
             {
                 // Only failures are handled here; on success the work delegate has already updated
-                // the state.
-                if (e.Error != null)
+                // the state, and a pause has set it in Pause.
+                if (e.Error != null && !e.Cancelled)
                 {
                     Logger.Log.Warn("上传出错！", e.Error);
                     State = TaskState.TransformFailed;
@@ -64,6 +65,7 @@ namespace TeacherAssistant.Core
         public override void Pause()
         {
             if (Token != null) Token.Cancel(true); ;
+            base.Pause();
         }
     }
 }
