@@ -71,5 +71,15 @@ namespace TeacherAssistant.Tests
             // A plug-in whose plugin.xml is missing is listed but not loaded.
             Assert.False(PluginsManager.Instance.InitConfig("CoursewareEditor"));
         }
+
+        [Fact]
+        public void BookStoreOpenMessageDoesNotReachBookOpenHandlers()
+        {
+            IEventFacade events = new EventFacade();
+            bool bookOpened = false;
+            events.AddAction(TeacherAssistant.Events.EventNames.Book_Func_Open, p => { bookOpened = true; });
+            events.Action(TeacherAssistant.Events.EventNames.BookStorn_Func_Open, null);
+            Assert.False(bookOpened);
+        }
     }
 }

@@ -92,7 +92,7 @@ namespace TeacherAssistant.Events
         public const string CoursewareEditor_Action_Teaching = "CoursewareEditor_Action_Teaching";
 
         //BookStorn_Func_
-        public const string BookStorn_Func_Open = "Book_Func_Open";
+        public const string BookStorn_Func_Open = "BookStorn_Func_Open";
 
         //BookStorn_Action_
 
@@ -108,8 +108,8 @@ namespace TeacherAssistant.Events
         //Book_Func_
         public const string Book_Func_Open = "Book_Func_Open";
         /// <summary>
-        /// BookStorn_Func_Open and Book_Func_Open share the string "Book_Func_Open", so both names
-        /// reach the same handlers.
+        /// BookStorn_Func_Open has its own string, so book-store handlers are told apart from
+        /// Book_Func_Open's.
         /// </summary>
         public const string Book_Func_Close = "Book_Func_Close";
 
