@@ -715,7 +715,7 @@ namespace TeacherAssistant.Modules.OnlineTest
                     newPicHeight = 394;
                     newPicWidth = 700;
                 }
-                else if (phSecondSame > true_phSecondSame)
+                else if (phSecondSame < true_phSecondSame)
                 {
                     newPicWidth = 700;
                     newPicHeight = 700 * ih / iw;
