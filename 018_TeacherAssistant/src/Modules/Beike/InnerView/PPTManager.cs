@@ -25,7 +25,7 @@ namespace TeacherAssistant.Modules.Beike.InnerView
         public static string CreatePPTThumbnail(string filename, ref string MD5, bool IsZip = false)
         {
             // Returns the courseware folder in both modes, except an empty string when a
-            // presentation has no slides. MD5 changes only in archive mode, and only when a
+            // presentation has no slides or cannot be opened. MD5 changes only in archive mode, and only when a
             // matching file is found.
             string path = string.Format("Users\\{0}\\Courseware\\{1}", App.User.UserId, CourseID);
             string dir = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), path);
@@ -96,7 +96,7 @@ namespace TeacherAssistant.Modules.Beike.InnerView
             {
                 string pptPath = filename;
                 PowerPoint.Presentation pptPres = GetPowerPoint(pptPath, MsoTriState.msoTrue);
-                int count = pptPres.Slides.Count;
+                int count = pptPres == null ? 0 : pptPres.Slides.Count;
                 if (count == 0) return "";
                 string temppath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),
                               string.Format(@"TempPreview\{0}", CourseID));
