@@ -528,11 +528,11 @@ namespace TeacherAssistant.Modules.OnlineTest
                 if (App.IsOnline)
                 {
                     ImportExerciseView importView = new ImportExerciseView(SelectedChapter);
-                    importView.ShowDialog();
                     importView.ImportOk = () =>
                     {
                         QueryData();
                     };
+                    importView.ShowDialog();
                 }
                 else
                 {
