@@ -82,10 +82,9 @@ namespace TeacherAssistant.Events
 
         #region 课件商城
         /// <summary>
-        /// This value is the same string as Book_Func_Open, so an action under either name reaches
-        /// the same handler.
+        /// This value has its own string, so book-store handlers are told apart from Book_Func_Open's.
         /// </summary>
-        public const string BookStorn_Func_Open = "Book_Func_Open";
+        public const string BookStorn_Func_Open = "BookStorn_Func_Open";
         public const string BookStorn_Action_DownloadOver = "BookStorn_Action_DownloadOver";
 
         public const string BookStorn_Action_BookOpend = "BookStorn_Action_BookOpend";
@@ -95,9 +94,6 @@ namespace TeacherAssistant.Events
 
         #region 课件事件
 
-        /// <summary>
-        /// This value equals BookStorn_Func_Open; the two names share one event key.
-        /// </summary>
         public const string Book_Func_Open = "Book_Func_Open";
 
         public const string Book_Func_Close = "Book_Func_Close";
