@@ -259,11 +259,11 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.ReferenceMaterials.Vie
 				Point movePoint = new Point();
 				if (AnimationPageContent.Visibility == Visibility.Visible)
 				{
-					movePoint = e.GetPosition(PdfImageViewContent);
+					movePoint = e.GetPosition(AnimationPageContent);
 				}
 				else
 				{
-					movePoint = e.GetPosition(AnimationPageContent);
+					movePoint = e.GetPosition(PdfImageViewContent);
 				}
 				// Subtracting the pointer movement makes the content follow the pointer. Moving
 				// the pointer 30 px down lowers the offset by 30.
