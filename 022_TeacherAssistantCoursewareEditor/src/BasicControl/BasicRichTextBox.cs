@@ -92,7 +92,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.BasicControl
         public BasicRichTextBox()
         {
             // Bound on the control itself, so both Ctrl+V and the menu's Paste go through
-            // Paste_Enabled and Paste_Executed.
+            // Paste_Enabled, and through Paste_Executed where Paste_Enabled sets CanExecute.
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding(                ApplicationCommands.Paste,                this.Paste_Executed,                this.Paste_Enabled                ));
             this.Loaded += BasicRichTextBox_Loaded;
 
@@ -117,6 +117,14 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.BasicControl
         /// <param name="e"></param>
         private void Paste_Executed(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
         {
+            if (NoPasteStyle)
+            {
+                string txt = Clipboard.GetText();
+                // Replaces the clipboard content with its plain text before the built-in paste
+                // runs, so only unstyled text is inserted. This overwrites the clipboard for
+                // every other application as well, not just for this box.
+                Clipboard.SetDataObject(txt);
+            }
             // Calls the built-in RichTextBox paste.
             this.Paste();//原有粘贴
             isCheckProperty = false;
@@ -128,12 +136,9 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.BasicControl
             {
                 if (NoPasteStyle)
                 {
-                    string txt = Clipboard.GetText();
-                    // Replaces the clipboard content with its plain text before the built-in paste
-                    // runs, so only unstyled text is inserted. This overwrites the clipboard for
-                    // every other application as well, not just for this box.
-                    Clipboard.SetDataObject(txt);
-                    e.Handled = false;
+                    // Paste_Executed runs only when CanExecute is set; a read-only box stays
+                    // without paste, as the built-in handler keeps it.
+                    e.CanExecute = !IsReadOnly;
                 }
                 else
                 {
