@@ -181,8 +181,8 @@ namespace TeacherAssistant.CoursewareEditor.SubjectTools
                     }
                 case CallbackResultEnum.CheckTMPreFile:
                     {
-                        GetSwfUsedControl();
                         this.DataContext = new SubjectPreviewViewModel(Course, coursewareid, previewtype);
+                        GetSwfUsedControl();
                         this.Loaded += SubjectPreviewControl_Loaded;
                         this.ResourceControl.Content = this.grid;
 
