@@ -227,7 +227,7 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
             if (strb.Length > 0)
             {
                 iflag = 0;
-                CreateHttpwebRequest(UserLoginUrl, strb.ToString(), key, false);
+                CreateHttpwebRequest(UserLoginUrl, strb.ToString(), key, false, true);
                 return true;
             }
             return false;
@@ -1241,7 +1241,7 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
             }
         }
 
-        private void CreateHttpwebRequest(string url, string para, object key, bool IsAddIDandVersion)
+        private void CreateHttpwebRequest(string url, string para, object key, bool IsAddIDandVersion, bool IsParaInBody = false)
         {
             try
             {
@@ -1249,6 +1249,11 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
                 {
                     url += "?personid=" + persionID + "&versioncode=" + versioncode + "&subjectid=" + subjectId + "&studysection=" + section;
                     url += "&" + para;
+                }
+                else if (IsParaInBody)
+                {
+                    // 登录的密码放在请求体里，不进URL（代理与服务器日志会记下URL）
+                    para = "studysection=" + section + "&" + para;
                 }
                 else
                 {
@@ -1259,6 +1264,15 @@ namespace TeacherAssistant.CoursewareEditor.CommonUtils
                 chr.request.Method = "Post";
                 chr.resultkey = key;
                 chr.request.KeepAlive = false;
+                if (IsParaInBody)
+                {
+                    byte[] body = Encoding.UTF8.GetBytes(para);
+                    chr.request.ContentType = "application/x-www-form-urlencoded";
+                    using (Stream requestStream = chr.request.GetRequestStream())
+                    {
+                        requestStream.Write(body, 0, body.Length);
+                    }
+                }
                 WebResponse wr = chr.request.GetResponse();
                 try
                 {
