@@ -101,6 +101,15 @@ namespace EditorComm.Tests
         }
 
         [Fact]
+        public void AccountProtectionReplyKeepsTheBoundEmailAndPhoneApart()
+        {
+            var model = new UserQuestionXmlModel();
+            model.Init("<root><result><code>000000</code><message>ok</message><email>t1@example.com</email><phonenumber>13800000000</phonenumber></result></root>");
+            Assert.Equal("t1@example.com", model.QuestionModel.ProtectEmail);
+            Assert.Equal("13800000000", model.QuestionModel.ProtectPhone);
+        }
+
+        [Fact]
         public void FailedReaderQueryLeavesTheConnectionUsable()
         {
             Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DB"));

@@ -156,6 +156,7 @@ namespace TeacherAssistant.CoursewareEditor.Model.NetAPIModel
     {
         public bool IsExists { get; set; }
         public string ProtectEmail { get; set; }
+        public string ProtectPhone { get; set; }
         public string QuestionAnswer { get; set; }
         public string QuestionCount { get; set; }
         public string QuestionId { get; set; }

@@ -89,9 +89,7 @@ namespace TeacherAssistant.CoursewareEditor.DAL.NetModel
                 //手机,可能没有绑定
                 if (GetElementValue(element, "phonenumber") != null)
                 {
-                    // The phone number is written into ProtectEmail, so when both elements exist,
-                    // the phone value replaces the email.
-                    QuestionModel.ProtectEmail = GetElementValue(element, "phonenumber");
+                    QuestionModel.ProtectPhone = GetElementValue(element, "phonenumber");
                 }
             }
         }
