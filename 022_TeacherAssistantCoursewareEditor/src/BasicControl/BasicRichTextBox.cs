@@ -685,7 +685,7 @@ namespace TeacherAssistant.CoursewareEditor.BasicElements.BasicControl
             }
             catch (Exception ex)
             {
-                Log.Error("Read " + this.DataContext.GetType().ToString() + " TextRange Property Info Error[{0}].", ex.Message);
+                Log.Error("Read " + this.DataContext?.GetType() + " TextRange Property Info Error[{0}].", ex.Message);
             }
         }
 
