@@ -26,7 +26,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.ViewModel
             {
                 // The getter recomputes from the loaders on every read, so a binding always sees
                 // current state even without a change notification.
-                _loadStatusVis = Loaders.Any(x => x.IsWork) ? Visibility.Visible : Visibility.Collapsed;
+                _loadStatusVis = Downloaders.Any(x => x.IsWork) ? Visibility.Visible : Visibility.Collapsed;
                 return _loadStatusVis;
             }
             set
@@ -101,17 +101,17 @@ namespace TeacherAssistant.CoursewareEditor.Comm.ViewModel
         /// <summary>
         /// 记录下载数
         /// </summary>
-        public int Count { get { return Loaders.Count; } }
+        public int Count { get { lock (Loaders) return Loaders.Count; } }
 
         /// <summary>
         /// 记录运行数
         /// </summary>
-        public int RunCount { get { return Loaders.Count(x => x.Status == Status.Loading || x.Status == Status.Prepare); } }
+        public int RunCount { get { return Downloaders.Count(x => x.Status == Status.Loading || x.Status == Status.Prepare); } }
 
         /// <summary>
         /// 所有的记录
         /// </summary>
-        public SimpleDownloader[] Downloaders { get { return Loaders.ToArray(); } }
+        public SimpleDownloader[] Downloaders { get { lock (Loaders) return Loaders.ToArray(); } }
 
         private Timer _timer;
 
@@ -124,7 +124,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.ViewModel
             {
                 // Only running or cached loaders count toward speed, so finished or queued ones do
                 // not inflate the total.
-                var list = Loaders.FindAll(x => x.Status == Status.Loading || x.Status == Status.Prepare);
+                var list = Downloaders.Where(x => x.Status == Status.Loading || x.Status == Status.Prepare).ToList();
                 return list.Sum(x => x.Rate);
             }
         }
@@ -133,7 +133,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.ViewModel
         {
             get
             {
-                var list = Loaders.FindAll(x => x.Status == Status.Loading || x.Status == Status.Prepare);
+                var list = Downloaders.Where(x => x.Status == Status.Loading || x.Status == Status.Prepare).ToList();
                 // Returns 0 when nothing is active, because Average throws on an empty sequence.
                 if (list.Count <= 0) return 0;
                 // Progress is the plain mean of each loader's ProgressInner, not weighted by size:
@@ -181,7 +181,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.ViewModel
         {
             if (RunCount > 0)
             {
-                if (Loaders.Any(x => x.Status == Status.Loading || x.Status == Status.Prepare))
+                if (Downloaders.Any(x => x.Status == Status.Loading || x.Status == Status.Prepare))
                 {
                     Invoke(() =>
                     {
@@ -191,25 +191,33 @@ namespace TeacherAssistant.CoursewareEditor.Comm.ViewModel
             }
         }
 
+        // Download threads add and remove loaders while the UI thread reads them: every access
+        // holds a lock on the list, and enumerations go over the Downloaders copy.
         List<SimpleDownloader> Loaders = new List<SimpleDownloader>();
 
         public void Add(SimpleDownloader loader)
         {
             // A null or already tracked loader is ignored, so handlers are attached at most once
             // per Add.
-            if (loader == null || Loaders.Contains(loader)) return;
-            Loaders.Add(loader);
-            AddEvent(loader);
+            lock (Loaders)
+            {
+                if (loader == null || Loaders.Contains(loader)) return;
+                Loaders.Add(loader);
+                AddEvent(loader);
+            }
             SetLoadStatusVis();
         }
 
         public void Remove(SimpleDownloader loader)
         {
-            if (loader == null || !Loaders.Contains(loader)) return;
-            // Handlers are detached before the list entry goes, leaving no window where a tracked
-            // loader has no handlers.
-            RemoveEvent(loader);
-            Loaders.Remove(loader);
+            lock (Loaders)
+            {
+                if (loader == null || !Loaders.Contains(loader)) return;
+                // Handlers are detached before the list entry goes, leaving no window where a tracked
+                // loader has no handlers.
+                RemoveEvent(loader);
+                Loaders.Remove(loader);
+            }
             SetLoadStatusVis();
         }
 
@@ -326,7 +334,7 @@ namespace TeacherAssistant.CoursewareEditor.Comm.ViewModel
         private void SetLoadStatusVis()
         {
             // The setter raises a notification only when the computed visibility actually changes.
-            LoadStatusVis = Loaders.Any(x => x.IsWork) ? Visibility.Visible : Visibility.Collapsed;
+            LoadStatusVis = Downloaders.Any(x => x.IsWork) ? Visibility.Visible : Visibility.Collapsed;
         }
 
         private void AddDownLoaderMethod(SimpleDownloader s)
