@@ -279,10 +279,13 @@ namespace TeacherAssistant.CoursewareEditor.Comm.ViewModel
             Loader = loader as SimpleDownloader;
             if (Loader == null) return;
             Book = Loader.GetBookInfo();
-            Invoke(() =>
+            if (Book != null)
             {
-                Update($"{Book.EbookName}下载失败", "点击重试");
-            }, DispatcherPriority.Normal);
+                Invoke(() =>
+                {
+                    Update($"{Book.EbookName}下载失败", "点击重试");
+                }, DispatcherPriority.Normal);
+            }
             Remove(Loader);
         }
 
