@@ -26,15 +26,15 @@ namespace System.Collections.Generic {
     }
 
     /// <summary>
-    /// Only the first match is removed. Returns false when nothing matches or the first match is
-    /// null.
+    /// Only the first match is removed. Returns false when nothing matches.
     /// </summary>
     public static bool Remove<T>(this ICollection<T> collection, Func<T, bool> predicate) {
-      T item = collection.FirstOrDefault(predicate);
-      if (item == null) {
-        return false;
+      foreach (T item in collection) {
+        if (predicate(item)) {
+          return collection.Remove(item);
+        }
       }
-      return collection.Remove(item);
+      return false;
     }
 
     /// <summary>
