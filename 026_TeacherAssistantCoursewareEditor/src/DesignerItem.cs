@@ -870,9 +870,22 @@ namespace TeacherAssistant.CoursewareEditor.Core
                         // h). A box of width W and height H turned by theta covers w = W·cos +
                         // H·sin and h = W·sin + H·cos, and these two lines solve that pair. For
                         // example, at 30° (cos 0.866, sin 0.5) a 100×50 item covers 111.6×93.3,
-                        // and the lines give back ww = 100 and hh = 50.
-                        ww = Math.Abs((sin * h - cos * w) / (1.0 - 2 * cos * cos));
-                        hh = Math.Abs((cos * h - sin * w) / (2 * cos * cos - 1.0));
+                        // and the lines give back ww = 100 and hh = 50. Near 45° (and 135°, ...)
+                        // the pair has no single solution, as the box fixes only W + H; there the
+                        // member keeps its own aspect and is scaled so that its turned box is w
+                        // wide. For example, a 100×50 item at 45° in a group grown by 1.2 becomes
+                        // 120×60.
+                        if (Math.Abs(2 * cos * cos - 1.0) < 0.01)
+                        {
+                            double rate = w / (thatDesignerItem.Width * cos + thatDesignerItem.Height * sin);
+                            ww = thatDesignerItem.Width * rate;
+                            hh = thatDesignerItem.Height * rate;
+                        }
+                        else
+                        {
+                            ww = Math.Abs((sin * h - cos * w) / (1.0 - 2 * cos * cos));
+                            hh = Math.Abs((cos * h - sin * w) / (2 * cos * cos - 1.0));
+                        }
                         // Fixed-scale members get a square of the smaller solved side, so they
                         // never grow past either dimension.
                         if (thatDesignerItem.IsFixScale)
