@@ -989,8 +989,7 @@ namespace TeacherAssistant.CoursewareEditor.Core
         /// <param name="course"></param>
         public void InitAnimation(Courseware course)
         {
-            // The loop starts at 1, so the first page's step position is left unchanged.
-            for (int i = 1; i < course.PageList.Count; i++)
+            for (int i = 0; i < course.PageList.Count; i++)
             {
                 course.PageList[i].DesingerCanvas.AnimationService.currentItemBeginIndex = 0;
             }
