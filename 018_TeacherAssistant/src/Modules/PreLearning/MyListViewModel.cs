@@ -321,10 +321,13 @@ namespace TeacherAssistant.Modules.PreLearning
                 AsyncHelper.DoAsync(() =>
                 {
                     // This polls every 200 ms on the background thread until every resource has a
-                    // ResourceId. There is no time limit, so it ends only when all ids are filled
-                    // in.
+                    // ResourceId. An upload that failed, or was cancelled (taken off the upload list
+                    // unfinished), never fills its id, so the push then fails.
                     while (p.ResourceList.Any(r => string.IsNullOrEmpty(r.ResourceId)))
                     {
+                        if (p.ResourceList.Any(r => string.IsNullOrEmpty(r.ResourceId) && r.NetTask != null && (r.NetTask.State == TaskState.Error
+                            || r.NetTask.State != TaskState.Ended && !TransportManager<Uploader, UploadManager>.Instance.TaskList.Contains(r.NetTask as Uploader))))
+                            throw new Exception("资源上传失败！");
                         System.Threading.Thread.Sleep(200);
                     }
                     if (!PreLearningManager.Instance.AddandPushGuidance(chapter, p, stdList))
@@ -364,9 +367,12 @@ namespace TeacherAssistant.Modules.PreLearning
             var chapter = tc != null ? tc : this.SelectedChapter;
             AsyncHelper.DoAsync(() =>
             {
-                // This waits the same way as PushWeike, with no time limit, before saving.
+                // This waits the same way as PushWeike before saving, and fails the same way.
                 while (obj.ResourceList.Any(r => string.IsNullOrEmpty(r.ResourceId)))
                 {
+                    if (obj.ResourceList.Any(r => string.IsNullOrEmpty(r.ResourceId) && r.NetTask != null && (r.NetTask.State == TaskState.Error
+                        || r.NetTask.State != TaskState.Ended && !TransportManager<Uploader, UploadManager>.Instance.TaskList.Contains(r.NetTask as Uploader))))
+                        throw new Exception("资源上传失败！");
                     System.Threading.Thread.Sleep(200);
                 }
                 if (!PreLearningManager.Instance.AddGuidance(chapter, obj))
