@@ -554,8 +554,7 @@ namespace TeacherAssistant.Modules.OnlineTest
                 //查找扩展名在图片扩展名列表中的文件
                 foreach (string str in sc)
                 {
-                    string extension = Path.GetExtension(str);
-                    // The match is case-sensitive, so a file ending in ".PNG" is skipped.
+                    string extension = Path.GetExtension(str).ToLower();
                     if (imgExtensionLs.IndexOf(extension) >= 0)
                     {
                         result = str;
