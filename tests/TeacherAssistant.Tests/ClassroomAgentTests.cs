@@ -49,6 +49,12 @@ namespace TeacherAssistant.Tests
                 client.Send(split.Skip(10).ToArray());
                 AssertAnswer(client, "XX", "-1", "未知命令：XX");
 
+                // Split inside the header: three bytes of it, then the rest of the frame.
+                client.Send(split.Take(3).ToArray());
+                Thread.Sleep(200);
+                client.Send(split.Skip(3).ToArray());
+                AssertAnswer(client, "XX", "-1", "未知命令：XX");
+
                 // Merged: a mirror-cast start (MirrorCastHandler, no answer) and another command in one packet.
                 client.Send(Frame("TP", "{}").Concat(Frame("YY", "2")).ToArray());
                 AssertAnswer(client, "YY", "-1", "未知命令：YY");

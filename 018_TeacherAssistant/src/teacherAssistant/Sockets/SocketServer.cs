@@ -138,6 +138,8 @@ namespace teacherAssistant.Sockets
                                 }
                                 else
                                 {
+                                    // A header split over reads: the next reads complete its 6 bytes.
+                                    while (res.Length < 6) res = res.Concat(resMsg(socketClient, clientIp)).ToArray();
                                     curCmd = Encoding.UTF8.GetString(res, 0, 2);
                                     curLength = BitConverter.ToInt32(res, 2);
                                     if (curLength < 0)
@@ -305,6 +307,8 @@ namespace teacherAssistant.Sockets
                 }
                 throw new Exception(err.Message);
             }
+            // A read of nothing: the client has closed the connection.
+            if (length == 0) throw new Exception("已断开连接");
 
             return result.Take(length).ToArray();
         }
