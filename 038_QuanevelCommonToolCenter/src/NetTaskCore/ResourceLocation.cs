@@ -13,7 +13,9 @@ namespace Quanevel.Common.NetTaskCore
 
         public static ResourceLocation FromURL(string url)
         {
-            return new ResourceLocation { URL = url };
+            // No provider type is named for a plain URL; the download lists save it as an empty
+            // attribute, which XAttribute can't take as null.
+            return new ResourceLocation { URL = url, ProtocolProviderType = "" };
         }
     }
 }
