@@ -51,6 +51,11 @@ namespace ToolCenter.Tests
             return (DownEnum_ToolCenter)LoaderType.GetProperty("LoadType").GetValue(loader);
         }
 
+        static object NewLoader(string glid)
+        {
+            return Activator.CreateInstance(LoaderType, glid, Quanevel.Common.NetTaskCore.ResourceLocation.FromURL("http://127.0.0.1/" + glid), null, glid + ".zip", 1);
+        }
+
         public void Dispose()
         {
             done.Set();
@@ -70,6 +75,23 @@ namespace ToolCenter.Tests
 
             Assert.Equal(DownEnum_ToolCenter.Loading, LoadType(loader));
             Assert.True(loader.IsWorking());
+        }
+
+        [Fact]
+        public void QueueOrderIsByLoadTypeThenQueueTime()
+        {
+            var paused = NewLoader("p");
+            LoaderType.GetProperty("LoadType").SetValue(paused, DownEnum_ToolCenter.Pause);
+            Thread.Sleep(20);
+            var waiting = NewLoader("w");
+            LoaderType.GetMethod("ToStart").Invoke(waiting, null);
+            var sort = Activator.CreateInstance(ManagerType.GetNestedType("TimeSort", BindingFlags.NonPublic));
+            MethodInfo compare = sort.GetType().GetMethod("Compare");
+
+            // A paused loader queued earlier still comes after a waiting one, and an item equals itself.
+            Assert.True((int)compare.Invoke(sort, new[] { paused, waiting }) > 0);
+            Assert.True((int)compare.Invoke(sort, new[] { waiting, paused }) < 0);
+            Assert.Equal(0, (int)compare.Invoke(sort, new[] { waiting, waiting }));
         }
     }
 }

@@ -541,23 +541,18 @@ namespace Quanevel.Common.ToolCenter.Download
 
 
         /// <summary>
-        /// Orders loaders by LoadType first and then by Timestamp. It never returns 0, so equal
-        /// items still get an order.
+        /// Orders loaders by LoadType first and then by Timestamp; equal items give 0.
         /// </summary>
         private class TimeSort : IComparer<DownLoader_ToolCenter>
         {
 
             public int Compare(DownLoader_ToolCenter x, DownLoader_ToolCenter y)
             {
-                if (x.LoadType < y.LoadType)
+                if (x.LoadType != y.LoadType)
                 {
-                    return -1;
+                    return x.LoadType < y.LoadType ? -1 : 1;
                 }
-                if (x.Timestamp < y.Timestamp)
-                {
-                    return -1;
-                }
-                return 1;
+                return x.Timestamp.CompareTo(y.Timestamp);
             }
         }
 
