@@ -93,5 +93,20 @@ namespace ToolCenter.Tests
             Assert.True((int)compare.Invoke(sort, new[] { waiting, paused }) < 0);
             Assert.Equal(0, (int)compare.Invoke(sort, new[] { waiting, waiting }));
         }
+
+        [Fact]
+        public void PauseAllPausesEveryLoader()
+        {
+            var first = Add("q1", true);
+            var second = Add("q2", true);
+            Assert.Equal(DownEnum_ToolCenter.Loading, LoadType(second));
+
+            ManagerType.GetMethod("PauseAll").Invoke(manager, null);
+
+            Assert.Equal(DownEnum_ToolCenter.Pause, LoadType(first));
+            Assert.Equal(DownEnum_ToolCenter.Pause, LoadType(second));
+            Assert.False(first.IsWorking());
+            Assert.False(second.IsWorking());
+        }
     }
 }

@@ -356,12 +356,14 @@ namespace Quanevel.Common.ToolCenter.Download
         {
             using (LockDownloadList(false))
             {
-                for (int i = 0, count = Count; i < count; i++)
+                // Each load-type change runs StartLoading, which re-sorts the list, so walk a copy.
+                var loaders = downloaders.ToArray();
+                for (int i = 0, count = loaders.Length; i < count; i++)
                 {
-                    downloaders[i].Pause();
+                    loaders[i].Pause();
                     // Marks each loader as Pause, not WaitLoading, so StartLoading will not resume
                     // them.
-                    downloaders[i].LoadType = DownEnum_ToolCenter.Pause;
+                    loaders[i].LoadType = DownEnum_ToolCenter.Pause;
                 }
             }
             timer.Stop();
