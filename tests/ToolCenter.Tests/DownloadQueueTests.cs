@@ -108,5 +108,28 @@ namespace ToolCenter.Tests
             Assert.False(first.IsWorking());
             Assert.False(second.IsWorking());
         }
+
+        [Fact]
+        public void NewLoadingLimitRequeuesTheDownloadsButNotThePausedOne()
+        {
+            PropertyInfo limit = ManagerType.GetProperty("MaxLoadingNumber");
+            var first = Add("q1", true);
+            var second = Add("q2", true);
+            var paused = Add("q3", false);
+            LoaderType.GetMethod("ToPause").Invoke(paused, null);
+            try
+            {
+                limit.SetValue(manager, 1);
+
+                Assert.Equal(DownEnum_ToolCenter.Loading, LoadType(first));
+                Assert.True(first.IsWorking());
+                Assert.Equal(DownEnum_ToolCenter.WaitLoading, LoadType(second));
+                Assert.Equal(DownEnum_ToolCenter.Pause, LoadType(paused));
+            }
+            finally
+            {
+                limit.SetValue(manager, 5);
+            }
+        }
     }
 }

@@ -119,9 +119,11 @@ namespace Quanevel.Common.ToolCenter.Download
             set
             {
                 // Setting the limit pauses every download, which marks them Pause, and then
-                // requeues. Only loaders still in WaitLoading are restarted by StartLoading.
+                // requeues those that were loading or waiting; loaders paused before stay paused.
                 maxLoadingNumber = value;
+                var resume = downloaders.FindAll(d => d.LoadType == DownEnum_ToolCenter.Loading || d.LoadType == DownEnum_ToolCenter.WaitLoading);
                 PauseAll();
+                resume.ForEach(d => d.LoadType = DownEnum_ToolCenter.WaitLoading);
                 StartLoading();
             }
         }
