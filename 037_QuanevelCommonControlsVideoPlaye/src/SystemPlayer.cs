@@ -17,7 +17,7 @@ namespace Quanevel.Common.Controls.VideoPlayer
     {
         /// <summary>
         /// Ticks update CurrentTimeValue and raise CurrentTimeNotify while playing; stopped on
-        /// pause, seek, stop and replay.
+        /// pause, seek and stop.
         /// </summary>
         private DispatcherTimer videoTime;//定时器
         private double _currentTimeValue;//当前播放时间值
@@ -279,16 +279,16 @@ namespace Quanevel.Common.Controls.VideoPlayer
         /// </summary>
         public void RePlay()
         {
-            // Leaves the media playing but stops the timer and reports 0, so the position display
-            // no longer follows playback until Play is called.
+            // Restarts the media from the beginning, reports 0 and keeps the timer following playback.
             if (videoTime != null)
             {
+                player.Position = TimeSpan.Zero;
                 player.Play();
-                videoTime.Stop();
+                videoTime.Start();
                 CurrentTimeValue = 0;//当前播放时间点
                 if (CurrentTimeNotify != null)
                     CurrentTimeNotify((int)CurrentTimeValue);
-                IsNotPlaying = true;
+                IsNotPlaying = false;
             }
         }
         /// <summary>
