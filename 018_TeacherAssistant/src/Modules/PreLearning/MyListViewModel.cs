@@ -325,8 +325,7 @@ namespace TeacherAssistant.Modules.PreLearning
                     // unfinished), never fills its id, so the push then fails.
                     while (p.ResourceList.Any(r => string.IsNullOrEmpty(r.ResourceId)))
                     {
-                        if (p.ResourceList.Any(r => string.IsNullOrEmpty(r.ResourceId) && r.NetTask != null && (r.NetTask.State == TaskState.Error
-                            || r.NetTask.State != TaskState.Ended && !TransportManager<Uploader, UploadManager>.Instance.TaskList.Contains(r.NetTask as Uploader))))
+                        if (UploadFailed(p))
                             throw new Exception("资源上传失败！");
                         System.Threading.Thread.Sleep(200);
                     }
@@ -354,6 +353,15 @@ namespace TeacherAssistant.Modules.PreLearning
             view2.ShowDialog();
         }
         /// <summary>
+        /// A resource without its id whose upload failed, or was cancelled (taken off the upload
+        /// list unfinished): that id is never filled in.
+        /// </summary>
+        private static bool UploadFailed(Models.PreLearning.PLearning learning)
+        {
+            return learning.ResourceList.Any(r => string.IsNullOrEmpty(r.ResourceId) && r.NetTask != null && (r.NetTask.State == TaskState.Error
+                || r.NetTask.State != TaskState.Ended && !TransportManager<Uploader, UploadManager>.Instance.TaskList.Contains(r.NetTask as Uploader)));
+        }
+        /// <summary>
         /// 保存微课
         /// </summary>
         /// <param name="tc"></param>
@@ -370,8 +378,7 @@ namespace TeacherAssistant.Modules.PreLearning
                 // This waits the same way as PushWeike before saving, and fails the same way.
                 while (obj.ResourceList.Any(r => string.IsNullOrEmpty(r.ResourceId)))
                 {
-                    if (obj.ResourceList.Any(r => string.IsNullOrEmpty(r.ResourceId) && r.NetTask != null && (r.NetTask.State == TaskState.Error
-                        || r.NetTask.State != TaskState.Ended && !TransportManager<Uploader, UploadManager>.Instance.TaskList.Contains(r.NetTask as Uploader))))
+                    if (UploadFailed(obj))
                         throw new Exception("资源上传失败！");
                     System.Threading.Thread.Sleep(200);
                 }
